@@ -1,0 +1,338 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Collections;
+using System.Windows.Forms;
+using Core;
+using Progress;
+using Remoting2;
+using Resources;
+
+namespace App.Data
+{
+    public partial class AttackTaskForm : Form
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void RefreshTaskList(object a, EventArgs b)
+        {
+            try
+            {
+                char[] csv = new char[] { ',' };
+                string[] aik = (string[])SplitString(ProfileNames, csv);
+                if (aik.Length > 1)
+                {
+                    ShowMessage(StringTable.gmo(61196));
+                    return;
+                }
+
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
+                l.ProfileLoader i = new l.ProfileLoader((string)ProfileNames, false);
+                int key = GetTrackerValue(i);
+                if (i.bsm)
+                {
+                    return;
+                }
+                if (ArrayListContains(fe.fpw, key))
+                {
+                    return;
+                }
+
+                RequestContext ai = (RequestContext)ConvertViaFactory(ProfileNames);
+                Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(ai, key);
+                ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(IndexList), "");
+                AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { j.ftd, StringTable.gmo(61236), j.fsr, StringTable.gmo(61242) }));
+                AddSubItem(GetListViewItemSubItems(lv), ConcatSingle(j.fsv));
+                if (j.ftp)
+                {
+                    AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61248));
+                }
+                else if (j.ftq)
+                {
+                    AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61258));
+                }
+                else
+                {
+                    AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61268));
+                }
+                AddToArrayList(fe.fpw, key);
+            }
+            catch
+            {
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void RefreshOfficerList(object a, EventArgs b)
+        {
+            try
+            {
+                char[] csv = new char[] { ',' };
+                string[] aik = (string[])SplitString(ProfileNames, csv);
+                if (aik.Length > 1)
+                {
+                    ShowMessage(StringTable.gmo(61276));
+                    return;
+                }
+
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
+                l.ProfileLoader i = new l.ProfileLoader((string)ProfileNames, false);
+                int key = GetTrackerValue(i);
+                if (i.bsm)
+                {
+                    return;
+                }
+                if (ArrayListContains(fe.fpy, key))
+                {
+                    return;
+                }
+
+                RequestContext ai = (RequestContext)ConvertViaFactory(ProfileNames);
+                Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(ai, key);
+                ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(ExtraList), "");
+                AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { j.ftd, StringTable.gmo(61316), j.fsr, StringTable.gmo(61322) }));
+                AddSubItem(GetListViewItemSubItems(lv), ConcatSingle(j.fsv));
+                if (j.ftp)
+                {
+                    AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61328));
+                }
+                else if (j.ftq)
+                {
+                    AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61338));
+                }
+                else
+                {
+                    AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61348));
+                }
+                AddToArrayList(fe.fpy, key);
+            }
+            catch
+            {
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void UpdateDetailView(object a, EventArgs b)
+        {
+            ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
+            ClearHashtable(fe.fpt);
+            ClearListViewItems(GetListViewItems(FooterBox));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ClearSummaryView(object a, EventArgs b)
+        {
+            ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
+            ClearArrayList(fe.fpw);
+            ClearListViewItems(GetListViewItems(IndexList));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ClearReportView(object a, EventArgs b)
+        {
+            ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
+            ClearArrayList(fe.fpy);
+            ClearListViewItems(GetListViewItems(ExtraList));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void LoadTaskDetails(object a, EventArgs b)
+        {
+            try
+            {
+                char[] c_point = new char[] { ',' };
+                string[] locations = (string[])SplitString(ProfileNames, c_point);
+                if (locations.Length > 1)
+                {
+                    ShowMessage(StringTable.gmo(61356));
+                    return;
+                }
+
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
+                l.ProfileLoader im = new l.ProfileLoader((string)ProfileNames, false);
+                GetTrackerValue(im);
+            }
+            catch
+            {
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ShowAttackTasks(object a, EventArgs b)
+        {
+            try
+            {
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
+                RequestContext i = (RequestContext)ConvertViaFactory(ProfileNames);
+                ArrayList al = (ArrayList)fe.fkh;
+                ClearListViewItems(GetListViewItems(attackListView));
+                for (int aat = 0; aat < GetArrayListCount(al); aat++)
+                {
+                    net.zaltaro.game.logic.AttackTaskInfo ai = (net.zaltaro.game.logic.AttackTaskInfo)GetArrayListItem(al, aat);
+                    Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(i, ai.myfficerId);
+
+                    ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(attackListView), ConcatObjectArray(new object[] { j.ftd, StringTable.gmo(61396), j.fsr, StringTable.gmo(61402) }));
+                    AddSubItem(GetListViewItemSubItems(lv), ConcatObjects(j.fsv, StringTable.gmo(61408)));
+                    AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { ai.toUserId, StringTable.gmo(61414), ai.toUserCityId, StringTable.gmo(61424) }));
+                    AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { StringTable.gmo(61430), ai.myFootmanNum, StringTable.gmo(61438), ai.myRidermanNum, StringTable.gmo(61448), ai.myArchermanNum, StringTable.gmo(61458), ai.mySpecialmanNum, StringTable.gmo(61468) }));
+                    AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { ai.startHour, StringTable.gmo(61474), ai.endHour, StringTable.gmo(61482) }));
+                    if (ai.needchangeOfficer)
+                    {
+                        AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61488));
+                    }
+                    else if (ai.needWithdraw)
+                    {
+                        AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61524));
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ResetAttackList(object a, EventArgs b)
+        {
+            try
+            {
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
+                ConvertViaFactory(ProfileNames);
+                ClearArrayList(fe.fkh);
+                ClearListViewItems(GetListViewItems(attackListView));
+                ShowMessage(StringTable.gmo(61552));
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ExportRecord(object a, EventArgs b)
+        {
+            try
+            {
+                ar.ev form = new ar.ev((string)ProfileNames);
+                SetFormTopMost(form, true);
+                ShowControl(form);
+            }
+            catch
+            {
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void RefreshAttackInfo(object a, EventArgs b)
+        {
+            try
+            {
+                char[] csv = new char[] { ',' };
+                string[] aik = (string[])SplitString(ProfileNames, csv);
+                if (aik.Length > 1)
+                {
+                    ShowMessage(StringTable.gmo(61570));
+                    return;
+                }
+
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
+                l.ProfileLoader i = new l.ProfileLoader((string)ProfileNames, false);
+                int key = GetTrackerValue(i);
+                if (i.bsm)
+                {
+                    return;
+                }
+                if (ArrayListContains(fe.fqf, key))
+                {
+                    return;
+                }
+
+                RequestContext ai = (RequestContext)ConvertViaFactory(ProfileNames);
+                Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(ai, key);
+                ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(GridList), "");
+                AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { j.ftd, StringTable.gmo(61610), j.fsr, StringTable.gmo(61616) }));
+                AddSubItem(GetListViewItemSubItems(lv), ConcatSingle(j.fsv));
+                if (j.ftp)
+                {
+                    AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61622));
+                }
+                else if (j.ftq)
+                {
+                    AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61632));
+                }
+                else
+                {
+                    AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61642));
+                }
+                AddToArrayList(fe.fqf, key);
+            }
+            catch
+            {
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ParseTaskItems(object a, EventArgs b)
+        {
+            try
+            {
+                char[] lin_douhao = new char[] { ',' };
+                string[] csi = (string[])SplitString(ProfileNames, lin_douhao);
+                for (int bpl = 0; bpl < csi.Length; bpl++)
+                {
+                    ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, csi[bpl]);
+                    if (fe == null)
+                    {
+                        ShowMessage(StringTable.gmo(61650));
+                        return;
+                    }
+                    ClearArrayList(fe.fmv);
+                    ClearListViewItems(GetListViewItems(TargetListView));
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void LoadTroopItems(object a, EventArgs b)
+        {
+            try
+            {
+                char[] csv = new char[] { ',' };
+                string[] aik = (string[])SplitString(ProfileNames, csv);
+                for (int aat = 0; aat < aik.Length; aat++)
+                {
+                    ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, aik[aat]);
+                    if (fe == null)
+                    {
+                        ShowMessage(StringTable.gmo(61666));
+                        return;
+                    }
+                    ClearArrayList(fe.fqf);
+                    ClearListViewItems(GetListViewItems(GridList));
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OpenMainWindow(object a, EventArgs b)
+        {
+            ShowFormDialog(new x.dw());
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                if (cachedHandle != null)
+                {
+                    DisposeObject(cachedHandle);
+                }
+            }
+            DisposeForm(this, disposing);
+        }
+    }
+}

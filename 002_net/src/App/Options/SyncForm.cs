@@ -1,0 +1,590 @@
+/*
+ * Runs a two-account sync on a worker thread from a Windows Forms dialog. OnStartClick checks two
+ * form flags, resets the status controls and reads the two session keys from combo boxes. It then
+ * starts RunSyncSteps, which calls a chain of bool-returning steps and stops at the first false.
+ * SyncPrimary and SyncPrimary's mirror SyncSecondary do the same work for one session each: wait
+ * out the longest remaining timer, fetch a record by a numeric range, send a three-way split of a
+ * target total for the main entry and every batch, and then confirm each sum matches. The two
+ * session fields are shared by every step and must be set before the thread starts.
+ */
+using System;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Windows.Forms;
+using FluorineFx;
+
+namespace App.Options
+{
+    public partial class SyncForm : Form
+    {
+        /// <summary>
+        /// Runs on the UI thread. On success it leaves lastSelection disabled, and only the finally
+        /// block of RunSyncSteps enables it again.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)] private void OnStartClick(object sender, EventArgs e) {
+            try
+            {
+                // The run goes ahead only when both isExporting and isBusy are true. If either is
+                // false, a message is shown and nothing is disabled.
+                if (!isExporting || !isBusy)
+                {
+                    ShowMessageBox(Resources.StringTable.gmo(80542));
+                    return;
+                }
+                // Disables the start control first, then resets the status texts of both account
+                // panels before any work begins.
+                SetControlEnabled(lastSelection, false); SetControlText(menuHost, Resources.StringTable.gmo(80568)); SetControlText(primaryLoginLabel, Resources.StringTable.gmo(80578)); SetControlText(copyStatusLabel, Resources.StringTable.gmo(80588));
+                SetControlText(closeButton, Resources.StringTable.gmo(80598)); SetControlText(lastRowIndex, Resources.StringTable.gmo(80608)); SetControlText(doneLabel, Resources.StringTable.gmo(80618)); SetControlText(pageIndex, Resources.StringTable.gmo(80628)); SetControlText(cursorHolder, Resources.StringTable.gmo(80638));
+                // The selected combo items become the session keys that every later step uses for
+                // lookups. If a combo has no selection, the ToString call throws and lands in the
+                // catch below.
+                primarySession = GetSelectedComboItem(firstSourceKey).ToString();
+                secondarySession = GetSelectedComboItem(firstSourceValue).ToString();
+
+                // The two accounts must differ. Choosing the same key twice shows a message,
+                // enables the start control again and returns before any thread is created.
+                if (AreStringsEqual(primarySession, secondarySession))
+                {
+                    ShowMessageBox(Resources.StringTable.gmo(80648));
+                    try
+                    {
+                        SetControlEnabled((Control) lastSelection, true);
+                    }
+                    catch
+                    {}
+                    return;
+                }
+            }
+            catch
+            {
+                ShowMessageBox(Resources.StringTable.gmo(80674));
+            }
+            // The work runs on its own thread, so the long sleeps in the sync steps do not block
+            // the form.
+            StartThread(new Thread(RunSyncSteps));
+        }
+        /// <summary>
+        /// Calls each step in a fixed order. Each step gets a boxed false, so a step that fails
+        /// inside its work path enables lastSelection, rethrows into its own outer catch and
+        /// returns false, which ends the chain here.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)] private void RunSyncSteps()
+        {
+            try
+            {
+                bool ok;
+                // A false result from any step ends the method at once. The later steps and the
+                // two final calls run only if every earlier step returned true.
+                ok = SyncPrimary((object) false);
+
+                if (!ok)
+                    return;
+                ok = SyncSecondary((object) false);
+
+                if (!ok)
+                    return;
+                ok = RunSync((object) false);
+
+                if (!ok)
+                    return;
+                ok = SyncPrimary2((object) false);
+
+                if (!ok)
+                    return;
+                ok = SyncCopy((object) false);
+
+                if (!ok)
+                    return;
+                ok = SyncSecondary2((object) false);
+
+                if (!ok)
+                    return;
+                ok = RunPrimary((object) false);
+
+                if (!ok)
+                    return;
+                ok = RunSecondary((object) false);
+
+                if (!ok)
+                    return;
+                // These two run only after all eight checked steps return true. Their results are
+                // not checked.
+                RunFirstSync();
+                RunSecondSync();
+            }
+            catch
+            {
+                ShowMessageBox(Resources.StringTable.gmo(80692));
+            }
+            finally
+            {
+                // Runs after success, an early return or an exception, so the start control is
+                // always enabled again when the thread ends.
+                try
+                {
+                    SetControlEnabled((Control) lastSelection, true);
+                }
+                catch
+                {}
+            }
+        }
+        /// <summary>
+        /// Syncs the primary session. It returns true only when the main entry and every entry in
+        /// context.exn sum to the target read from leftTitleLabel. Progress and errors are written
+        /// to menuHost.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)] private bool SyncPrimary(object state)
+        {
+            // The state must be a boxed bool, or this cast throws outside every try block. When
+            // true, leftPreviewLink is enabled on each exit; when false, errors are rethrown after
+            // lastSelection is enabled.
+            bool interactive = (bool) state;
+
+            try
+            {
+                SetControlText((Control) menuHost, Resources.StringTable.gmo(80712)); Core.RequestContext context = (Core.RequestContext) LookupObject(primarySession);
+                Core.RequestContext otherContext = (Core.RequestContext) FetchValue(secondarySession); Progress.ConnectionInfo connection =
+                    (Progress.ConnectionInfo) GetHashtableValue(Remoting2.ServiceKeys.LocatorKey, primarySession);
+
+                // Clears connection.flx before any request is made on this connection.
+                if (connection.flx)
+                    connection.flx = false;
+                // The target total each formation must reach. It is also split three ways for the
+                // requests below.
+                int targetTotal = DecimalToInt(GetNumericValue(leftTitleLabel));
+                string otherName = "";
+
+                try
+                {
+                    otherName = otherContext.ewt;
+                }
+                catch
+                {}
+                // Wait time is the largest value of fto minus the seconds passed since
+                // context.eyi, across context.exg and each batch's djk. Negative remainders are
+                // ignored. For example, fto 100 with 40 seconds passed gives 60.
+                int waitSeconds = 0;
+
+                if (context.exg != null)
+                    if (((Pages.ItemRecord) context.exg).fto - (GetCurrentTime() - context.eyi) >= 0)
+                        if (waitSeconds < ((Pages.ItemRecord) context.exg).fto - (GetCurrentTime() - context.eyi))
+                            waitSeconds = ((Pages.ItemRecord) context.exg).fto - (GetCurrentTime() - context.eyi);
+                int i;
+                w.Batch batch;
+
+                // Scans every batch the same way as the main entry. Batches whose djk is null are
+                // skipped.
+                for (i = 0; i < GetArrayListCount(context.exn); i++)
+                {
+                    batch = (w.Batch) GetArrayListItem(context.exn, i);
+                    if (batch.djk != null)
+                        if (((Pages.ItemRecord) batch.djk).fto - (GetCurrentTime() - context.eyi) >= 0)
+                            if (waitSeconds < ((Pages.ItemRecord) batch.djk).fto - (GetCurrentTime() - context.eyi))
+                                waitSeconds = ((Pages.ItemRecord) batch.djk).fto - (GetCurrentTime() - context.eyi);
+                }
+                int elapsed = 0;
+
+                // Adds a 10-second margin, but only when there is something to wait for. In the
+                // example, 60 becomes 70.
+                if (waitSeconds > 0)
+                    waitSeconds += 10;
+
+                // A do-while always sleeps at least once. It runs waitSeconds plus one times,
+                // showing a countdown, so a wait of 0 still costs one second and 70 costs 71.
+                do
+                {
+                    SleepThread(1000);
+                    SetControlText((Control) menuHost, (string) ConcatThree(Resources.StringTable.gmo(80728), (object) (waitSeconds - elapsed), Resources.StringTable.gmo(80742)));
+                    elapsed++;
+                } while (elapsed <= waitSeconds);
+                // The two numeric fields give the range passed to QueryRangeAv for every record
+                // lookup in this step.
+                int rangeStart = DecimalToInt(GetNumericValue(lowerBoundSource));
+                int rangeEnd = DecimalToInt(GetNumericValue(customerField));
+                Pages.ItemRecord record = null;
+
+                try
+                {
+                    // This inner try turns any failure from here on into a status message, instead
+                    // of letting it fall to the outer catch directly.
+                    record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd);
+                    SetControlText((Control) menuHost, Resources.StringTable.gmo(80748));
+
+                    // A null record is turned into an exception so it takes the same error path as
+                    // a failed call.
+                    if (record == null)
+                        throw new Exception(Resources.StringTable.gmo(80766));
+
+                    // LoadBlock runs only when the checkbox is ticked. Its failures are not caught
+                    // here, so they end the step.
+                    if (IsCheckBoxChecked(applyFlagPrimary))
+                        LoadBlock(primarySession, context.ewt, record.fsr);
+                    SetControlText((Control) menuHost, Resources.StringTable.gmo(80780));
+                    // Splits the target into three parts, with the remainder added to the first.
+                    // For example, 100 gives 34, 33 and 33; 2 gives 2, 0 and 0. The parts always
+                    // add back to the target.
+                    int share = targetTotal / 3;
+
+                    int remainder = targetTotal % 3;
+
+                    // The three parts are joined with separator strings from the string table,
+                    // giving the text sent as the distribution argument.
+                    string distribution = (string) ConcatArray(new object[] {share + remainder, Resources.StringTable.gmo(80798), share, Resources.StringTable.gmo(80804), share, Resources.StringTable.gmo(80810)});
+
+                    try
+                    {
+                        // Errors from this call are swallowed, so the step goes on even if it
+                        // fails.
+                        LoadBlockWithSize(primarySession, context.ewt, record.fsr, 4);
+                    }
+                    catch
+                    {}
+                    ASObject result, tagResult;
+                    // Without context.exg the main entry is sent through ReadRecord with
+                    // Config.ConfigKeys.dsu. Otherwise ReadRecordWithTag is used with the same key
+                    // and the same distribution.
+                    if (context.exg == null)
+                    {
+                        {
+                            result = (ASObject) ReadRecord(primarySession, context.ewt, Config.ConfigKeys.dsu, record.fsr, Resources.StringTable.gmo(80818), distribution);
+                            if (result.ContainsKey(Resources.StringTable.gmo(80824)))
+                                AreStringsEqual(result[Resources.StringTable.gmo(80840)].ToString(), Resources.StringTable.gmo(80856));
+                        }
+                    }
+                    else
+                    {
+                        {
+                            tagResult = (ASObject) ReadRecordWithTag(primarySession, context.ewt, record.fsr, Resources.StringTable.gmo(80862), Config.ConfigKeys.dsu, distribution);
+                            if (tagResult.ContainsKey(Resources.StringTable.gmo(80868)))
+                                AreStringsEqual(tagResult[Resources.StringTable.gmo(80884)].ToString(), Resources.StringTable.gmo(80900));
+                        }
+                    }
+                    SetControlText((Control) menuHost, Resources.StringTable.gmo(80906));
+                    int index;
+                    w.Batch current;
+
+                    ASObject batchResult, batchTagResult;
+                    for (index = 0; index < GetArrayListCount(context.exn); index++)
+                    {
+                        current = (w.Batch) GetArrayListItem(context.exn, index);
+                        // For each batch, the context and the record are fetched again rather than
+                        // reused. The loop bound is also re-read from the refreshed context.exn on
+                        // every pass.
+                        context = (Core.RequestContext) LookupObject(primarySession);
+                        record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd);
+
+                        if (IsCheckBoxChecked(applyFlagPrimary))
+                            LoadBlock(primarySession, context.ewt, record.fsr);
+                        try
+                        {
+                            LoadBlockWithSize(primarySession, context.ewt, record.fsr, 4);
+                        }
+                        catch
+                        {}
+                        share = targetTotal / 3; remainder = targetTotal % 3;
+                        distribution = (string) ConcatArray(new object[] {share + remainder, Resources.StringTable.gmo(80924), share, Resources.StringTable.gmo(80930), share, Resources.StringTable.gmo(80936)});
+
+                        // Chooses the call by the batch's own djk, just as the main entry chose by
+                        // context.exg. The batch is sent under its dje value instead of
+                        // Config.ConfigKeys.dsu.
+                        if (current.djk == null)
+                        {
+                            batchResult = (ASObject) ReadRecord(primarySession, context.ewt, current.dje, record.fsr, Resources.StringTable.gmo(80944), distribution);
+                            if (batchResult.ContainsKey(Resources.StringTable.gmo(80950)))
+                                AreStringsEqual(batchResult[Resources.StringTable.gmo(80966)].ToString(), Resources.StringTable.gmo(80982));
+                        }
+                        else
+                        {
+                            batchTagResult = (ASObject) ReadRecordWithTag(primarySession, context.ewt, record.fsr, Resources.StringTable.gmo(80988), current.dje, distribution);
+                            if (batchTagResult.ContainsKey(Resources.StringTable.gmo(80994)))
+                                AreStringsEqual(batchTagResult[Resources.StringTable.gmo(81010)].ToString(), Resources.StringTable.gmo(81026));
+                        }
+                        // Progress runs from 30 to 100 in integer steps. With 3 batches, index 0
+                        // gives 30 + 70/3 = 53, and index 2 gives 30 + 210/3 = 100.
+                        SetControlText((Control) menuHost, (string) ConcatThree(Resources.StringTable.gmo(81032), (object) (30 + 70 * (index + 1) / GetArrayListCount(context.exn)),
+                            Resources.StringTable.gmo(81044)));
+                    }
+                    SetControlText((Control) menuHost, Resources.StringTable.gmo(81050));
+                    context = (Core.RequestContext) LookupObject(primarySession);
+                    // The check sums four fields, fsy, fsz, fta and ftb, on a freshly looked-up
+                    // context. If context.exg is null here, the access throws and the catch below
+                    // reports it.
+                    int total = ((Pages.ItemRecord) context.exg).fsy + ((Pages.ItemRecord) context.exg).fsz + ((Pages.ItemRecord) context.exg).fta + ((Pages.ItemRecord) context.exg).ftb;
+                    bool allMatch = true;
+
+                    if (total != targetTotal)
+                    {
+                        allMatch = false;
+                    }
+                    int k;
+
+                    // Every batch's djk is summed the same way and must equal the target as well.
+                    // A single mismatch makes the whole step return false.
+                    for (k = 0; k < GetArrayListCount(context.exn); k++)
+                    {
+                        w.Batch item = (w.Batch) GetArrayListItem(context.exn, k); int itemTotal =
+                            ((Pages.ItemRecord) item.djk).fsy + ((Pages.ItemRecord) item.djk).fsz + ((Pages.ItemRecord) item.djk).fta + ((Pages.ItemRecord) item.djk).ftb;
+
+                        if (itemTotal != targetTotal)
+                            allMatch = false;
+                    }
+                    // Success shows context.ewt in the status text. The step returns true so that
+                    // RunSyncSteps moves on to the next step.
+                    if (allMatch)
+                    {
+                        SetControlText((Control) menuHost, (string) ConcatThree(Resources.StringTable.gmo(81060), (object) context.ewt, Resources.StringTable.gmo(81074)));
+                        if (interactive)
+                            SetControlEnabled((Control) leftPreviewLink, true);
+                        return true;
+                    }
+                    SetControlText((Control) menuHost, Resources.StringTable.gmo(81080));
+
+                    if (interactive)
+                        SetControlEnabled((Control) leftPreviewLink, true);
+                    return false;
+                }
+                catch (Exception ex)
+                {
+                    // The joined message and stack trace are built but not kept. Only the message
+                    // is shown in menuHost.
+                    ConcatTwoStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                    SetControlText((Control) menuHost, (string) ConcatThreeStrings(Resources.StringTable.gmo(81100), GetExceptionMessage(ex), Resources.StringTable.gmo(81110)));
+
+                    if (interactive)
+                        SetControlEnabled((Control) leftPreviewLink, true);
+                    else
+                    {
+                        SetControlEnabled((Control) lastSelection, true);
+                        // In non-interactive mode the exception is rethrown into the outer catch.
+                        // That catch enables leftPreviewLink, sets a final status and lets the
+                        // method return false.
+                        throw ex;
+                    }
+                }
+            }
+            catch
+            {
+                // Also catches errors from the wait phase and the session lookups above, such as a
+                // missing context or connection, so this step never throws to its caller.
+                SetControlEnabled((Control) leftPreviewLink, true); SetControlText((Control) menuHost, Resources.StringTable.gmo(81116));
+            }
+            return false;
+        }
+        /// <summary>
+        /// Mirrors SyncPrimary for the secondary session. Status goes to lastRowIndex, and on exit
+        /// fontHolder is enabled instead of leftPreviewLink. The target comes from leftPathLabel
+        /// and the range from leftTotalLabel and maxLevelSource.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)] private bool SyncSecondary(object state)
+        {
+            bool interactive = (bool) state;
+
+            try
+            {
+                SetControlText((Control) lastRowIndex, Resources.StringTable.gmo(81140));
+                Core.RequestContext context = (Core.RequestContext) LookupObject(secondarySession);
+                Core.RequestContext otherContext = (Core.RequestContext) FetchValue(primarySession);
+                Progress.ConnectionInfo connection =
+                    (Progress.ConnectionInfo) GetHashtableValue(Remoting2.ServiceKeys.LocatorKey, secondarySession);
+
+                if (connection.flx)
+                    connection.flx = false;
+                // The target total for the secondary account. It is split and checked exactly as
+                // in SyncPrimary: 100 gives 34, 33 and 33, and every formation must then sum to
+                // 100.
+                int targetTotal = DecimalToInt(GetNumericValue(leftPathLabel));
+                string otherName = "";
+
+                try
+                {
+                    otherName = otherContext.ewt;
+                }
+                catch
+                {}
+                int waitSeconds = 0;
+
+                if (context.exg != null)
+                    if (((Pages.ItemRecord) context.exg).fto - (GetCurrentTime() - context.eyi) >= 0)
+                        if (waitSeconds < ((Pages.ItemRecord) context.exg).fto - (GetCurrentTime() - context.eyi))
+                            waitSeconds = ((Pages.ItemRecord) context.exg).fto - (GetCurrentTime() - context.eyi);
+                int i;
+                w.Batch batch;
+
+                for (i = 0; i < GetArrayListCount(context.exn); i++)
+                {
+                    batch = (w.Batch) GetArrayListItem(context.exn, i); if (batch.djk != null)
+                        if (((Pages.ItemRecord) batch.djk).fto - (GetCurrentTime() - context.eyi) >= 0)
+                            if (waitSeconds < ((Pages.ItemRecord) batch.djk).fto - (GetCurrentTime() - context.eyi))
+                                waitSeconds =
+                                    ((Pages.ItemRecord) batch.djk).
+                                        fto - (GetCurrentTime() - context.eyi);
+                }
+                int elapsed = 0;
+
+                if (waitSeconds > 0)
+                    waitSeconds += 10;
+
+                do
+                {
+                    SleepThread(1000);
+                    SetControlText((Control) lastRowIndex, (string) ConcatThree(Resources.StringTable.gmo(81156), (object) (waitSeconds - elapsed), Resources.StringTable.gmo(81170)));
+                    elapsed++;
+                } while (elapsed <= waitSeconds);
+                // These two values bound the QueryRangeAv lookups for this session, before the
+                // first request and again for each batch.
+                int rangeStart = DecimalToInt(GetNumericValue(leftTotalLabel));
+                int rangeEnd = DecimalToInt(GetNumericValue(maxLevelSource));
+                Pages.ItemRecord record = null;
+
+                try
+                {
+                    record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd); SetControlText((Control) lastRowIndex, Resources.StringTable.gmo(81176));
+
+                    if (record == null)
+                        throw new Exception(Resources.StringTable.gmo(81194));
+
+                    // LoadBlock is optional here too, gated on applyFlagSecondary. An exception
+                    // from it goes to the inner catch.
+                    if (IsCheckBoxChecked(applyFlagSecondary))
+                        LoadBlock(secondarySession, context.ewt, record.fsr);
+                    SetControlText((Control) lastRowIndex, Resources.StringTable.gmo(81208));
+                    int share = targetTotal / 3; int remainder = targetTotal % 3;
+
+                    string distribution = (string) ConcatArray(new object[] {share + remainder, Resources.StringTable.gmo(81226), share, Resources.StringTable.gmo(81232), share, Resources.StringTable.gmo(81238)});
+
+                    try
+                    {
+                        LoadBlockWithSize(secondarySession, context.ewt, record.fsr, 4);
+                    }
+                    catch
+                    {}
+                    ASObject result, tagResult;
+                    if (context.exg == null)
+                    {
+                        // Unlike SyncPrimary, the main-entry ReadRecord is repeated for as long as
+                        // the response holds the given key with the given value. There is no retry
+                        // limit, so the loop ends only when the response changes.
+                        do
+                        {
+                            {
+                                result = (ASObject) ReadRecord(secondarySession, context.ewt, Config.ConfigKeys.dsu, record.fsr, Resources.StringTable.gmo(81246), distribution);
+                                if (result.ContainsKey(Resources.StringTable.gmo(81252)))
+                                    AreStringsEqual(result[Resources.StringTable.gmo(81268)].ToString(), Resources.StringTable.gmo(81284));
+                            }
+                        } while (result.ContainsKey(Resources.StringTable.gmo(81290)) && AreStringsEqual(result[Resources.StringTable.gmo(81312)].ToString(),
+                            Resources.StringTable.gmo(81334)));
+                    }
+                    else
+                    {
+                        {
+                            tagResult =
+                                (ASObject)
+                                    ReadRecordWithTag(secondarySession, context.ewt, record.fsr, Resources.StringTable.gmo(81344), Config.ConfigKeys.dsu, distribution);
+                            if (tagResult.ContainsKey(Resources.StringTable.gmo(81350)))
+                                AreStringsEqual(tagResult[Resources.StringTable.gmo(81366)].ToString(), Resources.StringTable.gmo(81382));
+                        }
+                    }
+                    SetControlText((Control) lastRowIndex, Resources.StringTable.gmo(81388));
+                    int index;
+                    w.Batch current;
+
+                    ASObject batchResult, batchTagResult;
+                    // Each batch is handled like the main entry, with context and record fetched
+                    // again on every pass. The progress text runs from 30 to 100.
+                    for (index = 0; index < GetArrayListCount(context.exn); index++)
+                    {
+                        current = (w.Batch) GetArrayListItem(context.exn, index);
+                        context = (Core.RequestContext) LookupObject(secondarySession); record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd);
+
+                        if (IsCheckBoxChecked(applyFlagSecondary))
+                            LoadBlock(secondarySession, context.ewt, record.fsr);
+                        try
+                        {
+                            LoadBlockWithSize(secondarySession, context.ewt, record.fsr, 4);
+                        }
+                        catch
+                        {}
+                        share = targetTotal / 3; remainder = targetTotal % 3;
+                        distribution = (string) ConcatArray(new object[] {share + remainder, Resources.StringTable.gmo(81406), share, Resources.StringTable.gmo(81412), share, Resources.StringTable.gmo(81418)});
+
+                        if (current.djk == null)
+                        {
+                            batchResult = (ASObject) ReadRecord(secondarySession, context.ewt, current.dje, record.fsr, Resources.StringTable.gmo(81426), distribution);
+                            if (batchResult.ContainsKey(Resources.StringTable.gmo(81432)))
+                                AreStringsEqual(batchResult[Resources.StringTable.gmo(81448)].ToString(), Resources.StringTable.gmo(81464));
+                        }
+                        else
+                        {
+                            batchTagResult = (ASObject) ReadRecordWithTag(secondarySession, context.ewt, record.fsr, Resources.StringTable.gmo(81470), current.dje, distribution);
+                            if (batchTagResult.ContainsKey(Resources.StringTable.gmo(81476)))
+                                AreStringsEqual(batchTagResult[Resources.StringTable.gmo(81492)].ToString(), Resources.StringTable.gmo(81508));
+                        }
+                        // Uses the same integer formula as SyncPrimary. For example, with 2
+                        // batches the values are 30 + 70/2 = 65 and then 100.
+                        SetControlText((Control) lastRowIndex, (string) ConcatThree(Resources.StringTable.gmo(81514),
+                            (object) (30 + 70 * (index + 1) / GetArrayListCount(context.exn)), Resources.StringTable.gmo(81526)));
+                    }
+                    SetControlText((Control) lastRowIndex, Resources.StringTable.gmo(81532)); context = (Core.RequestContext) LookupObject(secondarySession);
+                    // Re-reads the secondary context before checking. The main entry and every
+                    // batch must each have fsy, fsz, fta and ftb summing to the target.
+                    int total = ((Pages.ItemRecord) context.exg).fsy + ((Pages.ItemRecord) context.exg).fsz + ((Pages.ItemRecord) context.exg).fta + ((Pages.ItemRecord) context.exg).ftb;
+
+                    bool allMatch = true;
+
+                    if (total != targetTotal)
+                    {
+                        allMatch = false;
+                    }
+                    int k;
+
+                    for (k = 0; k < GetArrayListCount(context.exn); k++)
+                    {
+                        w.Batch item = (w.Batch) GetArrayListItem(context.exn, k); int
+                            itemTotal =
+                            ((Pages.ItemRecord) item.djk).fsy + ((Pages.ItemRecord) item.djk).fsz + ((Pages.ItemRecord) item.djk).fta + ((Pages.ItemRecord) item.djk).ftb;
+
+                        if (itemTotal != targetTotal)
+                            allMatch = false;
+                    }
+                    // True is returned only when every sum matched. Otherwise a failure text is
+                    // shown and the step returns false, which stops RunSyncSteps.
+                    if (allMatch)
+                    {
+                        SetControlText((Control) lastRowIndex, (string) ConcatThree(Resources.StringTable.gmo(81542), (object) context.ewt, Resources.StringTable.gmo(81556)));
+                        if (interactive)
+                            SetControlEnabled((Control) fontHolder, true);
+                        return true;
+                    }
+                    SetControlText((Control) lastRowIndex, Resources.StringTable.gmo(81562));
+
+                    if (interactive)
+                        SetControlEnabled((Control) fontHolder, true);
+                    return false;
+                }
+                catch (Exception ex)
+                {
+                    ConcatTwoStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                    SetControlText((Control) lastRowIndex, (string) ConcatThreeStrings(Resources.StringTable.gmo(81582), GetExceptionMessage(ex), Resources.StringTable.gmo(81592)));
+
+                    if (interactive)
+                        SetControlEnabled((Control) fontHolder, true);
+                    else
+                    {
+                        // In non-interactive mode the start control is enabled before rethrowing.
+                        // The rethrown exception goes to the outer catch, which sets the final
+                        // status and returns false.
+                        SetControlEnabled((Control) lastSelection, true);
+                        throw ex;
+                    }
+                }
+            }
+            catch
+            {
+                // Enables fontHolder and sets a final status for any uncaught error. Execution
+                // then falls through to return false.
+                SetControlEnabled((Control) fontHolder, true); SetControlText((Control) lastRowIndex, Resources.StringTable.gmo(81598));
+            }
+            return false;
+        }
+    }
+}

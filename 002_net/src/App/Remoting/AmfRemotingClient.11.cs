@@ -1,0 +1,466 @@
+/*
+ * Builds an AMF3 remoting request for one game-server call, posts it, and decodes the first body
+ * of the reply as an ASObject. All four public methods follow the same path. Each chooses a header
+ * table and rewrites an endpoint from the account's server-type lists. It wraps its arguments in
+ * one body under two must-understand headers and serializes the message to memory. It then posts
+ * the bytes, deserializes the reply and passes the result to ApplyItem for the account before
+ * returning it. The methods differ only in the string-table entries they read and in whether an
+ * int follows the first argument, and any exception makes them return null.
+ */
+using System;
+using System.Collections;
+using System.Runtime.CompilerServices;
+using FluorineFx;
+using FluorineFx.IO;
+using net.zaltaro.common;
+
+namespace App.Remoting
+{
+    internal partial class AmfRemotingClient
+    {
+        /// <summary>
+        /// Sends one argument to the endpoint and target given by this method's string-table
+        /// entries. Returns the first reply body, or null if any step throws, such as a failed
+        /// post, an empty reply or a body that is not an ASObject.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static ASObject SendAmfMessage(object account, object argument)
+        {
+            string text = default(String);
+            System.Collections.Hashtable hashtable = null;
+            System.IO.MemoryStream memoryStream = default(System.IO.MemoryStream);
+            AMFSerializer amfserializer = null;
+            AMFMessage amfmessage = default(AMFMessage);
+            AMFBody amfbody = default(AMFBody);
+            ArrayList arrayList = default(ArrayList);
+            int num = default(int);
+            Core.RequestContext requestContext = default(Core.RequestContext);
+            AMFHeader amfheader = default(AMFHeader);
+            AMFHeader amfheader2 = default(AMFHeader);
+            net.zaltaro.common.HTTPResult httpresult = default(net.zaltaro.common.HTTPResult);
+            AMFDeserializer amfdeserializer = default(AMFDeserializer);
+            AMFMessage amfmessage2 = default(AMFMessage);
+            AMFBody amfbody2 = default(AMFBody);
+            ASObject asobject = default(ASObject);
+            ASObject asobject2 = default(ASObject);
+            try
+            {
+                // Accounts in the DefaultCode list use the header table stored under dsn and all
+                // other accounts use the one under dso. The chosen table is passed as the last
+                // argument to PostAmfRequest.
+                if (ListContains(Config.ConfigKeys.DefaultCode, account))
+                {
+                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.dsn, account);
+                }
+                else
+                {
+                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.dso, account);
+                }
+                // The endpoint starts from a base string and then goes through up to four separate
+                // substitutions. The checks are not exclusive, so an account found in several
+                // lists gets every matching replacement in this order. Each replacement works on
+                // the text the earlier ones produced.
+                text = Resources.StringTable.gmo(181422);
+                if (ListContains(Config.ConfigKeys.DefaultCode, account))
+                {
+                    text = (string)ReplaceText(text, Resources.StringTable.gmo(181512), Resources.StringTable.gmo(181552));
+                }
+                if (ListContains(Config.ConfigKeys.dtx, account))
+                {
+                    text = (string)ReplaceText(text, Resources.StringTable.gmo(181604), Resources.StringTable.gmo(181634));
+                }
+                if (ListContains(Config.ConfigKeys.dty, account))
+                {
+                    text = (string)ReplaceText(text, Resources.StringTable.gmo(181670), Resources.StringTable.gmo(181700));
+                }
+                if (ListContains(Config.ConfigKeys.dtz, account))
+                {
+                    text = (string)ReplaceText(text, Resources.StringTable.gmo(181736), Resources.StringTable.gmo(181766));
+                }
+                // The request is serialized into memory first so that its bytes can be handed to
+                // PostAmfRequest as one array.
+                memoryStream = new System.IO.MemoryStream();
+                amfserializer = new AMFSerializer(memoryStream);
+                // In FluorineFx, version 3 selects the AMF3 envelope format.
+                amfmessage = new AMFMessage(3);
+                amfbody = new AMFBody();
+                arrayList = new ArrayList();
+                // The body keeps a reference to this list, so arguments added below still reach
+                // it. The later assignment sets the same list again.
+                amfbody.Content = arrayList;
+                amfbody.Target = Resources.StringTable.gmo(181802);
+                num = 0;
+                // num is always 0 here, so every call from this method carries the same response
+                // identifier.
+                amfbody.Response = (string)ConcatPair(Resources.StringTable.gmo(181858), num);
+                // The account is decoded into a RequestContext whose ezn field fills the second
+                // header. If the cast fails, control goes to the catch and the method returns
+                // null.
+                requestContext = (Core.RequestContext)DecodeValue(account);
+                // A null argument is sent as an empty string, so the body always holds exactly one
+                // item.
+                AddToList(arrayList, argument ?? "");
+                amfbody.Content = arrayList;
+                amfmessage.AddBody(amfbody);
+                // Both headers are marked must-understand. The first carries the account's dsp
+                // value as a string, and if that value is null, ToString throws and the method
+                // returns null.
+                amfheader = new AMFHeader(Resources.StringTable.gmo(181864), true, GetTableValue(Config.ConfigKeys.dsp, account).ToString());
+                amfmessage.AddHeader(amfheader);
+                amfheader2 = new AMFHeader(Resources.StringTable.gmo(181888), true, requestContext.ezn);
+                amfmessage.AddHeader(amfheader2);
+                // Flushing after WriteMessage pushes any buffered bytes into the stream before it
+                // is turned into an array for the post.
+                amfserializer.WriteMessage(amfmessage);
+                FlushWriter(amfserializer);
+                // Posts the serialized bytes to the rewritten endpoint with the header table
+                // chosen above. All four methods pass the same flags and erd option.
+                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.erd, null, hashtable);
+                CloseWriter(amfserializer);
+                CloseStream(memoryStream);
+                // The reply bytes in httpresult.b are wrapped in a new stream for FluorineFx to
+                // read, since the request stream was closed above.
+                memoryStream = new System.IO.MemoryStream(httpresult.b);
+                amfdeserializer = new AMFDeserializer(memoryStream);
+                amfmessage2 = amfdeserializer.ReadAMFMessage();
+                // Only the first body is read. A reply with no bodies throws and gives null, and
+                // any further bodies are ignored.
+                amfbody2 = amfmessage2.Bodies[0];
+                asobject = (ASObject)amfbody2.Content;
+                // The decoded object is recorded for the account before it is returned, so
+                // ApplyItem and the caller hold the same instance.
+                ApplyItem(account, asobject);
+                asobject2 = asobject;
+                return asobject2;
+            }
+            catch
+            {
+            }
+            // Reached only after an exception, because the try block returns on every path that
+            // completes.
+            return null;
+        }
+
+        /// <summary>
+        /// Follows the same flow as SendAmfMessage but uses its own endpoint, target and header
+        /// entries. The body carries two items: the argument, or an empty string when it is null,
+        /// followed by number.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static ASObject SendAmfMessageWithInt(object account, object argument, int number)
+        {
+            string text = default(String);
+            System.Collections.Hashtable hashtable = null;
+            System.IO.MemoryStream memoryStream = default(System.IO.MemoryStream);
+            AMFSerializer amfserializer = null;
+            AMFMessage amfmessage = default(AMFMessage);
+            AMFBody amfbody = default(AMFBody);
+            ArrayList arrayList = default(ArrayList);
+            int num = default(int);
+            Core.RequestContext requestContext = default(Core.RequestContext);
+            AMFHeader amfheader = default(AMFHeader);
+            AMFHeader amfheader2 = default(AMFHeader);
+            net.zaltaro.common.HTTPResult httpresult = default(net.zaltaro.common.HTTPResult);
+            AMFDeserializer amfdeserializer = default(AMFDeserializer);
+            AMFMessage amfmessage2 = default(AMFMessage);
+            AMFBody amfbody2 = default(AMFBody);
+            ASObject asobject = default(ASObject);
+            ASObject asobject2 = default(ASObject);
+            try
+            {
+                // Header-table choice works as in SendAmfMessage: dsn for DefaultCode accounts,
+                // dso for all others.
+                if (ListContains(Config.ConfigKeys.DefaultCode, account))
+                {
+                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.dsn, account);
+                }
+                else
+                {
+                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.dso, account);
+                }
+                // This method's base endpoint, rewritten in the same fixed order by its own search
+                // and replacement entries. An account in none of the four lists keeps the base
+                // string unchanged.
+                text = Resources.StringTable.gmo(181910);
+                if (ListContains(Config.ConfigKeys.DefaultCode, account))
+                {
+                    text = (string)ReplaceText(text, Resources.StringTable.gmo(182000), Resources.StringTable.gmo(182040));
+                }
+                if (ListContains(Config.ConfigKeys.dtx, account))
+                {
+                    text = (string)ReplaceText(text, Resources.StringTable.gmo(182092), Resources.StringTable.gmo(182122));
+                }
+                if (ListContains(Config.ConfigKeys.dty, account))
+                {
+                    text = (string)ReplaceText(text, Resources.StringTable.gmo(182158), Resources.StringTable.gmo(182188));
+                }
+                if (ListContains(Config.ConfigKeys.dtz, account))
+                {
+                    text = (string)ReplaceText(text, Resources.StringTable.gmo(182224), Resources.StringTable.gmo(182254));
+                }
+                memoryStream = new System.IO.MemoryStream();
+                amfserializer = new AMFSerializer(memoryStream);
+                amfmessage = new AMFMessage(3);
+                amfbody = new AMFBody();
+                arrayList = new ArrayList();
+                amfbody.Content = arrayList;
+                // The target names the remote service call. Each method reads its own entry, and
+                // this is what separates this call from the others on the server.
+                amfbody.Target = Resources.StringTable.gmo(182290);
+                num = 0;
+                // With num fixed at 0, the response identifier is the same on every call from this
+                // method.
+                amfbody.Response = (string)ConcatPair(Resources.StringTable.gmo(182342), num);
+                requestContext = (Core.RequestContext)DecodeValue(account);
+                // Item order fixes the positions the server receives: the argument is at index 0
+                // and number at index 1. Swapping these two calls would swap those positions.
+                AddToList(arrayList, argument ?? "");
+                // number is boxed when it is added to the ArrayList and goes out as an integer
+                // value in the second slot.
+                AddToList(arrayList, number);
+                amfbody.Content = arrayList;
+                amfmessage.AddBody(amfbody);
+                amfheader = new AMFHeader(Resources.StringTable.gmo(182348), true, GetTableValue(Config.ConfigKeys.dsp, account).ToString());
+                amfmessage.AddHeader(amfheader);
+                // The second header carries the session value decoded from the account. Both
+                // headers are added before WriteMessage, which serializes them along with the
+                // body.
+                amfheader2 = new AMFHeader(Resources.StringTable.gmo(182372), true, requestContext.ezn);
+                amfmessage.AddHeader(amfheader2);
+                amfserializer.WriteMessage(amfmessage);
+                // Without this flush, bytes still held by the serializer could be missing from the
+                // array sent below.
+                FlushWriter(amfserializer);
+                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.erd, null, hashtable);
+                CloseWriter(amfserializer);
+                CloseStream(memoryStream);
+                // The reply is decoded from memory, so a truncated or non-AMF reply makes
+                // ReadAMFMessage throw, and the method returns null.
+                memoryStream = new System.IO.MemoryStream(httpresult.b);
+                amfdeserializer = new AMFDeserializer(memoryStream);
+                amfmessage2 = amfdeserializer.ReadAMFMessage();
+                amfbody2 = amfmessage2.Bodies[0];
+                // The cast assumes the server answers with an object. Any other content type
+                // throws and ends in the catch.
+                asobject = (ASObject)amfbody2.Content;
+                ApplyItem(account, asobject);
+                asobject2 = asobject;
+                return asobject2;
+            }
+            catch
+            {
+            }
+            // Null signals any failure from the URL step through decoding. Callers cannot tell
+            // these failures apart from this return value.
+            return null;
+        }
+
+        /// <summary>
+        /// Has the same shape as SendAmfMessageWithInt: two body items, the argument and then
+        /// number. Only the string-table entries differ, so the call reaches its own endpoint,
+        /// target and header names.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static ASObject SendAmfMessageWithIntAlternate(object account, object argument, int number)
+        {
+            string text = default(String);
+            System.Collections.Hashtable hashtable = null;
+            System.IO.MemoryStream memoryStream = default(System.IO.MemoryStream);
+            AMFSerializer amfserializer = null;
+            AMFMessage amfmessage = default(AMFMessage);
+            AMFBody amfbody = default(AMFBody);
+            ArrayList arrayList = default(ArrayList);
+            int num = default(int);
+            Core.RequestContext requestContext = default(Core.RequestContext);
+            AMFHeader amfheader = default(AMFHeader);
+            AMFHeader amfheader2 = default(AMFHeader);
+            net.zaltaro.common.HTTPResult httpresult = default(net.zaltaro.common.HTTPResult);
+            AMFDeserializer amfdeserializer = default(AMFDeserializer);
+            AMFMessage amfmessage2 = default(AMFMessage);
+            AMFBody amfbody2 = default(AMFBody);
+            ASObject asobject = default(ASObject);
+            ASObject asobject2 = default(ASObject);
+            try
+            {
+                // The same dsn or dso choice decides which HTTP header table goes with the post.
+                if (ListContains(Config.ConfigKeys.DefaultCode, account))
+                {
+                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.dsn, account);
+                }
+                else
+                {
+                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.dso, account);
+                }
+                // Base endpoint for this method. The four substitutions below run in sequence, so
+                // their order decides the final text when several apply.
+                text = Resources.StringTable.gmo(182394);
+                if (ListContains(Config.ConfigKeys.DefaultCode, account))
+                {
+                    text = (string)ReplaceText(text, Resources.StringTable.gmo(182484), Resources.StringTable.gmo(182524));
+                }
+                if (ListContains(Config.ConfigKeys.dtx, account))
+                {
+                    text = (string)ReplaceText(text, Resources.StringTable.gmo(182576), Resources.StringTable.gmo(182606));
+                }
+                if (ListContains(Config.ConfigKeys.dty, account))
+                {
+                    text = (string)ReplaceText(text, Resources.StringTable.gmo(182642), Resources.StringTable.gmo(182672));
+                }
+                if (ListContains(Config.ConfigKeys.dtz, account))
+                {
+                    text = (string)ReplaceText(text, Resources.StringTable.gmo(182708), Resources.StringTable.gmo(182738));
+                }
+                memoryStream = new System.IO.MemoryStream();
+                amfserializer = new AMFSerializer(memoryStream);
+                amfmessage = new AMFMessage(3);
+                amfbody = new AMFBody();
+                arrayList = new ArrayList();
+                amfbody.Content = arrayList;
+                amfbody.Target = Resources.StringTable.gmo(182774);
+                num = 0;
+                // The response identifier is built from this method's prefix and num, which stays
+                // 0.
+                amfbody.Response = (string)ConcatPair(Resources.StringTable.gmo(182820), num);
+                requestContext = (Core.RequestContext)DecodeValue(account);
+                // A null argument again becomes an empty string, so index 0 is always filled
+                // before number is added at index 1.
+                AddToList(arrayList, argument ?? "");
+                AddToList(arrayList, number);
+                amfbody.Content = arrayList;
+                amfmessage.AddBody(amfbody);
+                amfheader = new AMFHeader(Resources.StringTable.gmo(182826), true, GetTableValue(Config.ConfigKeys.dsp, account).ToString());
+                amfmessage.AddHeader(amfheader);
+                amfheader2 = new AMFHeader(Resources.StringTable.gmo(182850), true, requestContext.ezn);
+                amfmessage.AddHeader(amfheader2);
+                // The message is written whole into memoryStream. Nothing goes on the network
+                // until PostAmfRequest is called.
+                amfserializer.WriteMessage(amfmessage);
+                FlushWriter(amfserializer);
+                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.erd, null, hashtable);
+                CloseWriter(amfserializer);
+                CloseStream(memoryStream);
+                // httpresult.b holds the raw reply bytes. A null here throws inside the try and
+                // yields null.
+                memoryStream = new System.IO.MemoryStream(httpresult.b);
+                amfdeserializer = new AMFDeserializer(memoryStream);
+                amfmessage2 = amfdeserializer.ReadAMFMessage();
+                // Only the first reply body matters to this method. Bodies beyond it are
+                // discarded.
+                amfbody2 = amfmessage2.Bodies[0];
+                asobject = (ASObject)amfbody2.Content;
+                // Stores the decoded reply for the account before the caller receives the same
+                // object.
+                ApplyItem(account, asobject);
+                asobject2 = asobject;
+                return asobject2;
+            }
+            catch
+            {
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// One-argument counterpart of SendAmfMessageWithIntAlternate. It follows the same flow as
+        /// SendAmfMessage with a separate set of string-table entries for endpoint, target and
+        /// header names.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static ASObject SendAmfMessageAlternate(object account, object argument)
+        {
+            string text = default(String);
+            System.Collections.Hashtable hashtable = null;
+            System.IO.MemoryStream memoryStream = default(System.IO.MemoryStream);
+            AMFSerializer amfserializer = null;
+            AMFMessage amfmessage = default(AMFMessage);
+            AMFBody amfbody = default(AMFBody);
+            ArrayList arrayList = default(ArrayList);
+            int num = default(int);
+            Core.RequestContext requestContext = default(Core.RequestContext);
+            AMFHeader amfheader = default(AMFHeader);
+            AMFHeader amfheader2 = default(AMFHeader);
+            net.zaltaro.common.HTTPResult httpresult = default(net.zaltaro.common.HTTPResult);
+            AMFDeserializer amfdeserializer = default(AMFDeserializer);
+            AMFMessage amfmessage2 = default(AMFMessage);
+            AMFBody amfbody2 = default(AMFBody);
+            ASObject asobject = default(ASObject);
+            ASObject asobject2 = default(ASObject);
+            try
+            {
+                // dsn or dso picks the header table, as in the other three methods.
+                if (ListContains(Config.ConfigKeys.DefaultCode, account))
+                {
+                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.dsn, account);
+                }
+                else
+                {
+                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.dso, account);
+                }
+                // Base endpoint for this call, then rewritten by whichever of the DefaultCode,
+                // dtx, dty and dtz lists contain the account.
+                text = Resources.StringTable.gmo(182872);
+                if (ListContains(Config.ConfigKeys.DefaultCode, account))
+                {
+                    text = (string)ReplaceText(text, Resources.StringTable.gmo(182962), Resources.StringTable.gmo(183002));
+                }
+                if (ListContains(Config.ConfigKeys.dtx, account))
+                {
+                    text = (string)ReplaceText(text, Resources.StringTable.gmo(183054), Resources.StringTable.gmo(183084));
+                }
+                if (ListContains(Config.ConfigKeys.dty, account))
+                {
+                    text = (string)ReplaceText(text, Resources.StringTable.gmo(183120), Resources.StringTable.gmo(183150));
+                }
+                if (ListContains(Config.ConfigKeys.dtz, account))
+                {
+                    text = (string)ReplaceText(text, Resources.StringTable.gmo(183186), Resources.StringTable.gmo(183216));
+                }
+                memoryStream = new System.IO.MemoryStream();
+                amfserializer = new AMFSerializer(memoryStream);
+                amfmessage = new AMFMessage(3);
+                amfbody = new AMFBody();
+                arrayList = new ArrayList();
+                amfbody.Content = arrayList;
+                // This target entry is the only thing in the body that differs from
+                // SendAmfMessage's request. The argument layout is the same.
+                amfbody.Target = Resources.StringTable.gmo(183252);
+                num = 0;
+                amfbody.Response = (string)ConcatPair(Resources.StringTable.gmo(183312), num);
+                requestContext = (Core.RequestContext)DecodeValue(account);
+                // The body holds a single item, with null mapped to an empty string.
+                AddToList(arrayList, argument ?? "");
+                amfbody.Content = arrayList;
+                amfmessage.AddBody(amfbody);
+                // The dsp value and the decoded ezn value travel as must-understand headers. A
+                // missing dsp entry throws before anything is sent.
+                amfheader = new AMFHeader(Resources.StringTable.gmo(183318), true, GetTableValue(Config.ConfigKeys.dsp, account).ToString());
+                amfmessage.AddHeader(amfheader);
+                amfheader2 = new AMFHeader(Resources.StringTable.gmo(183342), true, requestContext.ezn);
+                amfmessage.AddHeader(amfheader2);
+                amfserializer.WriteMessage(amfmessage);
+                FlushWriter(amfserializer);
+                // The post uses the rewritten endpoint and the chosen header table, with the same
+                // flags and erd option as the other methods.
+                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.erd, null, hashtable);
+                CloseWriter(amfserializer);
+                CloseStream(memoryStream);
+                memoryStream = new System.IO.MemoryStream(httpresult.b);
+                amfdeserializer = new AMFDeserializer(memoryStream);
+                amfmessage2 = amfdeserializer.ReadAMFMessage();
+                // As in the other methods, a reply without bodies throws here and the method
+                // returns null.
+                amfbody2 = amfmessage2.Bodies[0];
+                asobject = (ASObject)amfbody2.Content;
+                // The reply is recorded for the account and then returned. If ApplyItem throws,
+                // the caller gets null instead.
+                ApplyItem(account, asobject);
+                asobject2 = asobject;
+                return asobject2;
+            }
+            catch
+            {
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,688 @@
+/*
+ * Builds an AMF3 remoting request for one account and posts it to a URL and header set chosen from
+ * per-account configuration. It then decodes the reply into a RequestContext. The request carries
+ * two index arguments and two headers: one comes from configuration, the other from the context
+ * DecodeValue returns for the account. The reply must contain a marker key; without it the method
+ * throws, and otherwise it fills the profile fields, the entry list, an owner record, a current
+ * item, the batch and record lists, and the timer, slot and cost records. Most sections parse
+ * inside their own try blocks, so a malformed section leaves the fields it did not reach unchanged
+ * while later sections still run. When GetValueAt already holds a context for the key and index,
+ * that same context is updated, so its lists are cleared and refilled in place.
+ */
+using System;
+using System.Collections;
+using System.IO;
+using System.Runtime.CompilerServices;
+using FluorineFx;
+using FluorineFx.IO;
+using net.zaltaro.common;
+using StringTable = Resources.StringTable;
+using ConfigKeys = Config.ConfigKeys;
+using RequestContext = Core.RequestContext;
+using ItemRecord = Pages.ItemRecord;
+using Batch = w.Batch;
+using FieldMapping = p.FieldMapping;
+using ActionTimer = ac.ActionTimer;
+using ActionSlot = ap.ActionSlot;
+using ActionCost = ah.ActionCost;
+using HttpOptions = aq.HttpOptions;
+
+namespace App.Remoting
+{
+    internal partial class AmfRemotingClient
+    {
+        /// <summary>
+        /// Fetches and parses one account's state. accountKey selects the configuration entries,
+        /// the headers and the stored context. requestedIndex and index are sent as the first two
+        /// remoting arguments, and index also picks which stored context is updated. Failures
+        /// before the marker check propagate to the caller, as do a missing marker and missing
+        /// profile fields, time value or entry array; the sections after those are parsed
+        /// defensively.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static RequestContext ReadAmfResponse(object accountKey, int requestedIndex, int index, bool useAlternate)
+        {
+            Hashtable headers;
+            // Base URL; the branches below rewrite it only by substring replacement.
+            string url = StringTable.gmo(146766);
+            // The alternate endpoint is used when useAlternate is true, or when the key is listed
+            // in DefaultCode and both indexes match. For a listed key, requestedIndex 2 with index
+            // 2 switches, while requestedIndex 1 with index 2 does not unless useAlternate is set.
+            if ((ListContains(ConfigKeys.DefaultCode, accountKey) && requestedIndex == index) || useAlternate)
+            {
+                // The URL rewrite and the dsn header table go together; the other path keeps the
+                // base URL and takes its headers from dso.
+                url = (string)ReplaceText(url, StringTable.gmo(146856), StringTable.gmo(146896));
+                headers = (Hashtable)GetTableValue(ConfigKeys.dsn, accountKey);
+            }
+            else
+            {
+                headers = (Hashtable)GetTableValue(ConfigKeys.dso, accountKey);
+            }
+            // These three checks are independent and run in order, so a key listed in several
+            // tables gets every matching replacement, each applied to the result of the previous
+            // one.
+            if (ListContains(ConfigKeys.dtx, accountKey))
+            {
+                url = (string)ReplaceText(url, StringTable.gmo(146948), StringTable.gmo(146978));
+            }
+            if (ListContains(ConfigKeys.dty, accountKey))
+            {
+                url = (string)ReplaceText(url, StringTable.gmo(147014), StringTable.gmo(147044));
+            }
+            if (ListContains(ConfigKeys.dtz, accountKey))
+            {
+                url = (string)ReplaceText(url, StringTable.gmo(147080), StringTable.gmo(147110));
+            }
+
+            // The request is serialized into memory first so its bytes can be passed to
+            // PostAmfRequest as one array.
+            MemoryStream stream = new MemoryStream();
+            AMFSerializer serializer = new AMFSerializer(stream);
+            // The constructor argument is the AMF encoding version, 3 here.
+            AMFMessage message = new AMFMessage(3);
+            AMFBody body = new AMFBody();
+            ArrayList arguments = new ArrayList();
+            // Content refers to the same ArrayList that is filled below, so arguments added after
+            // this assignment still end up in the body.
+            body.Content = arguments;
+            body.Target = StringTable.gmo(147146);
+            // The response target joins a fixed prefix with 0, matching the single body this
+            // message carries.
+            body.Response = (string)ConcatPair(StringTable.gmo(147200), 0);
+            // The server reads the arguments by position: requestedIndex, then index, then the
+            // literal true. Reordering them changes the call.
+            AddToList(arguments, ConcatObject(requestedIndex));
+            AddToList(arguments, ConcatObject(index));
+            AddToList(arguments, true);
+            message.AddBody(body);
+            // Both headers are marked must-understand; this one carries the account's dsp
+            // configuration value as text.
+            message.AddHeader(new AMFHeader(StringTable.gmo(147206), true, GetTableValue(ConfigKeys.dsp, accountKey).ToString()));
+            RequestContext context = (RequestContext)DecodeValue(accountKey);
+            // The second header takes its value from ezn of the context DecodeValue yields for the
+            // same key.
+            message.AddHeader(new AMFHeader(StringTable.gmo(147230), true, context.ezn));
+            serializer.WriteMessage(message);
+            // Flushing before ToByteArray ensures all buffered output is in the stream when its
+            // bytes are copied for the post.
+            FlushWriter(serializer);
+            HTTPResult httpResult = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.erd, null, headers);
+            // The writer and stream are closed only after their bytes were copied out; the stream
+            // variable is then reused for the reply.
+            CloseWriter(serializer);
+            CloseStream(stream);
+
+            // The reply bytes in httpResult.b are read back as an AMF message. Only its first body
+            // is used, so a reply with no bodies throws at the next lines.
+            stream = new MemoryStream(httpResult.b);
+            AMFDeserializer deserializer = new AMFDeserializer(stream);
+            AMFMessage responseMessage = deserializer.ReadAMFMessage();
+            AMFBody responseBody = responseMessage.Bodies[0];
+            ASObject response = (ASObject)responseBody.Content;
+            // ApplyItem receives the raw response before any success check, so it also sees
+            // replies that lead to the exceptions below.
+            ApplyItem(accountKey, response);
+
+            // The stored context for this key and index is updated in place. A fresh one is
+            // created only when none is stored, and this method returns it without storing it.
+            RequestContext result = (RequestContext)GetValueAt(accountKey, index);
+            if (result == null)
+            {
+                result = new RequestContext();
+            }
+
+            // A reply without the marker key counts as a failure. If the second key exists and the
+            // checked value equals the fixed text, the first message is thrown; any other failing
+            // reply gets the general message.
+            if (!response.ContainsKey(StringTable.gmo(147252)))
+            {
+                if (response.ContainsKey(StringTable.gmo(147318))
+                    && StringEquals(response[StringTable.gmo(147340)].ToString(), StringTable.gmo(147362)))
+                {
+                    throw new Exception(StringTable.gmo(147378));
+                }
+                throw new Exception(StringTable.gmo(147392));
+            }
+
+            ASObject player = (ASObject)response[StringTable.gmo(147430)];
+            ASObject details = (ASObject)player[StringTable.gmo(147442)];
+            ASObject state = (ASObject)response[StringTable.gmo(147470)];
+            // The whole response object is kept in gai before its fields are read, so gai is set
+            // even if parsing throws later.
+            gai = response;
+
+            // Removing any existing entry first keeps a single dts value per account, so the add
+            // never meets a key that is already there.
+            if (response.ContainsKey(StringTable.gmo(147490)))
+            {
+                if (TableContainsKey(ConfigKeys.dts, accountKey))
+                {
+                    TableRemoveKey(ConfigKeys.dts, accountKey);
+                }
+                TableAddEntry(ConfigKeys.dts, accountKey, response[StringTable.gmo(147512)].ToString());
+            }
+
+            // A missing or malformed state value here is ignored, and exh keeps whatever the
+            // reused context held.
+            try
+            {
+                Batch currentBatch = new Batch();
+                currentBatch.dje = ParseInt(state[StringTable.gmo(147534)].ToString());
+                result.exh = currentBatch;
+            }
+            catch
+            {
+            }
+            // eyi records when this reply was parsed.
+            result.eyi = GetCurrentTime();
+            // These player fields and the time value below have no try around them, so a missing
+            // one aborts the whole call.
+            SetItemName(result, player[StringTable.gmo(147542)].ToString());
+            result.ewu = ParseInt(player[StringTable.gmo(147554)].ToString());
+            result.ewt = ParseInt(player[StringTable.gmo(147566)].ToString());
+            // Fields are assigned in order. If the second key is missing, ewx is already updated
+            // while ewy and eww keep their earlier values.
+            try
+            {
+                result.ewx = ParseInt(details[StringTable.gmo(147574)].ToString());
+                result.ewy = ParseInt(details[StringTable.gmo(147586)].ToString());
+                result.eww = ParseInt(details[StringTable.gmo(147600)].ToString());
+            }
+            catch
+            {
+            }
+            // Milliseconds become whole seconds by integer division; for example, 1700000000999
+            // gives 1700000000.
+            result.exa = (int)(ParseLong(state[StringTable.gmo(147612)].ToString()) / 1000L);
+
+            // The entry list is emptied on every call because the context may be reused, and old
+            // entries would otherwise remain.
+            ClearList(result.exj);
+            object[] entries = (object[])response[StringTable.gmo(147652)];
+            // Each entry is parsed into its own FieldMapping. An entry is kept only when at least
+            // one of the two inner blocks finishes, and a failure while reading bys skips the
+            // entry entirely.
+            for (int i = 0; i < entries.Length; i++)
+            {
+                ASObject entry = (ASObject)entries[i];
+                FieldMapping mapping = new FieldMapping();
+                try
+                {
+                    mapping.bys = ParseInt(entry[StringTable.gmo(147672)].ToString());
+                    bool valid = false;
+                    try
+                    {
+                        // The item section is optional. When present it fills bzd and the optional
+                        // text list bzf, and marks the entry as usable.
+                        if (entry.ContainsKey(StringTable.gmo(147688)))
+                        {
+                            ASObject itemData = (ASObject)entry[StringTable.gmo(147706)];
+                            ItemRecord item = new ItemRecord();
+                            item.fsr = ParseInt(itemData[StringTable.gmo(147724)].ToString());
+                            item.ftd = itemData[StringTable.gmo(147732)].ToString();
+                            item.fsv = ParseInt(itemData[StringTable.gmo(147744)].ToString());
+                            item.ftn = ParseInt(itemData[StringTable.gmo(147758)].ToString());
+                            item.fto = ParseInt(itemData[StringTable.gmo(147774)].ToString());
+                            mapping.bzd = item;
+                            if (entry.ContainsKey(StringTable.gmo(147806)))
+                            {
+                                object[] values = (object[])entry[StringTable.gmo(147840)];
+                                for (int v = 0; v < values.Length; v++)
+                                {
+                                    AddToList(mapping.bzf, values[v].ToString());
+                                }
+                            }
+                            valid = true;
+                        }
+                        if (entry.ContainsKey(StringTable.gmo(147874)))
+                        {
+                            mapping.byy = true;
+                            // byy records that the key exists and byz that its value is also
+                            // non-null; only then is SetItemRange called with the count and the
+                            // entry's bys and byw. Without item data bzd is null, so marking ftp
+                            // throws and the empty catch ends this block.
+                            if (entry[StringTable.gmo(147902)] != null)
+                            {
+                                mapping.byz = true;
+                                int count = ParseInt(entry[StringTable.gmo(147920)].ToString());
+                                SetItemRange(result, count, mapping.bys, mapping.byw);
+                                ((ItemRecord)mapping.bzd).ftp = true;
+                            }
+                        }
+                    }
+                    catch
+                    {
+                    }
+                    try
+                    {
+                        // This block does not depend on the first one, so an entry without item
+                        // data can still become valid here. A missing key stops the block at that
+                        // point and leaves the later fields at their defaults.
+                        mapping.byw = ParseInt(entry[StringTable.gmo(147942)].ToString());
+                        // byw overrides the fto value read from the item data. When bzd is null,
+                        // the assignment throws and the empty catch ignores it.
+                        try
+                        {
+                            ((ItemRecord)mapping.bzd).fto = mapping.byw;
+                        }
+                        catch
+                        {
+                        }
+                        // Converted from milliseconds to whole seconds like the other time values.
+                        mapping.byx = (int)(ParseLong(entry[StringTable.gmo(147962)].ToString()) / 1000L);
+                        mapping.byu = ParseInt(entry[StringTable.gmo(147994)].ToString());
+                        mapping.byv = ParseInt(entry[StringTable.gmo(148032)].ToString());
+                        try
+                        {
+                            // The nested limits object is optional; without it bza keeps its
+                            // default.
+                            ASObject limits = (ASObject)entry[StringTable.gmo(148066)];
+                            mapping.bza = ParseInt(limits[StringTable.gmo(148082)].ToString());
+                        }
+                        catch
+                        {
+                        }
+                        mapping.byt = ParseInt(entry[StringTable.gmo(148108)].ToString());
+                        // bze stamps when this entry was parsed.
+                        mapping.bze = GetCurrentTime();
+                        valid = true;
+                    }
+                    catch
+                    {
+                    }
+                    if (valid)
+                    {
+                        AddToList(result.exj, mapping);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    // The error text is assembled but not kept, and the loop moves on to the next
+                    // entry.
+                    ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                }
+            }
+
+            // exf is cleared first so an owner from an earlier reply never survives a reply that
+            // lacks one.
+            result.exf = null;
+            try
+            {
+                ASObject ownerData = (ASObject)state[StringTable.gmo(148130)];
+                RequestContext owner = new RequestContext();
+                // A null owner object leaves exf null. A partly parsed owner is never assigned,
+                // because exf is set only after all three fields were read.
+                if (ownerData != null)
+                {
+                    owner.ewt = ParseInt(ownerData[StringTable.gmo(148142)].ToString());
+                    owner.ewu = ParseInt(ownerData[StringTable.gmo(148150)].ToString());
+                    SetItemName(owner, ownerData[StringTable.gmo(148162)].ToString());
+                    result.exf = owner;
+                }
+            }
+            catch (Exception ex)
+            {
+                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+            }
+
+            try
+            {
+                // Unlike exf, exg is not cleared first. When this object is missing and no
+                // placeholder applies, the previous item stays.
+                ASObject itemData = (ASObject)state[StringTable.gmo(148174)];
+                ItemRecord item = new ItemRecord();
+                if (itemData != null)
+                {
+                    item.fsu = (int)ParseDouble(itemData[StringTable.gmo(148192)].ToString());
+                    item.fsy = ParseInt(itemData[StringTable.gmo(148200)].ToString());
+                    item.fsz = ParseInt(itemData[StringTable.gmo(148224)].ToString());
+                    item.fta = ParseInt(itemData[StringTable.gmo(148246)].ToString());
+                    item.ftb = ParseInt(itemData[StringTable.gmo(148266)].ToString());
+                    item.fsv = ParseInt(itemData[StringTable.gmo(148290)].ToString());
+                    item.fsw = ParseDouble(itemData[StringTable.gmo(148304)].ToString());
+                    item.fsr = ParseInt(itemData[StringTable.gmo(148322)].ToString());
+                    item.fst = ParseInt(itemData[StringTable.gmo(148330)].ToString());
+                    item.ftc = ParseInt(itemData[StringTable.gmo(148346)].ToString());
+                    item.fte = ParseInt(itemData[StringTable.gmo(148372)].ToString());
+                    item.fth = ParseDouble(itemData[StringTable.gmo(148396)].ToString());
+                    item.fti = ParseInt(itemData[StringTable.gmo(148412)].ToString());
+                    item.ftj = (int)(ParseLong(itemData[StringTable.gmo(148428)].ToString()) / 1000L);
+                    item.ftd = itemData[StringTable.gmo(148462)].ToString();
+                    // ftk is true when the field, lower-cased, equals a fixed text, which makes
+                    // the match case-insensitive.
+                    item.ftk = StringEquals(ToLowerText(itemData[StringTable.gmo(148474)].ToString()), StringTable.gmo(148502));
+                    item.fss = ParseInt(itemData[StringTable.gmo(148514)].ToString());
+                    // All four parts are fetched before any field is set. An array with only three
+                    // elements throws at parts[3] and leaves all eight fields from fts to ftz at
+                    // their defaults.
+                    try
+                    {
+                        object[] parts = (object[])itemData[StringTable.gmo(148528)];
+                        ASObject first = (ASObject)parts[0];
+                        ASObject second = (ASObject)parts[1];
+                        ASObject third = (ASObject)parts[2];
+                        ASObject fourth = (ASObject)parts[3];
+                        item.fts = ParseInt(first[StringTable.gmo(148550)].ToString());
+                        item.ftt = ParseInt(second[StringTable.gmo(148564)].ToString());
+                        item.ftu = ParseInt(third[StringTable.gmo(148578)].ToString());
+                        item.ftv = ParseInt(fourth[StringTable.gmo(148592)].ToString());
+                        item.ftw = ParseInt(first[StringTable.gmo(148606)].ToString());
+                        item.ftx = ParseInt(second[StringTable.gmo(148620)].ToString());
+                        item.fty = ParseInt(third[StringTable.gmo(148634)].ToString());
+                        item.ftz = ParseInt(fourth[StringTable.gmo(148648)].ToString());
+                    }
+                    catch
+                    {
+                    }
+                    // exg is replaced only after every main field above parsed; a missing field
+                    // jumps to the outer catch and the old exg remains.
+                    result.exg = item;
+                }
+                else if (result.exf != null && ((RequestContext)result.exf).ewt == -200)
+                {
+                    // When there is no item object but the owner's ewt is -200, this placeholder
+                    // with fsr and fst of -200 and a fixed ftd is used instead.
+                    ItemRecord placeholder = new ItemRecord();
+                    placeholder.fsr = -200;
+                    placeholder.fst = -200;
+                    placeholder.ftd = StringTable.gmo(148662);
+                    result.exg = placeholder;
+                }
+            }
+            catch (Exception ex)
+            {
+                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+            }
+
+            try
+            {
+                // Both lists are cleared only when the array is present; a reply without it keeps
+                // exo and exl from the earlier call.
+                object[] batches = (object[])response[StringTable.gmo(148670)];
+                if (batches != null)
+                {
+                    ClearList(result.exo);
+                    ClearList(result.exl);
+                    for (int i = 0; i < batches.Length; i++)
+                    {
+                        ASObject batchData = (ASObject)batches[i];
+                        Batch batch = new Batch();
+                        // Items go to exl only for batches that carry item data, while exo gets
+                        // every batch whose fields parse, so the two lists need not line up by
+                        // index.
+                        if (batchData.ContainsKey(StringTable.gmo(148696)) && batchData[StringTable.gmo(148714)] != null)
+                        {
+                            ASObject itemData = (ASObject)batchData[StringTable.gmo(148732)];
+                            ItemRecord item = new ItemRecord();
+                            item.fsu = (int)ParseDouble(itemData[StringTable.gmo(148750)].ToString());
+                            item.fsy = ParseInt(itemData[StringTable.gmo(148758)].ToString());
+                            item.fsz = ParseInt(itemData[StringTable.gmo(148782)].ToString());
+                            item.fta = ParseInt(itemData[StringTable.gmo(148804)].ToString());
+                            item.ftb = ParseInt(itemData[StringTable.gmo(148824)].ToString());
+                            item.fsv = ParseInt(itemData[StringTable.gmo(148848)].ToString());
+                            item.fsw = ParseDouble(itemData[StringTable.gmo(148862)].ToString());
+                            item.fsr = ParseInt(itemData[StringTable.gmo(148880)].ToString());
+                            item.fst = ParseInt(itemData[StringTable.gmo(148888)].ToString());
+                            item.ftc = ParseInt(itemData[StringTable.gmo(148904)].ToString());
+                            item.fte = ParseInt(itemData[StringTable.gmo(148930)].ToString());
+                            item.fth = ParseDouble(itemData[StringTable.gmo(148954)].ToString());
+                            item.fti = ParseInt(itemData[StringTable.gmo(148970)].ToString());
+                            item.ftj = (int)(ParseLong(itemData[StringTable.gmo(148986)].ToString()) / 1000L);
+                            item.ftd = itemData[StringTable.gmo(149020)].ToString();
+                            item.ftk = StringEquals(ToLowerText(itemData[StringTable.gmo(149032)].ToString()), StringTable.gmo(149060));
+                            item.fss = ParseInt(itemData[StringTable.gmo(149072)].ToString());
+                            try
+                            {
+                                object[] parts = (object[])itemData[StringTable.gmo(149086)];
+                                ASObject first = (ASObject)parts[0];
+                                ASObject second = (ASObject)parts[1];
+                                ASObject third = (ASObject)parts[2];
+                                ASObject fourth = (ASObject)parts[3];
+                                item.fts = ParseInt(first[StringTable.gmo(149108)].ToString());
+                                item.ftt = ParseInt(second[StringTable.gmo(149122)].ToString());
+                                item.ftu = ParseInt(third[StringTable.gmo(149136)].ToString());
+                                item.ftv = ParseInt(fourth[StringTable.gmo(149150)].ToString());
+                                item.ftw = ParseInt(first[StringTable.gmo(149164)].ToString());
+                                item.ftx = ParseInt(second[StringTable.gmo(149178)].ToString());
+                                item.fty = ParseInt(third[StringTable.gmo(149192)].ToString());
+                                item.ftz = ParseInt(fourth[StringTable.gmo(149206)].ToString());
+                            }
+                            catch
+                            {
+                            }
+                            AddToList(result.exl, item);
+                        }
+                        try
+                        {
+                            // A failure in any of these fields drops this batch from exo but does
+                            // not stop the loop.
+                            batch.dje = ParseInt(batchData[StringTable.gmo(149220)].ToString());
+                            batch.djg = ParseInt(batchData[StringTable.gmo(149228)].ToString());
+                            // The start time in seconds decides djf. A negative value counts from
+                            // the current time and any other value from the start, both plus 7200.
+                            // For example, a start of 1000000 ms gives 1000 and djf 8200.
+                            int startTime = (int)(ParseLong(batchData[StringTable.gmo(149242)].ToString()) / 1000L);
+                            if (startTime < 0)
+                            {
+                                batch.djf = GetCurrentTime() + 7200;
+                            }
+                            else
+                            {
+                                batch.djf = 7200 + startTime;
+                            }
+                            batch.djn = (int)(ParseLong(batchData[StringTable.gmo(149280)].ToString()) / 1000L);
+                            batch.djh = ParseInt(batchData[StringTable.gmo(149304)].ToString());
+                            batch.djj = ParseInt(batchData[StringTable.gmo(149322)].ToString());
+                            AddToList(result.exo, batch);
+                        }
+                        catch (Exception ex)
+                        {
+                            ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+            }
+
+            try
+            {
+                // As with the batch array, exm and exn are cleared only when this array exists.
+                object[] records = (object[])response[StringTable.gmo(149348)];
+                if (records != null)
+                {
+                    ClearList(result.exm);
+                    ClearList(result.exn);
+                    for (int i = 0; i < records.Length; i++)
+                    {
+                        ASObject recordData = (ASObject)records[i];
+                        Batch batch = new Batch();
+                        try
+                        {
+                            // The key check and the item fields share one try, so a bad item only
+                            // drops it from exm while the batch itself is still built.
+                            if (recordData.ContainsKey(StringTable.gmo(149386)) && recordData[StringTable.gmo(149404)] != null)
+                            {
+                                ASObject itemData = (ASObject)recordData[StringTable.gmo(149422)];
+                                ItemRecord item = new ItemRecord();
+                                try
+                                {
+                                    // Only this field has its own try; each of the following ones
+                                    // aborts the item at the first missing key.
+                                    item.fsu = (int)ParseDouble(itemData[StringTable.gmo(149440)].ToString());
+                                }
+                                catch
+                                {
+                                }
+                                item.fsy = ParseInt(itemData[StringTable.gmo(149448)].ToString());
+                                item.fsz = ParseInt(itemData[StringTable.gmo(149472)].ToString());
+                                item.fta = ParseInt(itemData[StringTable.gmo(149494)].ToString());
+                                item.ftb = ParseInt(itemData[StringTable.gmo(149514)].ToString());
+                                item.fsv = ParseInt(itemData[StringTable.gmo(149538)].ToString());
+                                // Several values here pass through ParseFloat and are truncated
+                                // toward zero by the int cast, so 2.9 becomes 2.
+                                item.fsw = (int)ParseFloat(itemData[StringTable.gmo(149552)].ToString());
+                                item.fsr = ParseInt(itemData[StringTable.gmo(149570)].ToString());
+                                item.fst = ParseInt(itemData[StringTable.gmo(149578)].ToString());
+                                item.ftc = ParseInt(itemData[StringTable.gmo(149594)].ToString());
+                                item.fte = ParseInt(itemData[StringTable.gmo(149620)].ToString());
+                                item.fth = (int)ParseFloat(itemData[StringTable.gmo(149644)].ToString());
+                                item.fti = (int)ParseFloat(itemData[StringTable.gmo(149660)].ToString());
+                                // The milliseconds are divided in floating point and then
+                                // truncated; for example, 1500.7 gives 1.
+                                item.ftj = (int)(ParseDouble(itemData[StringTable.gmo(149676)].ToString()) / 1000d);
+                                item.ftd = itemData[StringTable.gmo(149710)].ToString();
+                                item.ftk = StringEquals(ToLowerText(itemData[StringTable.gmo(149722)].ToString()), StringTable.gmo(149750));
+                                item.fss = ParseInt(itemData[StringTable.gmo(149762)].ToString());
+                                try
+                                {
+                                    object[] parts = (object[])itemData[StringTable.gmo(149776)];
+                                    ASObject first = (ASObject)parts[0];
+                                    ASObject second = (ASObject)parts[1];
+                                    ASObject third = (ASObject)parts[2];
+                                    ASObject fourth = (ASObject)parts[3];
+                                    item.fts = ParseInt(first[StringTable.gmo(149798)].ToString());
+                                    item.ftt = ParseInt(second[StringTable.gmo(149812)].ToString());
+                                    item.ftu = ParseInt(third[StringTable.gmo(149826)].ToString());
+                                    item.ftv = ParseInt(fourth[StringTable.gmo(149840)].ToString());
+                                    item.ftw = ParseInt(first[StringTable.gmo(149854)].ToString());
+                                    item.ftx = ParseInt(second[StringTable.gmo(149868)].ToString());
+                                    item.fty = ParseInt(third[StringTable.gmo(149882)].ToString());
+                                    item.ftz = ParseInt(fourth[StringTable.gmo(149896)].ToString());
+                                }
+                                catch
+                                {
+                                }
+                                // The item is linked to its batch and added to exm, and
+                                // SetItemCount is called with its fsr once for every record that
+                                // has an item.
+                                batch.djk = item;
+                                AddToList(result.exm, item);
+                                SetItemCount(result, item.fsr);
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                        }
+                        // These three reads sit outside the inner try. A missing one throws to the
+                        // outer catch and ends the whole loop, keeping only the records already
+                        // added.
+                        batch.dje = ParseInt(recordData[StringTable.gmo(149910)].ToString());
+                        batch.djl = ParseInt(recordData[StringTable.gmo(149918)].ToString());
+                        batch.djg = ParseInt(recordData[StringTable.gmo(149934)].ToString());
+                        try
+                        {
+                            // Seconds from milliseconds, minus 21600; for example, 30000000 ms
+                            // gives 30000 and djf 8400. If this throws, dji and djm are skipped
+                            // but the batch is still added.
+                            batch.djf = (int)(ParseDouble(recordData[StringTable.gmo(149948)].ToString()) / 1000d) - 21600;
+                            batch.dji = ParseInt(recordData[StringTable.gmo(149988)].ToString());
+                            batch.djm = ParseInt(recordData[StringTable.gmo(150022)].ToString());
+                        }
+                        catch (Exception ex)
+                        {
+                            ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                        }
+                        // Records go to exn even when their item or time fields failed.
+                        AddToList(result.exn, batch);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+            }
+
+            try
+            {
+                // A null actions object skips this section. Otherwise its sub-objects are read in
+                // order, and the first missing one ends the section while the records assigned
+                // before it stay.
+                ASObject actions = (ASObject)response[StringTable.gmo(150050)];
+                if (actions != null)
+                {
+                    ASObject times = (ASObject)actions[StringTable.gmo(150074)];
+                    ActionTimer timer = new ActionTimer();
+                    // All timer values come from the times object, with drw converted from
+                    // milliseconds to seconds.
+                    timer.dru = ParseInt(times[StringTable.gmo(150100)].ToString());
+                    timer.drw = (int)(ParseLong(times[StringTable.gmo(150114)].ToString()) / 1000L);
+                    timer.drt = ParseInt(times[StringTable.gmo(150134)].ToString());
+                    timer.drv = ParseInt(times[StringTable.gmo(150158)].ToString());
+                    timer.drx = ParseInt(times[StringTable.gmo(150184)].ToString());
+                    timer.dry = ParseInt(times[StringTable.gmo(150198)].ToString());
+                    result.ext = timer;
+
+                    ASObject firstSlotData = (ASObject)actions[StringTable.gmo(150210)];
+                    ActionSlot firstSlot = new ActionSlot();
+                    firstSlot.eqr = ParseInt(firstSlotData[StringTable.gmo(150234)].ToString());
+                    // The slot's eqs is read from the shared times object, not from the slot's own
+                    // data, and each slot uses a different key there.
+                    firstSlot.eqs = (int)(ParseLong(times[StringTable.gmo(150248)].ToString()) / 1000L);
+                    firstSlot.equ = ParseInt(firstSlotData[StringTable.gmo(150268)].ToString());
+                    firstSlot.eqt = ParseInt(firstSlotData[StringTable.gmo(150296)].ToString());
+                    firstSlot.eqv = ParseInt(firstSlotData[StringTable.gmo(150310)].ToString());
+                    result.exu = firstSlot;
+
+                    ASObject secondSlotData = (ASObject)actions[StringTable.gmo(150322)];
+                    ActionSlot secondSlot = new ActionSlot();
+                    secondSlot.eqr = ParseInt(secondSlotData[StringTable.gmo(150344)].ToString());
+                    secondSlot.eqs = (int)(ParseLong(times[StringTable.gmo(150358)].ToString()) / 1000L);
+                    secondSlot.equ = ParseInt(secondSlotData[StringTable.gmo(150378)].ToString());
+                    secondSlot.eqt = ParseInt(secondSlotData[StringTable.gmo(150406)].ToString());
+                    secondSlot.eqv = ParseInt(secondSlotData[StringTable.gmo(150420)].ToString());
+                    result.exv = secondSlot;
+
+                    ASObject thirdSlotData = (ASObject)actions[StringTable.gmo(150432)];
+                    ActionSlot thirdSlot = new ActionSlot();
+                    thirdSlot.eqr = ParseInt(secondSlotData[StringTable.gmo(150462)].ToString());
+                    thirdSlot.eqs = (int)(ParseLong(times[StringTable.gmo(150476)].ToString()) / 1000L);
+                    thirdSlot.equ = ParseInt(thirdSlotData[StringTable.gmo(150496)].ToString());
+                    thirdSlot.eqt = ParseInt(thirdSlotData[StringTable.gmo(150524)].ToString());
+                    thirdSlot.eqv = ParseInt(thirdSlotData[StringTable.gmo(150538)].ToString());
+                    result.exw = thirdSlot;
+
+                    ASObject firstCostData = (ASObject)actions[StringTable.gmo(150550)];
+                    ActionCost firstCost = new ActionCost();
+                    firstCost.eek = ParseInt(secondSlotData[StringTable.gmo(150568)].ToString());
+                    // Like the slots, each cost takes eel from the shared times object, converted
+                    // to whole seconds.
+                    firstCost.eel = (int)(ParseLong(times[StringTable.gmo(150582)].ToString()) / 1000L);
+                    firstCost.eeo = ParseInt(firstCostData[StringTable.gmo(150602)].ToString());
+                    firstCost.eem = ParseInt(firstCostData[StringTable.gmo(150626)].ToString());
+                    firstCost.een = ParseInt(firstCostData[StringTable.gmo(150640)].ToString());
+                    result.exx = firstCost;
+
+                    ASObject secondCostData = (ASObject)actions[StringTable.gmo(150652)];
+                    ActionCost secondCost = new ActionCost();
+                    secondCost.eek = ParseInt(secondSlotData[StringTable.gmo(150670)].ToString());
+                    secondCost.eel = (int)(ParseLong(times[StringTable.gmo(150684)].ToString()) / 1000L);
+                    secondCost.eeo = ParseInt(secondCostData[StringTable.gmo(150704)].ToString());
+                    secondCost.eem = ParseInt(secondCostData[StringTable.gmo(150728)].ToString());
+                    secondCost.een = ParseInt(secondCostData[StringTable.gmo(150742)].ToString());
+                    result.exy = secondCost;
+
+                    ASObject thirdCostData = (ASObject)actions[StringTable.gmo(150754)];
+                    ActionCost thirdCost = new ActionCost();
+                    thirdCost.eek = ParseInt(thirdCostData[StringTable.gmo(150774)].ToString());
+                    thirdCost.eel = (int)(ParseLong(times[StringTable.gmo(150788)].ToString()) / 1000L);
+                    thirdCost.eeo = ParseInt(thirdCostData[StringTable.gmo(150808)].ToString());
+                    thirdCost.eem = ParseInt(thirdCostData[StringTable.gmo(150832)].ToString());
+                    thirdCost.een = ParseInt(thirdCostData[StringTable.gmo(150846)].ToString());
+                    result.exz = thirdCost;
+                }
+            }
+            catch (Exception ex)
+            {
+                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+            }
+            // The returned context is the reused or newly created one, with every section that
+            // parsed applied.
+            return result;
+        }
+    }
+}

@@ -1,0 +1,274 @@
+/*
+ * Sends remoting calls to the game server in three forms, each building an AMF message by hand,
+ * posting it over HTTP and reading back the first body of the reply. All three follow the same
+ * steps: pick an HTTP header table based on whether the context is in the default-code list, then
+ * rewrite an endpoint template for each server-variant list that contains the context. Next they
+ * attach the session id and session key as AMF headers, and finally pass the decoded reply to
+ * ApplyItem before reading any fields. InvokeAmfCall sends four arguments and returns the reply.
+ * SendAmfRequest retries up to three times and copies status and progress counters into context
+ * state. SendAmfPacket dispatches a follow-up action built from a number in the reply.
+ */
+using System;
+using System.Collections;
+using System.IO;
+using FluorineFx;
+using FluorineFx.IO;
+using net.zaltaro.common;
+using ConfigKeys = Config.ConfigKeys;
+using RequestContext = Core.RequestContext;
+using ConnectionInfo = Progress.ConnectionInfo;
+using ServiceKeys = Remoting2.ServiceKeys;
+using HttpOptions = aq.HttpOptions;
+using StringTable = Resources.StringTable;
+
+namespace App.Remoting
+{
+  internal partial class AmfRemotingClient
+  {
+    /// <summary>
+    /// Returns the decoded reply object, or null when any step throws, so callers must check for
+    /// null. The arguments sent are the command as text, the value, extra (an empty string when
+    /// extra is null) and count. A count of 0 is sent as 1, while a count of 5 is sent as 5.
+    /// </summary>
+    public static ASObject InvokeAmfCall(object context, int command, int value, object extra, int count)
+    {
+      try
+      {
+        Hashtable hashtable = (Hashtable) null;
+        // Contexts in the default-code list use the main header table. Every other context falls
+        // back to the alternate table, including one that is in no list at all.
+        if (ListContains(ConfigKeys.DefaultCode, context))
+          hashtable = (Hashtable) GetTableValue(ConfigKeys.Headers, context);
+        else
+          hashtable = (Hashtable) GetTableValue(ConfigKeys.AlternateHeaders, context);
+        // The endpoint starts as a template and is rewritten by independent checks. A context
+        // listed in several variants gets every matching replacement, in this order, and a context
+        // in none keeps the template unchanged.
+        string index = StringTable.Get(157910);
+        if (ListContains(ConfigKeys.DefaultCode, context))
+          index = (string) ReplaceText(index, StringTable.Get(158000), StringTable.Get(158040));
+        if (ListContains(ConfigKeys.AlternateCode1, context))
+          index = (string) ReplaceText(index, StringTable.Get(158092), StringTable.Get(158122));
+        if (ListContains(ConfigKeys.AlternateCode2, context))
+          index = (string) ReplaceText(index, StringTable.Get(158158), StringTable.Get(158188));
+        if (ListContains(ConfigKeys.AlternateCode3, context))
+          index = (string) ReplaceText(index, StringTable.Get(158224), StringTable.Get(158254));
+
+        MemoryStream memoryStream = new MemoryStream();
+        AMFSerializer amfSerializer = new AMFSerializer((Stream) memoryStream);
+        // A new stream, serializer and version 3 message are created on every call, so no message
+        // state carries over between calls.
+        AMFMessage amfMessage = new AMFMessage((ushort) 3);
+        AMFBody body = new AMFBody();
+        ArrayList arrayList = new ArrayList();
+        body.Content = (object) arrayList;
+        body.Target = StringTable.Get(158290);
+        int num = 0;
+        // The response id is the fixed prefix joined with 0, because the message carries exactly
+        // one body.
+        body.Response = (string) ConcatPair(StringTable.Get(158336), (object) num);
+        // The context is decoded here to supply the session key header. If the context decodes to
+        // the wrong type, the cast throws and control moves to the catch.
+        RequestContext userInfo = (RequestContext) DecodeValue(context);
+        AddToList(arrayList, ConcatObject((object) command));
+        AddToList(arrayList, (object) value);
+        AddToList(arrayList, extra ?? "");
+        AddToList(arrayList, (object) (count == 0 ? 1 : count));
+        body.Content = (object) arrayList;
+        amfMessage.AddBody(body);
+        // Both headers are marked as required. The session id entry is turned into text, so a null
+        // entry throws before anything is sent.
+        AMFHeader ampfHeader1 = new AMFHeader(StringTable.Get(158342), true, (object) GetTableValue(ConfigKeys.SessionId, context).ToString());
+        amfMessage.AddHeader(ampfHeader1);
+        AMFHeader ampfHeader2 = new AMFHeader(StringTable.Get(158366), true, userInfo.SessionKey);
+        amfMessage.AddHeader(ampfHeader2);
+        amfSerializer.WriteMessage(amfMessage);
+        // Flushing before ToByteArray ensures every serialized byte is in the stream when the
+        // request body is copied out of it.
+        FlushWriter(amfSerializer);
+
+        // The post uses the default timeout and the header table chosen above. The writer and
+        // stream are closed only after the body bytes have been copied.
+        HTTPResult httpResult = (HTTPResult) PostAmfRequest(index, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, hashtable);
+        CloseWriter(amfSerializer);
+        CloseStream(memoryStream);
+
+        // The reply bytes are read as one whole message and only the first body is used. An empty
+        // body list throws, which leads to the catch and a null return.
+        memoryStream = new MemoryStream(httpResult.b);
+        AMFDeserializer amfDeserializer = new AMFDeserializer((Stream) memoryStream);
+        AMFMessage amfMessage1 = amfDeserializer.ReadAMFMessage();
+        AMFBody amfBody = amfMessage1.Bodies[0];
+        ASObject response = (ASObject) amfBody.Content;
+        // ApplyItem runs before any field is checked, so local state is updated even if the result
+        // field is missing or does not match.
+        ApplyItem(context, response);
+        // A fixed follow-up action is dispatched only when the result field equals the expected
+        // text. If the field is missing, ToString throws after state has already been applied.
+        if (StringEquals(response[StringTable.Get(158388)].ToString(), StringTable.Get(158404)))
+          DispatchItem(context, StringTable.Get(158410));
+        return response;
+      }
+      catch (Exception ex)
+      {
+        // The exception message and stack trace are combined here, and the method then falls
+        // through to return null.
+        ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+      }
+      return (ASObject) null;
+    }
+
+    /// <summary>
+    /// Sends a single command argument and makes up to three attempts. A successful pass returns at
+    /// once, while any exception moves on to the next attempt. After three failures the method
+    /// returns without signalling the caller.
+    /// </summary>
+    public static void SendAmfRequest(object context, int command)
+    {
+      int num1 = 0;
+      while (num1 < 3)
+      {
+        try
+        {
+          Hashtable hashtable = (Hashtable) null;
+          if (ListContains(ConfigKeys.DefaultCode, context))
+            hashtable = (Hashtable) GetTableValue(ConfigKeys.Headers, context);
+          else
+            hashtable = (Hashtable) GetTableValue(ConfigKeys.AlternateHeaders, context);
+          // Uses its own endpoint template, replacement pairs and body target, but applies the
+          // same variant rules as InvokeAmfCall.
+          string index = StringTable.Get(158426);
+          if (ListContains(ConfigKeys.DefaultCode, context))
+            index = (string) ReplaceText(index, StringTable.Get(158516), StringTable.Get(158556));
+          if (ListContains(ConfigKeys.AlternateCode1, context))
+            index = (string) ReplaceText(index, StringTable.Get(158608), StringTable.Get(158638));
+          if (ListContains(ConfigKeys.AlternateCode2, context))
+            index = (string) ReplaceText(index, StringTable.Get(158674), StringTable.Get(158704));
+          if (ListContains(ConfigKeys.AlternateCode3, context))
+            index = (string) ReplaceText(index, StringTable.Get(158740), StringTable.Get(158770));
+
+          MemoryStream memoryStream = new MemoryStream();
+          AMFSerializer amfSerializer = new AMFSerializer((Stream) memoryStream);
+          AMFMessage amfMessage = new AMFMessage((ushort) 3);
+          AMFBody body = new AMFBody();
+          ArrayList arrayList = new ArrayList();
+          body.Content = (object) arrayList;
+          body.Target = StringTable.Get(158806);
+          int num3 = 0;
+          body.Response = (string) ConcatPair(StringTable.Get(158864), (object) num3);
+          RequestContext userInfo = (RequestContext) DecodeValue(context);
+          AddToList(arrayList, ConcatObject((object) command));
+          body.Content = (object) arrayList;
+          amfMessage.AddBody(body);
+          AMFHeader ampfHeader1 = new AMFHeader(StringTable.Get(158870), true, (object) GetTableValue(ConfigKeys.SessionId, context).ToString());
+          amfMessage.AddHeader(ampfHeader1);
+          AMFHeader ampfHeader2 = new AMFHeader(StringTable.Get(158894), true, userInfo.SessionKey);
+          amfMessage.AddHeader(ampfHeader2);
+          amfSerializer.WriteMessage(amfMessage);
+          FlushWriter(amfSerializer);
+
+          HTTPResult httpResult = (HTTPResult) PostAmfRequest(index, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, hashtable);
+          CloseWriter(amfSerializer);
+          CloseStream(memoryStream);
+
+          memoryStream = new MemoryStream(httpResult.b);
+          AMFDeserializer amfDeserializer = new AMFDeserializer((Stream) memoryStream);
+          AMFMessage amfMessage1 = amfDeserializer.ReadAMFMessage();
+          AMFBody amfBody = amfMessage1.Bodies[0];
+          ASObject fk = (ASObject) amfBody.Content;
+          ApplyItem(context, fk);
+          // After ApplyItem, the context is decoded again and the reply's status field is parsed
+          // as an integer into it.
+          RequestContext userInfo1 = (RequestContext) DecodeValue(context);
+          userInfo1.Status = ParseInt(fk[StringTable.Get(158916)].ToString());
+          // The reply variable is replaced here by a nested object, so the two counters below are
+          // read from that inner object, not from the top level.
+          fk = (ASObject) fk[StringTable.Get(158962)];
+          ConnectionInfo fe = (ConnectionInfo) GetTableValue(ServiceKeys.LocatorKey, context);
+          // If either counter fails to parse, Status has already been written while the counters
+          // are left as they were, and the loop sends the whole request again.
+          fe.Current = ParseInt(fk[StringTable.Get(158984)].ToString());
+          fe.Total = ParseInt(fk[StringTable.Get(159004)].ToString());
+          return;
+        }
+        catch (Exception ex)
+        {
+          ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+        }
+        // The attempt counter only advances after a failure, because a successful pass has already
+        // returned.
+        ++num1;
+      }
+    }
+
+    /// <summary>
+    /// Sends a single command argument exactly once, with no retry and no return value. Any
+    /// exception ends the call inside the catch.
+    /// </summary>
+    public static void SendAmfPacket(object context, int command)
+    {
+      try
+      {
+        Hashtable hashtable = (Hashtable) null;
+        if (ListContains(ConfigKeys.DefaultCode, context))
+          hashtable = (Hashtable) GetTableValue(ConfigKeys.Headers, context);
+        else
+          hashtable = (Hashtable) GetTableValue(ConfigKeys.AlternateHeaders, context);
+        string index = StringTable.Get(159026);
+        if (ListContains(ConfigKeys.DefaultCode, context))
+          index = (string) ReplaceText(index, StringTable.Get(159116), StringTable.Get(159156));
+        if (ListContains(ConfigKeys.AlternateCode1, context))
+          index = (string) ReplaceText(index, StringTable.Get(159208), StringTable.Get(159238));
+        if (ListContains(ConfigKeys.AlternateCode2, context))
+          index = (string) ReplaceText(index, StringTable.Get(159274), StringTable.Get(159304));
+        if (ListContains(ConfigKeys.AlternateCode3, context))
+          index = (string) ReplaceText(index, StringTable.Get(159340), StringTable.Get(159370));
+
+        MemoryStream memoryStream = new MemoryStream();
+        AMFSerializer amfSerializer = new AMFSerializer((Stream) memoryStream);
+        AMFMessage amfMessage = new AMFMessage((ushort) 3);
+        AMFBody body = new AMFBody();
+        ArrayList arrayList = new ArrayList();
+        body.Content = (object) arrayList;
+        body.Target = StringTable.Get(159406);
+        int num = 0;
+        body.Response = (string) ConcatPair(StringTable.Get(159480), (object) num);
+        RequestContext userInfo = (RequestContext) DecodeValue(context);
+        AddToList(arrayList, ConcatObject((object) command));
+        body.Content = (object) arrayList;
+        amfMessage.AddBody(body);
+        AMFHeader ampfHeader1 = new AMFHeader(StringTable.Get(159486), true, (object) GetTableValue(ConfigKeys.SessionId, context).ToString());
+        amfMessage.AddHeader(ampfHeader1);
+        AMFHeader ampfHeader2 = new AMFHeader(StringTable.Get(159510), true, userInfo.SessionKey);
+        amfMessage.AddHeader(ampfHeader2);
+        amfSerializer.WriteMessage(amfMessage);
+        FlushWriter(amfSerializer);
+
+        HTTPResult httpResult = (HTTPResult) PostAmfRequest(index, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, hashtable);
+        CloseWriter(amfSerializer);
+        CloseStream(memoryStream);
+
+        memoryStream = new MemoryStream(httpResult.b);
+        AMFDeserializer amfDeserializer = new AMFDeserializer((Stream) memoryStream);
+        AMFMessage amfMessage1 = amfDeserializer.ReadAMFMessage();
+        AMFBody amfBody = amfMessage1.Bodies[0];
+        ASObject response = (ASObject) amfBody.Content;
+        ApplyItem(context, response);
+        // When the result matches, a numeric key is parsed from the reply and placed between two
+        // fixed texts to name the dispatched action. For example, key 12 yields the prefix, then
+        // 12 as FormatSystemValue renders it, then the suffix.
+        if (StringEquals(response[StringTable.Get(159532)].ToString(), StringTable.Get(159548)))
+        {
+          int key = ParseInt(response[StringTable.Get(159554)].ToString());
+          DispatchItem(context, ConcatThree(StringTable.Get(159568), FormatSystemValue(key), StringTable.Get(159596)));
+        }
+      }
+      catch (Exception ex)
+      {
+        // Exception text and stack trace are combined here, and the call ends without reporting
+        // the failure to its caller.
+        ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+      }
+    }
+  }
+}

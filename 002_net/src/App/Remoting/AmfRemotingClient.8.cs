@@ -1,0 +1,364 @@
+using System;
+using System.Collections;
+using System.IO;
+using FluorineFx;
+using FluorineFx.IO;
+
+using net.zaltaro.common;
+using Config;
+using Core;
+using Resources;
+
+namespace App.Remoting
+{
+
+    internal partial class AmfRemotingClient
+    {
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public static ASObject SendAmfRequestObject(object account, int param1, int param2, object param3)
+        {
+            string url;
+            MemoryStream stream;
+            AMFSerializer serializer;
+            AMFMessage message;
+            AMFBody body;
+            ArrayList content;
+            int responseIndex;
+            RequestContext context;
+            AMFHeader sessionHeader, contextHeader;
+            HTTPResult result;
+            AMFDeserializer deserializer;
+            AMFMessage responseMessage;
+            AMFBody responseBody;
+            ASObject response;
+
+            try
+            {
+                Hashtable headers = null;
+                if (ListContains(ConfigKeys.DefaultCode, account))
+                {
+                    headers = (Hashtable)GetTableValue(ConfigKeys.dsn, account);
+                }
+                else
+                {
+                    headers = (Hashtable)GetTableValue(ConfigKeys.dso, account);
+                }
+
+                url = StringTable.gmo(163580);
+                if (ListContains(ConfigKeys.DefaultCode, account))
+                {
+                    url = (string)ReplaceText(url, StringTable.gmo(163670), StringTable.gmo(163710));
+                }
+                if (ListContains(ConfigKeys.dtx, account))
+                {
+                    url = (string)ReplaceText(url, StringTable.gmo(163762), StringTable.gmo(163792));
+                }
+                if (ListContains(ConfigKeys.dty, account))
+                {
+                    url = (string)ReplaceText(url, StringTable.gmo(163828), StringTable.gmo(163858));
+                }
+                if (ListContains(ConfigKeys.dtz, account))
+                {
+                    url = (string)ReplaceText(url, StringTable.gmo(163894), StringTable.gmo(163924));
+                }
+
+                stream = new MemoryStream();
+                serializer = new AMFSerializer(stream);
+                message = new AMFMessage(3);
+                body = new AMFBody();
+                content = new ArrayList();
+                body.Content = content;
+                body.Target = StringTable.gmo(163960);
+                responseIndex = 0;
+                body.Response = (string)ConcatPair(StringTable.gmo(164018), responseIndex);
+                context = (RequestContext)DecodeValue(account);
+                AddToList(content, ConcatObject(param1));
+                AddToList(content, ConcatObject(param2));
+                AddToList(content, param3);
+                body.Content = content;
+                message.AddBody(body);
+                sessionHeader = new AMFHeader(StringTable.gmo(164024), true, GetTableValue(ConfigKeys.dsp, account).ToString());
+                message.AddHeader(sessionHeader);
+                contextHeader = new AMFHeader(StringTable.gmo(164048), true, context.ezn);
+                message.AddHeader(contextHeader);
+                serializer.WriteMessage(message);
+                FlushWriter(serializer);
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.erd, null, headers); // request message
+                CloseWriter(serializer);
+                CloseStream(stream);
+
+                stream = new MemoryStream(result.b);
+                deserializer = new AMFDeserializer(stream);
+                responseMessage = deserializer.ReadAMFMessage();
+                responseBody = responseMessage.Bodies[0];
+                response = (ASObject)responseBody.Content;
+                ApplyItem(account, response);
+                return response;
+            }
+            catch (Exception ex)
+            {
+                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+            }
+            return null;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public static ASObject SendAmfRequestWithCount2(object account, int param1, int param2, int param3)
+        {
+            string url;
+            MemoryStream stream;
+            AMFSerializer serializer;
+            AMFMessage message;
+            AMFBody body;
+            ArrayList content;
+            int responseIndex;
+            RequestContext context;
+            AMFHeader sessionHeader, contextHeader;
+            HTTPResult result;
+            AMFDeserializer deserializer;
+            AMFMessage responseMessage;
+            AMFBody responseBody;
+            ASObject response;
+
+            try
+            {
+                Hashtable headers = null;
+                if (ListContains(ConfigKeys.DefaultCode, account)) { headers = (Hashtable)GetTableValue(ConfigKeys.dsn, account); }
+                else { headers = (Hashtable)GetTableValue(ConfigKeys.dso, account); }
+
+                url = StringTable.gmo(164070);
+                if (ListContains(ConfigKeys.DefaultCode, account))
+                {
+                    url = (string)ReplaceText(url, StringTable.gmo(164160), StringTable.gmo(164200));
+                }
+                if (ListContains(ConfigKeys.dtx, account))
+                {
+                    url = (string)ReplaceText(url, StringTable.gmo(164252), StringTable.gmo(164282));
+                }
+                if (ListContains(ConfigKeys.dty, account))
+                {
+                    url = (string)ReplaceText(url, StringTable.gmo(164318), StringTable.gmo(164348));
+                }
+                if (ListContains(ConfigKeys.dtz, account))
+                {
+                    url = (string)ReplaceText(url, StringTable.gmo(164384), StringTable.gmo(164414));
+                }
+
+                stream = new MemoryStream();
+                serializer = new AMFSerializer(stream);
+                message = new AMFMessage(3);
+                body = new AMFBody();
+                content = new ArrayList();
+                body.Content = content;
+                body.Target = StringTable.gmo(164450);
+                responseIndex = 0;
+                body.Response = (string)ConcatPair(StringTable.gmo(164532), responseIndex);
+                context = (RequestContext)DecodeValue(account);
+
+                AddToList(content, ConcatObject(param1));
+                AddToList(content, param2);
+                AddToList(content, param3);
+                body.Content = content;
+                message.AddBody(body);
+                sessionHeader = new AMFHeader(StringTable.gmo(164538), true, GetTableValue(ConfigKeys.dsp, account).ToString());
+                message.AddHeader(sessionHeader);
+                contextHeader = new AMFHeader(StringTable.gmo(164562), true, context.ezn);
+                message.AddHeader(contextHeader);
+
+                serializer.WriteMessage(message);
+                FlushWriter(serializer);
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.erd, null, headers); // request message
+                CloseWriter(serializer);
+                CloseStream(stream);
+
+                stream = new MemoryStream(result.b);
+                deserializer = new AMFDeserializer(stream);
+                responseMessage = deserializer.ReadAMFMessage();
+                responseBody = responseMessage.Bodies[0];
+                response = (ASObject)responseBody.Content;
+                ApplyItem(account, response);
+                return response;
+            }
+            catch (Exception ex)
+            {
+                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+            }
+            return null;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public static ASObject SendAmfRequestSingle(object account, int param1, object param2)
+        {
+            string url;
+            MemoryStream stream;
+            AMFSerializer serializer;
+            AMFMessage message;
+            AMFBody body;
+            ArrayList content;
+            int responseIndex;
+            RequestContext context;
+            AMFHeader sessionHeader, contextHeader;
+            HTTPResult result;
+            AMFDeserializer deserializer;
+            AMFMessage responseMessage;
+            AMFBody responseBody;
+            ASObject response;
+
+            try
+            {
+                Hashtable headers = null;
+                if (ListContains(ConfigKeys.DefaultCode, account))
+                {
+                    headers = (Hashtable)GetTableValue(ConfigKeys.dsn, account);
+                }
+                else
+                {
+                    headers = (Hashtable)GetTableValue(ConfigKeys.dso, account);
+                }
+
+                url = StringTable.gmo(164584);
+                if (ListContains(ConfigKeys.DefaultCode, account))
+                {
+                    url = (string)ReplaceText(url, StringTable.gmo(164674), StringTable.gmo(164714));
+                }
+                if (ListContains(ConfigKeys.dtx, account))
+                {
+                    url = (string)ReplaceText(url, StringTable.gmo(164766), StringTable.gmo(164796));
+                }
+                if (ListContains(ConfigKeys.dty, account))
+                {
+                    url = (string)ReplaceText(url, StringTable.gmo(164832), StringTable.gmo(164862));
+                }
+                if (ListContains(ConfigKeys.dtz, account))
+                {
+                    url = (string)ReplaceText(url, StringTable.gmo(164898), StringTable.gmo(164928));
+                }
+
+                stream = new MemoryStream();
+                serializer = new AMFSerializer(stream);
+                message = new AMFMessage(3);
+                body = new AMFBody();
+                content = new ArrayList();
+                body.Content = content;
+                body.Target = StringTable.gmo(164964);
+                responseIndex = 0;
+                body.Response = (string)ConcatPair(StringTable.gmo(165008), responseIndex);
+                context = (RequestContext)DecodeValue(account);
+                AddToList(content, ConcatObject(param1));
+                AddToList(content, param2);
+                body.Content = content;
+                message.AddBody(body);
+                sessionHeader = new AMFHeader(StringTable.gmo(165014), true, GetTableValue(ConfigKeys.dsp, account).ToString());
+                message.AddHeader(sessionHeader);
+                contextHeader = new AMFHeader(StringTable.gmo(165038), true, context.ezn);
+                message.AddHeader(contextHeader);
+                serializer.WriteMessage(message);
+                FlushWriter(serializer);
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.erd, null, headers); // request message
+                CloseWriter(serializer);
+                CloseStream(stream);
+
+                stream = new MemoryStream(result.b);
+                deserializer = new AMFDeserializer(stream);
+                responseMessage = deserializer.ReadAMFMessage();
+                responseBody = responseMessage.Bodies[0];
+                response = (ASObject)responseBody.Content;
+                ApplyItem(account, response);
+
+                return response;
+            }
+            catch (Exception ex)
+            {
+                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+            }
+            return null;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public static ASObject SendAmfRequestAlternate(object account, int param1, int param2, int param3)
+        {
+            string url;
+            MemoryStream stream;
+            AMFSerializer serializer;
+            AMFMessage message;
+            AMFBody body;
+            ArrayList content;
+            int responseIndex;
+            RequestContext context;
+            AMFHeader sessionHeader, contextHeader;
+            HTTPResult result;
+            AMFDeserializer deserializer;
+            AMFMessage responseMessage;
+            AMFBody responseBody;
+            ASObject response;
+            try
+            {
+                Hashtable headers = null;
+                if (ListContains(ConfigKeys.DefaultCode, account))
+                {
+                    headers = (Hashtable)GetTableValue(ConfigKeys.dsn, account);
+                }
+                else
+                {
+                    headers = (Hashtable)GetTableValue(ConfigKeys.dso, account);
+                }
+
+                url = StringTable.gmo(165060);
+                if (ListContains(ConfigKeys.DefaultCode, account))
+                {
+                    url = (string)ReplaceText(url, StringTable.gmo(165150), StringTable.gmo(165190));
+                }
+                if (ListContains(ConfigKeys.dtx, account))
+                {
+                    url = (string)ReplaceText(url, StringTable.gmo(165242), StringTable.gmo(165272));
+                }
+                if (ListContains(ConfigKeys.dty, account))
+                {
+                    url = (string)ReplaceText(url, StringTable.gmo(165308), StringTable.gmo(165338));
+                }
+                if (ListContains(ConfigKeys.dtz, account))
+                {
+                    url = (string)ReplaceText(url, StringTable.gmo(165374), StringTable.gmo(165404));
+                }
+
+                stream = new MemoryStream();
+                serializer = new AMFSerializer(stream);
+                message = new AMFMessage(3);
+                body = new AMFBody();
+                content = new ArrayList();
+                body.Content = content;
+                body.Target = StringTable.gmo(165440);
+                responseIndex = 0;
+                body.Response = (string)ConcatPair(StringTable.gmo(165488), responseIndex);
+                context = (RequestContext)DecodeValue(account);
+                AddToList(content, ConcatObject(param1));
+                AddToList(content, param2);
+                AddToList(content, param3);
+                body.Content = content;
+                message.AddBody(body);
+                sessionHeader = new AMFHeader(StringTable.gmo(165494), true, GetTableValue(ConfigKeys.dsp, account).ToString());
+                message.AddHeader(sessionHeader);
+                contextHeader = new AMFHeader(StringTable.gmo(165518), true, context.ezn);
+                message.AddHeader(contextHeader);
+                serializer.WriteMessage(message);
+                FlushWriter(serializer);
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.erd, null, headers); // request message
+                CloseWriter(serializer);
+                CloseStream(stream);
+
+                stream = new MemoryStream(result.b);
+                deserializer = new AMFDeserializer(stream);
+                responseMessage = deserializer.ReadAMFMessage();
+                responseBody = responseMessage.Bodies[0];
+                response = (ASObject)responseBody.Content;
+                ApplyItem(account, response);
+                return response;
+            }
+            catch (Exception ex)
+            {
+                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+            }
+            return null;
+        }
+    }
+}

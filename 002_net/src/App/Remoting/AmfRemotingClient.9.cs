@@ -1,0 +1,324 @@
+/*
+ * Sends AMF remoting calls. Each method takes extra HTTP headers and the endpoint address from the
+ * settings object a and builds a version 3 AMF message with one body whose argument list holds the
+ * call's values. It adds two must-understand headers, one from a setting and one from the decoded
+ * request context, then posts the serialized bytes and reads the first reply body as an ASObject.
+ * All four methods run the same fixed sequence: build, serialize, flush, copy the bytes, post,
+ * close, deserialize, then hand the result to ApplyItem. They share no state beyond a, and any
+ * failure inside the try makes the method return null.
+ */
+using Core;
+using Resources;
+using System;
+using Config;
+using FluorineFx;
+using FluorineFx.IO;
+using aq;
+using net.zaltaro.common;
+using System.Collections;
+using System.IO;
+
+
+namespace App.Remoting
+{
+    internal partial class AmfRemotingClient
+    {
+		/// <summary>
+		/// 按a对象的配置确定地址和请求头，发送带一个参数的AMF请求，返回结果ASObject
+		/// </summary>
+        public static ASObject SendAmfRequest2(object a, int b) {
+            try {
+                // The header table comes from dsn when a's list contains DefaultCode, otherwise
+                // from dso, and it is passed unchanged as the last argument of PostAmfRequest.
+                Hashtable hashtable = null;
+                if (ListContains(ConfigKeys.DefaultCode, a)) {
+                    hashtable = (Hashtable)GetTableValue(ConfigKeys.dsn, a);
+                }
+                else {
+                    hashtable = (Hashtable)GetTableValue(ConfigKeys.dso, a);
+                }
+                // The address starts as a fixed string, and each flag found in a rewrites it in
+                // turn. Each ReplaceText works on the output of the one before, so when several
+                // flags are set their replacements stack in this order.
+                string text = StringTable.gmo(165540);
+                if (ListContains(ConfigKeys.DefaultCode, a)) {
+                    text = (string)ReplaceText(text, StringTable.gmo(165630), StringTable.gmo(165670));
+                }
+                if (ListContains(ConfigKeys.dtx, a)) {
+                    text = (string)ReplaceText(text, StringTable.gmo(165722), StringTable.gmo(165752));
+                }
+                if (ListContains(ConfigKeys.dty, a)) {
+                    text = (string)ReplaceText(text, StringTable.gmo(165788), StringTable.gmo(165818));
+                }
+                if (ListContains(ConfigKeys.dtz, a)) {
+                    text = (string)ReplaceText(text, StringTable.gmo(165854), StringTable.gmo(165884));
+                }
+                MemoryStream memoryStream = new MemoryStream();
+                AMFSerializer aMFSerializer = new AMFSerializer(memoryStream);
+                // The argument 3 selects AMF version 3 for the serialized message.
+                AMFMessage aMFMessage = new AMFMessage(3);
+                AMFBody aMFBody = new AMFBody();
+                ArrayList arrayList = new ArrayList();
+                aMFBody.Content = arrayList;
+                aMFBody.Target = StringTable.gmo(165920);
+                int num = 0;
+                // num is always 0, so every call uses the same response id: the fixed text joined
+                // with 0.
+                aMFBody.Response = (string)ConcatPair(StringTable.gmo(165980), num);
+                // a must decode to a RequestContext, whose ezn value becomes the second header; a
+                // failed cast goes to the catch.
+                RequestContext aMFParam = (RequestContext)DecodeValue(a);
+                AddToList(arrayList, ConcatObject(b));
+                aMFMessage.AddBody(aMFBody);
+                // The first header carries the dsp setting as text; if that setting comes back
+                // null, ToString throws and the call also ends in the catch.
+                AMFHeader aMFHeader = new AMFHeader(StringTable.gmo(165986), true, GetTableValue(ConfigKeys.dsp, a).ToString());
+                aMFMessage.AddHeader(aMFHeader);
+                AMFHeader aMFHeader2 = new AMFHeader(StringTable.gmo(166010), true, aMFParam.ezn);
+                aMFMessage.AddHeader(aMFHeader2);
+                aMFSerializer.WriteMessage(aMFMessage);
+                // Flushing before ToByteArray ensures that bytes the serializer still holds reach
+                // the stream before it is copied for posting.
+                FlushWriter(aMFSerializer);
+                HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.erd, null, hashtable);
+                CloseWriter(aMFSerializer);
+                CloseStream(memoryStream);
+                // The reply bytes get a fresh stream, and only the first body is read; a reply
+                // with no bodies, or a first body that is not an ASObject, throws into the catch.
+                memoryStream = new MemoryStream(httpResult.b);
+                AMFDeserializer amfDeserializer = new AMFDeserializer(memoryStream);
+                AMFMessage aMFMessage2 = amfDeserializer.ReadAMFMessage();
+                AMFBody aMFBody2 = aMFMessage2.Bodies[0];
+                ASObject aSObject = (ASObject)aMFBody2.Content;
+                // ApplyItem receives the result before it is returned, so the settings object and
+                // the caller both see the same ASObject.
+                ApplyItem(a, aSObject);
+                return aSObject;
+			}
+			catch (Exception ex)
+			{
+				// The exception message and stack trace are joined here, and the method then goes
+				// on to return null.
+				ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// 按a对象的配置发送带两个参数的AMF请求，出错时记录异常，返回结果ASObject
+		/// </summary>
+        public static ASObject SendAmfRetryRequest(object a, int b, int o) {
+			try {
+				Hashtable hashtable = null;
+				if (ListContains(ConfigKeys.DefaultCode, a)) {
+					hashtable = (Hashtable)GetTableValue(ConfigKeys.dsn, a);
+				}
+                else {
+					hashtable = (Hashtable)GetTableValue(ConfigKeys.dso, a);
+				}
+				// The endpoint is rewritten by the same flag checks as in SendAmfRequest2, but
+				// from this method's own base string and replacement pairs.
+				string text = StringTable.gmo(166032);
+				if (ListContains(ConfigKeys.DefaultCode, a)) {
+					text = (string)ReplaceText(text, StringTable.gmo(166122), StringTable.gmo(166162));
+				}
+				if (ListContains(ConfigKeys.dtx, a)) {
+					text = (string)ReplaceText(text, StringTable.gmo(166214), StringTable.gmo(166244));
+				}
+				if (ListContains(ConfigKeys.dty, a)) {
+					text = (string)ReplaceText(text, StringTable.gmo(166280), StringTable.gmo(166310));
+				}
+				if (ListContains(ConfigKeys.dtz, a)) {
+					text = (string)ReplaceText(text, StringTable.gmo(166346), StringTable.gmo(166376));
+				}
+				MemoryStream memoryStream = new MemoryStream();
+				AMFSerializer aMFSerializer = new AMFSerializer(memoryStream);
+				AMFMessage aMFMessage = new AMFMessage(3);
+				AMFBody aMFBody = new AMFBody();
+				ArrayList arrayList = new ArrayList();
+				aMFBody.Content = arrayList;
+				aMFBody.Target = StringTable.gmo(166412);
+				int num = 0;
+				aMFBody.Response = (string)ConcatPair(StringTable.gmo(166474), num);
+				RequestContext aMFParam = (RequestContext)DecodeValue(a);
+				// Arguments enter the list in call order, b then o, and both pass through
+				// ConcatObject.
+				AddToList(arrayList, ConcatObject(b));
+				AddToList(arrayList, ConcatObject(o));
+				aMFMessage.AddBody(aMFBody);
+				AMFHeader aMFHeader = new AMFHeader(StringTable.gmo(166480), true, GetTableValue(ConfigKeys.dsp, a).ToString());
+				aMFMessage.AddHeader(aMFHeader);
+				AMFHeader aMFHeader2 = new AMFHeader(StringTable.gmo(166504), true, aMFParam.ezn);
+				aMFMessage.AddHeader(aMFHeader2);
+				aMFSerializer.WriteMessage(aMFMessage);
+				FlushWriter(aMFSerializer);
+				// The options and header table are the same as in the other methods; only the
+				// address and body differ.
+				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.erd, null, hashtable);
+				CloseWriter(aMFSerializer);
+				CloseStream(memoryStream);
+				memoryStream = new MemoryStream(httpResult.b);
+				AMFDeserializer amfDeserializer = new AMFDeserializer(memoryStream);
+				AMFMessage aMFMessage2 = amfDeserializer.ReadAMFMessage();
+				AMFBody aMFBody2 = aMFMessage2.Bodies[0];
+				ASObject aSObject = (ASObject)aMFBody2.Content;
+				ApplyItem(a, aSObject);
+				return aSObject;
+			}
+			catch (Exception ex)
+			{
+				// As in SendAmfRequest2, the error text is joined and the method returns null.
+				ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// 按a对象的配置发送带两个参数的AMF请求，出错时返回null
+		/// </summary>
+        public static ASObject SendAmfBatchRequest(object a, int b, int o) {
+			try {
+				Hashtable hashtable = null;
+				if (ListContains(ConfigKeys.DefaultCode, a)) {
+					hashtable = (Hashtable)GetTableValue(ConfigKeys.dsn, a);
+				}
+				else {
+					hashtable = (Hashtable)GetTableValue(ConfigKeys.dso, a);
+				}
+				string text = StringTable.gmo(166526);
+				if (ListContains(ConfigKeys.DefaultCode, a)) {
+					text = (string)ReplaceText(text, StringTable.gmo(166616), StringTable.gmo(166656));
+				}
+				if (ListContains(ConfigKeys.dtx, a)) {
+					text = (string)ReplaceText(text, StringTable.gmo(166708), StringTable.gmo(166738));
+				}
+				if (ListContains(ConfigKeys.dty, a)) {
+					text = (string)ReplaceText(text, StringTable.gmo(166774), StringTable.gmo(166804));
+				}
+				if (ListContains(ConfigKeys.dtz, a)) {
+					text = (string)ReplaceText(text, StringTable.gmo(166840), StringTable.gmo(166870));
+				}
+				MemoryStream memoryStream = new MemoryStream();
+				AMFSerializer aMFSerializer = new AMFSerializer(memoryStream);
+				AMFMessage aMFMessage = new AMFMessage(3);
+				AMFBody aMFBody = new AMFBody();
+				ArrayList arrayList = new ArrayList();
+				aMFBody.Content = arrayList;
+				aMFBody.Target = StringTable.gmo(166906);
+				int num = 0;
+				aMFBody.Response = (string)ConcatPair(StringTable.gmo(166970), num);
+				// Unlike SendAmfRetryRequest, only b goes through ConcatObject here, while o is
+				// added as a plain boxed int.
+				AddToList(arrayList, ConcatObject(b));
+				AddToList(arrayList, o);
+				aMFMessage.AddBody(aMFBody);
+				AMFHeader aMFHeader = new AMFHeader(StringTable.gmo(166976), true, GetTableValue(ConfigKeys.dsp, a).ToString());
+				aMFMessage.AddHeader(aMFHeader);
+				// The context is decoded after the first header here, yet the two headers are
+				// still added in the same order as in the other methods.
+				RequestContext aMFParam = (RequestContext)DecodeValue(a);
+				AMFHeader aMFHeader2 = new AMFHeader(StringTable.gmo(167000), true, aMFParam.ezn);
+				aMFMessage.AddHeader(aMFHeader2);
+				aMFSerializer.WriteMessage(aMFMessage);
+				FlushWriter(aMFSerializer);
+				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.erd, null, hashtable);
+				CloseWriter(aMFSerializer);
+				CloseStream(memoryStream);
+				memoryStream = new MemoryStream(httpResult.b);
+				AMFDeserializer amfDeserializer = new AMFDeserializer(memoryStream);
+				AMFMessage aMFMessage2 = amfDeserializer.ReadAMFMessage();
+				AMFBody aMFBody2 = aMFMessage2.Bodies[0];
+				ASObject aSObject = (ASObject)aMFBody2.Content;
+				ApplyItem(a, aSObject);
+				return aSObject;
+			}
+			catch
+			{
+			}
+			// Any exception in this method is dropped without building an error text, and null is
+			// returned.
+			return null;
+		}
+
+		/// <summary>
+		/// 按a对象的配置发送AMF请求，参数取自请求上下文和本地配置，出错时返回null
+		/// </summary>
+        public static ASObject SendAmfPlainRequest(object a) {
+			try {
+				Hashtable hashtable = null;
+				if (ListContains(ConfigKeys.DefaultCode, a)) {
+					hashtable = (Hashtable)GetTableValue(ConfigKeys.dsn, a);
+				}
+				else {
+					hashtable = (Hashtable)GetTableValue(ConfigKeys.dso, a);
+				}
+				string text = StringTable.gmo(167022);
+				if (ListContains(ConfigKeys.DefaultCode, a)) {
+					text = (string)ReplaceText(text, StringTable.gmo(167112), StringTable.gmo(167152));
+				}
+				if (ListContains(ConfigKeys.dtx, a)) {
+					text = (string)ReplaceText(text, StringTable.gmo(167204), StringTable.gmo(167234));
+				}
+				if (ListContains(ConfigKeys.dty, a)) {
+					text = (string)ReplaceText(text, StringTable.gmo(167270), StringTable.gmo(167300));
+				}
+				if (ListContains(ConfigKeys.dtz, a)) {
+					text = (string)ReplaceText(text, StringTable.gmo(167336), StringTable.gmo(167366));
+				}
+				MemoryStream memoryStream = new MemoryStream();
+				AMFSerializer aMFSerializer = new AMFSerializer(memoryStream);
+				AMFMessage aMFMessage = new AMFMessage(3);
+				AMFBody aMFBody = new AMFBody();
+				ArrayList arrayList = new ArrayList();
+				aMFBody.Content = arrayList;
+				aMFBody.Target = StringTable.gmo(167402);
+				int num = 0;
+				aMFBody.Response = (string)ConcatPair(StringTable.gmo(167458), num);
+				RequestContext aMFParam = (RequestContext)DecodeValue(a);
+				// The first argument comes from the decoded context's ewt, not from a parameter,
+				// so a must decode even before any header is built.
+				AddToList(arrayList, ConcatObject(aMFParam.ewt));
+				// The second argument depends on INI values checked in order. If the first trimmed
+				// value matches its constant, the argument is 1. Otherwise, if the second matches
+				// its constant, it is 3.
+				if (StringEquals(TrimText(GetIniValue(StringTable.gmo(167464), StringTable.gmo(167478))), StringTable.gmo(167496))) {
+					AddToList(arrayList, 1);
+				}
+				else if (StringEquals(TrimText(GetIniValue(StringTable.gmo(167502), StringTable.gmo(167516))), StringTable.gmo(167534))) {
+					AddToList(arrayList, 3);
+				}
+				else {
+					// The fallback is 2 whenever neither INI value matches, including when both
+					// are absent or differ only in ways the trim does not remove.
+					AddToList(arrayList, 2);
+				}
+				aMFMessage.AddBody(aMFBody);
+				AMFHeader aMFHeader = new AMFHeader(StringTable.gmo(167540), true, GetTableValue(ConfigKeys.dsp, a).ToString());
+				aMFMessage.AddHeader(aMFHeader);
+				AMFHeader aMFHeader2 = new AMFHeader(StringTable.gmo(167564), true, aMFParam.ezn);
+				aMFMessage.AddHeader(aMFHeader2);
+				aMFSerializer.WriteMessage(aMFMessage);
+				FlushWriter(aMFSerializer);
+				// The post is made with the same options as the other methods; only the address
+				// and the two-item body differ.
+				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.erd, null, hashtable);
+				CloseWriter(aMFSerializer);
+				CloseStream(memoryStream);
+				memoryStream = new MemoryStream(httpResult.b);
+				AMFDeserializer amfDeserializer = new AMFDeserializer(memoryStream);
+				AMFMessage aMFMessage2 = amfDeserializer.ReadAMFMessage();
+				AMFBody aMFBody2 = aMFMessage2.Bodies[0];
+				ASObject aSObject = (ASObject)aMFBody2.Content;
+				ApplyItem(a, aSObject);
+				// As elsewhere, ApplyItem sees the reply before it is returned to the caller.
+				return aSObject;
+			}
+			catch
+			{
+			}
+			// Reached only through the silent catch, so callers must treat null as any failure
+			// from address building to reply decoding.
+			return null;
+		}
+	}
+}

@@ -1,0 +1,327 @@
+/*
+ * Hosts an embedded WebBrowser next to a drop-down of servers and keeps WinINet cookies in step
+ * with whichever server is shown. On Load the drop-down is filled from ServiceKeys.fbi and the
+ * constructor's server is opened through setWebBrowser. setWebBrowser writes that server's cookie
+ * table from ServiceKeys.fbg, builds a URL from its RequestContext fields and navigates. Each
+ * completed document then gets a script run in its window. Picking an entry parses the server name
+ * back out of the label and repeats the same path. On close the cookies of the current _server are
+ * expired and the browser is disposed.
+ */
+using log4net;
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Drawing;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Security.Permissions;
+using System.Windows.Forms;
+using net.zaltaro.common;
+using Config;
+using Core;
+using Progress;
+using Remoting2;
+using Resources;
+
+namespace WebBrowserHost
+{
+    public partial class BrowserForm : Form
+    {
+        private IContainer components = null;
+
+        private WebBrowser webBrowser;
+
+        private ComboBox comboBoxService;
+
+        private ILog _log;
+
+        /// <summary>
+        /// Server whose cookies are currently set. The constructor and selectServer assign it, and
+        /// clearCookies reads it to pick the table to expire.
+        /// </summary>
+        private string _server;
+
+        /// <summary>
+        /// Assigned only inside the cookie loop of setWebBrowser, so it stays unchanged when that
+        /// loop runs zero times. A repeat request for the same server then returns early.
+        /// </summary>
+        private string _lastServer;
+
+        /// <summary>
+        /// Writes a cookie into the WinINet store that the WebBrowser control reads. Every caller
+        /// ignores the returned bool.
+        /// </summary>
+        [DllImport("WININET.DLL", SetLastError = true, CharSet = CharSet.Auto, EntryPoint = "InternetSetCookie")]
+        [PermissionSet(SecurityAction.Demand, Name = "FullTrust")]
+        [ComVisible(true)]
+        public static extern bool InternetSetCookie(string lpszUrlName, string lbszCookieName, string lpszCookieData);
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && this.components != null)
+            {
+                this.components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            ComponentResourceManager manager = new ComponentResourceManager(typeof(BrowserForm));
+            this.webBrowser = new WebBrowser();
+            this.comboBoxService = new ComboBox();
+            this.SuspendLayout();
+            this.webBrowser.Dock = DockStyle.Fill;
+            this.webBrowser.Location = new Point(0, 0);
+            this.webBrowser.MinimumSize = new Size(20, 20);
+            this.webBrowser.Name = StringTable.gmo(77902);
+            this.webBrowser.ScriptErrorsSuppressed = true;
+            this.webBrowser.ScrollBarsEnabled = false;
+            this.webBrowser.Size = new Size(766, 692);
+            this.webBrowser.TabIndex = 0;
+            this.webBrowser.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(this.loadedHtml);
+            this.comboBoxService.DropDownStyle = ComboBoxStyle.DropDownList;
+            this.comboBoxService.FormattingEnabled = true;
+            this.comboBoxService.Location = new Point(0, 0);
+            this.comboBoxService.Name = StringTable.gmo(77928);
+            this.comboBoxService.Size = new Size(121, 20);
+            this.comboBoxService.TabIndex = 1;
+            this.comboBoxService.SelectedIndexChanged += new EventHandler(this.selectServer);
+            this.AutoScaleDimensions = new SizeF(6f, 12f);
+            this.AutoScaleMode = AutoScaleMode.Font;
+            this.ClientSize = new Size(766, 692);
+            this.Controls.Add(this.comboBoxService);
+            this.Controls.Add(this.webBrowser);
+            this.Icon = (Icon)manager.GetObject(StringTable.gmo(77950));
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Name = StringTable.gmo(77974);
+            this.Text = StringTable.gmo(78012);
+            this.FormClosed += new FormClosedEventHandler(this.closedWindow);
+            this.Load += new EventHandler(this.loadHtml);
+            this.ResumeLayout(false);
+        }
+
+        /// <summary>
+        /// The server is only stored here; nothing navigates until Load fires loadHtml.
+        /// </summary>
+        public BrowserForm(string server)
+        {
+            bh.Bootstrapper.gpg();
+            this._log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+            InitializeForm(this);
+            this.InitializeComponent();
+            this._server = server;
+        }
+
+        /// <summary>
+        /// Entries whose lookup or cast throws are skipped silently, so the list can be shorter
+        /// than ServiceKeys.fbi. If the assigned Text matches an item, a DropDownList selects it
+        /// and raises SelectedIndexChanged, so selectServer may navigate before the explicit call,
+        /// which then returns early through the _lastServer check.
+        /// </summary>
+        private void loadHtml(object sender, EventArgs e)
+        {
+            ArrayList services = (ArrayList)ServiceKeys.fbi;
+            for (int i = 0; i < services.Count; i++)
+            {
+                try
+                {
+                    string text = services[i].ToString();
+                    RequestContext context = (RequestContext)ServiceKeys.fci(text);
+                    this.comboBoxService.Items.Add(text + StringTable.gmo(78024) + context.ezw() + StringTable.gmo(78030));
+                }
+                catch
+                {
+                }
+            }
+            try
+            {
+                RequestContext current = (RequestContext)ServiceKeys.fci(this._server);
+                this.comboBoxService.Text = this._server + StringTable.gmo(78036) + current.ezw() + StringTable.gmo(78042);
+                this.setWebBrowser(this._server);
+            }
+            catch
+            {
+            }
+        }
+
+        private void setWebBrowser(string server)
+        {
+            try
+            {
+                // Skips rewriting cookies and reloading when the same server is picked twice in a
+                // row.
+                if (this._lastServer != null && this._lastServer == server)
+                {
+                    return;
+                }
+                this.Text = server + StringTable.gmo(78048);
+                // A server missing from fbg yields null here; the resulting exception is caught at
+                // the end, so nothing navigates.
+                Hashtable cookies = (Hashtable)((Hashtable)ServiceKeys.fbg)[server];
+                if (!cookies.Contains(StringTable.gmo(78062)))
+                {
+                    // Adds a default entry to the shared table itself, so it stays for later calls
+                    // and for clearCookies.
+                    cookies.Add(StringTable.gmo(78088), StringTable.gmo(78114));
+                }
+                IEnumerator enumerator = cookies.Keys.GetEnumerator();
+                while (enumerator.MoveNext())
+                {
+                    string name = (string)enumerator.Current;
+                    string value = (string)cookies[name];
+                    // Adds 1800 to DateUtil.getCurTime; clearCookies subtracts the same amount to
+                    // expire the cookies. Each name/value pair is written for six URLs with this
+                    // one expiry.
+                    int expires = DateUtil.getCurTime() + 1800;
+                    DateTime expiresTime = DateUtil.toDateTime(expires);
+                    string expiresText = expiresTime.ToString(StringTable.gmo(78124));
+                    InternetSetCookie(StringTable.gmo(78130), name, value + StringTable.gmo(78160) + expiresText + StringTable.gmo(78184));
+                    InternetSetCookie(StringTable.gmo(78190), name, value + StringTable.gmo(78238) + expiresText + StringTable.gmo(78262));
+                    InternetSetCookie(StringTable.gmo(78268), name, value + StringTable.gmo(78334) + expiresText + StringTable.gmo(78358));
+                    InternetSetCookie(StringTable.gmo(78364), name, value + StringTable.gmo(78418) + expiresText + StringTable.gmo(78442));
+                    InternetSetCookie(StringTable.gmo(78448), name, value + StringTable.gmo(78504) + expiresText + StringTable.gmo(78528));
+                    InternetSetCookie(StringTable.gmo(78534), name, value + StringTable.gmo(78580) + expiresText + StringTable.gmo(78604));
+                    this._lastServer = server;
+                }
+                string firstValue;
+                string secondValue;
+                RequestContext context = (RequestContext)ServiceKeys.fci(server);
+                // Servers listed in ConfigKeys.DefaultCode take the ezb/ezd pair, all others
+                // eza/ezc.
+                if (!((ArrayList)ConfigKeys.DefaultCode).Contains(server))
+                {
+                    firstValue = (string)context.eza;
+                    secondValue = (string)context.ezc;
+                }
+                else
+                {
+                    firstValue = (string)context.ezb;
+                    secondValue = (string)context.ezd;
+                }
+                ConnectionInfo connection = (ConnectionInfo)((Hashtable)ServiceKeys.LocatorKey)[server];
+                string[] parts = new string[6];
+                parts[0] = StringTable.gmo(78610);
+                parts[1] = firstValue;
+                parts[2] = StringTable.gmo(78700);
+                parts[3] = secondValue;
+                parts[4] = StringTable.gmo(78722);
+                parts[5] = (string)context.eze;
+                string url = string.Concat(parts);
+                // For DefaultCode servers the URL built above is replaced entirely, using ezf
+                // instead of eze.
+                if (((ArrayList)ConfigKeys.DefaultCode).Contains(server))
+                {
+                    string[] defaultParts = new string[6];
+                    defaultParts[0] = StringTable.gmo(78762);
+                    defaultParts[1] = firstValue;
+                    defaultParts[2] = StringTable.gmo(78864);
+                    defaultParts[3] = secondValue;
+                    defaultParts[4] = StringTable.gmo(78886);
+                    defaultParts[5] = (string)context.ezf;
+                    url = string.Concat(defaultParts);
+                }
+                // Starting navigation here leads to DocumentCompleted, which runs loadedHtml.
+                this.webBrowser.Url = new Uri(url);
+            }
+            catch (Exception ex)
+            {
+                string.Concat(ex.Message, ex.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// Runs for every DocumentCompleted, including frames and the pages loaded while closing.
+        /// There is no try, so an exception here goes to the event caller.
+        /// </summary>
+        private void loadedHtml(object sender, WebBrowserDocumentCompletedEventArgs e)
+        {
+            mshtml.IHTMLDocument2 document = (mshtml.IHTMLDocument2)this.webBrowser.Document.DomDocument;
+            mshtml.IHTMLWindow2 window = (mshtml.IHTMLWindow2)document.parentWindow;
+            string script = StringTable.gmo(78922);
+            window.execScript(script, StringTable.gmo(79216));
+        }
+
+        /// <summary>
+        /// Mirrors the cookie loop in setWebBrowser with a past expiry so WinINet drops them. Only
+        /// the table of the current _server is expired; servers picked earlier keep their cookies
+        /// until expiry. Failures are swallowed.
+        /// </summary>
+        private void clearCookies()
+        {
+            try
+            {
+                Hashtable cookies = (Hashtable)((Hashtable)ServiceKeys.fbg)[this._server];
+                IEnumerator enumerator = cookies.Keys.GetEnumerator();
+                while (enumerator.MoveNext())
+                {
+                    string name = (string)enumerator.Current;
+                    string value = (string)cookies[name];
+                    int expires = DateUtil.getCurTime() - 1800;
+                    DateTime expiresTime = DateUtil.toDateTime(expires);
+                    string expiresText = expiresTime.ToString(StringTable.gmo(79240));
+                    InternetSetCookie(StringTable.gmo(79246), name, value + StringTable.gmo(79276) + expiresText + StringTable.gmo(79300));
+                    InternetSetCookie(StringTable.gmo(79306), name, value + StringTable.gmo(79354) + expiresText + StringTable.gmo(79378));
+                    InternetSetCookie(StringTable.gmo(79384), name, value + StringTable.gmo(79450) + expiresText + StringTable.gmo(79474));
+                    InternetSetCookie(StringTable.gmo(79480), name, value + StringTable.gmo(79534) + expiresText + StringTable.gmo(79558));
+                    InternetSetCookie(StringTable.gmo(79564), name, value + StringTable.gmo(79620) + expiresText + StringTable.gmo(79644));
+                    InternetSetCookie(StringTable.gmo(79650), name, value + StringTable.gmo(79696) + expiresText + StringTable.gmo(79720));
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// Navigates away before the cookies are cleared and the control is disposed. Any exception
+        /// silently stops the remaining steps.
+        /// </summary>
+        private void closedWindow(object sender, FormClosedEventArgs e)
+        {
+            try
+            {
+                this.webBrowser.Url = new Uri(StringTable.gmo(79726));
+                this.webBrowser.Navigate(StringTable.gmo(79770));
+                this.webBrowser.Hide();
+                this.clearCookies();
+                this.webBrowser.Dispose();
+                this.webBrowser = null;
+            }
+            catch
+            {
+            }
+        }
+
+        private void selectServer(object sender, EventArgs e)
+        {
+            string text = this.comboBoxService.Text;
+            // The server name is cut out of the drop-down label. With marker 79820 at index 6, it
+            // keeps the first 10 characters (6 + 4); with marker 79832 at index 6 it keeps 11.
+            if (text.IndexOf(StringTable.gmo(79812)) >= 0)
+            {
+                int index = text.IndexOf(StringTable.gmo(79820));
+                if (index != -1)
+                {
+                    text = text.Substring(0, index + 4);
+                }
+                else
+                {
+                    index = text.IndexOf(StringTable.gmo(79832));
+                    text = text.Substring(0, index + 5);
+                }
+            }
+            else
+            {
+                // Labels without the first marker are cut just before the 79846 separator.
+                int end = text.IndexOf(StringTable.gmo(79846));
+                text = text.Substring(0, end);
+            }
+            // setWebBrowser reads only its argument, so _server can be updated afterwards. It must
+            // be updated so closing expires the newly chosen server's cookies.
+            this.setWebBrowser(text);
+            this._server = text;
+        }
+    }
+}

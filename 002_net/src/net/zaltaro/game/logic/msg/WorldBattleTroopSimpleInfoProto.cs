@@ -1,0 +1,165 @@
+using System;
+using System.Collections;
+using System.Reflection;
+using System.IO;
+
+namespace net.zaltaro.game.logic.msg
+{
+	public partial class Message
+	{
+		public Hashtable fieldDescriptors;
+
+		public Message()
+		{
+			fieldDescriptors = new Hashtable();
+			initMessage();
+		}
+
+		public void registerField(string fieldName, string param2, int param3, int param4, int fieldNumber)
+		{
+			if (!fieldDescriptors.Contains(fieldName))
+			{
+				var descriptor = new Descriptor(fieldName, param2, param3, param4, fieldNumber);
+				fieldDescriptors.Add(fieldName, descriptor);
+			}
+		}
+
+		public void writeToDataOutput(MemoryStream param1)
+		{
+			var outputStream = CodedOutputStream.newInstance(param1);
+			writeToCodedStream(outputStream);
+		}
+
+        // Writes every registered field to the coded stream
+        public void writeToCodedStream(CodedOutputStream outputStream)
+        {
+            var enumerator = (IEnumerator)fieldDescriptors.Keys.GetEnumerator();
+            while (enumerator.MoveNext())
+            {
+                var fieldName = (string)enumerator.Current;
+                var descriptor = (Descriptor)fieldDescriptors[fieldName];
+
+                if (descriptor.isMessage())
+                {
+                    outputStream.writeMessage(descriptor.fieldNumber, (Message)getObjectByName(descriptor.fieldName));
+                }
+                else
+                {
+                    outputStream.writeField(descriptor.fieldNumber, getObjectByName(descriptor.fieldName));
+                }
+            }
+        }
+
+        // Gets the value of one field by its name
+        public object getObjectByName(string name)
+        {
+            var type = GetType();
+            var fieldInfo = type.GetField(name);
+            if (fieldInfo != null)
+            {
+                return fieldInfo.GetValue(this);
+            }
+            return null;
+        }
+
+        // Sets the value of one field by its name
+        public void setObjectByName(string name, object value)
+        {
+            var type = GetType();
+            var fieldInfo = type.GetField(name);
+            if (fieldInfo != null)
+            {
+                fieldInfo.SetValue(this, value);
+            }
+        }
+
+        // Gets the descriptor that corresponds to field number
+        public Descriptor getDescriptorByFieldNumber(int fieldNumber)
+        {
+            var enumerator = (IEnumerator)fieldDescriptors.Keys.GetEnumerator();
+            while (enumerator.MoveNext())
+            {
+                var fieldName = (string)enumerator.Current;
+                var descriptor = (Descriptor)fieldDescriptors[fieldName];
+                if (descriptor.fieldNumber == fieldNumber)
+                {
+                    return descriptor;
+                }
+            }
+            return null;
+        }
+
+        // Populates message's fields
+        public void readFromCodedStream(CodedInputStream inputStream)
+        {
+            int fieldNumber = 0;
+            Descriptor descriptor = null;
+            object value = null;
+            byte[] bytes = null;
+
+            int tag = inputStream.readTag();
+            while (tag != 0)
+            {
+                fieldNumber = WireFormat.getTagFieldNumber(tag);
+                descriptor = getDescriptorByFieldNumber(fieldNumber);
+                if (descriptor == null)
+                {
+                    inputStream.skipField(tag);
+                    tag = inputStream.readTag();
+                    continue;
+                }
+
+                value = null;
+                if (descriptor.isMessage())
+                {
+                    var prefix = "net.zaltaro.game.logic.msg.";
+                    var messageClass = (string)descriptor.messageClass;
+                    var className = prefix + messageClass;
+                    var classType = Type.GetType(className);
+
+                    value = (Message)Activator.CreateInstance(classType);
+                    
+                    var message = ((Message)value);
+                    
+                    int length = inputStream.readRawVarint32();
+                    bytes = inputStream.readRawBytes(length);
+
+                    var memory = new MemoryStream(bytes);
+                    message.readFromDataOutput(memory);
+                }
+                else
+                {
+                    var type = descriptor.type;
+                    value = inputStream.readPrimitiveField(type);
+                }
+
+                var current = getObjectByName(descriptor.fieldName);
+                if (descriptor.isRepeated() && current is ArrayList)
+                {
+                    var list = ((ArrayList)current);
+                    list.Add(value);
+                }
+                else
+                {
+                    setObjectByName(descriptor.fieldName, value);
+                }
+                
+                tag = inputStream.readTag();
+            }
+        }
+
+        // The method is called by ByteArray.readObject() method to populate new object with data in ByteArray format
+        public void readFromDataOutput(MemoryStream memory)
+        {
+            var inputStream = CodedInputStream.newInstance(memory);
+            readFromCodedStream(inputStream);
+        }
+	}
+
+	class WorldBattleTroopSimpleInfoProto : Message
+	{
+		public string evaluate;
+		public string name;
+		public string troopId;
+	}
+}
