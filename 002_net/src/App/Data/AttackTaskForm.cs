@@ -39,8 +39,8 @@ namespace App.Data
                 RequestContext ai = (RequestContext)ConvertViaFactory(ProfileNames);
                 Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(ai, key);
                 ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(IndexList), "");
-                AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { j.ftd, StringTable.gmo(61236), j.fsr, StringTable.gmo(61242) }));
-                AddSubItem(GetListViewItemSubItems(lv), ConcatSingle(j.fsv));
+                AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.gmo(61236), j.Id, StringTable.gmo(61242) }));
+                AddSubItem(GetListViewItemSubItems(lv), ConcatSingle(j.Level));
                 if (j.ftp)
                 {
                     AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61248));
@@ -88,8 +88,8 @@ namespace App.Data
                 RequestContext ai = (RequestContext)ConvertViaFactory(ProfileNames);
                 Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(ai, key);
                 ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(ExtraList), "");
-                AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { j.ftd, StringTable.gmo(61316), j.fsr, StringTable.gmo(61322) }));
-                AddSubItem(GetListViewItemSubItems(lv), ConcatSingle(j.fsv));
+                AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.gmo(61316), j.Id, StringTable.gmo(61322) }));
+                AddSubItem(GetListViewItemSubItems(lv), ConcatSingle(j.Level));
                 if (j.ftp)
                 {
                     AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61328));
@@ -169,8 +169,8 @@ namespace App.Data
                     net.zaltaro.game.logic.AttackTaskInfo ai = (net.zaltaro.game.logic.AttackTaskInfo)GetArrayListItem(al, aat);
                     Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(i, ai.myfficerId);
 
-                    ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(attackListView), ConcatObjectArray(new object[] { j.ftd, StringTable.gmo(61396), j.fsr, StringTable.gmo(61402) }));
-                    AddSubItem(GetListViewItemSubItems(lv), ConcatObjects(j.fsv, StringTable.gmo(61408)));
+                    ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(attackListView), ConcatObjectArray(new object[] { j.Name, StringTable.gmo(61396), j.Id, StringTable.gmo(61402) }));
+                    AddSubItem(GetListViewItemSubItems(lv), ConcatObjects(j.Level, StringTable.gmo(61408)));
                     AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { ai.toUserId, StringTable.gmo(61414), ai.toUserCityId, StringTable.gmo(61424) }));
                     AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { StringTable.gmo(61430), ai.myFootmanNum, StringTable.gmo(61438), ai.myRidermanNum, StringTable.gmo(61448), ai.myArchermanNum, StringTable.gmo(61458), ai.mySpecialmanNum, StringTable.gmo(61468) }));
                     AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { ai.startHour, StringTable.gmo(61474), ai.endHour, StringTable.gmo(61482) }));
@@ -247,8 +247,8 @@ namespace App.Data
                 RequestContext ai = (RequestContext)ConvertViaFactory(ProfileNames);
                 Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(ai, key);
                 ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(GridList), "");
-                AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { j.ftd, StringTable.gmo(61610), j.fsr, StringTable.gmo(61616) }));
-                AddSubItem(GetListViewItemSubItems(lv), ConcatSingle(j.fsv));
+                AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.gmo(61610), j.Id, StringTable.gmo(61616) }));
+                AddSubItem(GetListViewItemSubItems(lv), ConcatSingle(j.Level));
                 if (j.ftp)
                 {
                     AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61622));

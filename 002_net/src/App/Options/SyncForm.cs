@@ -130,7 +130,7 @@ namespace App.Options
         }
         /// <summary>
         /// Syncs the primary session. It returns true only when the main entry and every entry in
-        /// context.exn sum to the target read from leftTitleLabel. Progress and errors are written
+        /// context.PendingBatches sum to the target read from leftTitleLabel. Progress and errors are written
         /// to menuHost.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)] private bool SyncPrimary(object state)
@@ -156,31 +156,31 @@ namespace App.Options
 
                 try
                 {
-                    otherName = otherContext.ewt;
+                    otherName = "" + otherContext.UserId;
                 }
                 catch
                 {}
                 // Wait time is the largest value of fto minus the seconds passed since
-                // context.eyi, across context.exg and each batch's djk. Negative remainders are
+                // context.LoginTime, across context.CurrentItem and each batch's djk. Negative remainders are
                 // ignored. For example, fto 100 with 40 seconds passed gives 60.
                 int waitSeconds = 0;
 
-                if (context.exg != null)
-                    if (((Pages.ItemRecord) context.exg).fto - (GetCurrentTime() - context.eyi) >= 0)
-                        if (waitSeconds < ((Pages.ItemRecord) context.exg).fto - (GetCurrentTime() - context.eyi))
-                            waitSeconds = ((Pages.ItemRecord) context.exg).fto - (GetCurrentTime() - context.eyi);
+                if (context.CurrentItem != null)
+                    if (((Pages.ItemRecord) context.CurrentItem).fto - (GetCurrentTime() - context.LoginTime) >= 0)
+                        if (waitSeconds < ((Pages.ItemRecord) context.CurrentItem).fto - (GetCurrentTime() - context.LoginTime))
+                            waitSeconds = ((Pages.ItemRecord) context.CurrentItem).fto - (GetCurrentTime() - context.LoginTime);
                 int i;
                 w.Batch batch;
 
                 // Scans every batch the same way as the main entry. Batches whose djk is null are
                 // skipped.
-                for (i = 0; i < GetArrayListCount(context.exn); i++)
+                for (i = 0; i < GetArrayListCount(context.PendingBatches); i++)
                 {
-                    batch = (w.Batch) GetArrayListItem(context.exn, i);
-                    if (batch.djk != null)
-                        if (((Pages.ItemRecord) batch.djk).fto - (GetCurrentTime() - context.eyi) >= 0)
-                            if (waitSeconds < ((Pages.ItemRecord) batch.djk).fto - (GetCurrentTime() - context.eyi))
-                                waitSeconds = ((Pages.ItemRecord) batch.djk).fto - (GetCurrentTime() - context.eyi);
+                    batch = (w.Batch) GetArrayListItem(context.PendingBatches, i);
+                    if (batch.Item != null)
+                        if (((Pages.ItemRecord) batch.Item).fto - (GetCurrentTime() - context.LoginTime) >= 0)
+                            if (waitSeconds < ((Pages.ItemRecord) batch.Item).fto - (GetCurrentTime() - context.LoginTime))
+                                waitSeconds = ((Pages.ItemRecord) batch.Item).fto - (GetCurrentTime() - context.LoginTime);
                 }
                 int elapsed = 0;
 
@@ -218,7 +218,7 @@ namespace App.Options
                     // LoadBlock runs only when the checkbox is ticked. Its failures are not caught
                     // here, so they end the step.
                     if (IsCheckBoxChecked(applyFlagPrimary))
-                        LoadBlock(primarySession, context.ewt, record.fsr);
+                        LoadBlock(primarySession, context.UserId, record.Id);
                     SetControlText((Control) menuHost, Resources.StringTable.gmo(80780));
                     // Splits the target into three parts, with the remainder added to the first.
                     // For example, 100 gives 34, 33 and 33; 2 gives 2, 0 and 0. The parts always
@@ -235,18 +235,18 @@ namespace App.Options
                     {
                         // Errors from this call are swallowed, so the step goes on even if it
                         // fails.
-                        LoadBlockWithSize(primarySession, context.ewt, record.fsr, 4);
+                        LoadBlockWithSize(primarySession, context.UserId, record.Id, 4);
                     }
                     catch
                     {}
                     ASObject result, tagResult;
-                    // Without context.exg the main entry is sent through ReadRecord with
+                    // Without context.CurrentItem the main entry is sent through ReadRecord with
                     // Config.ConfigKeys.dsu. Otherwise ReadRecordWithTag is used with the same key
                     // and the same distribution.
-                    if (context.exg == null)
+                    if (context.CurrentItem == null)
                     {
                         {
-                            result = (ASObject) ReadRecord(primarySession, context.ewt, Config.ConfigKeys.dsu, record.fsr, Resources.StringTable.gmo(80818), distribution);
+                            result = (ASObject) ReadRecord(primarySession, context.UserId, Config.ConfigKeys.dsu, record.Id, Resources.StringTable.gmo(80818), distribution);
                             if (result.ContainsKey(Resources.StringTable.gmo(80824)))
                                 AreStringsEqual(result[Resources.StringTable.gmo(80840)].ToString(), Resources.StringTable.gmo(80856));
                         }
@@ -254,7 +254,7 @@ namespace App.Options
                     else
                     {
                         {
-                            tagResult = (ASObject) ReadRecordWithTag(primarySession, context.ewt, record.fsr, Resources.StringTable.gmo(80862), Config.ConfigKeys.dsu, distribution);
+                            tagResult = (ASObject) ReadRecordWithTag(primarySession, context.UserId, record.Id, Resources.StringTable.gmo(80862), Config.ConfigKeys.dsu, distribution);
                             if (tagResult.ContainsKey(Resources.StringTable.gmo(80868)))
                                 AreStringsEqual(tagResult[Resources.StringTable.gmo(80884)].ToString(), Resources.StringTable.gmo(80900));
                         }
@@ -264,20 +264,20 @@ namespace App.Options
                     w.Batch current;
 
                     ASObject batchResult, batchTagResult;
-                    for (index = 0; index < GetArrayListCount(context.exn); index++)
+                    for (index = 0; index < GetArrayListCount(context.PendingBatches); index++)
                     {
-                        current = (w.Batch) GetArrayListItem(context.exn, index);
+                        current = (w.Batch) GetArrayListItem(context.PendingBatches, index);
                         // For each batch, the context and the record are fetched again rather than
-                        // reused. The loop bound is also re-read from the refreshed context.exn on
+                        // reused. The loop bound is also re-read from the refreshed context.PendingBatches on
                         // every pass.
                         context = (Core.RequestContext) LookupObject(primarySession);
                         record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd);
 
                         if (IsCheckBoxChecked(applyFlagPrimary))
-                            LoadBlock(primarySession, context.ewt, record.fsr);
+                            LoadBlock(primarySession, context.UserId, record.Id);
                         try
                         {
-                            LoadBlockWithSize(primarySession, context.ewt, record.fsr, 4);
+                            LoadBlockWithSize(primarySession, context.UserId, record.Id, 4);
                         }
                         catch
                         {}
@@ -285,31 +285,31 @@ namespace App.Options
                         distribution = (string) ConcatArray(new object[] {share + remainder, Resources.StringTable.gmo(80924), share, Resources.StringTable.gmo(80930), share, Resources.StringTable.gmo(80936)});
 
                         // Chooses the call by the batch's own djk, just as the main entry chose by
-                        // context.exg. The batch is sent under its dje value instead of
+                        // context.CurrentItem. The batch is sent under its dje value instead of
                         // Config.ConfigKeys.dsu.
-                        if (current.djk == null)
+                        if (current.Item == null)
                         {
-                            batchResult = (ASObject) ReadRecord(primarySession, context.ewt, current.dje, record.fsr, Resources.StringTable.gmo(80944), distribution);
+                            batchResult = (ASObject) ReadRecord(primarySession, context.UserId, current.Id, record.Id, Resources.StringTable.gmo(80944), distribution);
                             if (batchResult.ContainsKey(Resources.StringTable.gmo(80950)))
                                 AreStringsEqual(batchResult[Resources.StringTable.gmo(80966)].ToString(), Resources.StringTable.gmo(80982));
                         }
                         else
                         {
-                            batchTagResult = (ASObject) ReadRecordWithTag(primarySession, context.ewt, record.fsr, Resources.StringTable.gmo(80988), current.dje, distribution);
+                            batchTagResult = (ASObject) ReadRecordWithTag(primarySession, context.UserId, record.Id, Resources.StringTable.gmo(80988), current.Id, distribution);
                             if (batchTagResult.ContainsKey(Resources.StringTable.gmo(80994)))
                                 AreStringsEqual(batchTagResult[Resources.StringTable.gmo(81010)].ToString(), Resources.StringTable.gmo(81026));
                         }
                         // Progress runs from 30 to 100 in integer steps. With 3 batches, index 0
                         // gives 30 + 70/3 = 53, and index 2 gives 30 + 210/3 = 100.
-                        SetControlText((Control) menuHost, (string) ConcatThree(Resources.StringTable.gmo(81032), (object) (30 + 70 * (index + 1) / GetArrayListCount(context.exn)),
+                        SetControlText((Control) menuHost, (string) ConcatThree(Resources.StringTable.gmo(81032), (object) (30 + 70 * (index + 1) / GetArrayListCount(context.PendingBatches)),
                             Resources.StringTable.gmo(81044)));
                     }
                     SetControlText((Control) menuHost, Resources.StringTable.gmo(81050));
                     context = (Core.RequestContext) LookupObject(primarySession);
                     // The check sums four fields, fsy, fsz, fta and ftb, on a freshly looked-up
-                    // context. If context.exg is null here, the access throws and the catch below
+                    // context. If context.CurrentItem is null here, the access throws and the catch below
                     // reports it.
-                    int total = ((Pages.ItemRecord) context.exg).fsy + ((Pages.ItemRecord) context.exg).fsz + ((Pages.ItemRecord) context.exg).fta + ((Pages.ItemRecord) context.exg).ftb;
+                    int total = ((Pages.ItemRecord) context.CurrentItem).Attack + ((Pages.ItemRecord) context.CurrentItem).Defense + ((Pages.ItemRecord) context.CurrentItem).Agility + ((Pages.ItemRecord) context.CurrentItem).Health;
                     bool allMatch = true;
 
                     if (total != targetTotal)
@@ -320,19 +320,19 @@ namespace App.Options
 
                     // Every batch's djk is summed the same way and must equal the target as well.
                     // A single mismatch makes the whole step return false.
-                    for (k = 0; k < GetArrayListCount(context.exn); k++)
+                    for (k = 0; k < GetArrayListCount(context.PendingBatches); k++)
                     {
-                        w.Batch item = (w.Batch) GetArrayListItem(context.exn, k); int itemTotal =
-                            ((Pages.ItemRecord) item.djk).fsy + ((Pages.ItemRecord) item.djk).fsz + ((Pages.ItemRecord) item.djk).fta + ((Pages.ItemRecord) item.djk).ftb;
+                        w.Batch item = (w.Batch) GetArrayListItem(context.PendingBatches, k); int itemTotal =
+                            ((Pages.ItemRecord) item.Item).Attack + ((Pages.ItemRecord) item.Item).Defense + ((Pages.ItemRecord) item.Item).Agility + ((Pages.ItemRecord) item.Item).Health;
 
                         if (itemTotal != targetTotal)
                             allMatch = false;
                     }
-                    // Success shows context.ewt in the status text. The step returns true so that
+                    // Success shows context.UserId in the status text. The step returns true so that
                     // RunSyncSteps moves on to the next step.
                     if (allMatch)
                     {
-                        SetControlText((Control) menuHost, (string) ConcatThree(Resources.StringTable.gmo(81060), (object) context.ewt, Resources.StringTable.gmo(81074)));
+                        SetControlText((Control) menuHost, (string) ConcatThree(Resources.StringTable.gmo(81060), (object) context.UserId, Resources.StringTable.gmo(81074)));
                         if (interactive)
                             SetControlEnabled((Control) leftPreviewLink, true);
                         return true;
@@ -397,27 +397,27 @@ namespace App.Options
 
                 try
                 {
-                    otherName = otherContext.ewt;
+                    otherName = "" + otherContext.UserId;
                 }
                 catch
                 {}
                 int waitSeconds = 0;
 
-                if (context.exg != null)
-                    if (((Pages.ItemRecord) context.exg).fto - (GetCurrentTime() - context.eyi) >= 0)
-                        if (waitSeconds < ((Pages.ItemRecord) context.exg).fto - (GetCurrentTime() - context.eyi))
-                            waitSeconds = ((Pages.ItemRecord) context.exg).fto - (GetCurrentTime() - context.eyi);
+                if (context.CurrentItem != null)
+                    if (((Pages.ItemRecord) context.CurrentItem).fto - (GetCurrentTime() - context.LoginTime) >= 0)
+                        if (waitSeconds < ((Pages.ItemRecord) context.CurrentItem).fto - (GetCurrentTime() - context.LoginTime))
+                            waitSeconds = ((Pages.ItemRecord) context.CurrentItem).fto - (GetCurrentTime() - context.LoginTime);
                 int i;
                 w.Batch batch;
 
-                for (i = 0; i < GetArrayListCount(context.exn); i++)
+                for (i = 0; i < GetArrayListCount(context.PendingBatches); i++)
                 {
-                    batch = (w.Batch) GetArrayListItem(context.exn, i); if (batch.djk != null)
-                        if (((Pages.ItemRecord) batch.djk).fto - (GetCurrentTime() - context.eyi) >= 0)
-                            if (waitSeconds < ((Pages.ItemRecord) batch.djk).fto - (GetCurrentTime() - context.eyi))
+                    batch = (w.Batch) GetArrayListItem(context.PendingBatches, i); if (batch.Item != null)
+                        if (((Pages.ItemRecord) batch.Item).fto - (GetCurrentTime() - context.LoginTime) >= 0)
+                            if (waitSeconds < ((Pages.ItemRecord) batch.Item).fto - (GetCurrentTime() - context.LoginTime))
                                 waitSeconds =
-                                    ((Pages.ItemRecord) batch.djk).
-                                        fto - (GetCurrentTime() - context.eyi);
+                                    ((Pages.ItemRecord) batch.Item).
+                                        fto - (GetCurrentTime() - context.LoginTime);
                 }
                 int elapsed = 0;
 
@@ -446,7 +446,7 @@ namespace App.Options
                     // LoadBlock is optional here too, gated on applyFlagSecondary. An exception
                     // from it goes to the inner catch.
                     if (IsCheckBoxChecked(applyFlagSecondary))
-                        LoadBlock(secondarySession, context.ewt, record.fsr);
+                        LoadBlock(secondarySession, context.UserId, record.Id);
                     SetControlText((Control) lastRowIndex, Resources.StringTable.gmo(81208));
                     int share = targetTotal / 3; int remainder = targetTotal % 3;
 
@@ -454,12 +454,12 @@ namespace App.Options
 
                     try
                     {
-                        LoadBlockWithSize(secondarySession, context.ewt, record.fsr, 4);
+                        LoadBlockWithSize(secondarySession, context.UserId, record.Id, 4);
                     }
                     catch
                     {}
                     ASObject result, tagResult;
-                    if (context.exg == null)
+                    if (context.CurrentItem == null)
                     {
                         // Unlike SyncPrimary, the main-entry ReadRecord is repeated for as long as
                         // the response holds the given key with the given value. There is no retry
@@ -467,7 +467,7 @@ namespace App.Options
                         do
                         {
                             {
-                                result = (ASObject) ReadRecord(secondarySession, context.ewt, Config.ConfigKeys.dsu, record.fsr, Resources.StringTable.gmo(81246), distribution);
+                                result = (ASObject) ReadRecord(secondarySession, context.UserId, Config.ConfigKeys.dsu, record.Id, Resources.StringTable.gmo(81246), distribution);
                                 if (result.ContainsKey(Resources.StringTable.gmo(81252)))
                                     AreStringsEqual(result[Resources.StringTable.gmo(81268)].ToString(), Resources.StringTable.gmo(81284));
                             }
@@ -479,7 +479,7 @@ namespace App.Options
                         {
                             tagResult =
                                 (ASObject)
-                                    ReadRecordWithTag(secondarySession, context.ewt, record.fsr, Resources.StringTable.gmo(81344), Config.ConfigKeys.dsu, distribution);
+                                    ReadRecordWithTag(secondarySession, context.UserId, record.Id, Resources.StringTable.gmo(81344), Config.ConfigKeys.dsu, distribution);
                             if (tagResult.ContainsKey(Resources.StringTable.gmo(81350)))
                                 AreStringsEqual(tagResult[Resources.StringTable.gmo(81366)].ToString(), Resources.StringTable.gmo(81382));
                         }
@@ -491,43 +491,43 @@ namespace App.Options
                     ASObject batchResult, batchTagResult;
                     // Each batch is handled like the main entry, with context and record fetched
                     // again on every pass. The progress text runs from 30 to 100.
-                    for (index = 0; index < GetArrayListCount(context.exn); index++)
+                    for (index = 0; index < GetArrayListCount(context.PendingBatches); index++)
                     {
-                        current = (w.Batch) GetArrayListItem(context.exn, index);
+                        current = (w.Batch) GetArrayListItem(context.PendingBatches, index);
                         context = (Core.RequestContext) LookupObject(secondarySession); record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd);
 
                         if (IsCheckBoxChecked(applyFlagSecondary))
-                            LoadBlock(secondarySession, context.ewt, record.fsr);
+                            LoadBlock(secondarySession, context.UserId, record.Id);
                         try
                         {
-                            LoadBlockWithSize(secondarySession, context.ewt, record.fsr, 4);
+                            LoadBlockWithSize(secondarySession, context.UserId, record.Id, 4);
                         }
                         catch
                         {}
                         share = targetTotal / 3; remainder = targetTotal % 3;
                         distribution = (string) ConcatArray(new object[] {share + remainder, Resources.StringTable.gmo(81406), share, Resources.StringTable.gmo(81412), share, Resources.StringTable.gmo(81418)});
 
-                        if (current.djk == null)
+                        if (current.Item == null)
                         {
-                            batchResult = (ASObject) ReadRecord(secondarySession, context.ewt, current.dje, record.fsr, Resources.StringTable.gmo(81426), distribution);
+                            batchResult = (ASObject) ReadRecord(secondarySession, context.UserId, current.Id, record.Id, Resources.StringTable.gmo(81426), distribution);
                             if (batchResult.ContainsKey(Resources.StringTable.gmo(81432)))
                                 AreStringsEqual(batchResult[Resources.StringTable.gmo(81448)].ToString(), Resources.StringTable.gmo(81464));
                         }
                         else
                         {
-                            batchTagResult = (ASObject) ReadRecordWithTag(secondarySession, context.ewt, record.fsr, Resources.StringTable.gmo(81470), current.dje, distribution);
+                            batchTagResult = (ASObject) ReadRecordWithTag(secondarySession, context.UserId, record.Id, Resources.StringTable.gmo(81470), current.Id, distribution);
                             if (batchTagResult.ContainsKey(Resources.StringTable.gmo(81476)))
                                 AreStringsEqual(batchTagResult[Resources.StringTable.gmo(81492)].ToString(), Resources.StringTable.gmo(81508));
                         }
                         // Uses the same integer formula as SyncPrimary. For example, with 2
                         // batches the values are 30 + 70/2 = 65 and then 100.
                         SetControlText((Control) lastRowIndex, (string) ConcatThree(Resources.StringTable.gmo(81514),
-                            (object) (30 + 70 * (index + 1) / GetArrayListCount(context.exn)), Resources.StringTable.gmo(81526)));
+                            (object) (30 + 70 * (index + 1) / GetArrayListCount(context.PendingBatches)), Resources.StringTable.gmo(81526)));
                     }
                     SetControlText((Control) lastRowIndex, Resources.StringTable.gmo(81532)); context = (Core.RequestContext) LookupObject(secondarySession);
                     // Re-reads the secondary context before checking. The main entry and every
                     // batch must each have fsy, fsz, fta and ftb summing to the target.
-                    int total = ((Pages.ItemRecord) context.exg).fsy + ((Pages.ItemRecord) context.exg).fsz + ((Pages.ItemRecord) context.exg).fta + ((Pages.ItemRecord) context.exg).ftb;
+                    int total = ((Pages.ItemRecord) context.CurrentItem).Attack + ((Pages.ItemRecord) context.CurrentItem).Defense + ((Pages.ItemRecord) context.CurrentItem).Agility + ((Pages.ItemRecord) context.CurrentItem).Health;
 
                     bool allMatch = true;
 
@@ -537,11 +537,11 @@ namespace App.Options
                     }
                     int k;
 
-                    for (k = 0; k < GetArrayListCount(context.exn); k++)
+                    for (k = 0; k < GetArrayListCount(context.PendingBatches); k++)
                     {
-                        w.Batch item = (w.Batch) GetArrayListItem(context.exn, k); int
+                        w.Batch item = (w.Batch) GetArrayListItem(context.PendingBatches, k); int
                             itemTotal =
-                            ((Pages.ItemRecord) item.djk).fsy + ((Pages.ItemRecord) item.djk).fsz + ((Pages.ItemRecord) item.djk).fta + ((Pages.ItemRecord) item.djk).ftb;
+                            ((Pages.ItemRecord) item.Item).Attack + ((Pages.ItemRecord) item.Item).Defense + ((Pages.ItemRecord) item.Item).Agility + ((Pages.ItemRecord) item.Item).Health;
 
                         if (itemTotal != targetTotal)
                             allMatch = false;
@@ -550,7 +550,7 @@ namespace App.Options
                     // shown and the step returns false, which stops RunSyncSteps.
                     if (allMatch)
                     {
-                        SetControlText((Control) lastRowIndex, (string) ConcatThree(Resources.StringTable.gmo(81542), (object) context.ewt, Resources.StringTable.gmo(81556)));
+                        SetControlText((Control) lastRowIndex, (string) ConcatThree(Resources.StringTable.gmo(81542), (object) context.UserId, Resources.StringTable.gmo(81556)));
                         if (interactive)
                             SetControlEnabled((Control) fontHolder, true);
                         return true;

@@ -13,9 +13,6 @@ using net.zaltaro.common;
 using FluorineFx;
 using FluorineFx.AMF3;
 using FluorineFx.IO;
-using FluorineFx.Util;
-using FluorineFx.Net;
-using FluorineFx.Configuration;
 using System.Runtime.CompilerServices;
 
 namespace App.Remoting
@@ -37,9 +34,9 @@ namespace App.Remoting
                 // Membership of a in DefaultCode picks table dsn, otherwise dso; the chosen table
                 // is used only as the last argument of PostAmfRequest.
                 if (ListContains(Config.ConfigKeys.DefaultCode, a))
-                    g = (Hashtable)GetTableValue(Config.ConfigKeys.dsn, a);
+                    g = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, a);
                 else 
-                    g = (Hashtable)GetTableValue(Config.ConfigKeys.dso, a);
+                    g = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, a);
 
                 string c = Resources.StringTable.gmo(171024);
                 // The replacements run in this order, and each works on the result of the one
@@ -47,11 +44,11 @@ namespace App.Remoting
                 // is in none, the base address is used unchanged.
                 if (ListContains(Config.ConfigKeys.DefaultCode, a))
                     c = (string)ReplaceText(c, Resources.StringTable.gmo(171114), Resources.StringTable.gmo(171154));
-                if (ListContains(Config.ConfigKeys.dtx, a))
+                if (ListContains(Config.ConfigKeys.RewriteCodesA, a))
                     c = (string)ReplaceText(c, Resources.StringTable.gmo(171206), Resources.StringTable.gmo(171236));
-                if (ListContains(Config.ConfigKeys.dty, a))
+                if (ListContains(Config.ConfigKeys.RewriteCodesB, a))
                     c = (string)ReplaceText(c, Resources.StringTable.gmo(171272), Resources.StringTable.gmo(171302));
-                if (ListContains(Config.ConfigKeys.dtz, a))
+                if (ListContains(Config.ConfigKeys.RewriteCodesC, a))
                     c = (string)ReplaceText(c, Resources.StringTable.gmo(171338), Resources.StringTable.gmo(171368));
 
                 var g1 = new MemoryStream();
@@ -75,16 +72,16 @@ namespace App.Remoting
                 // Both headers are marked must-understand. The first carries the dsp value for a
                 // as text, and the second carries the ezn field of the context decoded from a.
                 // ToString throws when dsp has no value, which ends the call with null.
-                var g6 = new AMFHeader(Resources.StringTable.gmo(171468), true, GetTableValue(Config.ConfigKeys.dsp, a).ToString());
+                var g6 = new AMFHeader(Resources.StringTable.gmo(171468), true, GetTableValue(Config.ConfigKeys.SessionId, a).ToString());
                 g3.AddHeader(g6);
-                var g7 = new AMFHeader(Resources.StringTable.gmo(171492), true, context.ezn);
+                var g7 = new AMFHeader(Resources.StringTable.gmo(171492), true, context.SessionKey);
                 g3.AddHeader(g7);
                 // The writer is flushed before ToByteArray reads g1, so the whole serialized
                 // message is in the stream when it is posted.
                 g2.WriteMessage(g3);
                 FlushWriter(g2);
 
-                HTTPResult result = (HTTPResult)PostAmfRequest(c, ToByteArray(g1), false, true, aq.HttpOptions.erd, null, g);
+                HTTPResult result = (HTTPResult)PostAmfRequest(c, ToByteArray(g1), false, true, aq.HttpOptions.DefaultTimeout, null, g);
                 // Writer and stream are closed only after the post returns; if the post throws,
                 // they are never closed here.
                 CloseWriter(g2);
@@ -129,20 +126,20 @@ namespace App.Remoting
             {
                 Hashtable przs = null;
                 if (ListContains(Config.ConfigKeys.DefaultCode, a))
-                    przs = (Hashtable)GetTableValue(Config.ConfigKeys.dsn, a);
+                    przs = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, a);
                 else
-                    przs = (Hashtable)GetTableValue(Config.ConfigKeys.dso, a);
+                    przs = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, a);
 
                 // Same address selection as PostAmfMessageList, but with its own base and
                 // replacement strings.
                 string GameService = Resources.StringTable.gmo(171554);
                 if (ListContains(Config.ConfigKeys.DefaultCode, a))
                     GameService = (string)ReplaceText(GameService, Resources.StringTable.gmo(171644), Resources.StringTable.gmo(171684));
-                if (ListContains(Config.ConfigKeys.dtx, a))
+                if (ListContains(Config.ConfigKeys.RewriteCodesA, a))
                     GameService = (string)ReplaceText(GameService, Resources.StringTable.gmo(171736), Resources.StringTable.gmo(171766));
-                if (ListContains(Config.ConfigKeys.dty, a))
+                if (ListContains(Config.ConfigKeys.RewriteCodesB, a))
                     GameService = (string)ReplaceText(GameService, Resources.StringTable.gmo(171802), Resources.StringTable.gmo(171832));
-                if (ListContains(Config.ConfigKeys.dtz, a))
+                if (ListContains(Config.ConfigKeys.RewriteCodesC, a))
                     GameService = (string)ReplaceText(GameService, Resources.StringTable.gmo(171868), Resources.StringTable.gmo(171898));
 
                 var g1 = new MemoryStream();
@@ -161,14 +158,14 @@ namespace App.Remoting
                 AddToList(g5, o);
                 g4.Content = g5;
                 g3.AddBody(g4);
-                var g6 = new AMFHeader(Resources.StringTable.gmo(172000), true, GetTableValue(Config.ConfigKeys.dsp, a).ToString());
+                var g6 = new AMFHeader(Resources.StringTable.gmo(172000), true, GetTableValue(Config.ConfigKeys.SessionId, a).ToString());
                 g3.AddHeader(g6);
-                var g7 = new AMFHeader(Resources.StringTable.gmo(172024), true, context.ezn);
+                var g7 = new AMFHeader(Resources.StringTable.gmo(172024), true, context.SessionKey);
                 g3.AddHeader(g7);
                 g2.WriteMessage(g3);
                 FlushWriter(g2);
 
-                HTTPResult result = (HTTPResult)PostAmfRequest(GameService, ToByteArray(g1), false, true, aq.HttpOptions.erd, null, przs);
+                HTTPResult result = (HTTPResult)PostAmfRequest(GameService, ToByteArray(g1), false, true, aq.HttpOptions.DefaultTimeout, null, przs);
                 CloseWriter(g2);
                 CloseStream(g1);
                 MemoryStream RemS = new MemoryStream(result.b);
@@ -199,18 +196,18 @@ namespace App.Remoting
             {
                 Hashtable przs = null;
                 if (ListContains(Config.ConfigKeys.DefaultCode, a))
-                    przs = (Hashtable)GetTableValue(Config.ConfigKeys.dsn, a);
+                    przs = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, a);
                 else
-                    przs = (Hashtable)GetTableValue(Config.ConfigKeys.dso, a);
+                    przs = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, a);
 
                 string GameService = Resources.StringTable.gmo(172086);
                 if (ListContains(Config.ConfigKeys.DefaultCode, a))
                     GameService = (string)ReplaceText(GameService, Resources.StringTable.gmo(172176), Resources.StringTable.gmo(172216));
-                if (ListContains(Config.ConfigKeys.dtx, a))
+                if (ListContains(Config.ConfigKeys.RewriteCodesA, a))
                     GameService = (string)ReplaceText(GameService, Resources.StringTable.gmo(172268), Resources.StringTable.gmo(172298));
-                if (ListContains(Config.ConfigKeys.dty, a))
+                if (ListContains(Config.ConfigKeys.RewriteCodesB, a))
                     GameService = (string)ReplaceText(GameService, Resources.StringTable.gmo(172334), Resources.StringTable.gmo(172364));
-                if (ListContains(Config.ConfigKeys.dtz, a))
+                if (ListContains(Config.ConfigKeys.RewriteCodesC, a))
                     GameService = (string)ReplaceText(GameService, Resources.StringTable.gmo(172400), Resources.StringTable.gmo(172430));
 
                 var g1 = new MemoryStream();
@@ -229,14 +226,14 @@ namespace App.Remoting
                 AddToList(g5, o);
                 g4.Content = g5;
                 g3.AddBody(g4);
-                var g6 = new AMFHeader(Resources.StringTable.gmo(172536), true, GetTableValue(Config.ConfigKeys.dsp, a).ToString());
+                var g6 = new AMFHeader(Resources.StringTable.gmo(172536), true, GetTableValue(Config.ConfigKeys.SessionId, a).ToString());
                 g3.AddHeader(g6);
-                var g7 = new AMFHeader(Resources.StringTable.gmo(172560), true, context.ezn);
+                var g7 = new AMFHeader(Resources.StringTable.gmo(172560), true, context.SessionKey);
                 g3.AddHeader(g7);
                 g2.WriteMessage(g3);
                 FlushWriter(g2);
 
-                HTTPResult result = (HTTPResult)PostAmfRequest(GameService, ToByteArray(g1), false, true, aq.HttpOptions.erd, null, przs);
+                HTTPResult result = (HTTPResult)PostAmfRequest(GameService, ToByteArray(g1), false, true, aq.HttpOptions.DefaultTimeout, null, przs);
                 CloseWriter(g2);
                 CloseStream(g1);
                 MemoryStream RemS = new MemoryStream(result.b);

@@ -50,11 +50,11 @@ namespace App.Remoting
                 // argument to PostAmfRequest.
                 if (ListContains(Config.ConfigKeys.DefaultCode, account))
                 {
-                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.dsn, account);
+                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, account);
                 }
                 else
                 {
-                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.dso, account);
+                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, account);
                 }
                 // The endpoint starts from a base string and then goes through up to four separate
                 // substitutions. The checks are not exclusive, so an account found in several
@@ -65,15 +65,15 @@ namespace App.Remoting
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.gmo(181512), Resources.StringTable.gmo(181552));
                 }
-                if (ListContains(Config.ConfigKeys.dtx, account))
+                if (ListContains(Config.ConfigKeys.RewriteCodesA, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.gmo(181604), Resources.StringTable.gmo(181634));
                 }
-                if (ListContains(Config.ConfigKeys.dty, account))
+                if (ListContains(Config.ConfigKeys.RewriteCodesB, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.gmo(181670), Resources.StringTable.gmo(181700));
                 }
-                if (ListContains(Config.ConfigKeys.dtz, account))
+                if (ListContains(Config.ConfigKeys.RewriteCodesC, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.gmo(181736), Resources.StringTable.gmo(181766));
                 }
@@ -105,9 +105,9 @@ namespace App.Remoting
                 // Both headers are marked must-understand. The first carries the account's dsp
                 // value as a string, and if that value is null, ToString throws and the method
                 // returns null.
-                amfheader = new AMFHeader(Resources.StringTable.gmo(181864), true, GetTableValue(Config.ConfigKeys.dsp, account).ToString());
+                amfheader = new AMFHeader(Resources.StringTable.gmo(181864), true, GetTableValue(Config.ConfigKeys.SessionId, account).ToString());
                 amfmessage.AddHeader(amfheader);
-                amfheader2 = new AMFHeader(Resources.StringTable.gmo(181888), true, requestContext.ezn);
+                amfheader2 = new AMFHeader(Resources.StringTable.gmo(181888), true, requestContext.SessionKey);
                 amfmessage.AddHeader(amfheader2);
                 // Flushing after WriteMessage pushes any buffered bytes into the stream before it
                 // is turned into an array for the post.
@@ -115,7 +115,7 @@ namespace App.Remoting
                 FlushWriter(amfserializer);
                 // Posts the serialized bytes to the rewritten endpoint with the header table
                 // chosen above. All four methods pass the same flags and erd option.
-                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.erd, null, hashtable);
+                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.DefaultTimeout, null, hashtable);
                 CloseWriter(amfserializer);
                 CloseStream(memoryStream);
                 // The reply bytes in httpresult.b are wrapped in a new stream for FluorineFx to
@@ -172,11 +172,11 @@ namespace App.Remoting
                 // dso for all others.
                 if (ListContains(Config.ConfigKeys.DefaultCode, account))
                 {
-                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.dsn, account);
+                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, account);
                 }
                 else
                 {
-                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.dso, account);
+                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, account);
                 }
                 // This method's base endpoint, rewritten in the same fixed order by its own search
                 // and replacement entries. An account in none of the four lists keeps the base
@@ -186,15 +186,15 @@ namespace App.Remoting
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.gmo(182000), Resources.StringTable.gmo(182040));
                 }
-                if (ListContains(Config.ConfigKeys.dtx, account))
+                if (ListContains(Config.ConfigKeys.RewriteCodesA, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.gmo(182092), Resources.StringTable.gmo(182122));
                 }
-                if (ListContains(Config.ConfigKeys.dty, account))
+                if (ListContains(Config.ConfigKeys.RewriteCodesB, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.gmo(182158), Resources.StringTable.gmo(182188));
                 }
-                if (ListContains(Config.ConfigKeys.dtz, account))
+                if (ListContains(Config.ConfigKeys.RewriteCodesC, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.gmo(182224), Resources.StringTable.gmo(182254));
                 }
@@ -220,18 +220,18 @@ namespace App.Remoting
                 AddToList(arrayList, number);
                 amfbody.Content = arrayList;
                 amfmessage.AddBody(amfbody);
-                amfheader = new AMFHeader(Resources.StringTable.gmo(182348), true, GetTableValue(Config.ConfigKeys.dsp, account).ToString());
+                amfheader = new AMFHeader(Resources.StringTable.gmo(182348), true, GetTableValue(Config.ConfigKeys.SessionId, account).ToString());
                 amfmessage.AddHeader(amfheader);
                 // The second header carries the session value decoded from the account. Both
                 // headers are added before WriteMessage, which serializes them along with the
                 // body.
-                amfheader2 = new AMFHeader(Resources.StringTable.gmo(182372), true, requestContext.ezn);
+                amfheader2 = new AMFHeader(Resources.StringTable.gmo(182372), true, requestContext.SessionKey);
                 amfmessage.AddHeader(amfheader2);
                 amfserializer.WriteMessage(amfmessage);
                 // Without this flush, bytes still held by the serializer could be missing from the
                 // array sent below.
                 FlushWriter(amfserializer);
-                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.erd, null, hashtable);
+                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.DefaultTimeout, null, hashtable);
                 CloseWriter(amfserializer);
                 CloseStream(memoryStream);
                 // The reply is decoded from memory, so a truncated or non-AMF reply makes
@@ -285,11 +285,11 @@ namespace App.Remoting
                 // The same dsn or dso choice decides which HTTP header table goes with the post.
                 if (ListContains(Config.ConfigKeys.DefaultCode, account))
                 {
-                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.dsn, account);
+                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, account);
                 }
                 else
                 {
-                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.dso, account);
+                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, account);
                 }
                 // Base endpoint for this method. The four substitutions below run in sequence, so
                 // their order decides the final text when several apply.
@@ -298,15 +298,15 @@ namespace App.Remoting
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.gmo(182484), Resources.StringTable.gmo(182524));
                 }
-                if (ListContains(Config.ConfigKeys.dtx, account))
+                if (ListContains(Config.ConfigKeys.RewriteCodesA, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.gmo(182576), Resources.StringTable.gmo(182606));
                 }
-                if (ListContains(Config.ConfigKeys.dty, account))
+                if (ListContains(Config.ConfigKeys.RewriteCodesB, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.gmo(182642), Resources.StringTable.gmo(182672));
                 }
-                if (ListContains(Config.ConfigKeys.dtz, account))
+                if (ListContains(Config.ConfigKeys.RewriteCodesC, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.gmo(182708), Resources.StringTable.gmo(182738));
                 }
@@ -328,15 +328,15 @@ namespace App.Remoting
                 AddToList(arrayList, number);
                 amfbody.Content = arrayList;
                 amfmessage.AddBody(amfbody);
-                amfheader = new AMFHeader(Resources.StringTable.gmo(182826), true, GetTableValue(Config.ConfigKeys.dsp, account).ToString());
+                amfheader = new AMFHeader(Resources.StringTable.gmo(182826), true, GetTableValue(Config.ConfigKeys.SessionId, account).ToString());
                 amfmessage.AddHeader(amfheader);
-                amfheader2 = new AMFHeader(Resources.StringTable.gmo(182850), true, requestContext.ezn);
+                amfheader2 = new AMFHeader(Resources.StringTable.gmo(182850), true, requestContext.SessionKey);
                 amfmessage.AddHeader(amfheader2);
                 // The message is written whole into memoryStream. Nothing goes on the network
                 // until PostAmfRequest is called.
                 amfserializer.WriteMessage(amfmessage);
                 FlushWriter(amfserializer);
-                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.erd, null, hashtable);
+                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.DefaultTimeout, null, hashtable);
                 CloseWriter(amfserializer);
                 CloseStream(memoryStream);
                 // httpresult.b holds the raw reply bytes. A null here throws inside the try and
@@ -390,11 +390,11 @@ namespace App.Remoting
                 // dsn or dso picks the header table, as in the other three methods.
                 if (ListContains(Config.ConfigKeys.DefaultCode, account))
                 {
-                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.dsn, account);
+                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, account);
                 }
                 else
                 {
-                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.dso, account);
+                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, account);
                 }
                 // Base endpoint for this call, then rewritten by whichever of the DefaultCode,
                 // dtx, dty and dtz lists contain the account.
@@ -403,15 +403,15 @@ namespace App.Remoting
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.gmo(182962), Resources.StringTable.gmo(183002));
                 }
-                if (ListContains(Config.ConfigKeys.dtx, account))
+                if (ListContains(Config.ConfigKeys.RewriteCodesA, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.gmo(183054), Resources.StringTable.gmo(183084));
                 }
-                if (ListContains(Config.ConfigKeys.dty, account))
+                if (ListContains(Config.ConfigKeys.RewriteCodesB, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.gmo(183120), Resources.StringTable.gmo(183150));
                 }
-                if (ListContains(Config.ConfigKeys.dtz, account))
+                if (ListContains(Config.ConfigKeys.RewriteCodesC, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.gmo(183186), Resources.StringTable.gmo(183216));
                 }
@@ -433,15 +433,15 @@ namespace App.Remoting
                 amfmessage.AddBody(amfbody);
                 // The dsp value and the decoded ezn value travel as must-understand headers. A
                 // missing dsp entry throws before anything is sent.
-                amfheader = new AMFHeader(Resources.StringTable.gmo(183318), true, GetTableValue(Config.ConfigKeys.dsp, account).ToString());
+                amfheader = new AMFHeader(Resources.StringTable.gmo(183318), true, GetTableValue(Config.ConfigKeys.SessionId, account).ToString());
                 amfmessage.AddHeader(amfheader);
-                amfheader2 = new AMFHeader(Resources.StringTable.gmo(183342), true, requestContext.ezn);
+                amfheader2 = new AMFHeader(Resources.StringTable.gmo(183342), true, requestContext.SessionKey);
                 amfmessage.AddHeader(amfheader2);
                 amfserializer.WriteMessage(amfmessage);
                 FlushWriter(amfserializer);
                 // The post uses the rewritten endpoint and the chosen header table, with the same
                 // flags and erd option as the other methods.
-                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.erd, null, hashtable);
+                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.DefaultTimeout, null, hashtable);
                 CloseWriter(amfserializer);
                 CloseStream(memoryStream);
                 memoryStream = new System.IO.MemoryStream(httpresult.b);

@@ -43,9 +43,9 @@ namespace App.Remoting
 				// several codes gets each matching rewrite in this order, each applied to the
 				// previous result. A session in none of the lists keeps the base address.
 				if (ListContains(ConfigKeys.DefaultCode, session)) url = (string)ReplaceText(url, StringTable.GetString(183454), StringTable.GetString(183494));
-				if (ListContains(ConfigKeys.SecondaryCode, session)) url = (string)ReplaceText(url, StringTable.GetString(183546), StringTable.GetString(183576));
-				if (ListContains(ConfigKeys.TertiaryCode, session)) url = (string)ReplaceText(url, StringTable.GetString(183612), StringTable.GetString(183642));
-				if (ListContains(ConfigKeys.QuaternaryCode, session)) url = (string)ReplaceText(url, StringTable.GetString(183678), StringTable.GetString(183708));
+				if (ListContains(ConfigKeys.RewriteCodesA, session)) url = (string)ReplaceText(url, StringTable.GetString(183546), StringTable.GetString(183576));
+				if (ListContains(ConfigKeys.RewriteCodesB, session)) url = (string)ReplaceText(url, StringTable.GetString(183612), StringTable.GetString(183642));
+				if (ListContains(ConfigKeys.RewriteCodesC, session)) url = (string)ReplaceText(url, StringTable.GetString(183678), StringTable.GetString(183708));
 
 				MemoryStream ms = new MemoryStream();
 				AMFSerializer serializer = new AMFSerializer(ms);
@@ -73,7 +73,7 @@ namespace App.Remoting
 				// method returns null.
 				AMFHeader headerSid = new AMFHeader(StringTable.GetString(183818), true, GetTableValue(ConfigKeys.SessionId, session).ToString());
 				sendmessage.AddHeader(headerSid);
-				AMFHeader headerChange = new AMFHeader(StringTable.GetString(183842), true, context.HeaderValue);
+				AMFHeader headerChange = new AMFHeader(StringTable.GetString(183842), true, context.SessionKey);
 				sendmessage.AddHeader(headerChange);
 				serializer.WriteMessage(sendmessage);
 				// The flush comes before the bytes are taken so that everything written by the
@@ -82,7 +82,7 @@ namespace App.Remoting
 
 				// The header table chosen at the top is sent with the request, and the body is the
 				// complete serialized message.
-				var WHResult = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.Default, null, header);
+				var WHResult = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.DefaultTimeout, null, header);
 				CloseWriter(serializer);
 				CloseStream(ms);
 
@@ -123,11 +123,11 @@ namespace App.Remoting
 
 				string url = StringTable.GetString(183864);
 				if (ListContains(ConfigKeys.DefaultCode, session)) url = (string)ReplaceText(url, StringTable.GetString(183954), StringTable.GetString(183994));
-				if (ListContains(ConfigKeys.SecondaryCode, session)) url = (string)ReplaceText(url, StringTable.GetString(184046), StringTable.GetString(184076));
-				if (ListContains(ConfigKeys.TertiaryCode, session)) url = (string)ReplaceText(url, StringTable.GetString(184112), StringTable.GetString(184142));
+				if (ListContains(ConfigKeys.RewriteCodesA, session)) url = (string)ReplaceText(url, StringTable.GetString(184046), StringTable.GetString(184076));
+				if (ListContains(ConfigKeys.RewriteCodesB, session)) url = (string)ReplaceText(url, StringTable.GetString(184112), StringTable.GetString(184142));
 				// The rewrites here also run independently, so overlapping code lists apply
 				// several replacements one after another.
-				if (ListContains(ConfigKeys.QuaternaryCode, session)) url = (string)ReplaceText(url, StringTable.GetString(184178), StringTable.GetString(184208));
+				if (ListContains(ConfigKeys.RewriteCodesC, session)) url = (string)ReplaceText(url, StringTable.GetString(184178), StringTable.GetString(184208));
 
 				MemoryStream ms = new MemoryStream();
 				AMFSerializer serializer = new AMFSerializer(ms);
@@ -151,12 +151,12 @@ namespace App.Remoting
 
 				AMFHeader headerSid = new AMFHeader(StringTable.GetString(184308), true, GetTableValue(ConfigKeys.SessionId, session).ToString());
 				sendmessage.AddHeader(headerSid);
-				AMFHeader headerChange = new AMFHeader(StringTable.GetString(184332), true, context.HeaderValue);
+				AMFHeader headerChange = new AMFHeader(StringTable.GetString(184332), true, context.SessionKey);
 				sendmessage.AddHeader(headerChange);
 				serializer.WriteMessage(sendmessage);
 				FlushWriter(serializer);
 
-				var WHResult = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.Default, null, header);
+				var WHResult = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.DefaultTimeout, null, header);
 				CloseWriter(serializer);
 				CloseStream(ms);
 
@@ -192,9 +192,9 @@ namespace App.Remoting
 
 				string url = StringTable.GetString(184354);
 				if (ListContains(ConfigKeys.DefaultCode, session)) url = (string)ReplaceText(url, StringTable.GetString(184444), StringTable.GetString(184484));
-				if (ListContains(ConfigKeys.SecondaryCode, session)) url = (string)ReplaceText(url, StringTable.GetString(184536), StringTable.GetString(184566));
-				if (ListContains(ConfigKeys.TertiaryCode, session)) url = (string)ReplaceText(url, StringTable.GetString(184602), StringTable.GetString(184632));
-				if (ListContains(ConfigKeys.QuaternaryCode, session)) url = (string)ReplaceText(url, StringTable.GetString(184668), StringTable.GetString(184698));
+				if (ListContains(ConfigKeys.RewriteCodesA, session)) url = (string)ReplaceText(url, StringTable.GetString(184536), StringTable.GetString(184566));
+				if (ListContains(ConfigKeys.RewriteCodesB, session)) url = (string)ReplaceText(url, StringTable.GetString(184602), StringTable.GetString(184632));
+				if (ListContains(ConfigKeys.RewriteCodesC, session)) url = (string)ReplaceText(url, StringTable.GetString(184668), StringTable.GetString(184698));
 
 				MemoryStream ms = new MemoryStream();
 				AMFSerializer serializer = new AMFSerializer(ms);
@@ -218,12 +218,12 @@ namespace App.Remoting
 				// fields.
 				AMFHeader headerSid = new AMFHeader(StringTable.GetString(184796), true, GetTableValue(ConfigKeys.SessionId, session).ToString());
 				sendmessage.AddHeader(headerSid);
-				AMFHeader headerChange = new AMFHeader(StringTable.GetString(184820), true, context.HeaderValue);
+				AMFHeader headerChange = new AMFHeader(StringTable.GetString(184820), true, context.SessionKey);
 				sendmessage.AddHeader(headerChange);
 				serializer.WriteMessage(sendmessage);
 				FlushWriter(serializer);
 
-				var WHResult = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.Default, null, header);
+				var WHResult = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.DefaultTimeout, null, header);
 				CloseWriter(serializer);
 				CloseStream(ms);
 
@@ -258,9 +258,9 @@ namespace App.Remoting
 
 				string url = StringTable.GetString(184842);
 				if (ListContains(ConfigKeys.DefaultCode, session)) url = (string)ReplaceText(url, StringTable.GetString(184932), StringTable.GetString(184972));
-				if (ListContains(ConfigKeys.SecondaryCode, session)) url = (string)ReplaceText(url, StringTable.GetString(185024), StringTable.GetString(185054));
-				if (ListContains(ConfigKeys.TertiaryCode, session)) url = (string)ReplaceText(url, StringTable.GetString(185090), StringTable.GetString(185120));
-				if (ListContains(ConfigKeys.QuaternaryCode, session)) url = (string)ReplaceText(url, StringTable.GetString(185156), StringTable.GetString(185186));
+				if (ListContains(ConfigKeys.RewriteCodesA, session)) url = (string)ReplaceText(url, StringTable.GetString(185024), StringTable.GetString(185054));
+				if (ListContains(ConfigKeys.RewriteCodesB, session)) url = (string)ReplaceText(url, StringTable.GetString(185090), StringTable.GetString(185120));
+				if (ListContains(ConfigKeys.RewriteCodesC, session)) url = (string)ReplaceText(url, StringTable.GetString(185156), StringTable.GetString(185186));
 
 				MemoryStream ms = new MemoryStream();
 				AMFSerializer serializer = new AMFSerializer(ms);
@@ -281,14 +281,14 @@ namespace App.Remoting
 
 				AMFHeader headerSid = new AMFHeader(StringTable.GetString(185284), true, GetTableValue(ConfigKeys.SessionId, session).ToString());
 				sendmessage.AddHeader(headerSid);
-				AMFHeader headerChange = new AMFHeader(StringTable.GetString(185308), true, context.HeaderValue);
+				AMFHeader headerChange = new AMFHeader(StringTable.GetString(185308), true, context.SessionKey);
 				sendmessage.AddHeader(headerChange);
 				serializer.WriteMessage(sendmessage);
 				FlushWriter(serializer);
 
 				// The serializer and stream are closed only after the post returns, because
 				// ToByteArray reads the stream first.
-				var WHResult = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.Default, null, header);
+				var WHResult = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.DefaultTimeout, null, header);
 				CloseWriter(serializer);
 				CloseStream(ms);
 

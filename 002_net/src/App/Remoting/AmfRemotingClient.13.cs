@@ -57,11 +57,11 @@ namespace App.Remoting
                 Hashtable headers = null;
                 if (!ListContains(Config.ConfigKeys.DefaultCode, state))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dso, state);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, state);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dsn, state);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, state);
                 }
 
                 // The base address comes from the string table and is then rewritten by up to four
@@ -76,15 +76,15 @@ namespace App.Remoting
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(185420), Resources.StringTable.gmo(185460));
                 }
-                if (ListContains(Config.ConfigKeys.dtx, state))
+                if (ListContains(Config.ConfigKeys.RewriteCodesA, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(185512), Resources.StringTable.gmo(185542));
                 }
-                if (ListContains(Config.ConfigKeys.dty, state))
+                if (ListContains(Config.ConfigKeys.RewriteCodesB, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(185578), Resources.StringTable.gmo(185608));
                 }
-                if (ListContains(Config.ConfigKeys.dtz, state))
+                if (ListContains(Config.ConfigKeys.RewriteCodesC, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(185644), Resources.StringTable.gmo(185674));
                 }
@@ -124,9 +124,9 @@ namespace App.Remoting
                 // Both headers are created with mustUnderstand set to true. The first value is the
                 // dsp entry of state as text; if that entry is missing, ToString throws and the
                 // call ends with null.
-                header = new AMFHeader(Resources.StringTable.gmo(185788), true, GetTableValue(Config.ConfigKeys.dsp, state).ToString());
+                header = new AMFHeader(Resources.StringTable.gmo(185788), true, GetTableValue(Config.ConfigKeys.SessionId, state).ToString());
                 message.AddHeader(header);
-                header2 = new AMFHeader(Resources.StringTable.gmo(185812), true, context.ezn);
+                header2 = new AMFHeader(Resources.StringTable.gmo(185812), true, context.SessionKey);
                 message.AddHeader(header2);
 
                 // FlushWriter runs before ToByteArray so that anything the serializer still
@@ -135,7 +135,7 @@ namespace App.Remoting
                 FlushWriter(serializer);
                 // The writer and stream are closed only after the post returns, once the request
                 // bytes have already been taken from ms.
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, aq.HttpOptions.erd, null, headers);
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(ms);
 
@@ -168,7 +168,7 @@ namespace App.Remoting
 
         /// <summary>
         /// Same flow as InvokeAmfCall with its own string table entries, but the body holds a
-        /// single item, ConcatObject applied to context.ewt, so no caller argument or code is sent.
+        /// single item, ConcatObject applied to context.UserId, so no caller argument or code is sent.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
 
@@ -194,11 +194,11 @@ namespace App.Remoting
                 Hashtable headers = null;
                 if (!ListContains(Config.ConfigKeys.DefaultCode, state))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dso, state);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, state);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dsn, state);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, state);
                 }
 
                 url = Resources.StringTable.gmo(185834);
@@ -206,15 +206,15 @@ namespace App.Remoting
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(185924), Resources.StringTable.gmo(185964));
                 }
-                if (ListContains(Config.ConfigKeys.dtx, state))
+                if (ListContains(Config.ConfigKeys.RewriteCodesA, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(186016), Resources.StringTable.gmo(186046));
                 }
-                if (ListContains(Config.ConfigKeys.dty, state))
+                if (ListContains(Config.ConfigKeys.RewriteCodesB, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(186082), Resources.StringTable.gmo(186112));
                 }
-                if (ListContains(Config.ConfigKeys.dtz, state))
+                if (ListContains(Config.ConfigKeys.RewriteCodesC, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(186148), Resources.StringTable.gmo(186178));
                 }
@@ -237,20 +237,20 @@ namespace App.Remoting
                 context = (Core.RequestContext)DecodeValue(state);
 
                 // A one-item list, so the request carries exactly one argument.
-                AddToList(arrayList, ConcatObject(context.ewt));
+                AddToList(arrayList, ConcatObject(context.UserId));
                 body.Content = arrayList as object;
 
                 //New body
                 message.AddBody(body);
 
-                header = new AMFHeader(Resources.StringTable.gmo(186294), true, GetTableValue(Config.ConfigKeys.dsp, state).ToString());
+                header = new AMFHeader(Resources.StringTable.gmo(186294), true, GetTableValue(Config.ConfigKeys.SessionId, state).ToString());
                 message.AddHeader(header);
-                header2 = new AMFHeader(Resources.StringTable.gmo(186318), true, context.ezn);
+                header2 = new AMFHeader(Resources.StringTable.gmo(186318), true, context.SessionKey);
                 message.AddHeader(header2);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, aq.HttpOptions.erd, null, headers);
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(ms);
 
@@ -274,7 +274,7 @@ namespace App.Remoting
 
         /// <summary>
         /// Same request flow as InvokeAmfCallWithHeaders, sending the single argument built from
-        /// context.ewt. Its address, target, response prefix and header names come from separate
+        /// context.UserId. Its address, target, response prefix and header names come from separate
         /// string table entries.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -300,11 +300,11 @@ namespace App.Remoting
                 Hashtable headers = null;
                 if (!ListContains(Config.ConfigKeys.DefaultCode, state))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dso, state);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, state);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dsn, state);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, state);
                 }
 
                 url = Resources.StringTable.gmo(186340);
@@ -312,15 +312,15 @@ namespace App.Remoting
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(186430), Resources.StringTable.gmo(186470));
                 }
-                if (ListContains(Config.ConfigKeys.dtx, state))
+                if (ListContains(Config.ConfigKeys.RewriteCodesA, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(186522), Resources.StringTable.gmo(186552));
                 }
-                if (ListContains(Config.ConfigKeys.dty, state))
+                if (ListContains(Config.ConfigKeys.RewriteCodesB, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(186588), Resources.StringTable.gmo(186618));
                 }
-                if (ListContains(Config.ConfigKeys.dtz, state))
+                if (ListContains(Config.ConfigKeys.RewriteCodesC, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(186654), Resources.StringTable.gmo(186684));
                 }
@@ -340,20 +340,20 @@ namespace App.Remoting
 
                 context = (Core.RequestContext)DecodeValue(state);
 
-                AddToList(arrayList, ConcatObject(context.ewt));
+                AddToList(arrayList, ConcatObject(context.UserId));
                 body.Content = arrayList as object;
 
                 //New body
                 message.AddBody(body);
 
-                header = new AMFHeader(Resources.StringTable.gmo(186766), true, GetTableValue(Config.ConfigKeys.dsp, state).ToString());
+                header = new AMFHeader(Resources.StringTable.gmo(186766), true, GetTableValue(Config.ConfigKeys.SessionId, state).ToString());
                 message.AddHeader(header);
-                header2 = new AMFHeader(Resources.StringTable.gmo(186790), true, context.ezn);
+                header2 = new AMFHeader(Resources.StringTable.gmo(186790), true, context.SessionKey);
                 message.AddHeader(header2);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, aq.HttpOptions.erd, null, headers);
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(ms);
 
@@ -402,11 +402,11 @@ namespace App.Remoting
                 Hashtable headers = null;
                 if (!ListContains(Config.ConfigKeys.DefaultCode, state))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dso, state);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, state);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dsn, state);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, state);
                 }
 
                 url = Resources.StringTable.gmo(186812);
@@ -414,15 +414,15 @@ namespace App.Remoting
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(186902), Resources.StringTable.gmo(186942));
                 }
-                if (ListContains(Config.ConfigKeys.dtx, state))
+                if (ListContains(Config.ConfigKeys.RewriteCodesA, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(186994), Resources.StringTable.gmo(187024));
                 }
-                if (ListContains(Config.ConfigKeys.dty, state))
+                if (ListContains(Config.ConfigKeys.RewriteCodesB, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(187060), Resources.StringTable.gmo(187090));
                 }
-                if (ListContains(Config.ConfigKeys.dtz, state))
+                if (ListContains(Config.ConfigKeys.RewriteCodesC, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(187126), Resources.StringTable.gmo(187156));
                 }
@@ -442,20 +442,20 @@ namespace App.Remoting
 
                 context = (Core.RequestContext)DecodeValue(state);
 
-                AddToList(arrayList, ConcatObject(context.ewt));
+                AddToList(arrayList, ConcatObject(context.UserId));
                 body.Content = arrayList as object;
 
                 //New body
                 message.AddBody(body);
 
-                header = new AMFHeader(Resources.StringTable.gmo(187246), true, GetTableValue(Config.ConfigKeys.dsp, state).ToString());
+                header = new AMFHeader(Resources.StringTable.gmo(187246), true, GetTableValue(Config.ConfigKeys.SessionId, state).ToString());
                 message.AddHeader(header);
-                header2 = new AMFHeader(Resources.StringTable.gmo(187270), true, context.ezn);
+                header2 = new AMFHeader(Resources.StringTable.gmo(187270), true, context.SessionKey);
                 message.AddHeader(header2);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, aq.HttpOptions.erd, null, headers);
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(ms);
 

@@ -42,7 +42,7 @@ namespace App.Remoting
 				}
 				else
 				{
-					requestHeaders = (Hashtable)GetTableValue(Config.ConfigKeys.DefaultHeaders, obj);
+					requestHeaders = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, obj);
 				}
 				// The three replacements run in order A, B, C on text that has already been
 				// chosen, so a later one sees the output of earlier ones. An account that is in
@@ -77,16 +77,16 @@ namespace App.Remoting
 				amfmessage.AddBody(amfbody);
 				// Both headers are marked must-understand. If SessionKeys has no entry for obj,
 				// ToString throws and the call returns null.
-				FluorineFx.IO.AMFHeader keyHeader = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(145682), true, GetTableValue(Config.ConfigKeys.SessionKeys, obj).ToString());
+				FluorineFx.IO.AMFHeader keyHeader = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(145682), true, GetTableValue(Config.ConfigKeys.SessionId, obj).ToString());
 				amfmessage.AddHeader(keyHeader);
 				Core.RequestContext context = (Core.RequestContext)DecodeValue(obj);
-				FluorineFx.IO.AMFHeader header = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(145706), true, context.SessionId);
+				FluorineFx.IO.AMFHeader header = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(145706), true, context.SessionKey);
 				amfmessage.AddHeader(header);
 				amfserializer.WriteMessage(amfmessage);
 				// The serializer is flushed before ToByteArray so that any buffered bytes end up
 				// in the posted body.
 				FlushWriter(amfserializer);
-				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.Binary, null, requestHeaders);
+				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.DefaultTimeout, null, requestHeaders);
 				CloseWriter(amfserializer);
 				CloseStream(memoryStream);
 				// The reply bytes are read back as an AMF message. If there are no bodies or the
@@ -141,7 +141,7 @@ namespace App.Remoting
 				}
 				else
 				{
-					requestHeaders = (Hashtable)GetTableValue(Config.ConfigKeys.DefaultHeaders, obj);
+					requestHeaders = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, obj);
 				}
 				if (ListContains(Config.ConfigKeys.RewriteCodesA, obj))
 				{
@@ -172,13 +172,13 @@ namespace App.Remoting
 				AddToList(arrayList, ConcatObject(csid));
 				amfbody.Content = arrayList;
 				amfmessage.AddBody(amfbody);
-				FluorineFx.IO.AMFHeader keyHeader = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146246), true, GetTableValue(Config.ConfigKeys.SessionKeys, obj).ToString());
+				FluorineFx.IO.AMFHeader keyHeader = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146246), true, GetTableValue(Config.ConfigKeys.SessionId, obj).ToString());
 				amfmessage.AddHeader(keyHeader);
-				FluorineFx.IO.AMFHeader header = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146270), true, context.SessionId);
+				FluorineFx.IO.AMFHeader header = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146270), true, context.SessionKey);
 				amfmessage.AddHeader(header);
 				amfserializer.WriteMessage(amfmessage);
 				FlushWriter(amfserializer);
-				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.Binary, null, requestHeaders);
+				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.DefaultTimeout, null, requestHeaders);
 				CloseWriter(amfserializer);
 				CloseStream(memoryStream);
 				memoryStream = new MemoryStream(httpResult.b);
@@ -216,7 +216,7 @@ namespace App.Remoting
 				}
 				else
 				{
-					requestHeaders = (Hashtable)GetTableValue(Config.ConfigKeys.DefaultHeaders, obj);
+					requestHeaders = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, obj);
 				}
 				if (ListContains(Config.ConfigKeys.RewriteCodesA, obj))
 				{
@@ -248,13 +248,13 @@ namespace App.Remoting
 				AddToList(arrayList, ReadSystemValue(obj));
 				amfbody.Content = arrayList;
 				amfmessage.AddBody(amfbody);
-				FluorineFx.IO.AMFHeader keyHeader = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146720), true, GetTableValue(Config.ConfigKeys.SessionKeys, obj).ToString());
+				FluorineFx.IO.AMFHeader keyHeader = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146720), true, GetTableValue(Config.ConfigKeys.SessionId, obj).ToString());
 				amfmessage.AddHeader(keyHeader);
-				FluorineFx.IO.AMFHeader header = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146744), true, context.SessionId);
+				FluorineFx.IO.AMFHeader header = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146744), true, context.SessionKey);
 				amfmessage.AddHeader(header);
 				amfserializer.WriteMessage(amfmessage);
 				FlushWriter(amfserializer);
-				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.Binary, null, requestHeaders);
+				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.DefaultTimeout, null, requestHeaders);
 				CloseWriter(amfserializer);
 				CloseStream(memoryStream);
 				// Only the first body of the reply is read; any further bodies are ignored.

@@ -53,24 +53,24 @@ namespace App.Remoting
                 // The URL rewrite and the dsn header table go together; the other path keeps the
                 // base URL and takes its headers from dso.
                 url = (string)ReplaceText(url, StringTable.gmo(146856), StringTable.gmo(146896));
-                headers = (Hashtable)GetTableValue(ConfigKeys.dsn, accountKey);
+                headers = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, accountKey);
             }
             else
             {
-                headers = (Hashtable)GetTableValue(ConfigKeys.dso, accountKey);
+                headers = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, accountKey);
             }
             // These three checks are independent and run in order, so a key listed in several
             // tables gets every matching replacement, each applied to the result of the previous
             // one.
-            if (ListContains(ConfigKeys.dtx, accountKey))
+            if (ListContains(ConfigKeys.RewriteCodesA, accountKey))
             {
                 url = (string)ReplaceText(url, StringTable.gmo(146948), StringTable.gmo(146978));
             }
-            if (ListContains(ConfigKeys.dty, accountKey))
+            if (ListContains(ConfigKeys.RewriteCodesB, accountKey))
             {
                 url = (string)ReplaceText(url, StringTable.gmo(147014), StringTable.gmo(147044));
             }
-            if (ListContains(ConfigKeys.dtz, accountKey))
+            if (ListContains(ConfigKeys.RewriteCodesC, accountKey))
             {
                 url = (string)ReplaceText(url, StringTable.gmo(147080), StringTable.gmo(147110));
             }
@@ -98,16 +98,16 @@ namespace App.Remoting
             message.AddBody(body);
             // Both headers are marked must-understand; this one carries the account's dsp
             // configuration value as text.
-            message.AddHeader(new AMFHeader(StringTable.gmo(147206), true, GetTableValue(ConfigKeys.dsp, accountKey).ToString()));
+            message.AddHeader(new AMFHeader(StringTable.gmo(147206), true, GetTableValue(ConfigKeys.SessionId, accountKey).ToString()));
             RequestContext context = (RequestContext)DecodeValue(accountKey);
             // The second header takes its value from ezn of the context DecodeValue yields for the
             // same key.
-            message.AddHeader(new AMFHeader(StringTable.gmo(147230), true, context.ezn));
+            message.AddHeader(new AMFHeader(StringTable.gmo(147230), true, context.SessionKey));
             serializer.WriteMessage(message);
             // Flushing before ToByteArray ensures all buffered output is in the stream when its
             // bytes are copied for the post.
             FlushWriter(serializer);
-            HTTPResult httpResult = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.erd, null, headers);
+            HTTPResult httpResult = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
             // The writer and stream are closed only after their bytes were copied out; the stream
             // variable is then reused for the reply.
             CloseWriter(serializer);
@@ -156,11 +156,11 @@ namespace App.Remoting
             // never meets a key that is already there.
             if (response.ContainsKey(StringTable.gmo(147490)))
             {
-                if (TableContainsKey(ConfigKeys.dts, accountKey))
+                if (TableContainsKey(ConfigKeys.ResponseTokens, accountKey))
                 {
-                    TableRemoveKey(ConfigKeys.dts, accountKey);
+                    TableRemoveKey(ConfigKeys.ResponseTokens, accountKey);
                 }
-                TableAddEntry(ConfigKeys.dts, accountKey, response[StringTable.gmo(147512)].ToString());
+                TableAddEntry(ConfigKeys.ResponseTokens, accountKey, response[StringTable.gmo(147512)].ToString());
             }
 
             // A missing or malformed state value here is ignored, and exh keeps whatever the
@@ -168,37 +168,37 @@ namespace App.Remoting
             try
             {
                 Batch currentBatch = new Batch();
-                currentBatch.dje = ParseInt(state[StringTable.gmo(147534)].ToString());
-                result.exh = currentBatch;
+                currentBatch.Id = ParseInt(state[StringTable.gmo(147534)].ToString());
+                result.ActiveBatch = currentBatch;
             }
             catch
             {
             }
             // eyi records when this reply was parsed.
-            result.eyi = GetCurrentTime();
+            result.LoginTime = GetCurrentTime();
             // These player fields and the time value below have no try around them, so a missing
             // one aborts the whole call.
             SetItemName(result, player[StringTable.gmo(147542)].ToString());
-            result.ewu = ParseInt(player[StringTable.gmo(147554)].ToString());
-            result.ewt = ParseInt(player[StringTable.gmo(147566)].ToString());
+            result.Level = ParseInt(player[StringTable.gmo(147554)].ToString());
+            result.UserId = ParseInt(player[StringTable.gmo(147566)].ToString());
             // Fields are assigned in order. If the second key is missing, ewx is already updated
             // while ewy and eww keep their earlier values.
             try
             {
-                result.ewx = ParseInt(details[StringTable.gmo(147574)].ToString());
-                result.ewy = ParseInt(details[StringTable.gmo(147586)].ToString());
-                result.eww = ParseInt(details[StringTable.gmo(147600)].ToString());
+                result.Power = ParseInt(details[StringTable.gmo(147574)].ToString());
+                result.MaxPower = ParseInt(details[StringTable.gmo(147586)].ToString());
+                result.Coins = ParseInt(details[StringTable.gmo(147600)].ToString());
             }
             catch
             {
             }
             // Milliseconds become whole seconds by integer division; for example, 1700000000999
             // gives 1700000000.
-            result.exa = (int)(ParseLong(state[StringTable.gmo(147612)].ToString()) / 1000L);
+            result.ResetTime = (int)(ParseLong(state[StringTable.gmo(147612)].ToString()) / 1000L);
 
             // The entry list is emptied on every call because the context may be reused, and old
             // entries would otherwise remain.
-            ClearList(result.exj);
+            ClearList(result.Mappings);
             object[] entries = (object[])response[StringTable.gmo(147652)];
             // Each entry is parsed into its own FieldMapping. An entry is kept only when at least
             // one of the two inner blocks finishes, and a failure while reading bys skips the
@@ -209,7 +209,7 @@ namespace App.Remoting
                 FieldMapping mapping = new FieldMapping();
                 try
                 {
-                    mapping.bys = ParseInt(entry[StringTable.gmo(147672)].ToString());
+                    mapping.FieldId = ParseInt(entry[StringTable.gmo(147672)].ToString());
                     bool valid = false;
                     try
                     {
@@ -219,9 +219,9 @@ namespace App.Remoting
                         {
                             ASObject itemData = (ASObject)entry[StringTable.gmo(147706)];
                             ItemRecord item = new ItemRecord();
-                            item.fsr = ParseInt(itemData[StringTable.gmo(147724)].ToString());
-                            item.ftd = itemData[StringTable.gmo(147732)].ToString();
-                            item.fsv = ParseInt(itemData[StringTable.gmo(147744)].ToString());
+                            item.Id = ParseInt(itemData[StringTable.gmo(147724)].ToString());
+                            item.Name = itemData[StringTable.gmo(147732)].ToString();
+                            item.Level = ParseInt(itemData[StringTable.gmo(147744)].ToString());
                             item.ftn = ParseInt(itemData[StringTable.gmo(147758)].ToString());
                             item.fto = ParseInt(itemData[StringTable.gmo(147774)].ToString());
                             mapping.bzd = item;
@@ -237,16 +237,16 @@ namespace App.Remoting
                         }
                         if (entry.ContainsKey(StringTable.gmo(147874)))
                         {
-                            mapping.byy = true;
+                            mapping.HasOption = true;
                             // byy records that the key exists and byz that its value is also
                             // non-null; only then is SetItemRange called with the count and the
                             // entry's bys and byw. Without item data bzd is null, so marking ftp
                             // throws and the empty catch ends this block.
                             if (entry[StringTable.gmo(147902)] != null)
                             {
-                                mapping.byz = true;
+                                mapping.IsBound = true;
                                 int count = ParseInt(entry[StringTable.gmo(147920)].ToString());
-                                SetItemRange(result, count, mapping.bys, mapping.byw);
+                                SetItemRange(result, count, mapping.FieldId, mapping.Column);
                                 ((ItemRecord)mapping.bzd).ftp = true;
                             }
                         }
@@ -259,33 +259,33 @@ namespace App.Remoting
                         // This block does not depend on the first one, so an entry without item
                         // data can still become valid here. A missing key stops the block at that
                         // point and leaves the later fields at their defaults.
-                        mapping.byw = ParseInt(entry[StringTable.gmo(147942)].ToString());
+                        mapping.Column = ParseInt(entry[StringTable.gmo(147942)].ToString());
                         // byw overrides the fto value read from the item data. When bzd is null,
                         // the assignment throws and the empty catch ignores it.
                         try
                         {
-                            ((ItemRecord)mapping.bzd).fto = mapping.byw;
+                            ((ItemRecord)mapping.bzd).fto = mapping.Column;
                         }
                         catch
                         {
                         }
                         // Converted from milliseconds to whole seconds like the other time values.
-                        mapping.byx = (int)(ParseLong(entry[StringTable.gmo(147962)].ToString()) / 1000L);
-                        mapping.byu = ParseInt(entry[StringTable.gmo(147994)].ToString());
-                        mapping.byv = ParseInt(entry[StringTable.gmo(148032)].ToString());
+                        mapping.Time = (int)(ParseLong(entry[StringTable.gmo(147962)].ToString()) / 1000L);
+                        mapping.Min = ParseInt(entry[StringTable.gmo(147994)].ToString());
+                        mapping.Max = ParseInt(entry[StringTable.gmo(148032)].ToString());
                         try
                         {
                             // The nested limits object is optional; without it bza keeps its
                             // default.
                             ASObject limits = (ASObject)entry[StringTable.gmo(148066)];
-                            mapping.bza = ParseInt(limits[StringTable.gmo(148082)].ToString());
+                            mapping.Index = ParseInt(limits[StringTable.gmo(148082)].ToString());
                         }
                         catch
                         {
                         }
-                        mapping.byt = ParseInt(entry[StringTable.gmo(148108)].ToString());
+                        mapping.Value = ParseInt(entry[StringTable.gmo(148108)].ToString());
                         // bze stamps when this entry was parsed.
-                        mapping.bze = GetCurrentTime();
+                        mapping.UpdatedTime = GetCurrentTime();
                         valid = true;
                     }
                     catch
@@ -293,7 +293,7 @@ namespace App.Remoting
                     }
                     if (valid)
                     {
-                        AddToList(result.exj, mapping);
+                        AddToList(result.Mappings, mapping);
                     }
                 }
                 catch (Exception ex)
@@ -306,7 +306,7 @@ namespace App.Remoting
 
             // exf is cleared first so an owner from an earlier reply never survives a reply that
             // lacks one.
-            result.exf = null;
+            result.Leader = null;
             try
             {
                 ASObject ownerData = (ASObject)state[StringTable.gmo(148130)];
@@ -315,10 +315,10 @@ namespace App.Remoting
                 // because exf is set only after all three fields were read.
                 if (ownerData != null)
                 {
-                    owner.ewt = ParseInt(ownerData[StringTable.gmo(148142)].ToString());
-                    owner.ewu = ParseInt(ownerData[StringTable.gmo(148150)].ToString());
+                    owner.UserId = ParseInt(ownerData[StringTable.gmo(148142)].ToString());
+                    owner.Level = ParseInt(ownerData[StringTable.gmo(148150)].ToString());
                     SetItemName(owner, ownerData[StringTable.gmo(148162)].ToString());
-                    result.exf = owner;
+                    result.Leader = owner;
                 }
             }
             catch (Exception ex)
@@ -334,24 +334,24 @@ namespace App.Remoting
                 ItemRecord item = new ItemRecord();
                 if (itemData != null)
                 {
-                    item.fsu = (int)ParseDouble(itemData[StringTable.gmo(148192)].ToString());
-                    item.fsy = ParseInt(itemData[StringTable.gmo(148200)].ToString());
-                    item.fsz = ParseInt(itemData[StringTable.gmo(148224)].ToString());
-                    item.fta = ParseInt(itemData[StringTable.gmo(148246)].ToString());
-                    item.ftb = ParseInt(itemData[StringTable.gmo(148266)].ToString());
-                    item.fsv = ParseInt(itemData[StringTable.gmo(148290)].ToString());
-                    item.fsw = ParseDouble(itemData[StringTable.gmo(148304)].ToString());
-                    item.fsr = ParseInt(itemData[StringTable.gmo(148322)].ToString());
-                    item.fst = ParseInt(itemData[StringTable.gmo(148330)].ToString());
-                    item.ftc = ParseInt(itemData[StringTable.gmo(148346)].ToString());
-                    item.fte = ParseInt(itemData[StringTable.gmo(148372)].ToString());
-                    item.fth = ParseDouble(itemData[StringTable.gmo(148396)].ToString());
-                    item.fti = ParseInt(itemData[StringTable.gmo(148412)].ToString());
-                    item.ftj = (int)(ParseLong(itemData[StringTable.gmo(148428)].ToString()) / 1000L);
-                    item.ftd = itemData[StringTable.gmo(148462)].ToString();
+                    item.Serial = (int)ParseDouble(itemData[StringTable.gmo(148192)].ToString());
+                    item.Attack = ParseInt(itemData[StringTable.gmo(148200)].ToString());
+                    item.Defense = ParseInt(itemData[StringTable.gmo(148224)].ToString());
+                    item.Agility = ParseInt(itemData[StringTable.gmo(148246)].ToString());
+                    item.Health = ParseInt(itemData[StringTable.gmo(148266)].ToString());
+                    item.Level = ParseInt(itemData[StringTable.gmo(148290)].ToString());
+                    item.Experience = ParseDouble(itemData[StringTable.gmo(148304)].ToString());
+                    item.Id = ParseInt(itemData[StringTable.gmo(148322)].ToString());
+                    item.TypeId = ParseInt(itemData[StringTable.gmo(148330)].ToString());
+                    item.Cost = ParseInt(itemData[StringTable.gmo(148346)].ToString());
+                    item.Skill = ParseInt(itemData[StringTable.gmo(148372)].ToString());
+                    item.Power = ParseDouble(itemData[StringTable.gmo(148396)].ToString());
+                    item.Rank = ParseInt(itemData[StringTable.gmo(148412)].ToString());
+                    item.CreatedTime = (int)(ParseLong(itemData[StringTable.gmo(148428)].ToString()) / 1000L);
+                    item.Name = itemData[StringTable.gmo(148462)].ToString();
                     // ftk is true when the field, lower-cased, equals a fixed text, which makes
                     // the match case-insensitive.
-                    item.ftk = StringEquals(ToLowerText(itemData[StringTable.gmo(148474)].ToString()), StringTable.gmo(148502));
+                    item.IsLocked = StringEquals(ToLowerText(itemData[StringTable.gmo(148474)].ToString()), StringTable.gmo(148502));
                     item.fss = ParseInt(itemData[StringTable.gmo(148514)].ToString());
                     // All four parts are fetched before any field is set. An array with only three
                     // elements throws at parts[3] and leaves all eight fields from fts to ftz at
@@ -363,31 +363,31 @@ namespace App.Remoting
                         ASObject second = (ASObject)parts[1];
                         ASObject third = (ASObject)parts[2];
                         ASObject fourth = (ASObject)parts[3];
-                        item.fts = ParseInt(first[StringTable.gmo(148550)].ToString());
-                        item.ftt = ParseInt(second[StringTable.gmo(148564)].ToString());
-                        item.ftu = ParseInt(third[StringTable.gmo(148578)].ToString());
-                        item.ftv = ParseInt(fourth[StringTable.gmo(148592)].ToString());
-                        item.ftw = ParseInt(first[StringTable.gmo(148606)].ToString());
-                        item.ftx = ParseInt(second[StringTable.gmo(148620)].ToString());
-                        item.fty = ParseInt(third[StringTable.gmo(148634)].ToString());
-                        item.ftz = ParseInt(fourth[StringTable.gmo(148648)].ToString());
+                        item.Slot1Id = ParseInt(first[StringTable.gmo(148550)].ToString());
+                        item.Slot2Id = ParseInt(second[StringTable.gmo(148564)].ToString());
+                        item.Slot3Id = ParseInt(third[StringTable.gmo(148578)].ToString());
+                        item.Slot4Id = ParseInt(fourth[StringTable.gmo(148592)].ToString());
+                        item.Slot1Level = ParseInt(first[StringTable.gmo(148606)].ToString());
+                        item.Slot2Level = ParseInt(second[StringTable.gmo(148620)].ToString());
+                        item.Slot3Level = ParseInt(third[StringTable.gmo(148634)].ToString());
+                        item.Slot4Level = ParseInt(fourth[StringTable.gmo(148648)].ToString());
                     }
                     catch
                     {
                     }
                     // exg is replaced only after every main field above parsed; a missing field
                     // jumps to the outer catch and the old exg remains.
-                    result.exg = item;
+                    result.CurrentItem = item;
                 }
-                else if (result.exf != null && ((RequestContext)result.exf).ewt == -200)
+                else if (result.Leader != null && ((RequestContext)result.Leader).UserId == -200)
                 {
                     // When there is no item object but the owner's ewt is -200, this placeholder
                     // with fsr and fst of -200 and a fixed ftd is used instead.
                     ItemRecord placeholder = new ItemRecord();
-                    placeholder.fsr = -200;
-                    placeholder.fst = -200;
-                    placeholder.ftd = StringTable.gmo(148662);
-                    result.exg = placeholder;
+                    placeholder.Id = -200;
+                    placeholder.TypeId = -200;
+                    placeholder.Name = StringTable.gmo(148662);
+                    result.CurrentItem = placeholder;
                 }
             }
             catch (Exception ex)
@@ -402,8 +402,8 @@ namespace App.Remoting
                 object[] batches = (object[])response[StringTable.gmo(148670)];
                 if (batches != null)
                 {
-                    ClearList(result.exo);
-                    ClearList(result.exl);
+                    ClearList(result.Batches);
+                    ClearList(result.BatchItems);
                     for (int i = 0; i < batches.Length; i++)
                     {
                         ASObject batchData = (ASObject)batches[i];
@@ -415,22 +415,22 @@ namespace App.Remoting
                         {
                             ASObject itemData = (ASObject)batchData[StringTable.gmo(148732)];
                             ItemRecord item = new ItemRecord();
-                            item.fsu = (int)ParseDouble(itemData[StringTable.gmo(148750)].ToString());
-                            item.fsy = ParseInt(itemData[StringTable.gmo(148758)].ToString());
-                            item.fsz = ParseInt(itemData[StringTable.gmo(148782)].ToString());
-                            item.fta = ParseInt(itemData[StringTable.gmo(148804)].ToString());
-                            item.ftb = ParseInt(itemData[StringTable.gmo(148824)].ToString());
-                            item.fsv = ParseInt(itemData[StringTable.gmo(148848)].ToString());
-                            item.fsw = ParseDouble(itemData[StringTable.gmo(148862)].ToString());
-                            item.fsr = ParseInt(itemData[StringTable.gmo(148880)].ToString());
-                            item.fst = ParseInt(itemData[StringTable.gmo(148888)].ToString());
-                            item.ftc = ParseInt(itemData[StringTable.gmo(148904)].ToString());
-                            item.fte = ParseInt(itemData[StringTable.gmo(148930)].ToString());
-                            item.fth = ParseDouble(itemData[StringTable.gmo(148954)].ToString());
-                            item.fti = ParseInt(itemData[StringTable.gmo(148970)].ToString());
-                            item.ftj = (int)(ParseLong(itemData[StringTable.gmo(148986)].ToString()) / 1000L);
-                            item.ftd = itemData[StringTable.gmo(149020)].ToString();
-                            item.ftk = StringEquals(ToLowerText(itemData[StringTable.gmo(149032)].ToString()), StringTable.gmo(149060));
+                            item.Serial = (int)ParseDouble(itemData[StringTable.gmo(148750)].ToString());
+                            item.Attack = ParseInt(itemData[StringTable.gmo(148758)].ToString());
+                            item.Defense = ParseInt(itemData[StringTable.gmo(148782)].ToString());
+                            item.Agility = ParseInt(itemData[StringTable.gmo(148804)].ToString());
+                            item.Health = ParseInt(itemData[StringTable.gmo(148824)].ToString());
+                            item.Level = ParseInt(itemData[StringTable.gmo(148848)].ToString());
+                            item.Experience = ParseDouble(itemData[StringTable.gmo(148862)].ToString());
+                            item.Id = ParseInt(itemData[StringTable.gmo(148880)].ToString());
+                            item.TypeId = ParseInt(itemData[StringTable.gmo(148888)].ToString());
+                            item.Cost = ParseInt(itemData[StringTable.gmo(148904)].ToString());
+                            item.Skill = ParseInt(itemData[StringTable.gmo(148930)].ToString());
+                            item.Power = ParseDouble(itemData[StringTable.gmo(148954)].ToString());
+                            item.Rank = ParseInt(itemData[StringTable.gmo(148970)].ToString());
+                            item.CreatedTime = (int)(ParseLong(itemData[StringTable.gmo(148986)].ToString()) / 1000L);
+                            item.Name = itemData[StringTable.gmo(149020)].ToString();
+                            item.IsLocked = StringEquals(ToLowerText(itemData[StringTable.gmo(149032)].ToString()), StringTable.gmo(149060));
                             item.fss = ParseInt(itemData[StringTable.gmo(149072)].ToString());
                             try
                             {
@@ -439,42 +439,42 @@ namespace App.Remoting
                                 ASObject second = (ASObject)parts[1];
                                 ASObject third = (ASObject)parts[2];
                                 ASObject fourth = (ASObject)parts[3];
-                                item.fts = ParseInt(first[StringTable.gmo(149108)].ToString());
-                                item.ftt = ParseInt(second[StringTable.gmo(149122)].ToString());
-                                item.ftu = ParseInt(third[StringTable.gmo(149136)].ToString());
-                                item.ftv = ParseInt(fourth[StringTable.gmo(149150)].ToString());
-                                item.ftw = ParseInt(first[StringTable.gmo(149164)].ToString());
-                                item.ftx = ParseInt(second[StringTable.gmo(149178)].ToString());
-                                item.fty = ParseInt(third[StringTable.gmo(149192)].ToString());
-                                item.ftz = ParseInt(fourth[StringTable.gmo(149206)].ToString());
+                                item.Slot1Id = ParseInt(first[StringTable.gmo(149108)].ToString());
+                                item.Slot2Id = ParseInt(second[StringTable.gmo(149122)].ToString());
+                                item.Slot3Id = ParseInt(third[StringTable.gmo(149136)].ToString());
+                                item.Slot4Id = ParseInt(fourth[StringTable.gmo(149150)].ToString());
+                                item.Slot1Level = ParseInt(first[StringTable.gmo(149164)].ToString());
+                                item.Slot2Level = ParseInt(second[StringTable.gmo(149178)].ToString());
+                                item.Slot3Level = ParseInt(third[StringTable.gmo(149192)].ToString());
+                                item.Slot4Level = ParseInt(fourth[StringTable.gmo(149206)].ToString());
                             }
                             catch
                             {
                             }
-                            AddToList(result.exl, item);
+                            AddToList(result.BatchItems, item);
                         }
                         try
                         {
                             // A failure in any of these fields drops this batch from exo but does
                             // not stop the loop.
-                            batch.dje = ParseInt(batchData[StringTable.gmo(149220)].ToString());
-                            batch.djg = ParseInt(batchData[StringTable.gmo(149228)].ToString());
+                            batch.Id = ParseInt(batchData[StringTable.gmo(149220)].ToString());
+                            batch.Kind = ParseInt(batchData[StringTable.gmo(149228)].ToString());
                             // The start time in seconds decides djf. A negative value counts from
                             // the current time and any other value from the start, both plus 7200.
                             // For example, a start of 1000000 ms gives 1000 and djf 8200.
                             int startTime = (int)(ParseLong(batchData[StringTable.gmo(149242)].ToString()) / 1000L);
                             if (startTime < 0)
                             {
-                                batch.djf = GetCurrentTime() + 7200;
+                                batch.EndTime = GetCurrentTime() + 7200;
                             }
                             else
                             {
-                                batch.djf = 7200 + startTime;
+                                batch.EndTime = 7200 + startTime;
                             }
-                            batch.djn = (int)(ParseLong(batchData[StringTable.gmo(149280)].ToString()) / 1000L);
-                            batch.djh = ParseInt(batchData[StringTable.gmo(149304)].ToString());
-                            batch.djj = ParseInt(batchData[StringTable.gmo(149322)].ToString());
-                            AddToList(result.exo, batch);
+                            batch.StartTime = (int)(ParseLong(batchData[StringTable.gmo(149280)].ToString()) / 1000L);
+                            batch.Count = ParseInt(batchData[StringTable.gmo(149304)].ToString());
+                            batch.State = ParseInt(batchData[StringTable.gmo(149322)].ToString());
+                            AddToList(result.Batches, batch);
                         }
                         catch (Exception ex)
                         {
@@ -494,8 +494,8 @@ namespace App.Remoting
                 object[] records = (object[])response[StringTable.gmo(149348)];
                 if (records != null)
                 {
-                    ClearList(result.exm);
-                    ClearList(result.exn);
+                    ClearList(result.PendingItems);
+                    ClearList(result.PendingBatches);
                     for (int i = 0; i < records.Length; i++)
                     {
                         ASObject recordData = (ASObject)records[i];
@@ -512,30 +512,30 @@ namespace App.Remoting
                                 {
                                     // Only this field has its own try; each of the following ones
                                     // aborts the item at the first missing key.
-                                    item.fsu = (int)ParseDouble(itemData[StringTable.gmo(149440)].ToString());
+                                    item.Serial = (int)ParseDouble(itemData[StringTable.gmo(149440)].ToString());
                                 }
                                 catch
                                 {
                                 }
-                                item.fsy = ParseInt(itemData[StringTable.gmo(149448)].ToString());
-                                item.fsz = ParseInt(itemData[StringTable.gmo(149472)].ToString());
-                                item.fta = ParseInt(itemData[StringTable.gmo(149494)].ToString());
-                                item.ftb = ParseInt(itemData[StringTable.gmo(149514)].ToString());
-                                item.fsv = ParseInt(itemData[StringTable.gmo(149538)].ToString());
+                                item.Attack = ParseInt(itemData[StringTable.gmo(149448)].ToString());
+                                item.Defense = ParseInt(itemData[StringTable.gmo(149472)].ToString());
+                                item.Agility = ParseInt(itemData[StringTable.gmo(149494)].ToString());
+                                item.Health = ParseInt(itemData[StringTable.gmo(149514)].ToString());
+                                item.Level = ParseInt(itemData[StringTable.gmo(149538)].ToString());
                                 // Several values here pass through ParseFloat and are truncated
                                 // toward zero by the int cast, so 2.9 becomes 2.
-                                item.fsw = (int)ParseFloat(itemData[StringTable.gmo(149552)].ToString());
-                                item.fsr = ParseInt(itemData[StringTable.gmo(149570)].ToString());
-                                item.fst = ParseInt(itemData[StringTable.gmo(149578)].ToString());
-                                item.ftc = ParseInt(itemData[StringTable.gmo(149594)].ToString());
-                                item.fte = ParseInt(itemData[StringTable.gmo(149620)].ToString());
-                                item.fth = (int)ParseFloat(itemData[StringTable.gmo(149644)].ToString());
-                                item.fti = (int)ParseFloat(itemData[StringTable.gmo(149660)].ToString());
+                                item.Experience = (int)ParseFloat(itemData[StringTable.gmo(149552)].ToString());
+                                item.Id = ParseInt(itemData[StringTable.gmo(149570)].ToString());
+                                item.TypeId = ParseInt(itemData[StringTable.gmo(149578)].ToString());
+                                item.Cost = ParseInt(itemData[StringTable.gmo(149594)].ToString());
+                                item.Skill = ParseInt(itemData[StringTable.gmo(149620)].ToString());
+                                item.Power = (int)ParseFloat(itemData[StringTable.gmo(149644)].ToString());
+                                item.Rank = (int)ParseFloat(itemData[StringTable.gmo(149660)].ToString());
                                 // The milliseconds are divided in floating point and then
                                 // truncated; for example, 1500.7 gives 1.
-                                item.ftj = (int)(ParseDouble(itemData[StringTable.gmo(149676)].ToString()) / 1000d);
-                                item.ftd = itemData[StringTable.gmo(149710)].ToString();
-                                item.ftk = StringEquals(ToLowerText(itemData[StringTable.gmo(149722)].ToString()), StringTable.gmo(149750));
+                                item.CreatedTime = (int)(ParseDouble(itemData[StringTable.gmo(149676)].ToString()) / 1000d);
+                                item.Name = itemData[StringTable.gmo(149710)].ToString();
+                                item.IsLocked = StringEquals(ToLowerText(itemData[StringTable.gmo(149722)].ToString()), StringTable.gmo(149750));
                                 item.fss = ParseInt(itemData[StringTable.gmo(149762)].ToString());
                                 try
                                 {
@@ -544,14 +544,14 @@ namespace App.Remoting
                                     ASObject second = (ASObject)parts[1];
                                     ASObject third = (ASObject)parts[2];
                                     ASObject fourth = (ASObject)parts[3];
-                                    item.fts = ParseInt(first[StringTable.gmo(149798)].ToString());
-                                    item.ftt = ParseInt(second[StringTable.gmo(149812)].ToString());
-                                    item.ftu = ParseInt(third[StringTable.gmo(149826)].ToString());
-                                    item.ftv = ParseInt(fourth[StringTable.gmo(149840)].ToString());
-                                    item.ftw = ParseInt(first[StringTable.gmo(149854)].ToString());
-                                    item.ftx = ParseInt(second[StringTable.gmo(149868)].ToString());
-                                    item.fty = ParseInt(third[StringTable.gmo(149882)].ToString());
-                                    item.ftz = ParseInt(fourth[StringTable.gmo(149896)].ToString());
+                                    item.Slot1Id = ParseInt(first[StringTable.gmo(149798)].ToString());
+                                    item.Slot2Id = ParseInt(second[StringTable.gmo(149812)].ToString());
+                                    item.Slot3Id = ParseInt(third[StringTable.gmo(149826)].ToString());
+                                    item.Slot4Id = ParseInt(fourth[StringTable.gmo(149840)].ToString());
+                                    item.Slot1Level = ParseInt(first[StringTable.gmo(149854)].ToString());
+                                    item.Slot2Level = ParseInt(second[StringTable.gmo(149868)].ToString());
+                                    item.Slot3Level = ParseInt(third[StringTable.gmo(149882)].ToString());
+                                    item.Slot4Level = ParseInt(fourth[StringTable.gmo(149896)].ToString());
                                 }
                                 catch
                                 {
@@ -559,9 +559,9 @@ namespace App.Remoting
                                 // The item is linked to its batch and added to exm, and
                                 // SetItemCount is called with its fsr once for every record that
                                 // has an item.
-                                batch.djk = item;
-                                AddToList(result.exm, item);
-                                SetItemCount(result, item.fsr);
+                                batch.Item = item;
+                                AddToList(result.PendingItems, item);
+                                SetItemCount(result, item.Id);
                             }
                         }
                         catch (Exception ex)
@@ -571,24 +571,24 @@ namespace App.Remoting
                         // These three reads sit outside the inner try. A missing one throws to the
                         // outer catch and ends the whole loop, keeping only the records already
                         // added.
-                        batch.dje = ParseInt(recordData[StringTable.gmo(149910)].ToString());
+                        batch.Id = ParseInt(recordData[StringTable.gmo(149910)].ToString());
                         batch.djl = ParseInt(recordData[StringTable.gmo(149918)].ToString());
-                        batch.djg = ParseInt(recordData[StringTable.gmo(149934)].ToString());
+                        batch.Kind = ParseInt(recordData[StringTable.gmo(149934)].ToString());
                         try
                         {
                             // Seconds from milliseconds, minus 21600; for example, 30000000 ms
                             // gives 30000 and djf 8400. If this throws, dji and djm are skipped
                             // but the batch is still added.
-                            batch.djf = (int)(ParseDouble(recordData[StringTable.gmo(149948)].ToString()) / 1000d) - 21600;
-                            batch.dji = ParseInt(recordData[StringTable.gmo(149988)].ToString());
-                            batch.djm = ParseInt(recordData[StringTable.gmo(150022)].ToString());
+                            batch.EndTime = (int)(ParseDouble(recordData[StringTable.gmo(149948)].ToString()) / 1000d) - 21600;
+                            batch.Stage = ParseInt(recordData[StringTable.gmo(149988)].ToString());
+                            batch.Target = ParseInt(recordData[StringTable.gmo(150022)].ToString());
                         }
                         catch (Exception ex)
                         {
                             ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
                         }
                         // Records go to exn even when their item or time fields failed.
-                        AddToList(result.exn, batch);
+                        AddToList(result.PendingBatches, batch);
                     }
                 }
             }
@@ -609,71 +609,71 @@ namespace App.Remoting
                     ActionTimer timer = new ActionTimer();
                     // All timer values come from the times object, with drw converted from
                     // milliseconds to seconds.
-                    timer.dru = ParseInt(times[StringTable.gmo(150100)].ToString());
-                    timer.drw = (int)(ParseLong(times[StringTable.gmo(150114)].ToString()) / 1000L);
-                    timer.drt = ParseInt(times[StringTable.gmo(150134)].ToString());
-                    timer.drv = ParseInt(times[StringTable.gmo(150158)].ToString());
-                    timer.drx = ParseInt(times[StringTable.gmo(150184)].ToString());
-                    timer.dry = ParseInt(times[StringTable.gmo(150198)].ToString());
-                    result.ext = timer;
+                    timer.Maximum = ParseInt(times[StringTable.gmo(150100)].ToString());
+                    timer.NextTime = (int)(ParseLong(times[StringTable.gmo(150114)].ToString()) / 1000L);
+                    timer.Current = ParseInt(times[StringTable.gmo(150134)].ToString());
+                    timer.Interval = ParseInt(times[StringTable.gmo(150158)].ToString());
+                    timer.Step = ParseInt(times[StringTable.gmo(150184)].ToString());
+                    timer.Limit = ParseInt(times[StringTable.gmo(150198)].ToString());
+                    result.Timer = timer;
 
                     ASObject firstSlotData = (ASObject)actions[StringTable.gmo(150210)];
                     ActionSlot firstSlot = new ActionSlot();
-                    firstSlot.eqr = ParseInt(firstSlotData[StringTable.gmo(150234)].ToString());
+                    firstSlot.Current = ParseInt(firstSlotData[StringTable.gmo(150234)].ToString());
                     // The slot's eqs is read from the shared times object, not from the slot's own
                     // data, and each slot uses a different key there.
-                    firstSlot.eqs = (int)(ParseLong(times[StringTable.gmo(150248)].ToString()) / 1000L);
-                    firstSlot.equ = ParseInt(firstSlotData[StringTable.gmo(150268)].ToString());
-                    firstSlot.eqt = ParseInt(firstSlotData[StringTable.gmo(150296)].ToString());
-                    firstSlot.eqv = ParseInt(firstSlotData[StringTable.gmo(150310)].ToString());
-                    result.exu = firstSlot;
+                    firstSlot.NextTime = (int)(ParseLong(times[StringTable.gmo(150248)].ToString()) / 1000L);
+                    firstSlot.Interval = ParseInt(firstSlotData[StringTable.gmo(150268)].ToString());
+                    firstSlot.Maximum = ParseInt(firstSlotData[StringTable.gmo(150296)].ToString());
+                    firstSlot.Step = ParseInt(firstSlotData[StringTable.gmo(150310)].ToString());
+                    result.FirstSlot = firstSlot;
 
                     ASObject secondSlotData = (ASObject)actions[StringTable.gmo(150322)];
                     ActionSlot secondSlot = new ActionSlot();
-                    secondSlot.eqr = ParseInt(secondSlotData[StringTable.gmo(150344)].ToString());
-                    secondSlot.eqs = (int)(ParseLong(times[StringTable.gmo(150358)].ToString()) / 1000L);
-                    secondSlot.equ = ParseInt(secondSlotData[StringTable.gmo(150378)].ToString());
-                    secondSlot.eqt = ParseInt(secondSlotData[StringTable.gmo(150406)].ToString());
-                    secondSlot.eqv = ParseInt(secondSlotData[StringTable.gmo(150420)].ToString());
-                    result.exv = secondSlot;
+                    secondSlot.Current = ParseInt(secondSlotData[StringTable.gmo(150344)].ToString());
+                    secondSlot.NextTime = (int)(ParseLong(times[StringTable.gmo(150358)].ToString()) / 1000L);
+                    secondSlot.Interval = ParseInt(secondSlotData[StringTable.gmo(150378)].ToString());
+                    secondSlot.Maximum = ParseInt(secondSlotData[StringTable.gmo(150406)].ToString());
+                    secondSlot.Step = ParseInt(secondSlotData[StringTable.gmo(150420)].ToString());
+                    result.SecondSlot = secondSlot;
 
                     ASObject thirdSlotData = (ASObject)actions[StringTable.gmo(150432)];
                     ActionSlot thirdSlot = new ActionSlot();
-                    thirdSlot.eqr = ParseInt(secondSlotData[StringTable.gmo(150462)].ToString());
-                    thirdSlot.eqs = (int)(ParseLong(times[StringTable.gmo(150476)].ToString()) / 1000L);
-                    thirdSlot.equ = ParseInt(thirdSlotData[StringTable.gmo(150496)].ToString());
-                    thirdSlot.eqt = ParseInt(thirdSlotData[StringTable.gmo(150524)].ToString());
-                    thirdSlot.eqv = ParseInt(thirdSlotData[StringTable.gmo(150538)].ToString());
-                    result.exw = thirdSlot;
+                    thirdSlot.Current = ParseInt(secondSlotData[StringTable.gmo(150462)].ToString());
+                    thirdSlot.NextTime = (int)(ParseLong(times[StringTable.gmo(150476)].ToString()) / 1000L);
+                    thirdSlot.Interval = ParseInt(thirdSlotData[StringTable.gmo(150496)].ToString());
+                    thirdSlot.Maximum = ParseInt(thirdSlotData[StringTable.gmo(150524)].ToString());
+                    thirdSlot.Step = ParseInt(thirdSlotData[StringTable.gmo(150538)].ToString());
+                    result.ThirdSlot = thirdSlot;
 
                     ASObject firstCostData = (ASObject)actions[StringTable.gmo(150550)];
                     ActionCost firstCost = new ActionCost();
-                    firstCost.eek = ParseInt(secondSlotData[StringTable.gmo(150568)].ToString());
+                    firstCost.Current = ParseInt(secondSlotData[StringTable.gmo(150568)].ToString());
                     // Like the slots, each cost takes eel from the shared times object, converted
                     // to whole seconds.
-                    firstCost.eel = (int)(ParseLong(times[StringTable.gmo(150582)].ToString()) / 1000L);
-                    firstCost.eeo = ParseInt(firstCostData[StringTable.gmo(150602)].ToString());
-                    firstCost.eem = ParseInt(firstCostData[StringTable.gmo(150626)].ToString());
-                    firstCost.een = ParseInt(firstCostData[StringTable.gmo(150640)].ToString());
-                    result.exx = firstCost;
+                    firstCost.NextTime = (int)(ParseLong(times[StringTable.gmo(150582)].ToString()) / 1000L);
+                    firstCost.Step = ParseInt(firstCostData[StringTable.gmo(150602)].ToString());
+                    firstCost.Maximum = ParseInt(firstCostData[StringTable.gmo(150626)].ToString());
+                    firstCost.Interval = ParseInt(firstCostData[StringTable.gmo(150640)].ToString());
+                    result.FirstCost = firstCost;
 
                     ASObject secondCostData = (ASObject)actions[StringTable.gmo(150652)];
                     ActionCost secondCost = new ActionCost();
-                    secondCost.eek = ParseInt(secondSlotData[StringTable.gmo(150670)].ToString());
-                    secondCost.eel = (int)(ParseLong(times[StringTable.gmo(150684)].ToString()) / 1000L);
-                    secondCost.eeo = ParseInt(secondCostData[StringTable.gmo(150704)].ToString());
-                    secondCost.eem = ParseInt(secondCostData[StringTable.gmo(150728)].ToString());
-                    secondCost.een = ParseInt(secondCostData[StringTable.gmo(150742)].ToString());
-                    result.exy = secondCost;
+                    secondCost.Current = ParseInt(secondSlotData[StringTable.gmo(150670)].ToString());
+                    secondCost.NextTime = (int)(ParseLong(times[StringTable.gmo(150684)].ToString()) / 1000L);
+                    secondCost.Step = ParseInt(secondCostData[StringTable.gmo(150704)].ToString());
+                    secondCost.Maximum = ParseInt(secondCostData[StringTable.gmo(150728)].ToString());
+                    secondCost.Interval = ParseInt(secondCostData[StringTable.gmo(150742)].ToString());
+                    result.SecondCost = secondCost;
 
                     ASObject thirdCostData = (ASObject)actions[StringTable.gmo(150754)];
                     ActionCost thirdCost = new ActionCost();
-                    thirdCost.eek = ParseInt(thirdCostData[StringTable.gmo(150774)].ToString());
-                    thirdCost.eel = (int)(ParseLong(times[StringTable.gmo(150788)].ToString()) / 1000L);
-                    thirdCost.eeo = ParseInt(thirdCostData[StringTable.gmo(150808)].ToString());
-                    thirdCost.eem = ParseInt(thirdCostData[StringTable.gmo(150832)].ToString());
-                    thirdCost.een = ParseInt(thirdCostData[StringTable.gmo(150846)].ToString());
-                    result.exz = thirdCost;
+                    thirdCost.Current = ParseInt(thirdCostData[StringTable.gmo(150774)].ToString());
+                    thirdCost.NextTime = (int)(ParseLong(times[StringTable.gmo(150788)].ToString()) / 1000L);
+                    thirdCost.Step = ParseInt(thirdCostData[StringTable.gmo(150808)].ToString());
+                    thirdCost.Maximum = ParseInt(thirdCostData[StringTable.gmo(150832)].ToString());
+                    thirdCost.Interval = ParseInt(thirdCostData[StringTable.gmo(150846)].ToString());
+                    result.ThirdCost = thirdCost;
                 }
             }
             catch (Exception ex)

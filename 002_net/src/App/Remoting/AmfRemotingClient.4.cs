@@ -15,7 +15,6 @@ using FluorineFx;
 using FluorineFx.IO;
 using FluorineFx.AMF3;
 
-using xiaohei;
 namespace App.Remoting
 {
     partial class AmfRemotingClient
@@ -59,24 +58,24 @@ namespace App.Remoting
                 if ((ListContains(Config.ConfigKeys.DefaultCode, session) && first == second) || alternate)
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(150948), Resources.StringTable.gmo(150988));
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dsn, session);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, session);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dso, session);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, session);
                 }
                 // The three rewrites that follow are independent checks applied in this order,
                 // each to the result of the previous one, so a session in several lists gets every
                 // matching replacement.
-                if (ListContains(Config.ConfigKeys.dtx, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(151040), Resources.StringTable.gmo(151070));
                 }
-                if (ListContains(Config.ConfigKeys.dty, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(151106), Resources.StringTable.gmo(151136));
                 }
-                if (ListContains(Config.ConfigKeys.dtz, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(151172), Resources.StringTable.gmo(151202));
                 }
@@ -113,9 +112,9 @@ namespace App.Remoting
                 // Both headers are sent with mustUnderstand set to true. If GetTableValue returns
                 // null for dsp, ToString throws here and the method returns null without posting
                 // anything.
-                keyHeader = new AMFHeader(Resources.StringTable.gmo(151298), true, GetTableValue(Config.ConfigKeys.dsp, session).ToString());
+                keyHeader = new AMFHeader(Resources.StringTable.gmo(151298), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(keyHeader);
-                contextHeader = new AMFHeader(Resources.StringTable.gmo(151322), true, context.ezn);
+                contextHeader = new AMFHeader(Resources.StringTable.gmo(151322), true, context.SessionKey);
                 message.AddHeader(contextHeader);
 
                 // The message must be fully written and flushed before ToByteArray reads the
@@ -124,7 +123,7 @@ namespace App.Remoting
                 FlushWriter(serializer);
                 // The request bytes are posted to the endpoint with the header table chosen above;
                 // result.b holds the raw reply body that is decoded next.
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.erd, null, headers);
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
 
@@ -184,11 +183,11 @@ namespace App.Remoting
                 // condition, so they always agree.
                 if (ListContains(Config.ConfigKeys.DefaultCode, session))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dsn, session);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, session);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dso, session);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, session);
                 }
 
                 url = Resources.StringTable.gmo(151344);
@@ -196,15 +195,15 @@ namespace App.Remoting
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(151434), Resources.StringTable.gmo(151474));
                 }
-                if (ListContains(Config.ConfigKeys.dtx, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(151526), Resources.StringTable.gmo(151556));
                 }
-                if (ListContains(Config.ConfigKeys.dty, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(151592), Resources.StringTable.gmo(151622));
                 }
-                if (ListContains(Config.ConfigKeys.dtz, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(151658), Resources.StringTable.gmo(151688));
                 }
@@ -236,14 +235,14 @@ namespace App.Remoting
                 body.Content = args;
                 message.AddBody(body);
 
-                keyHeader = new AMFHeader(Resources.StringTable.gmo(151784), true, GetTableValue(Config.ConfigKeys.dsp, session).ToString());
+                keyHeader = new AMFHeader(Resources.StringTable.gmo(151784), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(keyHeader);
-                contextHeader = new AMFHeader(Resources.StringTable.gmo(151808), true, context.ezn);
+                contextHeader = new AMFHeader(Resources.StringTable.gmo(151808), true, context.SessionKey);
                 message.AddHeader(contextHeader);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.erd, null, headers);
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
 
@@ -294,11 +293,11 @@ namespace App.Remoting
                 Hashtable headers = null;
                 if (ListContains(Config.ConfigKeys.DefaultCode, session))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dsn, session);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, session);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dso, session);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, session);
                 }
 
                 url = Resources.StringTable.gmo(151830);
@@ -306,15 +305,15 @@ namespace App.Remoting
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(151920), Resources.StringTable.gmo(151960));
                 }
-                if (ListContains(Config.ConfigKeys.dtx, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(152012), Resources.StringTable.gmo(152042));
                 }
-                if (ListContains(Config.ConfigKeys.dty, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(152078), Resources.StringTable.gmo(152108));
                 }
-                if (ListContains(Config.ConfigKeys.dtz, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(152144), Resources.StringTable.gmo(152174));
                 }
@@ -347,14 +346,14 @@ namespace App.Remoting
                 body.Content = args;
                 message.AddBody(body);
 
-                keyHeader = new AMFHeader(Resources.StringTable.gmo(152258), true, GetTableValue(Config.ConfigKeys.dsp, session).ToString());
+                keyHeader = new AMFHeader(Resources.StringTable.gmo(152258), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(keyHeader);
-                contextHeader = new AMFHeader(Resources.StringTable.gmo(152282), true, context.ezn);
+                contextHeader = new AMFHeader(Resources.StringTable.gmo(152282), true, context.SessionKey);
                 message.AddHeader(contextHeader);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.erd, null, headers);
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
 

@@ -15,8 +15,8 @@ using FluorineFx;
 using FluorineFx.IO;
 using net.zaltaro.common;
 using Config;
+using aq;
 using Core;
-using Networking;
 using Resources;
 
 
@@ -54,9 +54,9 @@ namespace App.Remoting
                 // account gets OtherHeaders, so exactly one of the two tables is always sent with
                 // the post.
                 if (ListContains(ConfigKeys.DefaultCode, account))
-                    hasht = (Hashtable)GetTableValue(ConfigKeys.DefaultHeaders, account);
+                    hasht = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, account);
                 else
-                    hasht = (Hashtable)GetTableValue(ConfigKeys.OtherHeaders, account);
+                    hasht = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, account);
                 // The address starts from a fixed string table entry and is then rewritten by the
                 // checks below.
                 url = StringTable.GetString(156432);
@@ -65,11 +65,11 @@ namespace App.Remoting
                 // already rewritten address.
                 if (ListContains(ConfigKeys.DefaultCode, account))
                     url = (string)ReplaceText(url, StringTable.GetString(156522), StringTable.GetString(156562));
-                if (ListContains(ConfigKeys.SecondCode, account))
+                if (ListContains(ConfigKeys.RewriteCodesA, account))
                     url = (string)ReplaceText(url, StringTable.GetString(156614), StringTable.GetString(156644));
-                if (ListContains(ConfigKeys.ThirdCode, account))
+                if (ListContains(ConfigKeys.RewriteCodesB, account))
                     url = (string)ReplaceText(url, StringTable.GetString(156680), StringTable.GetString(156710));
-                if (ListContains(ConfigKeys.FourthCode, account))
+                if (ListContains(ConfigKeys.RewriteCodesC, account))
                     url = (string)ReplaceText(url, StringTable.GetString(156746), StringTable.GetString(156776));
                 // The serializer writes into this memory stream, whose bytes later become the post
                 // body.
@@ -102,7 +102,7 @@ namespace App.Remoting
                 // session id makes ToString throw, which ends in the catch.
                 header = new AMFHeader(StringTable.GetString(156878), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
                 msg.AddHeader(header);
-                header1 = new AMFHeader(StringTable.GetString(156902), true, requestContext.Token);
+                header1 = new AMFHeader(StringTable.GetString(156902), true, requestContext.SessionKey);
                 msg.AddHeader(header1);
                 // The message is written and the writer flushed before ToByteArray reads the
                 // stream, so the posted bytes hold the whole message.
@@ -162,19 +162,19 @@ namespace App.Remoting
                 AMFBody b;
                 ASObject o;
                 if (ListContains(ConfigKeys.DefaultCode, account))
-                    hasht = (Hashtable)GetTableValue(ConfigKeys.DefaultHeaders, account);
+                    hasht = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, account);
                 else
-                    hasht = (Hashtable)GetTableValue(ConfigKeys.OtherHeaders, account);
+                    hasht = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, account);
                 // The base address and each replacement pair come from this method's own entries,
                 // so changing one method's address leaves the others unchanged.
                 url = StringTable.GetString(156924);
                 if (ListContains(ConfigKeys.DefaultCode, account))
                     url = (string)ReplaceText(url, StringTable.GetString(157014), StringTable.GetString(157054));
-                if (ListContains(ConfigKeys.SecondCode, account))
+                if (ListContains(ConfigKeys.RewriteCodesA, account))
                     url = (string)ReplaceText(url, StringTable.GetString(157106), StringTable.GetString(157136));
-                if (ListContains(ConfigKeys.ThirdCode, account))
+                if (ListContains(ConfigKeys.RewriteCodesB, account))
                     url = (string)ReplaceText(url, StringTable.GetString(157172), StringTable.GetString(157202));
-                if (ListContains(ConfigKeys.FourthCode, account))
+                if (ListContains(ConfigKeys.RewriteCodesC, account))
                     url = (string)ReplaceText(url, StringTable.GetString(157238), StringTable.GetString(157268));
                 ms = new MemoryStream();
                 amfs = new AMFSerializer(ms);
@@ -194,7 +194,7 @@ namespace App.Remoting
                 msg.AddBody(body);
                 header = new AMFHeader(StringTable.GetString(157372), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
                 msg.AddHeader(header);
-                header1 = new AMFHeader(StringTable.GetString(157396), true, requestContext.Token);
+                header1 = new AMFHeader(StringTable.GetString(157396), true, requestContext.SessionKey);
                 msg.AddHeader(header1);
                 amfs.WriteMessage(msg);
                 FlushWriter(amfs);
@@ -245,17 +245,17 @@ namespace App.Remoting
                 AMFBody b;
                 ASObject o;
                 if (ListContains(ConfigKeys.DefaultCode, account))
-                    hasht = (Hashtable)GetTableValue(ConfigKeys.DefaultHeaders, account);
+                    hasht = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, account);
                 else
-                    hasht = (Hashtable)GetTableValue(ConfigKeys.OtherHeaders, account);
+                    hasht = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, account);
                 url = StringTable.GetString(157418);
                 if (ListContains(ConfigKeys.DefaultCode, account))
                     url = (string)ReplaceText(url, StringTable.GetString(157508), StringTable.GetString(157548));
-                if (ListContains(ConfigKeys.SecondCode, account))
+                if (ListContains(ConfigKeys.RewriteCodesA, account))
                     url = (string)ReplaceText(url, StringTable.GetString(157600), StringTable.GetString(157630));
-                if (ListContains(ConfigKeys.ThirdCode, account))
+                if (ListContains(ConfigKeys.RewriteCodesB, account))
                     url = (string)ReplaceText(url, StringTable.GetString(157666), StringTable.GetString(157696));
-                if (ListContains(ConfigKeys.FourthCode, account))
+                if (ListContains(ConfigKeys.RewriteCodesC, account))
                     url = (string)ReplaceText(url, StringTable.GetString(157732), StringTable.GetString(157762));
                 ms = new MemoryStream();
                 amfs = new AMFSerializer(ms);
@@ -278,7 +278,7 @@ namespace App.Remoting
                 msg.AddBody(body);
                 header = new AMFHeader(StringTable.GetString(157864), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
                 msg.AddHeader(header);
-                header1 = new AMFHeader(StringTable.GetString(157888), true, requestContext.Token);
+                header1 = new AMFHeader(StringTable.GetString(157888), true, requestContext.SessionKey);
                 msg.AddHeader(header1);
                 amfs.WriteMessage(msg);
                 FlushWriter(amfs);

@@ -38,20 +38,20 @@ namespace App.Remoting
         // Contexts in the default-code list use the main header table. Every other context falls
         // back to the alternate table, including one that is in no list at all.
         if (ListContains(ConfigKeys.DefaultCode, context))
-          hashtable = (Hashtable) GetTableValue(ConfigKeys.Headers, context);
+          hashtable = (Hashtable) GetTableValue(ConfigKeys.PrimaryHeaders, context);
         else
-          hashtable = (Hashtable) GetTableValue(ConfigKeys.AlternateHeaders, context);
+          hashtable = (Hashtable) GetTableValue(ConfigKeys.SecondaryHeaders, context);
         // The endpoint starts as a template and is rewritten by independent checks. A context
         // listed in several variants gets every matching replacement, in this order, and a context
         // in none keeps the template unchanged.
         string index = StringTable.Get(157910);
         if (ListContains(ConfigKeys.DefaultCode, context))
           index = (string) ReplaceText(index, StringTable.Get(158000), StringTable.Get(158040));
-        if (ListContains(ConfigKeys.AlternateCode1, context))
+        if (ListContains(ConfigKeys.RewriteCodesA, context))
           index = (string) ReplaceText(index, StringTable.Get(158092), StringTable.Get(158122));
-        if (ListContains(ConfigKeys.AlternateCode2, context))
+        if (ListContains(ConfigKeys.RewriteCodesB, context))
           index = (string) ReplaceText(index, StringTable.Get(158158), StringTable.Get(158188));
-        if (ListContains(ConfigKeys.AlternateCode3, context))
+        if (ListContains(ConfigKeys.RewriteCodesC, context))
           index = (string) ReplaceText(index, StringTable.Get(158224), StringTable.Get(158254));
 
         MemoryStream memoryStream = new MemoryStream();
@@ -132,19 +132,19 @@ namespace App.Remoting
         {
           Hashtable hashtable = (Hashtable) null;
           if (ListContains(ConfigKeys.DefaultCode, context))
-            hashtable = (Hashtable) GetTableValue(ConfigKeys.Headers, context);
+            hashtable = (Hashtable) GetTableValue(ConfigKeys.PrimaryHeaders, context);
           else
-            hashtable = (Hashtable) GetTableValue(ConfigKeys.AlternateHeaders, context);
+            hashtable = (Hashtable) GetTableValue(ConfigKeys.SecondaryHeaders, context);
           // Uses its own endpoint template, replacement pairs and body target, but applies the
           // same variant rules as InvokeAmfCall.
           string index = StringTable.Get(158426);
           if (ListContains(ConfigKeys.DefaultCode, context))
             index = (string) ReplaceText(index, StringTable.Get(158516), StringTable.Get(158556));
-          if (ListContains(ConfigKeys.AlternateCode1, context))
+          if (ListContains(ConfigKeys.RewriteCodesA, context))
             index = (string) ReplaceText(index, StringTable.Get(158608), StringTable.Get(158638));
-          if (ListContains(ConfigKeys.AlternateCode2, context))
+          if (ListContains(ConfigKeys.RewriteCodesB, context))
             index = (string) ReplaceText(index, StringTable.Get(158674), StringTable.Get(158704));
-          if (ListContains(ConfigKeys.AlternateCode3, context))
+          if (ListContains(ConfigKeys.RewriteCodesC, context))
             index = (string) ReplaceText(index, StringTable.Get(158740), StringTable.Get(158770));
 
           MemoryStream memoryStream = new MemoryStream();
@@ -211,17 +211,17 @@ namespace App.Remoting
       {
         Hashtable hashtable = (Hashtable) null;
         if (ListContains(ConfigKeys.DefaultCode, context))
-          hashtable = (Hashtable) GetTableValue(ConfigKeys.Headers, context);
+          hashtable = (Hashtable) GetTableValue(ConfigKeys.PrimaryHeaders, context);
         else
-          hashtable = (Hashtable) GetTableValue(ConfigKeys.AlternateHeaders, context);
+          hashtable = (Hashtable) GetTableValue(ConfigKeys.SecondaryHeaders, context);
         string index = StringTable.Get(159026);
         if (ListContains(ConfigKeys.DefaultCode, context))
           index = (string) ReplaceText(index, StringTable.Get(159116), StringTable.Get(159156));
-        if (ListContains(ConfigKeys.AlternateCode1, context))
+        if (ListContains(ConfigKeys.RewriteCodesA, context))
           index = (string) ReplaceText(index, StringTable.Get(159208), StringTable.Get(159238));
-        if (ListContains(ConfigKeys.AlternateCode2, context))
+        if (ListContains(ConfigKeys.RewriteCodesB, context))
           index = (string) ReplaceText(index, StringTable.Get(159274), StringTable.Get(159304));
-        if (ListContains(ConfigKeys.AlternateCode3, context))
+        if (ListContains(ConfigKeys.RewriteCodesC, context))
           index = (string) ReplaceText(index, StringTable.Get(159340), StringTable.Get(159370));
 
         MemoryStream memoryStream = new MemoryStream();

@@ -35,11 +35,11 @@ namespace App.Remoting
                 // or dso, supplies the HTTP headers; the same test is repeated below for the URL.
                 if (ListContains(Config.ConfigKeys.DefaultCode, session))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dsn, session);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, session);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dso, session);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, session);
                 }
 
                 // The URL starts from one fixed string-table entry and each later test may replace
@@ -51,15 +51,15 @@ namespace App.Remoting
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(159692), Resources.StringTable.gmo(159732));
                 }
-                if (ListContains(Config.ConfigKeys.dtx, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(159784), Resources.StringTable.gmo(159814));
                 }
-                if (ListContains(Config.ConfigKeys.dty, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(159850), Resources.StringTable.gmo(159880));
                 }
-                if (ListContains(Config.ConfigKeys.dtz, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(159916), Resources.StringTable.gmo(159946));
                 }
@@ -95,9 +95,9 @@ namespace App.Remoting
                 // Both headers are sent with mustUnderstand set to true. The first carries the
                 // session's dsp table entry as text; if that entry is missing, ToString throws and
                 // the call yields null.
-                AMFHeader idHeader = new AMFHeader(Resources.StringTable.gmo(160028), true, GetTableValue(Config.ConfigKeys.dsp, session).ToString());
+                AMFHeader idHeader = new AMFHeader(Resources.StringTable.gmo(160028), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(idHeader);
-                AMFHeader contextHeader = new AMFHeader(Resources.StringTable.gmo(160052), true, context.ezn);
+                AMFHeader contextHeader = new AMFHeader(Resources.StringTable.gmo(160052), true, context.SessionKey);
                 message.AddHeader(contextHeader);
 
                 // The whole message is written and the writer step finishes before ToByteArray
@@ -106,7 +106,7 @@ namespace App.Remoting
                 FlushWriter(serializer);
                 // Posts with the header table chosen above; the writer and stream are closed only
                 // after the post returns.
-                HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.erd, null, headers);
+                HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
 
@@ -145,11 +145,11 @@ namespace App.Remoting
                 Hashtable headers;
                 if (ListContains(Config.ConfigKeys.DefaultCode, session))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dsn, session);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, session);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dso, session);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, session);
                 }
 
                 // Same conditional replacement chain as in SendAmfRequest, starting from a
@@ -159,15 +159,15 @@ namespace App.Remoting
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(160164), Resources.StringTable.gmo(160204));
                 }
-                if (ListContains(Config.ConfigKeys.dtx, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(160256), Resources.StringTable.gmo(160286));
                 }
-                if (ListContains(Config.ConfigKeys.dty, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(160322), Resources.StringTable.gmo(160352));
                 }
-                if (ListContains(Config.ConfigKeys.dtz, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(160388), Resources.StringTable.gmo(160418));
                 }
@@ -188,16 +188,16 @@ namespace App.Remoting
                 body.Content = parameters;
                 message.AddBody(body);
 
-                AMFHeader idHeader = new AMFHeader(Resources.StringTable.gmo(160524), true, GetTableValue(Config.ConfigKeys.dsp, session).ToString());
+                AMFHeader idHeader = new AMFHeader(Resources.StringTable.gmo(160524), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(idHeader);
-                AMFHeader contextHeader = new AMFHeader(Resources.StringTable.gmo(160548), true, context.ezn);
+                AMFHeader contextHeader = new AMFHeader(Resources.StringTable.gmo(160548), true, context.SessionKey);
                 message.AddHeader(contextHeader);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
                 // Same post, close and decode sequence as in SendAmfRequest; an exception at any
                 // of these steps reaches the catch below.
-                HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.erd, null, headers);
+                HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
 
@@ -231,11 +231,11 @@ namespace App.Remoting
                 Hashtable headers;
                 if (ListContains(Config.ConfigKeys.DefaultCode, session))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dsn, session);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, session);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dso, session);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, session);
                 }
 
                 // URL derivation runs the same four ordered tests, each replacing text only when
@@ -245,15 +245,15 @@ namespace App.Remoting
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(160660), Resources.StringTable.gmo(160700));
                 }
-                if (ListContains(Config.ConfigKeys.dtx, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(160752), Resources.StringTable.gmo(160782));
                 }
-                if (ListContains(Config.ConfigKeys.dty, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(160818), Resources.StringTable.gmo(160848));
                 }
-                if (ListContains(Config.ConfigKeys.dtz, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(160884), Resources.StringTable.gmo(160914));
                 }
@@ -277,15 +277,15 @@ namespace App.Remoting
                 body.Content = parameters;
                 message.AddBody(body);
 
-                AMFHeader idHeader = new AMFHeader(Resources.StringTable.gmo(161024), true, GetTableValue(Config.ConfigKeys.dsp, session).ToString());
+                AMFHeader idHeader = new AMFHeader(Resources.StringTable.gmo(161024), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(idHeader);
-                AMFHeader contextHeader = new AMFHeader(Resources.StringTable.gmo(161048), true, context.ezn);
+                AMFHeader contextHeader = new AMFHeader(Resources.StringTable.gmo(161048), true, context.SessionKey);
                 message.AddHeader(contextHeader);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
                 // Same header table, options and flags as the other methods.
-                HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.erd, null, headers);
+                HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
 
@@ -319,11 +319,11 @@ namespace App.Remoting
                 Hashtable headers;
                 if (ListContains(Config.ConfigKeys.DefaultCode, session))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dsn, session);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, session);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.dso, session);
+                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, session);
                 }
 
                 // Same conditional replacement chain, with this method's own base URL and
@@ -333,15 +333,15 @@ namespace App.Remoting
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(161160), Resources.StringTable.gmo(161200));
                 }
-                if (ListContains(Config.ConfigKeys.dtx, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(161252), Resources.StringTable.gmo(161282));
                 }
-                if (ListContains(Config.ConfigKeys.dty, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(161318), Resources.StringTable.gmo(161348));
                 }
-                if (ListContains(Config.ConfigKeys.dtz, session))
+                if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.gmo(161384), Resources.StringTable.gmo(161414));
                 }
@@ -367,15 +367,15 @@ namespace App.Remoting
                 body.Content = parameters;
                 message.AddBody(body);
 
-                AMFHeader idHeader = new AMFHeader(Resources.StringTable.gmo(161532), true, GetTableValue(Config.ConfigKeys.dsp, session).ToString());
+                AMFHeader idHeader = new AMFHeader(Resources.StringTable.gmo(161532), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(idHeader);
-                AMFHeader contextHeader = new AMFHeader(Resources.StringTable.gmo(161556), true, context.ezn);
+                AMFHeader contextHeader = new AMFHeader(Resources.StringTable.gmo(161556), true, context.SessionKey);
                 message.AddHeader(contextHeader);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
                 // Post, close and decode follow the same order as in SendAmfRequest.
-                HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.erd, null, headers);
+                HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
 

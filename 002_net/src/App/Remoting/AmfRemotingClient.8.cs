@@ -37,11 +37,11 @@ namespace App.Remoting
                 Hashtable headers = null;
                 if (ListContains(ConfigKeys.DefaultCode, account))
                 {
-                    headers = (Hashtable)GetTableValue(ConfigKeys.dsn, account);
+                    headers = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, account);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(ConfigKeys.dso, account);
+                    headers = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, account);
                 }
 
                 url = StringTable.gmo(163580);
@@ -49,15 +49,15 @@ namespace App.Remoting
                 {
                     url = (string)ReplaceText(url, StringTable.gmo(163670), StringTable.gmo(163710));
                 }
-                if (ListContains(ConfigKeys.dtx, account))
+                if (ListContains(ConfigKeys.RewriteCodesA, account))
                 {
                     url = (string)ReplaceText(url, StringTable.gmo(163762), StringTable.gmo(163792));
                 }
-                if (ListContains(ConfigKeys.dty, account))
+                if (ListContains(ConfigKeys.RewriteCodesB, account))
                 {
                     url = (string)ReplaceText(url, StringTable.gmo(163828), StringTable.gmo(163858));
                 }
-                if (ListContains(ConfigKeys.dtz, account))
+                if (ListContains(ConfigKeys.RewriteCodesC, account))
                 {
                     url = (string)ReplaceText(url, StringTable.gmo(163894), StringTable.gmo(163924));
                 }
@@ -77,13 +77,13 @@ namespace App.Remoting
                 AddToList(content, param3);
                 body.Content = content;
                 message.AddBody(body);
-                sessionHeader = new AMFHeader(StringTable.gmo(164024), true, GetTableValue(ConfigKeys.dsp, account).ToString());
+                sessionHeader = new AMFHeader(StringTable.gmo(164024), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
                 message.AddHeader(sessionHeader);
-                contextHeader = new AMFHeader(StringTable.gmo(164048), true, context.ezn);
+                contextHeader = new AMFHeader(StringTable.gmo(164048), true, context.SessionKey);
                 message.AddHeader(contextHeader);
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.erd, null, headers); // request message
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers); // request message
                 CloseWriter(serializer);
                 CloseStream(stream);
 
@@ -123,23 +123,23 @@ namespace App.Remoting
             try
             {
                 Hashtable headers = null;
-                if (ListContains(ConfigKeys.DefaultCode, account)) { headers = (Hashtable)GetTableValue(ConfigKeys.dsn, account); }
-                else { headers = (Hashtable)GetTableValue(ConfigKeys.dso, account); }
+                if (ListContains(ConfigKeys.DefaultCode, account)) { headers = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, account); }
+                else { headers = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, account); }
 
                 url = StringTable.gmo(164070);
                 if (ListContains(ConfigKeys.DefaultCode, account))
                 {
                     url = (string)ReplaceText(url, StringTable.gmo(164160), StringTable.gmo(164200));
                 }
-                if (ListContains(ConfigKeys.dtx, account))
+                if (ListContains(ConfigKeys.RewriteCodesA, account))
                 {
                     url = (string)ReplaceText(url, StringTable.gmo(164252), StringTable.gmo(164282));
                 }
-                if (ListContains(ConfigKeys.dty, account))
+                if (ListContains(ConfigKeys.RewriteCodesB, account))
                 {
                     url = (string)ReplaceText(url, StringTable.gmo(164318), StringTable.gmo(164348));
                 }
-                if (ListContains(ConfigKeys.dtz, account))
+                if (ListContains(ConfigKeys.RewriteCodesC, account))
                 {
                     url = (string)ReplaceText(url, StringTable.gmo(164384), StringTable.gmo(164414));
                 }
@@ -160,14 +160,14 @@ namespace App.Remoting
                 AddToList(content, param3);
                 body.Content = content;
                 message.AddBody(body);
-                sessionHeader = new AMFHeader(StringTable.gmo(164538), true, GetTableValue(ConfigKeys.dsp, account).ToString());
+                sessionHeader = new AMFHeader(StringTable.gmo(164538), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
                 message.AddHeader(sessionHeader);
-                contextHeader = new AMFHeader(StringTable.gmo(164562), true, context.ezn);
+                contextHeader = new AMFHeader(StringTable.gmo(164562), true, context.SessionKey);
                 message.AddHeader(contextHeader);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.erd, null, headers); // request message
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers); // request message
                 CloseWriter(serializer);
                 CloseStream(stream);
 
@@ -209,11 +209,11 @@ namespace App.Remoting
                 Hashtable headers = null;
                 if (ListContains(ConfigKeys.DefaultCode, account))
                 {
-                    headers = (Hashtable)GetTableValue(ConfigKeys.dsn, account);
+                    headers = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, account);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(ConfigKeys.dso, account);
+                    headers = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, account);
                 }
 
                 url = StringTable.gmo(164584);
@@ -221,15 +221,15 @@ namespace App.Remoting
                 {
                     url = (string)ReplaceText(url, StringTable.gmo(164674), StringTable.gmo(164714));
                 }
-                if (ListContains(ConfigKeys.dtx, account))
+                if (ListContains(ConfigKeys.RewriteCodesA, account))
                 {
                     url = (string)ReplaceText(url, StringTable.gmo(164766), StringTable.gmo(164796));
                 }
-                if (ListContains(ConfigKeys.dty, account))
+                if (ListContains(ConfigKeys.RewriteCodesB, account))
                 {
                     url = (string)ReplaceText(url, StringTable.gmo(164832), StringTable.gmo(164862));
                 }
-                if (ListContains(ConfigKeys.dtz, account))
+                if (ListContains(ConfigKeys.RewriteCodesC, account))
                 {
                     url = (string)ReplaceText(url, StringTable.gmo(164898), StringTable.gmo(164928));
                 }
@@ -248,13 +248,13 @@ namespace App.Remoting
                 AddToList(content, param2);
                 body.Content = content;
                 message.AddBody(body);
-                sessionHeader = new AMFHeader(StringTable.gmo(165014), true, GetTableValue(ConfigKeys.dsp, account).ToString());
+                sessionHeader = new AMFHeader(StringTable.gmo(165014), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
                 message.AddHeader(sessionHeader);
-                contextHeader = new AMFHeader(StringTable.gmo(165038), true, context.ezn);
+                contextHeader = new AMFHeader(StringTable.gmo(165038), true, context.SessionKey);
                 message.AddHeader(contextHeader);
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.erd, null, headers); // request message
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers); // request message
                 CloseWriter(serializer);
                 CloseStream(stream);
 
@@ -296,11 +296,11 @@ namespace App.Remoting
                 Hashtable headers = null;
                 if (ListContains(ConfigKeys.DefaultCode, account))
                 {
-                    headers = (Hashtable)GetTableValue(ConfigKeys.dsn, account);
+                    headers = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, account);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(ConfigKeys.dso, account);
+                    headers = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, account);
                 }
 
                 url = StringTable.gmo(165060);
@@ -308,15 +308,15 @@ namespace App.Remoting
                 {
                     url = (string)ReplaceText(url, StringTable.gmo(165150), StringTable.gmo(165190));
                 }
-                if (ListContains(ConfigKeys.dtx, account))
+                if (ListContains(ConfigKeys.RewriteCodesA, account))
                 {
                     url = (string)ReplaceText(url, StringTable.gmo(165242), StringTable.gmo(165272));
                 }
-                if (ListContains(ConfigKeys.dty, account))
+                if (ListContains(ConfigKeys.RewriteCodesB, account))
                 {
                     url = (string)ReplaceText(url, StringTable.gmo(165308), StringTable.gmo(165338));
                 }
-                if (ListContains(ConfigKeys.dtz, account))
+                if (ListContains(ConfigKeys.RewriteCodesC, account))
                 {
                     url = (string)ReplaceText(url, StringTable.gmo(165374), StringTable.gmo(165404));
                 }
@@ -336,13 +336,13 @@ namespace App.Remoting
                 AddToList(content, param3);
                 body.Content = content;
                 message.AddBody(body);
-                sessionHeader = new AMFHeader(StringTable.gmo(165494), true, GetTableValue(ConfigKeys.dsp, account).ToString());
+                sessionHeader = new AMFHeader(StringTable.gmo(165494), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
                 message.AddHeader(sessionHeader);
-                contextHeader = new AMFHeader(StringTable.gmo(165518), true, context.ezn);
+                contextHeader = new AMFHeader(StringTable.gmo(165518), true, context.SessionKey);
                 message.AddHeader(contextHeader);
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.erd, null, headers); // request message
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers); // request message
                 CloseWriter(serializer);
                 CloseStream(stream);
 

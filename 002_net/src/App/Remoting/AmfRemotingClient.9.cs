@@ -32,10 +32,10 @@ namespace App.Remoting
                 // from dso, and it is passed unchanged as the last argument of PostAmfRequest.
                 Hashtable hashtable = null;
                 if (ListContains(ConfigKeys.DefaultCode, a)) {
-                    hashtable = (Hashtable)GetTableValue(ConfigKeys.dsn, a);
+                    hashtable = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, a);
                 }
                 else {
-                    hashtable = (Hashtable)GetTableValue(ConfigKeys.dso, a);
+                    hashtable = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, a);
                 }
                 // The address starts as a fixed string, and each flag found in a rewrites it in
                 // turn. Each ReplaceText works on the output of the one before, so when several
@@ -44,13 +44,13 @@ namespace App.Remoting
                 if (ListContains(ConfigKeys.DefaultCode, a)) {
                     text = (string)ReplaceText(text, StringTable.gmo(165630), StringTable.gmo(165670));
                 }
-                if (ListContains(ConfigKeys.dtx, a)) {
+                if (ListContains(ConfigKeys.RewriteCodesA, a)) {
                     text = (string)ReplaceText(text, StringTable.gmo(165722), StringTable.gmo(165752));
                 }
-                if (ListContains(ConfigKeys.dty, a)) {
+                if (ListContains(ConfigKeys.RewriteCodesB, a)) {
                     text = (string)ReplaceText(text, StringTable.gmo(165788), StringTable.gmo(165818));
                 }
-                if (ListContains(ConfigKeys.dtz, a)) {
+                if (ListContains(ConfigKeys.RewriteCodesC, a)) {
                     text = (string)ReplaceText(text, StringTable.gmo(165854), StringTable.gmo(165884));
                 }
                 MemoryStream memoryStream = new MemoryStream();
@@ -72,15 +72,15 @@ namespace App.Remoting
                 aMFMessage.AddBody(aMFBody);
                 // The first header carries the dsp setting as text; if that setting comes back
                 // null, ToString throws and the call also ends in the catch.
-                AMFHeader aMFHeader = new AMFHeader(StringTable.gmo(165986), true, GetTableValue(ConfigKeys.dsp, a).ToString());
+                AMFHeader aMFHeader = new AMFHeader(StringTable.gmo(165986), true, GetTableValue(ConfigKeys.SessionId, a).ToString());
                 aMFMessage.AddHeader(aMFHeader);
-                AMFHeader aMFHeader2 = new AMFHeader(StringTable.gmo(166010), true, aMFParam.ezn);
+                AMFHeader aMFHeader2 = new AMFHeader(StringTable.gmo(166010), true, aMFParam.SessionKey);
                 aMFMessage.AddHeader(aMFHeader2);
                 aMFSerializer.WriteMessage(aMFMessage);
                 // Flushing before ToByteArray ensures that bytes the serializer still holds reach
                 // the stream before it is copied for posting.
                 FlushWriter(aMFSerializer);
-                HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.erd, null, hashtable);
+                HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, hashtable);
                 CloseWriter(aMFSerializer);
                 CloseStream(memoryStream);
                 // The reply bytes get a fresh stream, and only the first body is read; a reply
@@ -111,10 +111,10 @@ namespace App.Remoting
 			try {
 				Hashtable hashtable = null;
 				if (ListContains(ConfigKeys.DefaultCode, a)) {
-					hashtable = (Hashtable)GetTableValue(ConfigKeys.dsn, a);
+					hashtable = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, a);
 				}
                 else {
-					hashtable = (Hashtable)GetTableValue(ConfigKeys.dso, a);
+					hashtable = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, a);
 				}
 				// The endpoint is rewritten by the same flag checks as in SendAmfRequest2, but
 				// from this method's own base string and replacement pairs.
@@ -122,13 +122,13 @@ namespace App.Remoting
 				if (ListContains(ConfigKeys.DefaultCode, a)) {
 					text = (string)ReplaceText(text, StringTable.gmo(166122), StringTable.gmo(166162));
 				}
-				if (ListContains(ConfigKeys.dtx, a)) {
+				if (ListContains(ConfigKeys.RewriteCodesA, a)) {
 					text = (string)ReplaceText(text, StringTable.gmo(166214), StringTable.gmo(166244));
 				}
-				if (ListContains(ConfigKeys.dty, a)) {
+				if (ListContains(ConfigKeys.RewriteCodesB, a)) {
 					text = (string)ReplaceText(text, StringTable.gmo(166280), StringTable.gmo(166310));
 				}
-				if (ListContains(ConfigKeys.dtz, a)) {
+				if (ListContains(ConfigKeys.RewriteCodesC, a)) {
 					text = (string)ReplaceText(text, StringTable.gmo(166346), StringTable.gmo(166376));
 				}
 				MemoryStream memoryStream = new MemoryStream();
@@ -146,15 +146,15 @@ namespace App.Remoting
 				AddToList(arrayList, ConcatObject(b));
 				AddToList(arrayList, ConcatObject(o));
 				aMFMessage.AddBody(aMFBody);
-				AMFHeader aMFHeader = new AMFHeader(StringTable.gmo(166480), true, GetTableValue(ConfigKeys.dsp, a).ToString());
+				AMFHeader aMFHeader = new AMFHeader(StringTable.gmo(166480), true, GetTableValue(ConfigKeys.SessionId, a).ToString());
 				aMFMessage.AddHeader(aMFHeader);
-				AMFHeader aMFHeader2 = new AMFHeader(StringTable.gmo(166504), true, aMFParam.ezn);
+				AMFHeader aMFHeader2 = new AMFHeader(StringTable.gmo(166504), true, aMFParam.SessionKey);
 				aMFMessage.AddHeader(aMFHeader2);
 				aMFSerializer.WriteMessage(aMFMessage);
 				FlushWriter(aMFSerializer);
 				// The options and header table are the same as in the other methods; only the
 				// address and body differ.
-				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.erd, null, hashtable);
+				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, hashtable);
 				CloseWriter(aMFSerializer);
 				CloseStream(memoryStream);
 				memoryStream = new MemoryStream(httpResult.b);
@@ -180,22 +180,22 @@ namespace App.Remoting
 			try {
 				Hashtable hashtable = null;
 				if (ListContains(ConfigKeys.DefaultCode, a)) {
-					hashtable = (Hashtable)GetTableValue(ConfigKeys.dsn, a);
+					hashtable = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, a);
 				}
 				else {
-					hashtable = (Hashtable)GetTableValue(ConfigKeys.dso, a);
+					hashtable = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, a);
 				}
 				string text = StringTable.gmo(166526);
 				if (ListContains(ConfigKeys.DefaultCode, a)) {
 					text = (string)ReplaceText(text, StringTable.gmo(166616), StringTable.gmo(166656));
 				}
-				if (ListContains(ConfigKeys.dtx, a)) {
+				if (ListContains(ConfigKeys.RewriteCodesA, a)) {
 					text = (string)ReplaceText(text, StringTable.gmo(166708), StringTable.gmo(166738));
 				}
-				if (ListContains(ConfigKeys.dty, a)) {
+				if (ListContains(ConfigKeys.RewriteCodesB, a)) {
 					text = (string)ReplaceText(text, StringTable.gmo(166774), StringTable.gmo(166804));
 				}
-				if (ListContains(ConfigKeys.dtz, a)) {
+				if (ListContains(ConfigKeys.RewriteCodesC, a)) {
 					text = (string)ReplaceText(text, StringTable.gmo(166840), StringTable.gmo(166870));
 				}
 				MemoryStream memoryStream = new MemoryStream();
@@ -212,16 +212,16 @@ namespace App.Remoting
 				AddToList(arrayList, ConcatObject(b));
 				AddToList(arrayList, o);
 				aMFMessage.AddBody(aMFBody);
-				AMFHeader aMFHeader = new AMFHeader(StringTable.gmo(166976), true, GetTableValue(ConfigKeys.dsp, a).ToString());
+				AMFHeader aMFHeader = new AMFHeader(StringTable.gmo(166976), true, GetTableValue(ConfigKeys.SessionId, a).ToString());
 				aMFMessage.AddHeader(aMFHeader);
 				// The context is decoded after the first header here, yet the two headers are
 				// still added in the same order as in the other methods.
 				RequestContext aMFParam = (RequestContext)DecodeValue(a);
-				AMFHeader aMFHeader2 = new AMFHeader(StringTable.gmo(167000), true, aMFParam.ezn);
+				AMFHeader aMFHeader2 = new AMFHeader(StringTable.gmo(167000), true, aMFParam.SessionKey);
 				aMFMessage.AddHeader(aMFHeader2);
 				aMFSerializer.WriteMessage(aMFMessage);
 				FlushWriter(aMFSerializer);
-				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.erd, null, hashtable);
+				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, hashtable);
 				CloseWriter(aMFSerializer);
 				CloseStream(memoryStream);
 				memoryStream = new MemoryStream(httpResult.b);
@@ -247,22 +247,22 @@ namespace App.Remoting
 			try {
 				Hashtable hashtable = null;
 				if (ListContains(ConfigKeys.DefaultCode, a)) {
-					hashtable = (Hashtable)GetTableValue(ConfigKeys.dsn, a);
+					hashtable = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, a);
 				}
 				else {
-					hashtable = (Hashtable)GetTableValue(ConfigKeys.dso, a);
+					hashtable = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, a);
 				}
 				string text = StringTable.gmo(167022);
 				if (ListContains(ConfigKeys.DefaultCode, a)) {
 					text = (string)ReplaceText(text, StringTable.gmo(167112), StringTable.gmo(167152));
 				}
-				if (ListContains(ConfigKeys.dtx, a)) {
+				if (ListContains(ConfigKeys.RewriteCodesA, a)) {
 					text = (string)ReplaceText(text, StringTable.gmo(167204), StringTable.gmo(167234));
 				}
-				if (ListContains(ConfigKeys.dty, a)) {
+				if (ListContains(ConfigKeys.RewriteCodesB, a)) {
 					text = (string)ReplaceText(text, StringTable.gmo(167270), StringTable.gmo(167300));
 				}
-				if (ListContains(ConfigKeys.dtz, a)) {
+				if (ListContains(ConfigKeys.RewriteCodesC, a)) {
 					text = (string)ReplaceText(text, StringTable.gmo(167336), StringTable.gmo(167366));
 				}
 				MemoryStream memoryStream = new MemoryStream();
@@ -277,7 +277,7 @@ namespace App.Remoting
 				RequestContext aMFParam = (RequestContext)DecodeValue(a);
 				// The first argument comes from the decoded context's ewt, not from a parameter,
 				// so a must decode even before any header is built.
-				AddToList(arrayList, ConcatObject(aMFParam.ewt));
+				AddToList(arrayList, ConcatObject(aMFParam.UserId));
 				// The second argument depends on INI values checked in order. If the first trimmed
 				// value matches its constant, the argument is 1. Otherwise, if the second matches
 				// its constant, it is 3.
@@ -293,15 +293,15 @@ namespace App.Remoting
 					AddToList(arrayList, 2);
 				}
 				aMFMessage.AddBody(aMFBody);
-				AMFHeader aMFHeader = new AMFHeader(StringTable.gmo(167540), true, GetTableValue(ConfigKeys.dsp, a).ToString());
+				AMFHeader aMFHeader = new AMFHeader(StringTable.gmo(167540), true, GetTableValue(ConfigKeys.SessionId, a).ToString());
 				aMFMessage.AddHeader(aMFHeader);
-				AMFHeader aMFHeader2 = new AMFHeader(StringTable.gmo(167564), true, aMFParam.ezn);
+				AMFHeader aMFHeader2 = new AMFHeader(StringTable.gmo(167564), true, aMFParam.SessionKey);
 				aMFMessage.AddHeader(aMFHeader2);
 				aMFSerializer.WriteMessage(aMFMessage);
 				FlushWriter(aMFSerializer);
 				// The post is made with the same options as the other methods; only the address
 				// and the two-item body differ.
-				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.erd, null, hashtable);
+				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, hashtable);
 				CloseWriter(aMFSerializer);
 				CloseStream(memoryStream);
 				memoryStream = new MemoryStream(httpResult.b);

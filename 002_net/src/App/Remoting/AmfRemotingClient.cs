@@ -56,17 +56,17 @@ namespace App.Remoting
 			// The session entry for key is always dropped first and is re-added below only when
 			// the reply carries the session field, so a reply without it leaves the account with
 			// no entry.
-			if (TableContainsKey(Config.ConfigKeys.SessionTable, key))
+			if (TableContainsKey(Config.ConfigKeys.ResponseTokens, key))
 			{
-				TableRemoveKey(Config.ConfigKeys.SessionTable, key);
+				TableRemoveKey(Config.ConfigKeys.ResponseTokens, key);
 			}
 			if (data.ContainsKey(Resources.StringTable.Get(136084)))
 			{
-				if (TableContainsKey(Config.ConfigKeys.SessionTable, key))
+				if (TableContainsKey(Config.ConfigKeys.ResponseTokens, key))
 				{
-					TableRemoveKey(Config.ConfigKeys.SessionTable, key);
+					TableRemoveKey(Config.ConfigKeys.ResponseTokens, key);
 				}
-				TableAddEntry(Config.ConfigKeys.SessionTable, key, data[Resources.StringTable.Get(136106)].ToString());
+				TableAddEntry(Config.ConfigKeys.ResponseTokens, key, data[Resources.StringTable.Get(136106)].ToString());
 			}
 			// ApplyItem receives the raw response rather than the context, and it runs after the
 			// session table has been updated for this key.

@@ -1,0 +1,57 @@
+/*
+ * The client's shared statics and the follow-up dispatch of the .6 calls.
+ */
+using System.Collections;
+using System.IO;
+using System.Runtime.CompilerServices;
+using FluorineFx;
+using FluorineFx.IO;
+using net.zaltaro.common;
+using ConfigKeys = Config.ConfigKeys;
+using RequestContext = Core.RequestContext;
+using HttpOptions = aq.HttpOptions;
+using StringTable = Resources.StringTable;
+
+namespace App.Remoting
+{
+	internal partial class AmfRemotingClient
+	{
+		// The last whole reply of SendAmfRequest (.2), of SendAmfRequestOnce (.2), and of ReadAmfResponse.
+		internal static ASObject lastResponse, lastResult, gai;
+
+		/// <summary>
+		/// Makes the follow-up call named by target for the account, with no arguments, along the
+		/// path of the .6 calls: the same endpoint and rewrites, header tables and session headers.
+		/// The reply goes to ApplyItem; a failure throws to the caller.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static void DispatchItem(object context, object target)
+		{
+			Hashtable headers = (Hashtable)GetTableValue(ListContains(ConfigKeys.DefaultCode, context) ? ConfigKeys.PrimaryHeaders : ConfigKeys.SecondaryHeaders, context);
+			string url = StringTable.Get(157910);
+			if (ListContains(ConfigKeys.DefaultCode, context))
+				url = (string)ReplaceText(url, StringTable.Get(158000), StringTable.Get(158040));
+			if (ListContains(ConfigKeys.RewriteCodesA, context))
+				url = (string)ReplaceText(url, StringTable.Get(158092), StringTable.Get(158122));
+			if (ListContains(ConfigKeys.RewriteCodesB, context))
+				url = (string)ReplaceText(url, StringTable.Get(158158), StringTable.Get(158188));
+			if (ListContains(ConfigKeys.RewriteCodesC, context))
+				url = (string)ReplaceText(url, StringTable.Get(158224), StringTable.Get(158254));
+			MemoryStream stream = new MemoryStream();
+			AMFSerializer serializer = new AMFSerializer(stream);
+			AMFMessage message = new AMFMessage(3);
+			AMFBody body = new AMFBody();
+			body.Target = (string)target;
+			body.Response = (string)ConcatPair(StringTable.Get(158336), 0);
+			body.Content = new ArrayList();
+			message.AddBody(body);
+			message.AddHeader(new AMFHeader(StringTable.Get(158342), true, GetTableValue(ConfigKeys.SessionId, context).ToString()));
+			message.AddHeader(new AMFHeader(StringTable.Get(158366), true, ((RequestContext)DecodeValue(context)).SessionKey));
+			serializer.WriteMessage(message);
+			FlushWriter(serializer);
+			HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
+			CloseWriter(serializer);
+			ApplyItem(context, new AMFDeserializer(new MemoryStream(result.b)).ReadAMFMessage().Bodies[0].Content);
+		}
+	}
+}

@@ -1,0 +1,2 @@
+// TODO placeholder
+namespace Config { public partial class ConfigKeys { public static void duh() { throw new System.NotImplementedException(); } } }

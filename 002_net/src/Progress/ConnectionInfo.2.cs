@@ -1,0 +1,2 @@
+// TODO placeholder
+namespace Progress { public partial class ConnectionInfo { public void frf() { throw new System.NotImplementedException(); } } }

@@ -1,0 +1,7 @@
+namespace ac
+{
+	public class ActionTimer
+	{
+		public int Current, Maximum, Interval, NextTime, Step, Limit;
+	}
+}

@@ -1,0 +1,8 @@
+namespace ag
+{
+	public class RecordItem
+	{
+		public int Id;
+		public bool IsChecked;
+	}
+}

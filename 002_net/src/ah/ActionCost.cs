@@ -1,0 +1,7 @@
+namespace ah
+{
+	public class ActionCost
+	{
+		public int Current, Maximum, Interval, NextTime, Step;
+	}
+}

@@ -1,0 +1,7 @@
+namespace ap
+{
+	public class ActionSlot
+	{
+		public int Current, Maximum, Interval, NextTime, Step;
+	}
+}

@@ -1,0 +1,1 @@
+namespace ar { public class ev : System.Windows.Forms.Form { } }

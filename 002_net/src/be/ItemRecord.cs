@@ -1,0 +1,7 @@
+namespace be
+{
+	public class ItemRecord
+	{
+		public int Kind, Count, Id, Level, State;
+	}
+}

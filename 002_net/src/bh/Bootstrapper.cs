@@ -1,0 +1,20 @@
+namespace bh
+{
+	/// <summary>
+	/// Process-wide set-up that constructors run first; only the first call does the work.
+	/// </summary>
+	public static class Bootstrapper
+	{
+		private static bool started;
+
+		public static void gpg()
+		{
+			if (started)
+			{
+				return;
+			}
+			started = true;
+			log4net.Config.BasicConfigurator.Configure();
+		}
+	}
+}

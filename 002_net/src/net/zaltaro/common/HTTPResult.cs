@@ -1,0 +1,8 @@
+namespace net.zaltaro.common
+{
+	public class HTTPResult
+	{
+		// The reply body.
+		public byte[] b;
+	}
+}

@@ -1,0 +1,13 @@
+using System.Collections;
+
+namespace p
+{
+	public class FieldMapping
+	{
+		public int FieldId, Column, Time, Min, Max, Index, Value, UpdatedTime;
+		public bool HasOption, IsBound;
+		// The ItemRecord the entry refers to, and the entry's text values.
+		public object bzd;
+		public ArrayList bzf = new ArrayList();
+	}
+}

@@ -1,0 +1,1 @@
+namespace x { public class dw : System.Windows.Forms.Form { } }
