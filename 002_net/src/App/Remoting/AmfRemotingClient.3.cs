@@ -639,7 +639,7 @@ namespace App.Remoting
 
                     ASObject thirdSlotData = (ASObject)actions[StringTable.gmo(150432)];
                     ActionSlot thirdSlot = new ActionSlot();
-                    thirdSlot.Current = ParseInt(secondSlotData[StringTable.gmo(150462)].ToString());
+                    thirdSlot.Current = ParseInt(thirdSlotData[StringTable.gmo(150462)].ToString());
                     thirdSlot.NextTime = (int)(ParseLong(times[StringTable.gmo(150476)].ToString()) / 1000L);
                     thirdSlot.Interval = ParseInt(thirdSlotData[StringTable.gmo(150496)].ToString());
                     thirdSlot.Maximum = ParseInt(thirdSlotData[StringTable.gmo(150524)].ToString());
@@ -648,7 +648,7 @@ namespace App.Remoting
 
                     ASObject firstCostData = (ASObject)actions[StringTable.gmo(150550)];
                     ActionCost firstCost = new ActionCost();
-                    firstCost.Current = ParseInt(secondSlotData[StringTable.gmo(150568)].ToString());
+                    firstCost.Current = ParseInt(firstCostData[StringTable.gmo(150568)].ToString());
                     // Like the slots, each cost takes eel from the shared times object, converted
                     // to whole seconds.
                     firstCost.NextTime = (int)(ParseLong(times[StringTable.gmo(150582)].ToString()) / 1000L);
@@ -659,7 +659,7 @@ namespace App.Remoting
 
                     ASObject secondCostData = (ASObject)actions[StringTable.gmo(150652)];
                     ActionCost secondCost = new ActionCost();
-                    secondCost.Current = ParseInt(secondSlotData[StringTable.gmo(150670)].ToString());
+                    secondCost.Current = ParseInt(secondCostData[StringTable.gmo(150670)].ToString());
                     secondCost.NextTime = (int)(ParseLong(times[StringTable.gmo(150684)].ToString()) / 1000L);
                     secondCost.Step = ParseInt(secondCostData[StringTable.gmo(150704)].ToString());
                     secondCost.Maximum = ParseInt(secondCostData[StringTable.gmo(150728)].ToString());

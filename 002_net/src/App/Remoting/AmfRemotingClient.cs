@@ -803,7 +803,7 @@ namespace App.Remoting
 
 					ASObject thirdSlotData = (ASObject)timers[Resources.StringTable.Get(141008)];
 					ap.ActionSlot thirdSlot = new ap.ActionSlot();
-					thirdSlot.Current = ParseInt(secondSlotData[Resources.StringTable.Get(141038)].ToString());
+					thirdSlot.Current = ParseInt(thirdSlotData[Resources.StringTable.Get(141038)].ToString());
 					thirdSlot.NextTime = (int)(ParseLong(timerData[Resources.StringTable.Get(141052)].ToString()) / 1000L);
 					thirdSlot.Interval = ParseInt(thirdSlotData[Resources.StringTable.Get(141072)].ToString());
 					thirdSlot.Maximum = ParseInt(thirdSlotData[Resources.StringTable.Get(141100)].ToString());
@@ -812,7 +812,7 @@ namespace App.Remoting
 
 					ASObject firstCostData = (ASObject)timers[Resources.StringTable.Get(141126)];
 					ah.ActionCost firstCost = new ah.ActionCost();
-					firstCost.Current = ParseInt(secondSlotData[Resources.StringTable.Get(141144)].ToString());
+					firstCost.Current = ParseInt(firstCostData[Resources.StringTable.Get(141144)].ToString());
 					firstCost.NextTime = (int)(ParseLong(timerData[Resources.StringTable.Get(141158)].ToString()) / 1000L);
 					firstCost.Step = ParseInt(firstCostData[Resources.StringTable.Get(141178)].ToString());
 					firstCost.Maximum = ParseInt(firstCostData[Resources.StringTable.Get(141202)].ToString());
@@ -821,7 +821,7 @@ namespace App.Remoting
 
 					ASObject secondCostData = (ASObject)timers[Resources.StringTable.Get(141228)];
 					ah.ActionCost secondCost = new ah.ActionCost();
-					secondCost.Current = ParseInt(secondSlotData[Resources.StringTable.Get(141246)].ToString());
+					secondCost.Current = ParseInt(secondCostData[Resources.StringTable.Get(141246)].ToString());
 					secondCost.NextTime = (int)(ParseLong(timerData[Resources.StringTable.Get(141260)].ToString()) / 1000L);
 					secondCost.Step = ParseInt(secondCostData[Resources.StringTable.Get(141280)].ToString());
 					secondCost.Maximum = ParseInt(secondCostData[Resources.StringTable.Get(141304)].ToString());
