@@ -35,6 +35,6 @@ namespace net.zaltaro.game.logic.msg
 		/// Also an untyped ArrayList; element types are not enforced.
 		/// </summary>
 		public ArrayList equips;
-		private WorldBattleEquipProto equipsDumm;
+		private WorldBattleEquipProto equipsDummy;
 	}
 }

@@ -30,8 +30,8 @@ namespace net.zaltaro.game.logic.msg
         public static int DigitRadix;
         public static int DigitBits;
         /// <summary>
-        /// The other methods assign by index and never call Add, so every digit a value needs must
-        /// fall within these ten pre-filled slots.
+        /// The shift and bitwise methods assign by index and never call Add, so every digit their
+        /// result needs must fall within these ten pre-filled slots.
         /// </summary>
         public BigInteger()
         {
@@ -50,6 +50,21 @@ namespace net.zaltaro.game.logic.msg
         }
 
         /// <summary>
+        /// Sets the shared constants for 28-bit digits, which every constructor needs before any
+        /// digit work.
+        /// </summary>
+        static void Initialize(BigInteger b)
+        {
+            DigitBits = 28;
+            DigitMask = (1 << DigitBits) - 1;
+            DigitRadix = 1 << DigitBits;
+            FpBits = 52;
+            FpValue = Math.Pow(2, FpBits);
+            FpMinusDigitBits = FpBits - DigitBits;
+            DoubleDigitBitsMinusFp = 2 * DigitBits - FpBits;
+        }
+
+        /// <summary>
         /// Treats all bytes from the stream's current position to its end as one unsigned
         /// big-endian number.
         /// </summary>
@@ -57,6 +72,8 @@ namespace net.zaltaro.game.logic.msg
         {
             Digits = new System.Collections.ArrayList();
             Initialize(this);
+            for (int n = 0; n * DigitBits < hValue.Length * 8; n++)
+                Digits.Add(0);
             System.IO.MemoryStream memStream = new System.IO.MemoryStream(hValue);
             int hexValue = (int)(memStream.Length - memStream.Position);
             fromArray(memStream, hexValue);
@@ -86,12 +103,12 @@ namespace net.zaltaro.game.logic.msg
                 }
                 else if (v + bitsPerByte > DigitBits)
                 {
-                    Digits[DigitCount - 1] = (byte)(Digits[DigitCount - 1]) | (by & ((1 << (DigitBits - v)) - 1)) << v;
+                    Digits[DigitCount - 1] = (int)(Digits[DigitCount - 1]) | (by & ((1 << (DigitBits - v)) - 1)) << v;
                     Digits[DigitCount++] = by >> (DigitBits - v);
                 }
                 else
                 {
-                    Digits[DigitCount - 1] = (byte)(Digits[DigitCount - 1]) | by << v;
+                    Digits[DigitCount - 1] = (int)(Digits[DigitCount - 1]) | by << v;
                 }
                 v += bitsPerByte;
                 if (v >= DigitBits)
@@ -109,7 +126,7 @@ namespace net.zaltaro.game.logic.msg
             // The fill is 0 for a non-negative value and DigitMask for a negative one, so
             // redundant top digits are dropped in both cases.
             int v = Sign & DigitMask;
-            for (; DigitCount > 0 && (byte)(Digits[DigitCount - 1]) == v; )
+            for (; DigitCount > 0 && (int)(Digits[DigitCount - 1]) == v; )
                 DigitCount--;
         }
         /// <summary>
@@ -164,14 +181,14 @@ namespace net.zaltaro.game.logic.msg
             o = HexValue % DigitBits;
             v = DigitBits - o;
             by = (1 << o) - 1;
-            Hex.Digits[0]= (byte)(Digits[b]) >> o;
+            Hex.Digits[0]= (int)(Digits[b]) >> o;
             for (int i = b + 1; i < DigitCount; ++i)
             {
-                Hex.Digits[i - b - 1]= (byte)(Hex.Digits[i - b - 1]) | ((byte)(Digits[i]) & by) << v;
-                Hex.Digits[i - b]= (byte)(Digits[i]) >> o;
+                Hex.Digits[i - b - 1]= (int)(Hex.Digits[i - b - 1]) | ((int)(Digits[i]) & by) << v;
+                Hex.Digits[i - b]= (int)(Digits[i]) >> o;
             }
             if (o > 0)
-                Hex.Digits[DigitCount - b - 1]= (byte)(Hex.Digits[DigitCount - b - 1]) | (Sign & by) << v;
+                Hex.Digits[DigitCount - b - 1]= (int)(Hex.Digits[DigitCount - b - 1]) | (Sign & by) << v;
             Hex.DigitCount = DigitCount - b;
             Hex.clamp();
         }
@@ -192,8 +209,8 @@ namespace net.zaltaro.game.logic.msg
             carry = Sign << hex1 & DigitMask;
             for (int i = DigitCount - 1; i >= 0; --i)
             {
-                Hex.Digits[i + do_ + 1]= (byte)(Digits[i]) >> v | carry;
-                carry = ((byte)(Digits[i]) & by) << hex1;
+                Hex.Digits[i + do_ + 1]= (int)(Digits[i]) >> v | carry;
+                carry = ((int)(Digits[i]) & by) << hex1;
             }
             for (int i = do_ -1; i >= 0; --i)
             {
@@ -209,11 +226,22 @@ namespace net.zaltaro.game.logic.msg
         {
             BigInteger result =null;
             result = new BigInteger();
+            bitwiseTo(length, (x, y) => x | y, result);
             return result;
         }
         
-        protected void bitwiseTo(BigInteger Hex1, BigInteger Hex2)
+        /// <summary>
+        /// Applies op digit by digit into Hex2; past the shorter operand's top digit its sign fill
+        /// stands in for its digits, and the signs combine by the same op.
+        /// </summary>
+        protected void bitwiseTo(BigInteger Hex1, Func<int, int, int> op, BigInteger Hex2)
         {
+            int t = Math.Max(DigitCount, Hex1.DigitCount);
+            for (int i = 0; i < t; ++i)
+                Hex2.Digits[i] = op(i < DigitCount ? (int)(Digits[i]) : Sign & DigitMask, i < Hex1.DigitCount ? (int)(Hex1.Digits[i]) : Hex1.Sign & DigitMask);
+            Hex2.DigitCount = t;
+            Hex2.Sign = op(Sign, Hex1.Sign);
+            Hex2.clamp();
         }
     }
 }

@@ -8,8 +8,6 @@
  */
 using System;
 using System.IO;
-using net.zaltaro.command.message;
-using net.zaltaro.command.message.ProtoDataDefine;
 
 namespace net.zaltaro.game.logic.msg
 {
@@ -300,6 +298,16 @@ namespace net.zaltaro.game.logic.msg
         internal static void InvokeGpg()
         {
             Bootstrapper.gpg();
+        }
+
+        /// <summary>
+        /// Starts writing at the beginning of the fresh buffer; the constructor then swaps in the
+        /// caller's stream and sets the limit itself.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static void InitializeOutput(CodedOutputStream stream)
+        {
+            stream.position = 0;
         }
 
         /// <summary>

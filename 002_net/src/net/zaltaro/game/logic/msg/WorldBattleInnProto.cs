@@ -2,10 +2,6 @@
  * Holds an inn's level, its upgrade cost in minutes, mineral and wood, and the upgrade time left,
  * with no logic.
  */
-using Jayrock.Json;
-using Jayrock.Json.Conversion;
-using net.zaltaro.game.model;
-
 namespace net.zaltaro.game.logic.msg
 {
 	internal class WorldBattleInnProto : Message

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Reflection;
 using System.IO;
+using System.Linq;
 
 namespace net.zaltaro.game.logic.msg
 {
@@ -13,6 +14,34 @@ namespace net.zaltaro.game.logic.msg
 		{
 			fieldDescriptors = new Hashtable();
 			initMessage();
+		}
+
+		// The tree holds no field numbers: each class's public fields are numbered in declaration
+		// order (1, 2, 3...) and registered as optional fields of their declared types (int as INT32,
+		// long as INT64). A list's element class is the one its Dummy field names, and the list is
+		// created here so that reading can append to it. A list with no Dummy field has no known
+		// element class and is left unregistered, though it still takes its number.
+		public virtual void initMessage()
+		{
+			var number = 0;
+			foreach (var field in GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => f.DeclaringType != typeof(Message)).OrderBy(f => f.MetadataToken))
+			{
+				if (field.Name.EndsWith("Dummy")) continue;
+				number++;
+				var type = field.FieldType;
+				var label = Descriptor.LABEL_OPTIONAL;
+				if (type == typeof(ArrayList))
+				{
+					var dummy = GetType().GetField(field.Name + "Dummy", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+					if (dummy == null) continue;
+					field.SetValue(this, new ArrayList());
+					type = dummy.FieldType;
+					label = Descriptor.LABEL_REPEATED;
+				}
+				var code = type == typeof(int) ? Descriptor.INT32 : type == typeof(string) ? Descriptor.STRING
+					: type == typeof(bool) ? Descriptor.BOOL : type == typeof(long) ? Descriptor.INT64 : Descriptor.MESSAGE;
+				registerField(field.Name, code == Descriptor.MESSAGE ? type.Name : "", code, label, number);
+			}
 		}
 
 		public void registerField(string fieldName, string param2, int param3, int param4, int fieldNumber)
@@ -39,6 +68,12 @@ namespace net.zaltaro.game.logic.msg
                 var fieldName = (string)enumerator.Current;
                 var descriptor = (Descriptor)fieldDescriptors[fieldName];
 
+                if (descriptor.isRepeated())
+                {
+                    foreach (Message element in (ArrayList)getObjectByName(descriptor.fieldName))
+                        outputStream.writeMessage(descriptor.fieldNumber, element);
+                    continue;
+                }
                 if (descriptor.isMessage())
                 {
                     outputStream.writeMessage(descriptor.fieldNumber, (Message)getObjectByName(descriptor.fieldName));

@@ -3,10 +3,6 @@
  * identity, country, rank, contribution, star-equip values and timers; it has no methods, so
  * nothing checks these values or keeps them consistent.
  */
-using Jayrock.Json;
-using Jayrock.Json.Conversion;
-using net.zaltaro.game.model;
-
 namespace net.zaltaro.game.logic.msg
 {
 	public class WorldBattleUserProto : Message
