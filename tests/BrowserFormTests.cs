@@ -1,0 +1,46 @@
+using System.Collections;
+using System.Linq;
+using System.Windows.Forms;
+using Core;
+using Remoting2;
+using Resources;
+using Xunit;
+
+public class BrowserFormTests
+{
+    // Two logged-in accounts as login leaves them; the form is opened for the first and its own
+    // Load (loadHtml, setWebBrowser) fills the drop-down and the title. Needs a display (xvfb-run).
+    [Fact]
+    public void OpeningListsLoggedInServersAndTitlesTheServer()
+    {
+        string[] keys = { "bf-one", "bf-two" };
+        foreach (string key in keys)
+        {
+            ServiceKeys.fbi.Add(key);
+            App.MainForm.StoreValue(key, new RequestContext { Name = "name-" + key });
+            ServiceKeys.fbg[key] = new Hashtable();
+            ServiceKeys.LocatorKey[key] = new Progress.ConnectionInfo();
+        }
+        try
+        {
+            var form = new WebBrowserHost.BrowserForm(keys[0]);
+            form.Show();
+            var items = form.Controls.OfType<ComboBox>().Single().Items.Cast<string>().ToList();
+            foreach (string key in keys)
+                Assert.Contains(key + StringTable.gmo(78024) + "name-" + key + StringTable.gmo(78030), items);
+            Assert.Equal(keys[0] + StringTable.gmo(78048), form.Text);
+            form.Close();
+            Assert.True(form.IsDisposed);
+        }
+        finally
+        {
+            foreach (string key in keys)
+            {
+                ServiceKeys.fbi.Remove(key);
+                ServiceKeys.fbg.Remove(key);
+                ServiceKeys.LocatorKey.Remove(key);
+                ServiceKeys.Contexts.Remove(key);
+            }
+        }
+    }
+}
