@@ -1,0 +1,23 @@
+/*
+ * The part of BrowserForm missing from the first commit: InitializeForm, which the constructor
+ * calls between Bootstrapper.gpg() and InitializeComponent, as the other constructors of the
+ * "gpg, then X(this)" family do (InitializeOutput, Initialize, dgr...).
+ */
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+namespace WebBrowserHost
+{
+    public partial class BrowserForm
+    {
+        /// <summary>
+        /// Gives the new form its component container before InitializeComponent fills the form;
+        /// Dispose disposes it with the form.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void InitializeForm(BrowserForm form)
+        {
+            form.components = new Container();
+        }
+    }
+}
