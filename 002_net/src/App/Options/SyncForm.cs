@@ -58,6 +58,8 @@ namespace App.Options
             catch
             {
                 ShowMessageBox(Resources.StringTable.gmo(80674));
+                SetControlEnabled(lastSelection, true);
+                return;
             }
             // The work runs on its own thread, so the long sleeps in the sync steps do not block
             // the form.

@@ -1,0 +1,133 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Windows.Forms;
+using App.Options;
+using Core;
+using Pages;
+using Remoting2;
+using Xunit;
+
+// SyncForm driven through its own start control against the stand-in game server.
+public class SyncFormTests : IDisposable
+{
+    readonly string folder = Path.Combine(Path.GetTempPath(), "syncform-" + Guid.NewGuid().ToString("N"));
+    readonly StringWriter log = new StringWriter();
+    readonly HttpListener server;
+    readonly string oldIni = net.zaltaro.common.IniProperties.FileName;
+    SyncForm form;
+    string[] keys = new string[0];
+
+    static string T(int id) => Resources.StringTable.GetString(id);
+
+    public SyncFormTests()
+    {
+        Directory.CreateDirectory(folder);
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        server = GameServer.Program.Start(port, folder, TextWriter.Synchronized(log));
+        File.WriteAllText(Path.Combine(folder, "settings.ini"), "[server]\naddress=http://127.0.0.1:" + port + "\n");
+        net.zaltaro.common.IniProperties.FileName = Path.Combine(folder, "settings.ini");
+        // The reply to the record call carries the key and value each step compares.
+        File.WriteAllText(Path.Combine(folder, "#159982.json"), @"{""#80868"":1, ""#80884"":""#80900"", ""#80994"":1, ""#81010"":""#81026"",
+            ""#81350"":1, ""#81366"":""#81382"", ""#81476"":1, ""#81492"":""#81508""}");
+    }
+
+    // An account whose main entry and one batch sum to total, with one level-5 item to work on.
+    void Login(string key, int userId, int total)
+    {
+        Config.ConfigKeys.SessionId[key] = "h1-" + key;
+        Func<ItemRecord> entry = () => new ItemRecord { Attack = total - 2, Defense = 1, Agility = 1, Health = 0 };
+        var context = new RequestContext { SessionKey = "h2", UserId = userId, CurrentItem = entry() };
+        context.Items.Add(new ItemRecord { Id = userId * 10, Level = 5 });
+        context.PendingBatches.Add(new w.Batch { Id = 7, Item = entry() });
+        App.MainForm.StoreValue(key, context);
+        ServiceKeys.LocatorKey[key] = new Progress.ConnectionInfo();
+        ServiceKeys.fbi.Add(key);
+        keys = keys.Concat(new[] { key }).ToArray();
+    }
+
+    C Find<C>(string name) where C : Control => (C)form.Controls.Find(name, true)[0];
+
+    void Open(string primary, string secondary)
+    {
+        form = new SyncForm();
+        form.Show();
+        Find<ComboBox>("firstSourceKey").SelectedItem = primary;
+        Find<ComboBox>("firstSourceValue").SelectedItem = secondary;
+        foreach (string name in new[] { "leftTitleLabel", "leftPathLabel", "customerField", "maxLevelSource" })
+            Find<NumericUpDown>(name).Value = 100;
+    }
+
+    // Pumps the form's messages until the condition holds or the time runs out.
+    static void Pump(Func<bool> done, int milliseconds)
+    {
+        for (var watch = Stopwatch.StartNew(); !done() && watch.ElapsedMilliseconds < milliseconds; System.Threading.Thread.Sleep(20))
+            Application.DoEvents();
+    }
+
+    [Fact]
+    public void RunSendsEachSideTheSplitAndReportsEachSum()
+    {
+        Login("sfP", 11, 100);
+        Login("sfS", 22, 99);
+        Open("sfP", "sfS");
+        Button start = Find<Button>("lastSelection");
+        start.PerformClick();
+        Assert.False(start.Enabled);
+        Pump(() => start.Enabled, 20000);
+        Assert.True(start.Enabled);
+        Assert.Equal(T(81060) + 11 + T(81074), Find<Label>("menuHost").Text);
+        Assert.Equal(T(81562), Find<Label>("lastRowIndex").Text);
+        string sent = log.ToString();
+        // [user id, tag, key, record id, distribution] for the main entry (key dsu) and the batch (its id).
+        Assert.Contains("h1-sfP h2 [11, #80862, 0, 110, 34#8079833#8080433#80810]", sent);
+        Assert.Contains("h1-sfP h2 [11, #80988, 7, 110, 34#8092433#8093033#80936]", sent);
+        Assert.Contains("h1-sfS h2 [22, #81344, 0, 220, 34#8122633#8123233#81238]", sent);
+        Assert.Contains("h1-sfS h2 [22, #81470, 7, 220, 34#8140633#8141233#81418]", sent);
+    }
+
+    [Fact]
+    public void SameAccountTwiceShowsItsMessageAndRunsNothing()
+    {
+        Login("sfSame", 33, 100);
+        Open("sfSame", "sfSame");
+        int dialogs = 0;
+        var closer = new Timer { Interval = 200 };
+        closer.Tick += (sender, e) =>
+        {
+            foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
+                if (open != form && open.Modal) { dialogs++; open.Close(); }
+        };
+        closer.Start();
+        Button start = Find<Button>("lastSelection");
+        start.PerformClick();
+        closer.Stop();
+        Pump(() => false, 1500);
+        Assert.Equal(1, dialogs);
+        Assert.True(start.Enabled);
+        Assert.Equal(T(80568), Find<Label>("menuHost").Text);
+        Assert.Equal("", log.ToString());
+    }
+
+    public void Dispose()
+    {
+        form?.Dispose();
+        server.Stop();
+        net.zaltaro.common.IniProperties.FileName = oldIni;
+        foreach (string key in keys)
+        {
+            Config.ConfigKeys.SessionId.Remove(key);
+            ServiceKeys.Contexts.Remove(key);
+            ServiceKeys.Replies.Remove(key);
+            ServiceKeys.LocatorKey.Remove(key);
+            ServiceKeys.fbi.Remove(key);
+        }
+        Directory.Delete(folder, true);
+    }
+}
