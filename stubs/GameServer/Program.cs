@@ -56,7 +56,7 @@ namespace GameServer
                 AMFMessage request = new AMFDeserializer(context.Request.InputStream).ReadAMFMessage();
                 AMFBody call = request.Bodies[0];
                 object header1 = request.Headers[0].Content;
-                log.WriteLine(string.Join(" ", context.Request.Url.AbsolutePath, call.Target,
+                log.WriteLine(string.Join(" ", context.Request.RawUrl, call.Target,
                     Text(header1), Text(request.Headers[1].Content), Text(call.Content)));
                 log.Flush();
                 var reply = new AMFMessage(3);
