@@ -1,2 +1,14 @@
-// TODO placeholder
-namespace al { public class StatusChecker { public static bool elc() { throw new System.NotImplementedException(); } } }
+namespace al
+{
+	public class StatusChecker
+	{
+		/// <summary>
+		/// Nothing in the project says what this checks: its only caller is MainForm's CheckElc,
+		/// which nothing calls, so it reports false.
+		/// </summary>
+		public static bool elc()
+		{
+			return false;
+		}
+	}
+}

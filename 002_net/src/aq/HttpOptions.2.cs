@@ -1,2 +1,19 @@
-// TODO placeholder
-namespace aq { public partial class HttpOptions { public static object ero() { throw new System.NotImplementedException(); } public static object erp() { throw new System.NotImplementedException(); } } }
+namespace aq
+{
+	public partial class HttpOptions
+	{
+		/// <summary>
+		/// Nothing in the project says which options these are: their only callers are MainForm's
+		/// GetEroValue and GetErpValue, which nothing calls, so they give null.
+		/// </summary>
+		public static object ero()
+		{
+			return null;
+		}
+
+		public static object erp()
+		{
+			return null;
+		}
+	}
+}
