@@ -30,6 +30,11 @@ namespace App
 			AddToArrayList(list, item);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object GetArrayListItem(object list, int index)
+		{
+			return GetListItemAt(list, index);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object ConcatObject(object value)
 		{
 			return ConcatObjects(value);

@@ -134,7 +134,7 @@ namespace App.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ConcatObjects(object first, object second)
         {
-            return string.Concat(first, second);
+            return ConcatPair(first, second);
         }
 
         // The instance's base Dispose can be called only from the instance, so this is not static;
@@ -145,11 +145,30 @@ namespace App.Data
             base.Dispose(disposing);
         }
 
-        internal static void ClearArrayList(object list) => ClearList(list);
-        internal static void ClearHashtable(object table) => ClearTable(table);
-        internal static object ConcatSingle(object value) => MainForm.ConcatObjects(value);
-        internal static object GetArrayListItem(object list, int index) => GetListItemAt(list, index);
-        internal static object GetListViewItemSubItems(object item) => GetListViewSubItems(item);
-        internal static void DisposeObject(object component) => DisposeComponent(component);
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void ClearArrayList(object list)
+        {
+            ClearList(list);
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void ClearHashtable(object table)
+        {
+            ClearTable(table);
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object ConcatSingle(object value)
+        {
+            return MainForm.ConcatObjects(value);
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetListViewItemSubItems(object item)
+        {
+            return GetListViewSubItems(item);
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void DisposeObject(object component)
+        {
+            DisposeComponent(component);
+        }
     }
 }

@@ -150,11 +150,6 @@ namespace App.Options
             return ((CheckBox) checkBox).Checked;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetArrayListItem(object list, int index)
-        {
-            return GetListItemAt(list, index);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ConcatArray(object values)
         {
             return ConcatObjectArray(values);
