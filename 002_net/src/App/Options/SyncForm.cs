@@ -163,7 +163,7 @@ namespace App.Options
                 catch
                 {}
                 // Wait time is the largest value of fto minus the seconds passed since
-                // context.LoginTime, across context.CurrentItem and each batch's djk. Negative remainders are
+                // context.LoginTime, across context.CurrentItem and each batch's Item. Negative remainders are
                 // ignored. For example, fto 100 with 40 seconds passed gives 60.
                 int waitSeconds = 0;
 
@@ -174,7 +174,7 @@ namespace App.Options
                 int i;
                 w.Batch batch;
 
-                // Scans every batch the same way as the main entry. Batches whose djk is null are
+                // Scans every batch the same way as the main entry. Batches whose Item is null are
                 // skipped.
                 for (i = 0; i < GetArrayListCount(context.PendingBatches); i++)
                 {
@@ -286,8 +286,8 @@ namespace App.Options
                         share = targetTotal / 3; remainder = targetTotal % 3;
                         distribution = (string) ConcatArray(new object[] {share + remainder, Resources.StringTable.gmo(80924), share, Resources.StringTable.gmo(80930), share, Resources.StringTable.gmo(80936)});
 
-                        // Chooses the call by the batch's own djk, just as the main entry chose by
-                        // context.CurrentItem. The batch is sent under its dje value instead of
+                        // Chooses the call by the batch's own Item, just as the main entry chose by
+                        // context.CurrentItem. The batch is sent under its Id value instead of
                         // Config.ConfigKeys.dsu.
                         if (current.Item == null)
                         {
@@ -308,7 +308,7 @@ namespace App.Options
                     }
                     SetControlText((Control) menuHost, Resources.StringTable.gmo(81050));
                     context = (Core.RequestContext) LookupObject(primarySession);
-                    // The check sums four fields, fsy, fsz, fta and ftb, on a freshly looked-up
+                    // The check sums four fields, Attack, Defense, Agility and Health, on a freshly looked-up
                     // context. If context.CurrentItem is null here, the access throws and the catch below
                     // reports it.
                     int total = ((Pages.ItemRecord) context.CurrentItem).Attack + ((Pages.ItemRecord) context.CurrentItem).Defense + ((Pages.ItemRecord) context.CurrentItem).Agility + ((Pages.ItemRecord) context.CurrentItem).Health;
@@ -320,7 +320,7 @@ namespace App.Options
                     }
                     int k;
 
-                    // Every batch's djk is summed the same way and must equal the target as well.
+                    // Every batch's Item is summed the same way and must equal the target as well.
                     // A single mismatch makes the whole step return false.
                     for (k = 0; k < GetArrayListCount(context.PendingBatches); k++)
                     {
@@ -528,7 +528,7 @@ namespace App.Options
                     }
                     SetControlText((Control) lastRowIndex, Resources.StringTable.gmo(81532)); context = (Core.RequestContext) LookupObject(secondarySession);
                     // Re-reads the secondary context before checking. The main entry and every
-                    // batch must each have fsy, fsz, fta and ftb summing to the target.
+                    // batch must each have Attack, Defense, Agility and Health summing to the target.
                     int total = ((Pages.ItemRecord) context.CurrentItem).Attack + ((Pages.ItemRecord) context.CurrentItem).Defense + ((Pages.ItemRecord) context.CurrentItem).Agility + ((Pages.ItemRecord) context.CurrentItem).Health;
 
                     bool allMatch = true;

@@ -31,7 +31,7 @@ namespace App.Remoting
             try
             {
                 Hashtable g = null;
-                // Membership of a in DefaultCode picks table dsn, otherwise dso; the chosen table
+                // Membership of a in DefaultCode picks table PrimaryHeaders, otherwise SecondaryHeaders; the chosen table
                 // is used only as the last argument of PostAmfRequest.
                 if (ListContains(Config.ConfigKeys.DefaultCode, a))
                     g = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, a);
@@ -69,9 +69,9 @@ namespace App.Remoting
                 AddToList(g5, b ?? "");
                 g4.Content = g5;
                 g3.AddBody(g4);
-                // Both headers are marked must-understand. The first carries the dsp value for a
-                // as text, and the second carries the ezn field of the context decoded from a.
-                // ToString throws when dsp has no value, which ends the call with null.
+                // Both headers are marked must-understand. The first carries the SessionId value for a
+                // as text, and the second carries the SessionKey field of the context decoded from a.
+                // ToString throws when SessionId has no value, which ends the call with null.
                 var g6 = new AMFHeader(Resources.StringTable.gmo(171468), true, GetTableValue(Config.ConfigKeys.SessionId, a).ToString());
                 g3.AddHeader(g6);
                 var g7 = new AMFHeader(Resources.StringTable.gmo(171492), true, context.SessionKey);

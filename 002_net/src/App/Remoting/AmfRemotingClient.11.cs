@@ -45,8 +45,8 @@ namespace App.Remoting
             ASObject asobject2 = default(ASObject);
             try
             {
-                // Accounts in the DefaultCode list use the header table stored under dsn and all
-                // other accounts use the one under dso. The chosen table is passed as the last
+                // Accounts in the DefaultCode list use the header table stored under PrimaryHeaders and all
+                // other accounts use the one under SecondaryHeaders. The chosen table is passed as the last
                 // argument to PostAmfRequest.
                 if (ListContains(Config.ConfigKeys.DefaultCode, account))
                 {
@@ -93,7 +93,7 @@ namespace App.Remoting
                 // num is always 0 here, so every call from this method carries the same response
                 // identifier.
                 amfbody.Response = (string)ConcatPair(Resources.StringTable.gmo(181858), num);
-                // The account is decoded into a RequestContext whose ezn field fills the second
+                // The account is decoded into a RequestContext whose SessionKey field fills the second
                 // header. If the cast fails, control goes to the catch and the method returns
                 // null.
                 requestContext = (Core.RequestContext)DecodeValue(account);
@@ -102,7 +102,7 @@ namespace App.Remoting
                 AddToList(arrayList, argument ?? "");
                 amfbody.Content = arrayList;
                 amfmessage.AddBody(amfbody);
-                // Both headers are marked must-understand. The first carries the account's dsp
+                // Both headers are marked must-understand. The first carries the account's SessionId
                 // value as a string, and if that value is null, ToString throws and the method
                 // returns null.
                 amfheader = new AMFHeader(Resources.StringTable.gmo(181864), true, GetTableValue(Config.ConfigKeys.SessionId, account).ToString());
@@ -114,7 +114,7 @@ namespace App.Remoting
                 amfserializer.WriteMessage(amfmessage);
                 FlushWriter(amfserializer);
                 // Posts the serialized bytes to the rewritten endpoint with the header table
-                // chosen above. All four methods pass the same flags and erd option.
+                // chosen above. All four methods pass the same flags and DefaultTimeout option.
                 httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.DefaultTimeout, null, hashtable);
                 CloseWriter(amfserializer);
                 CloseStream(memoryStream);
@@ -168,8 +168,8 @@ namespace App.Remoting
             ASObject asobject2 = default(ASObject);
             try
             {
-                // Header-table choice works as in SendAmfMessage: dsn for DefaultCode accounts,
-                // dso for all others.
+                // Header-table choice works as in SendAmfMessage: PrimaryHeaders for DefaultCode accounts,
+                // SecondaryHeaders for all others.
                 if (ListContains(Config.ConfigKeys.DefaultCode, account))
                 {
                     hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, account);
@@ -282,7 +282,7 @@ namespace App.Remoting
             ASObject asobject2 = default(ASObject);
             try
             {
-                // The same dsn or dso choice decides which HTTP header table goes with the post.
+                // The same PrimaryHeaders or SecondaryHeaders choice decides which HTTP header table goes with the post.
                 if (ListContains(Config.ConfigKeys.DefaultCode, account))
                 {
                     hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, account);
@@ -387,7 +387,7 @@ namespace App.Remoting
             ASObject asobject2 = default(ASObject);
             try
             {
-                // dsn or dso picks the header table, as in the other three methods.
+                // PrimaryHeaders or SecondaryHeaders picks the header table, as in the other three methods.
                 if (ListContains(Config.ConfigKeys.DefaultCode, account))
                 {
                     hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, account);
@@ -397,7 +397,7 @@ namespace App.Remoting
                     hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, account);
                 }
                 // Base endpoint for this call, then rewritten by whichever of the DefaultCode,
-                // dtx, dty and dtz lists contain the account.
+                // RewriteCodesA, RewriteCodesB and RewriteCodesC lists contain the account.
                 text = Resources.StringTable.gmo(182872);
                 if (ListContains(Config.ConfigKeys.DefaultCode, account))
                 {
@@ -431,8 +431,8 @@ namespace App.Remoting
                 AddToList(arrayList, argument ?? "");
                 amfbody.Content = arrayList;
                 amfmessage.AddBody(amfbody);
-                // The dsp value and the decoded ezn value travel as must-understand headers. A
-                // missing dsp entry throws before anything is sent.
+                // The SessionId value and the decoded SessionKey value travel as must-understand headers. A
+                // missing SessionId entry throws before anything is sent.
                 amfheader = new AMFHeader(Resources.StringTable.gmo(183318), true, GetTableValue(Config.ConfigKeys.SessionId, account).ToString());
                 amfmessage.AddHeader(amfheader);
                 amfheader2 = new AMFHeader(Resources.StringTable.gmo(183342), true, requestContext.SessionKey);
@@ -440,7 +440,7 @@ namespace App.Remoting
                 amfserializer.WriteMessage(amfmessage);
                 FlushWriter(amfserializer);
                 // The post uses the rewritten endpoint and the chosen header table, with the same
-                // flags and erd option as the other methods.
+                // flags and DefaultTimeout option as the other methods.
                 httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.DefaultTimeout, null, hashtable);
                 CloseWriter(amfserializer);
                 CloseStream(memoryStream);

@@ -1,7 +1,7 @@
 /*
  * Builds one AMF remoting request per call and returns the decoded reply. Each public method reads
  * its settings from the shared state object. A DefaultCode check picks one of two header tables.
- * The same check, plus the dtx, dty and dtz checks, rewrites a base address from the string table.
+ * The same check, plus the RewriteCodesA, RewriteCodesB and RewriteCodesC checks, rewrites a base address from the string table.
  * DecodeValue turns the state into a RequestContext, which supplies body content and a header
  * value. The message is serialized to memory and posted with PostAmfRequest. The reply's first
  * body is decoded, passed to ApplyItem with the state, and returned. The four methods differ only
@@ -50,8 +50,8 @@ namespace App.Remoting
             ASObject ob = null;
             try
             {
-                // Exactly one of two tables is used: dsn when the DefaultCode check on state
-                // succeeds, dso otherwise. The chosen table goes unchanged to PostAmfRequest as
+                // Exactly one of two tables is used: PrimaryHeaders when the DefaultCode check on state
+                // succeeds, SecondaryHeaders otherwise. The chosen table goes unchanged to PostAmfRequest as
                 // the request headers. A value that is not a Hashtable makes the cast throw,
                 // ending the call with null.
                 Hashtable headers = null;
@@ -66,8 +66,8 @@ namespace App.Remoting
 
                 // The base address comes from the string table and is then rewritten by up to four
                 // independent replacements. They run in a fixed order, and each works on the
-                // output of the ones before. With DefaultCode and dtz both set, for example, the
-                // dtz pair is applied to the already rewritten address. Reordering the blocks can
+                // output of the ones before. With DefaultCode and RewriteCodesC both set, for example, the
+                // RewriteCodesC pair is applied to the already rewritten address. Reordering the blocks can
                 // change the final address when the pairs overlap.
                 url = Resources.StringTable.gmo(185330);
                 // Same DefaultCode check as above, so the address rewrite and the header table
@@ -108,7 +108,7 @@ namespace App.Remoting
                 body.Response = (string)ConcatPair(Resources.StringTable.gmo(185782), i);
 
                 // DecodeValue must give a RequestContext; any other result makes the cast throw
-                // and the method return null. Its ezn field becomes the second header below.
+                // and the method return null. Its SessionKey field becomes the second header below.
                 context = (Core.RequestContext)DecodeValue(state);
 
                 // The null check keeps the list at two entries, so code always stays in the second
@@ -122,7 +122,7 @@ namespace App.Remoting
                 message.AddBody(body);
 
                 // Both headers are created with mustUnderstand set to true. The first value is the
-                // dsp entry of state as text; if that entry is missing, ToString throws and the
+                // SessionId entry of state as text; if that entry is missing, ToString throws and the
                 // call ends with null.
                 header = new AMFHeader(Resources.StringTable.gmo(185788), true, GetTableValue(Config.ConfigKeys.SessionId, state).ToString());
                 message.AddHeader(header);
@@ -233,7 +233,7 @@ namespace App.Remoting
                 body.Response = (string)ConcatPair(Resources.StringTable.gmo(186288), i);
 
                 // The context is decoded before the body content is filled, since the only
-                // argument comes from its ewt field.
+                // argument comes from its UserId field.
                 context = (Core.RequestContext)DecodeValue(state);
 
                 // A one-item list, so the request carries exactly one argument.

@@ -50,8 +50,8 @@ namespace App.Remoting
             // 2 switches, while requestedIndex 1 with index 2 does not unless useAlternate is set.
             if ((ListContains(ConfigKeys.DefaultCode, accountKey) && requestedIndex == index) || useAlternate)
             {
-                // The URL rewrite and the dsn header table go together; the other path keeps the
-                // base URL and takes its headers from dso.
+                // The URL rewrite and the PrimaryHeaders header table go together; the other path keeps the
+                // base URL and takes its headers from SecondaryHeaders.
                 url = (string)ReplaceText(url, StringTable.gmo(146856), StringTable.gmo(146896));
                 headers = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, accountKey);
             }
@@ -96,11 +96,11 @@ namespace App.Remoting
             AddToList(arguments, ConcatObject(index));
             AddToList(arguments, true);
             message.AddBody(body);
-            // Both headers are marked must-understand; this one carries the account's dsp
+            // Both headers are marked must-understand; this one carries the account's SessionId
             // configuration value as text.
             message.AddHeader(new AMFHeader(StringTable.gmo(147206), true, GetTableValue(ConfigKeys.SessionId, accountKey).ToString()));
             RequestContext context = (RequestContext)DecodeValue(accountKey);
-            // The second header takes its value from ezn of the context DecodeValue yields for the
+            // The second header takes its value from SessionKey of the context DecodeValue yields for the
             // same key.
             message.AddHeader(new AMFHeader(StringTable.gmo(147230), true, context.SessionKey));
             serializer.WriteMessage(message);
@@ -152,7 +152,7 @@ namespace App.Remoting
             // even if parsing throws later.
             gai = response;
 
-            // Removing any existing entry first keeps a single dts value per account, so the add
+            // Removing any existing entry first keeps a single ResponseTokens value per account, so the add
             // never meets a key that is already there.
             if (response.ContainsKey(StringTable.gmo(147490)))
             {
@@ -163,7 +163,7 @@ namespace App.Remoting
                 TableAddEntry(ConfigKeys.ResponseTokens, accountKey, response[StringTable.gmo(147512)].ToString());
             }
 
-            // A missing or malformed state value here is ignored, and exh keeps whatever the
+            // A missing or malformed state value here is ignored, and ActiveBatch keeps whatever the
             // reused context held.
             try
             {
@@ -174,15 +174,15 @@ namespace App.Remoting
             catch
             {
             }
-            // eyi records when this reply was parsed.
+            // LoginTime records when this reply was parsed.
             result.LoginTime = GetCurrentTime();
             // These player fields and the time value below have no try around them, so a missing
             // one aborts the whole call.
             SetItemName(result, player[StringTable.gmo(147542)].ToString());
             result.Level = ParseInt(player[StringTable.gmo(147554)].ToString());
             result.UserId = ParseInt(player[StringTable.gmo(147566)].ToString());
-            // Fields are assigned in order. If the second key is missing, ewx is already updated
-            // while ewy and eww keep their earlier values.
+            // Fields are assigned in order. If the second key is missing, Power is already updated
+            // while MaxPower and Coins keep their earlier values.
             try
             {
                 result.Power = ParseInt(details[StringTable.gmo(147574)].ToString());
@@ -201,7 +201,7 @@ namespace App.Remoting
             ClearList(result.Mappings);
             object[] entries = (object[])response[StringTable.gmo(147652)];
             // Each entry is parsed into its own FieldMapping. An entry is kept only when at least
-            // one of the two inner blocks finishes, and a failure while reading bys skips the
+            // one of the two inner blocks finishes, and a failure while reading FieldId skips the
             // entry entirely.
             for (int i = 0; i < entries.Length; i++)
             {
@@ -238,9 +238,9 @@ namespace App.Remoting
                         if (entry.ContainsKey(StringTable.gmo(147874)))
                         {
                             mapping.HasOption = true;
-                            // byy records that the key exists and byz that its value is also
+                            // HasOption records that the key exists and IsBound that its value is also
                             // non-null; only then is SetItemRange called with the count and the
-                            // entry's bys and byw. Without item data bzd is null, so marking ftp
+                            // entry's FieldId and Column. Without item data bzd is null, so marking ftp
                             // throws and the empty catch ends this block.
                             if (entry[StringTable.gmo(147902)] != null)
                             {
@@ -260,7 +260,7 @@ namespace App.Remoting
                         // data can still become valid here. A missing key stops the block at that
                         // point and leaves the later fields at their defaults.
                         mapping.Column = ParseInt(entry[StringTable.gmo(147942)].ToString());
-                        // byw overrides the fto value read from the item data. When bzd is null,
+                        // Column overrides the fto value read from the item data. When bzd is null,
                         // the assignment throws and the empty catch ignores it.
                         try
                         {
@@ -275,7 +275,7 @@ namespace App.Remoting
                         mapping.Max = ParseInt(entry[StringTable.gmo(148032)].ToString());
                         try
                         {
-                            // The nested limits object is optional; without it bza keeps its
+                            // The nested limits object is optional; without it Index keeps its
                             // default.
                             ASObject limits = (ASObject)entry[StringTable.gmo(148066)];
                             mapping.Index = ParseInt(limits[StringTable.gmo(148082)].ToString());
@@ -284,7 +284,7 @@ namespace App.Remoting
                         {
                         }
                         mapping.Value = ParseInt(entry[StringTable.gmo(148108)].ToString());
-                        // bze stamps when this entry was parsed.
+                        // UpdatedTime stamps when this entry was parsed.
                         mapping.UpdatedTime = GetCurrentTime();
                         valid = true;
                     }
@@ -304,15 +304,15 @@ namespace App.Remoting
                 }
             }
 
-            // exf is cleared first so an owner from an earlier reply never survives a reply that
+            // Leader is cleared first so an owner from an earlier reply never survives a reply that
             // lacks one.
             result.Leader = null;
             try
             {
                 ASObject ownerData = (ASObject)state[StringTable.gmo(148130)];
                 RequestContext owner = new RequestContext();
-                // A null owner object leaves exf null. A partly parsed owner is never assigned,
-                // because exf is set only after all three fields were read.
+                // A null owner object leaves Leader null. A partly parsed owner is never assigned,
+                // because Leader is set only after all three fields were read.
                 if (ownerData != null)
                 {
                     owner.UserId = ParseInt(ownerData[StringTable.gmo(148142)].ToString());
@@ -328,7 +328,7 @@ namespace App.Remoting
 
             try
             {
-                // Unlike exf, exg is not cleared first. When this object is missing and no
+                // Unlike Leader, CurrentItem is not cleared first. When this object is missing and no
                 // placeholder applies, the previous item stays.
                 ASObject itemData = (ASObject)state[StringTable.gmo(148174)];
                 ItemRecord item = new ItemRecord();
@@ -349,12 +349,12 @@ namespace App.Remoting
                     item.Rank = ParseInt(itemData[StringTable.gmo(148412)].ToString());
                     item.CreatedTime = (int)(ParseLong(itemData[StringTable.gmo(148428)].ToString()) / 1000L);
                     item.Name = itemData[StringTable.gmo(148462)].ToString();
-                    // ftk is true when the field, lower-cased, equals a fixed text, which makes
+                    // IsLocked is true when the field, lower-cased, equals a fixed text, which makes
                     // the match case-insensitive.
                     item.IsLocked = StringEquals(ToLowerText(itemData[StringTable.gmo(148474)].ToString()), StringTable.gmo(148502));
                     item.fss = ParseInt(itemData[StringTable.gmo(148514)].ToString());
                     // All four parts are fetched before any field is set. An array with only three
-                    // elements throws at parts[3] and leaves all eight fields from fts to ftz at
+                    // elements throws at parts[3] and leaves all eight fields from Slot1Id to Slot4Level at
                     // their defaults.
                     try
                     {
@@ -375,14 +375,14 @@ namespace App.Remoting
                     catch
                     {
                     }
-                    // exg is replaced only after every main field above parsed; a missing field
-                    // jumps to the outer catch and the old exg remains.
+                    // CurrentItem is replaced only after every main field above parsed; a missing field
+                    // jumps to the outer catch and the old CurrentItem remains.
                     result.CurrentItem = item;
                 }
                 else if (result.Leader != null && ((RequestContext)result.Leader).UserId == -200)
                 {
-                    // When there is no item object but the owner's ewt is -200, this placeholder
-                    // with fsr and fst of -200 and a fixed ftd is used instead.
+                    // When there is no item object but the owner's UserId is -200, this placeholder
+                    // with Id and TypeId of -200 and a fixed Name is used instead.
                     ItemRecord placeholder = new ItemRecord();
                     placeholder.Id = -200;
                     placeholder.TypeId = -200;
@@ -398,7 +398,7 @@ namespace App.Remoting
             try
             {
                 // Both lists are cleared only when the array is present; a reply without it keeps
-                // exo and exl from the earlier call.
+                // Batches and BatchItems from the earlier call.
                 object[] batches = (object[])response[StringTable.gmo(148670)];
                 if (batches != null)
                 {
@@ -408,7 +408,7 @@ namespace App.Remoting
                     {
                         ASObject batchData = (ASObject)batches[i];
                         Batch batch = new Batch();
-                        // Items go to exl only for batches that carry item data, while exo gets
+                        // Items go to BatchItems only for batches that carry item data, while Batches gets
                         // every batch whose fields parse, so the two lists need not line up by
                         // index.
                         if (batchData.ContainsKey(StringTable.gmo(148696)) && batchData[StringTable.gmo(148714)] != null)
@@ -455,13 +455,13 @@ namespace App.Remoting
                         }
                         try
                         {
-                            // A failure in any of these fields drops this batch from exo but does
+                            // A failure in any of these fields drops this batch from Batches but does
                             // not stop the loop.
                             batch.Id = ParseInt(batchData[StringTable.gmo(149220)].ToString());
                             batch.Kind = ParseInt(batchData[StringTable.gmo(149228)].ToString());
-                            // The start time in seconds decides djf. A negative value counts from
+                            // The start time in seconds decides EndTime. A negative value counts from
                             // the current time and any other value from the start, both plus 7200.
-                            // For example, a start of 1000000 ms gives 1000 and djf 8200.
+                            // For example, a start of 1000000 ms gives 1000 and EndTime 8200.
                             int startTime = (int)(ParseLong(batchData[StringTable.gmo(149242)].ToString()) / 1000L);
                             if (startTime < 0)
                             {
@@ -490,7 +490,7 @@ namespace App.Remoting
 
             try
             {
-                // As with the batch array, exm and exn are cleared only when this array exists.
+                // As with the batch array, PendingItems and PendingBatches are cleared only when this array exists.
                 object[] records = (object[])response[StringTable.gmo(149348)];
                 if (records != null)
                 {
@@ -503,7 +503,7 @@ namespace App.Remoting
                         try
                         {
                             // The key check and the item fields share one try, so a bad item only
-                            // drops it from exm while the batch itself is still built.
+                            // drops it from PendingItems while the batch itself is still built.
                             if (recordData.ContainsKey(StringTable.gmo(149386)) && recordData[StringTable.gmo(149404)] != null)
                             {
                                 ASObject itemData = (ASObject)recordData[StringTable.gmo(149422)];
@@ -556,8 +556,8 @@ namespace App.Remoting
                                 catch
                                 {
                                 }
-                                // The item is linked to its batch and added to exm, and
-                                // SetItemCount is called with its fsr once for every record that
+                                // The item is linked to its batch and added to PendingItems, and
+                                // SetItemCount is called with its Id once for every record that
                                 // has an item.
                                 batch.Item = item;
                                 AddToList(result.PendingItems, item);
@@ -577,7 +577,7 @@ namespace App.Remoting
                         try
                         {
                             // Seconds from milliseconds, minus 21600; for example, 30000000 ms
-                            // gives 30000 and djf 8400. If this throws, dji and djm are skipped
+                            // gives 30000 and EndTime 8400. If this throws, Stage and Target are skipped
                             // but the batch is still added.
                             batch.EndTime = (int)(ParseDouble(recordData[StringTable.gmo(149948)].ToString()) / 1000d) - 21600;
                             batch.Stage = ParseInt(recordData[StringTable.gmo(149988)].ToString());
@@ -587,7 +587,7 @@ namespace App.Remoting
                         {
                             ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
                         }
-                        // Records go to exn even when their item or time fields failed.
+                        // Records go to PendingBatches even when their item or time fields failed.
                         AddToList(result.PendingBatches, batch);
                     }
                 }
@@ -607,7 +607,7 @@ namespace App.Remoting
                 {
                     ASObject times = (ASObject)actions[StringTable.gmo(150074)];
                     ActionTimer timer = new ActionTimer();
-                    // All timer values come from the times object, with drw converted from
+                    // All timer values come from the times object, with NextTime converted from
                     // milliseconds to seconds.
                     timer.Maximum = ParseInt(times[StringTable.gmo(150100)].ToString());
                     timer.NextTime = (int)(ParseLong(times[StringTable.gmo(150114)].ToString()) / 1000L);
@@ -620,7 +620,7 @@ namespace App.Remoting
                     ASObject firstSlotData = (ASObject)actions[StringTable.gmo(150210)];
                     ActionSlot firstSlot = new ActionSlot();
                     firstSlot.Current = ParseInt(firstSlotData[StringTable.gmo(150234)].ToString());
-                    // The slot's eqs is read from the shared times object, not from the slot's own
+                    // The slot's NextTime is read from the shared times object, not from the slot's own
                     // data, and each slot uses a different key there.
                     firstSlot.NextTime = (int)(ParseLong(times[StringTable.gmo(150248)].ToString()) / 1000L);
                     firstSlot.Interval = ParseInt(firstSlotData[StringTable.gmo(150268)].ToString());
@@ -649,7 +649,7 @@ namespace App.Remoting
                     ASObject firstCostData = (ASObject)actions[StringTable.gmo(150550)];
                     ActionCost firstCost = new ActionCost();
                     firstCost.Current = ParseInt(firstCostData[StringTable.gmo(150568)].ToString());
-                    // Like the slots, each cost takes eel from the shared times object, converted
+                    // Like the slots, each cost takes NextTime from the shared times object, converted
                     // to whole seconds.
                     firstCost.NextTime = (int)(ParseLong(times[StringTable.gmo(150582)].ToString()) / 1000L);
                     firstCost.Step = ParseInt(firstCostData[StringTable.gmo(150602)].ToString());

@@ -21,9 +21,9 @@ namespace App.Remoting
     {
         /// <summary>
         /// Sends a call whose arguments are first, second and value. Passing alternate as true
-        /// forces the dsn header table and the endpoint rewrite for any session. Example: a
-        /// DefaultCode session with first=4 and second=4 takes the dsn branch. With first=4 and
-        /// second=5 it takes the dso branch unless alternate is true.
+        /// forces the PrimaryHeaders header table and the endpoint rewrite for any session. Example: a
+        /// DefaultCode session with first=4 and second=4 takes the PrimaryHeaders branch. With first=4 and
+        /// second=5 it takes the SecondaryHeaders branch unless alternate is true.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static ASObject InvokeAmfRequest(Object session, int first, int second, int value, bool alternate)
@@ -49,7 +49,7 @@ namespace App.Remoting
             {
 
                 // Stays null only until one of the two branches below assigns it; whichever table
-                // the session has under dsn or dso is passed on unchanged as the request headers.
+                // the session has under PrimaryHeaders or SecondaryHeaders is passed on unchanged as the request headers.
                 Hashtable headers = null;
 
                 String url = Resources.StringTable.gmo(150858);
@@ -98,7 +98,7 @@ namespace App.Remoting
                 // Bodies[0] below.
                 body.Response = (string)ConcatPair(Resources.StringTable.gmo(151292), responseIndex);
 
-                // The request context decoded from the session supplies the ezn value used for the
+                // The request context decoded from the session supplies the SessionKey value used for the
                 // second header.
                 context = (Core.RequestContext)DecodeValue(session);
                 // The server method named by Target receives the arguments by position: first,
@@ -110,7 +110,7 @@ namespace App.Remoting
                 message.AddBody(body);
 
                 // Both headers are sent with mustUnderstand set to true. If GetTableValue returns
-                // null for dsp, ToString throws here and the method returns null without posting
+                // null for SessionId, ToString throws here and the method returns null without posting
                 // anything.
                 keyHeader = new AMFHeader(Resources.StringTable.gmo(151298), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(keyHeader);

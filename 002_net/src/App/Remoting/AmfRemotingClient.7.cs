@@ -31,8 +31,8 @@ namespace App.Remoting
             try
             {
                 Hashtable headers;
-                // Membership of the session in the DefaultCode list picks which stored table, dsn
-                // or dso, supplies the HTTP headers; the same test is repeated below for the URL.
+                // Membership of the session in the DefaultCode list picks which stored table, PrimaryHeaders
+                // or SecondaryHeaders, supplies the HTTP headers; the same test is repeated below for the URL.
                 if (ListContains(Config.ConfigKeys.DefaultCode, session))
                 {
                     headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, session);
@@ -79,7 +79,7 @@ namespace App.Remoting
                 // so 0 is the only index used.
                 body.Response = (string)ConcatPair(Resources.StringTable.gmo(160022), responseIndex);
 
-                // The session is decoded into a RequestContext only to supply ezn for the second
+                // The session is decoded into a RequestContext only to supply SessionKey for the second
                 // header; a failed cast throws and the method returns null.
                 Core.RequestContext context = (Core.RequestContext)DecodeValue(session);
                 // The command goes through ConcatObject rather than being added as a plain int,
@@ -93,7 +93,7 @@ namespace App.Remoting
                 message.AddBody(body);
 
                 // Both headers are sent with mustUnderstand set to true. The first carries the
-                // session's dsp table entry as text; if that entry is missing, ToString throws and
+                // session's SessionId table entry as text; if that entry is missing, ToString throws and
                 // the call yields null.
                 AMFHeader idHeader = new AMFHeader(Resources.StringTable.gmo(160028), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(idHeader);

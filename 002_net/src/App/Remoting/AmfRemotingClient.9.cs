@@ -28,8 +28,8 @@ namespace App.Remoting
 		/// </summary>
         public static ASObject SendAmfRequest2(object a, int b) {
             try {
-                // The header table comes from dsn when a's list contains DefaultCode, otherwise
-                // from dso, and it is passed unchanged as the last argument of PostAmfRequest.
+                // The header table comes from PrimaryHeaders when a's list contains DefaultCode, otherwise
+                // from SecondaryHeaders, and it is passed unchanged as the last argument of PostAmfRequest.
                 Hashtable hashtable = null;
                 if (ListContains(ConfigKeys.DefaultCode, a)) {
                     hashtable = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, a);
@@ -65,12 +65,12 @@ namespace App.Remoting
                 // num is always 0, so every call uses the same response id: the fixed text joined
                 // with 0.
                 aMFBody.Response = (string)ConcatPair(StringTable.gmo(165980), num);
-                // a must decode to a RequestContext, whose ezn value becomes the second header; a
+                // a must decode to a RequestContext, whose SessionKey value becomes the second header; a
                 // failed cast goes to the catch.
                 RequestContext aMFParam = (RequestContext)DecodeValue(a);
                 AddToList(arrayList, ConcatObject(b));
                 aMFMessage.AddBody(aMFBody);
-                // The first header carries the dsp setting as text; if that setting comes back
+                // The first header carries the SessionId setting as text; if that setting comes back
                 // null, ToString throws and the call also ends in the catch.
                 AMFHeader aMFHeader = new AMFHeader(StringTable.gmo(165986), true, GetTableValue(ConfigKeys.SessionId, a).ToString());
                 aMFMessage.AddHeader(aMFHeader);
@@ -275,7 +275,7 @@ namespace App.Remoting
 				int num = 0;
 				aMFBody.Response = (string)ConcatPair(StringTable.gmo(167458), num);
 				RequestContext aMFParam = (RequestContext)DecodeValue(a);
-				// The first argument comes from the decoded context's ewt, not from a parameter,
+				// The first argument comes from the decoded context's UserId, not from a parameter,
 				// so a must decode even before any header is built.
 				AddToList(arrayList, ConcatObject(aMFParam.UserId));
 				// The second argument depends on INI values checked in order. If the first trimmed
