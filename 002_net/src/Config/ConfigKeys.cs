@@ -5,7 +5,7 @@ namespace Config
 	/// <summary>
 	/// Per-account configuration tables, keyed by the account key.
 	/// </summary>
-	public partial class ConfigKeys
+	public class ConfigKeys
 	{
 		// Accounts that take the alternate endpoint and PrimaryHeaders; the others use SecondaryHeaders.
 		public static ArrayList DefaultCode = new ArrayList();
@@ -20,5 +20,13 @@ namespace Config
 		// Account key -> token taken from the last reply that carried one.
 		public static Hashtable ResponseTokens = new Hashtable();
 		public static int dsu;
+
+		/// <summary>
+		/// Nothing in the project says what this does: its only caller is MainForm's RunDuhAction,
+		/// which nothing calls and whose use implies no effect, so it does nothing.
+		/// </summary>
+		public static void duh()
+		{
+		}
 	}
 }
