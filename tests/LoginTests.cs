@@ -1,11 +1,7 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Windows.Forms;
 using App;
-using net.zaltaro.common;
 using net.zaltaro.common.ui;
 using Remoting2;
 using Xunit;
@@ -14,37 +10,14 @@ using Xunit;
 // MainForm reads it through FillRecord and ReadAmfResponse and lists it, or gives the message.
 public class LoginTests : IDisposable
 {
-    readonly string folder = Path.Combine(Path.GetTempPath(), "login-tests-" + Guid.NewGuid().ToString("N"));
-    readonly string settings = IniProperties.FileName;
-    readonly HttpListener server;
-
-    public LoginTests()
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        Directory.CreateDirectory(folder);
-        server = GameServer.Program.Start(port, folder, TextWriter.Null);
-        IniProperties.FileName = Path.Combine(folder, "settings.ini");
-        File.WriteAllText(IniProperties.FileName, "[server]\naddress=http://127.0.0.1:" + port + "\n");
-    }
-
     public void Dispose()
     {
-        server.Close();
-        IniProperties.FileName = settings;
         LoginForm.unregister("login-test-1");
         LoginForm.unregister("login-test-2");
-        Directory.Delete(folder, true);
     }
 
-    // The reply file of a call target for the account whose first session value is sessionId.
-    void Reply(string sessionId, string target, string json)
-    {
-        Directory.CreateDirectory(Path.Combine(folder, sessionId));
-        File.WriteAllText(Path.Combine(folder, sessionId, target + ".json"), json.Replace('\'', '"'));
-    }
+    // The reply of a call target for the account whose first session value is sessionId.
+    static void Reply(string sessionId, int target, string json) => TestServer.Reply(target, json.Replace('\'', '"'), sessionId);
 
     class Listener : ILoginListener
     {
@@ -56,9 +29,9 @@ public class LoginTests : IDisposable
     public void LoggedInAccountIsListedWithLevelAndName()
     {
         // The login call's reply (FillRecord) has ServerId 7 and level 12; ReadAmfResponse's has level 13.
-        Reply("sid-1", "#145600", "{'#135858':1,'#135934':{'#135946':{'#137872':1,'#137884':1,'#137898':1},'#137822':1,'#137840':'player-t','#137852':12,'#137864':5}," +
+        Reply("sid-1", 145600, "{'#135858':1,'#135934':{'#135946':{'#137872':1,'#137884':1,'#137898':1},'#137822':1,'#137840':'player-t','#137852':12,'#137864':5}," +
             "'#135974':{'#137910':0},'#135994':7,'#136062':'s','#137950':[],'#141434':0}");
-        Reply("sid-1", "#147146", "{'#147252':1,'#147430':{'#147442':{},'#147542':'player-t','#147554':13,'#147566':5},'#147470':{'#147612':0},'#147652':[]}");
+        Reply("sid-1", 147146, "{'#147252':1,'#147430':{'#147442':{},'#147542':'player-t','#147554':13,'#147566':5},'#147470':{'#147612':0},'#147652':[]}");
         using (var form = new MainForm())
         {
             LoginForm.login(form, "login-test-1", "sid-1", "key-1");
@@ -75,7 +48,7 @@ public class LoginTests : IDisposable
     [Fact]
     public void LoginReplyWithoutMarkerGivesMessageAndStoresNothing()
     {
-        Reply("sid-2", "#145600", "{'#135934':{'#137840':'player-t','#137852':12}}");
+        Reply("sid-2", 145600, "{'#135934':{'#137840':'player-t','#137852':12}}");
         var listener = new Listener();
         LoginForm.login(listener, "login-test-2", "sid-2", "key-2");
         Assert.Equal(Resources.StringTable.Get(135870), listener.Error);

@@ -1,9 +1,6 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Windows.Forms;
 using App.Options;
 using Core;
@@ -14,10 +11,6 @@ using Xunit;
 // SyncForm driven through its own start control against the stand-in game server.
 public class SyncFormTests : IDisposable
 {
-    readonly string folder = Path.Combine(Path.GetTempPath(), "syncform-" + Guid.NewGuid().ToString("N"));
-    readonly StringWriter log = new StringWriter();
-    readonly HttpListener server;
-    readonly string oldIni = net.zaltaro.common.IniProperties.FileName;
     SyncForm form;
     string[] keys = new string[0];
 
@@ -25,16 +18,9 @@ public class SyncFormTests : IDisposable
 
     public SyncFormTests()
     {
-        Directory.CreateDirectory(folder);
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        server = GameServer.Program.Start(port, folder, TextWriter.Synchronized(log));
-        File.WriteAllText(Path.Combine(folder, "settings.ini"), "[server]\naddress=http://127.0.0.1:" + port + "\n");
-        net.zaltaro.common.IniProperties.FileName = Path.Combine(folder, "settings.ini");
+        TestServer.Calls();
         // The reply to the record call carries the key and value each step compares.
-        File.WriteAllText(Path.Combine(folder, "#159982.json"), @"{""#80868"":1, ""#80884"":""#80900"", ""#80994"":1, ""#81010"":""#81026"",
+        TestServer.Reply(159982, @"{""#80868"":1, ""#80884"":""#80900"", ""#80994"":1, ""#81010"":""#81026"",
             ""#81350"":1, ""#81366"":""#81382"", ""#81476"":1, ""#81492"":""#81508""}");
     }
 
@@ -84,7 +70,7 @@ public class SyncFormTests : IDisposable
         Assert.True(start.Enabled);
         Assert.Equal(T(81060) + 11 + T(81074), Find<Label>("menuHost").Text);
         Assert.Equal(T(81562), Find<Label>("lastRowIndex").Text);
-        string sent = log.ToString();
+        string sent = string.Join("\n", TestServer.Calls());
         // [user id, tag, key, record id, distribution] for the main entry (key dsu) and the batch (its id).
         Assert.Contains("h1-sfP h2 [11, #80862, 0, 110, 34#8079833#8080433#80810]", sent);
         Assert.Contains("h1-sfP h2 [11, #80988, 7, 110, 34#8092433#8093033#80936]", sent);
@@ -112,22 +98,13 @@ public class SyncFormTests : IDisposable
         Assert.Equal(1, dialogs);
         Assert.True(start.Enabled);
         Assert.Equal(T(80568), Find<Label>("menuHost").Text);
-        Assert.Equal("", log.ToString());
+        Assert.Empty(TestServer.Calls());
     }
 
     public void Dispose()
     {
         form?.Dispose();
-        server.Stop();
-        net.zaltaro.common.IniProperties.FileName = oldIni;
         foreach (string key in keys)
-        {
-            Config.ConfigKeys.SessionId.Remove(key);
-            ServiceKeys.Contexts.Remove(key);
-            ServiceKeys.Replies.Remove(key);
-            ServiceKeys.LocatorKey.Remove(key);
-            ServiceKeys.fbi.Remove(key);
-        }
-        Directory.Delete(folder, true);
+            TestServer.Forget(key);
     }
 }

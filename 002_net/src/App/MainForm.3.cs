@@ -76,7 +76,7 @@ namespace App
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object TrimText(object text)
 		{
-			return ((string)text).Trim();
+			return TrimString(text);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static long ParseLong(object text)
@@ -124,7 +124,7 @@ namespace App
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void TableRemoveKey(object table, object key)
 		{
-			((Hashtable)table).Remove(key);
+			RemoveHashtableKey(table, key);
 		}
 		/// <summary>
 		/// Hashtable.Add throws ArgumentException for a key that is already there, which is why
