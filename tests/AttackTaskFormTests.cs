@@ -111,20 +111,22 @@ public class AttackTaskFormTests
     }
 
     [Fact]
-    public void TargetAndTroopClearsEmptyEachSelectedAccount()
+    public void ClearsEmptyEachSelectedAccount()
     {
         var infos = new[] { Login("atf2"), Login("atf3") };
         var form = Open("atf2,atf3");
+        var lists = new[] { form.TargetListView, form.GridList, form.IndexList, form.ExtraList, form.FooterBox };
         try
         {
-            foreach (var info in infos) { info.fmv.Add(1); info.fqf.Add(2); }
-            form.TargetListView.Items.Add("x");
-            form.GridList.Items.Add("x");
+            foreach (var info in infos) { info.fmv.Add(1); info.fqf.Add(2); info.fpw.Add(3); info.fpy.Add(4); info.fpt["x"] = 5; }
+            foreach (var list in lists) list.Items.Add("x");
             Click(form.TargetListView, 0);
             Click(form.GridList, 1);
-            Assert.All(infos, i => { Assert.Empty(i.fmv); Assert.Empty(i.fqf); });
-            Assert.Empty(form.TargetListView.Items);
-            Assert.Empty(form.GridList.Items);
+            Click(form.IndexList, 1);
+            Click(form.ExtraList, 1);
+            Click(form.FooterBox, 0);
+            Assert.All(infos, i => { Assert.Empty(i.fmv); Assert.Empty(i.fqf); Assert.Empty(i.fpw); Assert.Empty(i.fpy); Assert.Empty(i.fpt); });
+            Assert.All(lists, l => Assert.Empty(l.Items));
         }
         finally { form.Close(); Logout("atf2", "atf3"); }
     }

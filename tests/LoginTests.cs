@@ -46,6 +46,21 @@ public class LoginTests : IDisposable
     }
 
     [Fact]
+    public void SeveralLoginsTakeMissingSessionValuesAsEmptyAndGoOn()
+    {
+        TestServer.Calls();
+        var listener = new Listener();
+        var form = new MultiLoginForm();
+        form.registerListener(listener);
+        form.Show();
+        form.Controls.OfType<TextBox>().Single().Lines = new[] { "login-test-3", "login-test-4 sid-4" };
+        form.Controls.OfType<Button>().Single().PerformClick();
+        Assert.Equal(Resources.StringTable.Get(135870), listener.Error);
+        Assert.Equal(new[] { "#145600  ", "#145600 sid-4 " }, TestServer.Calls().Select(c => c.Split(' ')).Select(c => string.Join(" ", c.Skip(1).Take(3))));
+        Assert.DoesNotContain("login-test-3", ServiceKeys.fbi.Cast<object>());
+    }
+
+    [Fact]
     public void LoginReplyWithoutMarkerGivesMessageAndStoresNothing()
     {
         Reply("sid-2", 145600, "{'#135934':{'#137840':'player-t','#137852':12}}");

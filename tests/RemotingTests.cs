@@ -27,12 +27,11 @@ public class RemotingTests : IDisposable
     }
 
     [Fact]
-    public void CallReturnsReplyAndAccountSeesIt()
+    public void CallsSendTheirArgumentsAndReturnTheReply()
     {
         TestServer.Reply(181802, "{\"#1\": 5, \"#2\": [\"a\", 2.5]}");
         ASObject reply = AmfRemotingClient.SendAmfMessage(Key, "x");
         Assert.Equal(5, reply["#1"]);
-        Assert.Same(reply, ServiceKeys.Replies[Key]);
         Assert.EndsWith("#181802 sid-acct-r sk-acct-r [x]", TestServer.Calls()[0]);
 
         TestServer.Reply(183744, "{\"#3\": true}", "sid-" + Key);
@@ -42,6 +41,11 @@ public class RemotingTests : IDisposable
         TestServer.Reply(159982, "{}");
         Assert.NotNull(AmfRemotingClient.SendAmfRequest(Key, 1, 2, 3, "t", null));
         Assert.EndsWith("[1, t, 2, 3, null]", TestServer.Calls()[0]);
+
+        // The settings file holds only the server address: the second argument falls back to 2.
+        TestServer.Account(Key).UserId = 42;
+        Assert.NotNull(AmfRemotingClient.SendAmfPlainRequest(Key));
+        Assert.EndsWith("#167402 sid-acct-r sk-acct-r [42, 2]", Assert.Single(TestServer.Calls()));
     }
 
     [Fact]

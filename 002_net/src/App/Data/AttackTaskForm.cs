@@ -112,24 +112,33 @@ namespace App.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateDetailView(object a, EventArgs b)
         {
-            ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
-            ClearHashtable(fe.fpt);
+            foreach (string key in (string[])SplitString(ProfileNames, new char[] { ',' }))
+            {
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
+                ClearHashtable(fe.fpt);
+            }
             ClearListViewItems(GetListViewItems(FooterBox));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearSummaryView(object a, EventArgs b)
         {
-            ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
-            ClearArrayList(fe.fpw);
+            foreach (string key in (string[])SplitString(ProfileNames, new char[] { ',' }))
+            {
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
+                ClearArrayList(fe.fpw);
+            }
             ClearListViewItems(GetListViewItems(IndexList));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearReportView(object a, EventArgs b)
         {
-            ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
-            ClearArrayList(fe.fpy);
+            foreach (string key in (string[])SplitString(ProfileNames, new char[] { ',' }))
+            {
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
+                ClearArrayList(fe.fpy);
+            }
             ClearListViewItems(GetListViewItems(ExtraList));
         }
 

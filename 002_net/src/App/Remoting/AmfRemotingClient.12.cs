@@ -59,7 +59,7 @@ namespace App.Remoting
 				// iChangeValue is never changed, so every call sends the same response identifier,
 				// and the reply is read from the first body regardless.
 				body.Response = (string)ConcatPair(StringTable.GetString(183812), (object)iChangeValue);
-				// The context is decoded before the headers are built because its HeaderValue
+				// The context is decoded before the headers are built because its SessionKey
 				// becomes the value of the second header.
 				RequestContext context = (RequestContext)DecodeValue(session);
 				// Arguments are positional, with argument first and value second. A null argument

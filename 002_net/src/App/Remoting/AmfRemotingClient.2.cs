@@ -34,7 +34,7 @@ namespace App.Remoting
 				// The alternate endpoint text and PrimaryHeaders are chosen when obj is in
 				// DefaultCode and req equals res, or when blag is true. For example, req=res=5
 				// with obj listed takes this branch, while req=5, res=6 with blag false uses
-				// DefaultHeaders and leaves the base text unchanged.
+				// SecondaryHeaders and leaves the base text unchanged.
 				if ((ListContains(Config.ConfigKeys.DefaultCode, obj) && req == res) || blag)
 				{
 					text = (string)ReplaceText(text, Resources.StringTable.GetString(145310), Resources.StringTable.GetString(145350));
@@ -75,7 +75,7 @@ namespace App.Remoting
 				AddToList(arrayList, ReadSystemValue(obj));
 				amfbody.Content = arrayList;
 				amfmessage.AddBody(amfbody);
-				// Both headers are marked must-understand. If SessionKeys has no entry for obj,
+				// Both headers are marked must-understand. If SessionId has no entry for obj,
 				// ToString throws and the call returns null.
 				FluorineFx.IO.AMFHeader keyHeader = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(145682), true, GetTableValue(Config.ConfigKeys.SessionId, obj).ToString());
 				amfmessage.AddHeader(keyHeader);

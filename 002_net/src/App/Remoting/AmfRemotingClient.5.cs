@@ -50,8 +50,8 @@ namespace App.Remoting
                 AMFMessage message;
                 AMFBody b;
                 ASObject o;
-                // Accounts listed under DefaultCode get the DefaultHeaders table and every other
-                // account gets OtherHeaders, so exactly one of the two tables is always sent with
+                // Accounts listed under DefaultCode get the PrimaryHeaders table and every other
+                // account gets SecondaryHeaders, so exactly one of the two tables is always sent with
                 // the post.
                 if (ListContains(ConfigKeys.DefaultCode, account))
                     hasht = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, account);
@@ -87,7 +87,7 @@ namespace App.Remoting
                 // response suffix.
                 body.Response = (string)ConcatPair(StringTable.GetString(156872), _content);
                 // The decoded request context is needed only for the token header below; if this
-                // cast or the later Token read fails, the call returns null.
+                // cast or the later SessionKey read fails, the call returns null.
                 requestContext = (RequestContext)DecodeValue(account);
                 // Arguments are positional: the first passes through ConcatObject and the other
                 // four are added as plain ints, in this order.

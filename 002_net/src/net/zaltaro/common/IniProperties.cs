@@ -13,7 +13,7 @@ namespace net.zaltaro.common
 
 		public static string getValue(string section, string key)
 		{
-			return (string)Read()[section + "\n" + key];
+			return (string)Read()[section + "\n" + key] ?? "";
 		}
 
 		public static void setValue(string section, string key, string value)

@@ -26,7 +26,7 @@ namespace net.zaltaro.common.ui
 					string[] values = line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 					if (values.Length > 0)
 					{
-						LoginForm.login(listener, values[0], values[1], values[2]);
+						LoginForm.login(listener, values[0], values.Length > 1 ? values[1] : "", values.Length > 2 ? values[2] : "");
 					}
 				}
 				Close();
