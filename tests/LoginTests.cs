@@ -56,7 +56,7 @@ public class LoginTests : IDisposable
         form.Controls.OfType<TextBox>().Single().Lines = new[] { "login-test-3", "login-test-4 sid-4" };
         form.Controls.OfType<Button>().Single().PerformClick();
         Assert.Equal(Resources.StringTable.Get(135870), listener.Error);
-        Assert.Equal(new[] { "#145600  ", "#145600 sid-4 " }, TestServer.Calls().Select(c => c.Split(' ')).Select(c => string.Join(" ", c.Skip(1).Take(3))));
+        Assert.Collection(TestServer.Calls(), c => Assert.EndsWith("#145600   [0, 0, login-test-3]", c), c => Assert.EndsWith("#145600 sid-4  [0, 0, login-test-4]", c));
         Assert.DoesNotContain("login-test-3", ServiceKeys.fbi.Cast<object>());
     }
 
