@@ -30,7 +30,12 @@ public class LoginTests : IDisposable
     {
         // The login call's reply (FillRecord) has ServerId 7 and level 12; ReadAmfResponse's has level 13.
         Reply("sid-1", 145600, "{'#135858':1,'#135934':{'#135946':{'#137872':1,'#137884':1,'#137898':1},'#137822':1,'#137840':'player-t','#137852':12,'#137864':5}," +
-            "'#135974':{'#137910':0},'#135994':7,'#136062':'s','#137950':[],'#141434':0}");
+            "'#135974':{'#137910':0},'#135994':7,'#136062':'s','#137950':[],'#141434':0," +
+            // The timer, its three slots and three costs, each holding only its own keys.
+            "'#140626':{'#140650':" + TestServer.Ids(140676, 140690, 140710, 140734, 140760, 140774, 140824, 140934, 141052, 141158, 141260, 141364) +
+            ",'#140786':" + TestServer.Ids(140810, 140844, 140872, 140886) + ",'#140898':" + TestServer.Ids(140920, 140954, 140982, 140996) +
+            ",'#141008':" + TestServer.Ids(141038, 141072, 141100, 141114) + ",'#141126':" + TestServer.Ids(141144, 141178, 141202, 141216) +
+            ",'#141228':" + TestServer.Ids(141246, 141280, 141304, 141318) + ",'#141330':" + TestServer.Ids(141350, 141384, 141408, 141422) + "}}");
         Reply("sid-1", 147146, "{'#147252':1,'#147430':{'#147442':{},'#147542':'player-t','#147554':13,'#147566':5},'#147470':{'#147612':0},'#147652':[]}");
         using (var form = new MainForm())
         {
@@ -40,6 +45,7 @@ public class LoginTests : IDisposable
         }
         var context = (Core.RequestContext)ServiceKeys.fci("login-test-1");
         Assert.Equal(7, context.ServerId);
+        Assert.Equal(new[] { 141038, 141144, 141246 }, new[] { ((ap.ActionSlot)context.ThirdSlot).Current, ((ah.ActionCost)context.FirstCost).Current, ((ah.ActionCost)context.SecondCost).Current });
         Assert.Equal("key-1", context.SessionKey);
         Assert.Contains("login-test-1", ServiceKeys.fbi.Cast<object>());
         Assert.IsType<Progress.ConnectionInfo>(ServiceKeys.LocatorKey["login-test-1"]);

@@ -161,6 +161,16 @@ public class RemotingTests : IDisposable
         Assert.Empty(context.Mappings);
         Assert.NotSame(stored, AmfRemotingClient.ReadAmfResponse(Key, 1, 1, false));
 
+        // An entry with a bound option, and the actions' timer, slots and costs, each holding only its own keys.
+        TestServer.Reply(147146, "{\"#147252\": 1, \"#147430\": {\"#147442\": {}, \"#147542\": \"Ann\", \"#147554\": 12, \"#147566\": 77}, \"#147470\": {\"#147612\": 0}, \"#147652\": [" +
+            TestServer.Ids(147672, 147874, 147902, 147920, 147942) + "], \"#150050\": {\"#150074\": " + TestServer.Ids(150100, 150114, 150134, 150158, 150184, 150198, 150248, 150358, 150476, 150582, 150684, 150788) +
+            ", \"#150210\": " + TestServer.Ids(150234, 150268, 150296, 150310) + ", \"#150322\": " + TestServer.Ids(150344, 150378, 150406, 150420) +
+            ", \"#150432\": " + TestServer.Ids(150462, 150496, 150524, 150538) + ", \"#150550\": " + TestServer.Ids(150568, 150602, 150626, 150640) +
+            ", \"#150652\": " + TestServer.Ids(150670, 150704, 150728, 150742) + ", \"#150754\": " + TestServer.Ids(150774, 150808, 150832, 150846) + "}}", "sid-" + Key);
+        context = AmfRemotingClient.ReadAmfResponse(Key, 1, 0, false);
+        Assert.Equal(new[] { 147920, 147672, 147942 }, context.ItemRange);
+        Assert.Equal(new[] { 150462, 150568, 150670 }, new[] { ((ap.ActionSlot)context.ThirdSlot).Current, ((ah.ActionCost)context.FirstCost).Current, ((ah.ActionCost)context.SecondCost).Current });
+
         TestServer.Reply(147146, "{\"#147318\": 1, \"#147340\": \"#147362\"}", "sid-" + Key);
         Assert.Equal("#147378", Assert.Throws<Exception>(() => AmfRemotingClient.ReadAmfResponse(Key, 1, 0, false)).Message);
         TestServer.Reply(147146, "{}", "sid-" + Key);

@@ -40,6 +40,9 @@ static class TestServer
         File.WriteAllText(Path.Combine(dir, "#" + target + ".json"), json);
     }
 
+    // A JSON object whose keys are the given ids as hidden-string tokens, each holding its own id.
+    public static string Ids(params int[] ids) => "{" + string.Join(",", ids.Select(id => "\"#" + id + "\":" + id)) + "}";
+
     // The log lines written since the last call.
     public static string[] Calls()
     {

@@ -227,7 +227,7 @@ namespace WebBrowserHost
             }
             catch (Exception ex)
             {
-                string.Concat(ex.Message, ex.StackTrace);
+                this._log.Error(string.Concat(ex.Message, ex.StackTrace));
             }
         }
 

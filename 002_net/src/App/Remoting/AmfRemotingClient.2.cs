@@ -116,7 +116,7 @@ namespace App.Remoting
 			{
 				// The message and stack trace are joined into text, then control falls through to
 				// return null.
-				ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+				ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
 			}
 			return null;
 		}

@@ -246,6 +246,7 @@ namespace App.Remoting
                             {
                                 mapping.IsBound = true;
                                 int count = ParseInt(entry[StringTable.gmo(147920)].ToString());
+                                mapping.Column = ParseInt(entry[StringTable.gmo(147942)].ToString());
                                 SetItemRange(result, count, mapping.FieldId, mapping.Column);
                                 ((ItemRecord)mapping.bzd).ftp = true;
                             }

@@ -130,7 +130,7 @@ namespace App.Remoting
             catch (Exception e)
             {
                 // Combines the exception's message and stack trace.
-                ConcatTexts(GetExceptionMessage(e), GetExceptionStackTrace(e));
+                ProcessItem(ConcatTexts(GetExceptionMessage(e), GetExceptionStackTrace(e)));
             }
             // Reached only after an exception, so null always means the call did not complete.
             return null;
@@ -214,7 +214,7 @@ namespace App.Remoting
             }
             catch (Exception e)
             {
-                ConcatTexts(GetExceptionMessage(e), GetExceptionStackTrace(e));
+                ProcessItem(ConcatTexts(GetExceptionMessage(e), GetExceptionStackTrace(e)));
             }
             // Any failure while building, posting or reading the call ends here with null.
             return null;
@@ -298,7 +298,7 @@ namespace App.Remoting
             }
             catch (Exception e)
             {
-                ConcatTexts(GetExceptionMessage(e), GetExceptionStackTrace(e));
+                ProcessItem(ConcatTexts(GetExceptionMessage(e), GetExceptionStackTrace(e)));
             }
             // Null is the only result after a failure; callers cannot tell from it which step
             // failed.

@@ -113,7 +113,7 @@ namespace App.Remoting
       {
         // The exception message and stack trace are combined here, and the method then falls
         // through to return null.
-        ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+        ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
       }
       return (ASObject) null;
     }
@@ -193,7 +193,7 @@ namespace App.Remoting
         }
         catch (Exception ex)
         {
-          ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+          ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
         }
         // The attempt counter only advances after a failure, because a successful pass has already
         // returned.
@@ -267,7 +267,7 @@ namespace App.Remoting
       {
         // Exception text and stack trace are combined here, and the call ends without reporting
         // the failure to its caller.
-        ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+        ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
       }
     }
   }

@@ -125,9 +125,9 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                // The message and stack trace are joined, but the combined text is neither stored
-                // nor returned, so the caller learns of the failure only through null.
-                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                // The message and stack trace are joined and logged; the caller learns of the
+                // failure only through null.
+                ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }
@@ -212,9 +212,9 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                // As elsewhere, the joined error text is discarded and the method falls through to
+                // As elsewhere, the joined error text is logged and the method falls through to
                 // return null.
-                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }
@@ -301,7 +301,7 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }
@@ -392,7 +392,7 @@ namespace App.Remoting
             {
                 // The null return sits inside the catch block, which gives the same result as the
                 // other methods' return after the catch.
-                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
                 return null;
             }
         }

@@ -97,7 +97,7 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }
@@ -181,7 +181,7 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }
@@ -269,7 +269,7 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }
@@ -356,7 +356,7 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }

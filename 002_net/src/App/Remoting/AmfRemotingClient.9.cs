@@ -99,7 +99,7 @@ namespace App.Remoting
 			{
 				// The exception message and stack trace are joined here, and the method then goes
 				// on to return null.
-				ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+				ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
 			}
 			return null;
 		}
@@ -168,7 +168,7 @@ namespace App.Remoting
 			catch (Exception ex)
 			{
 				// As in SendAmfRequest2, the error text is joined and the method returns null.
-				ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+				ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
 			}
 			return null;
 		}

@@ -30,8 +30,8 @@ namespace net.zaltaro.game.logic.msg
         public static int DigitRadix;
         public static int DigitBits;
         /// <summary>
-        /// The shift and bitwise methods assign by index and never call Add, so every digit their
-        /// result needs must fall within these ten pre-filled slots.
+        /// Starts with ten zero slots; the shift and bitwise methods add the slots their result
+        /// needs beyond these before they assign by index.
         /// </summary>
         public BigInteger()
         {
@@ -181,6 +181,7 @@ namespace net.zaltaro.game.logic.msg
             o = HexValue % DigitBits;
             v = DigitBits - o;
             by = (1 << o) - 1;
+            while (Hex.Digits.Count < DigitCount - b) Hex.Digits.Add(0);
             Hex.Digits[0]= (int)(Digits[b]) >> o;
             for (int i = b + 1; i < DigitCount; ++i)
             {
@@ -207,6 +208,7 @@ namespace net.zaltaro.game.logic.msg
             by = (1 << v) - 1;
             do_ = HexValue / DigitBits;
             carry = Sign << hex1 & DigitMask;
+            while (Hex.Digits.Count <= DigitCount + do_) Hex.Digits.Add(0);
             for (int i = DigitCount - 1; i >= 0; --i)
             {
                 Hex.Digits[i + do_ + 1]= (int)(Digits[i]) >> v | carry;
@@ -237,6 +239,7 @@ namespace net.zaltaro.game.logic.msg
         protected void bitwiseTo(BigInteger Hex1, Func<int, int, int> op, BigInteger Hex2)
         {
             int t = Math.Max(DigitCount, Hex1.DigitCount);
+            while (Hex2.Digits.Count < t) Hex2.Digits.Add(0);
             for (int i = 0; i < t; ++i)
                 Hex2.Digits[i] = op(i < DigitCount ? (int)(Digits[i]) : Sign & DigitMask, i < Hex1.DigitCount ? (int)(Hex1.Digits[i]) : Hex1.Sign & DigitMask);
             Hex2.DigitCount = t;
