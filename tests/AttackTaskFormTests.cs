@@ -6,9 +6,8 @@ using System.Windows.Forms;
 using App.Data;
 using Core;
 using net.zaltaro.game.logic;
-using Pages;
+using ItemRecord = Pages.ItemRecord;
 using Progress;
-using Remoting2;
 using Resources;
 using Xunit;
 
@@ -62,7 +61,7 @@ public class AttackTaskFormTests
     // Picks the officer of the picker's row, or cancels when row < 0.
     static void Pick(ListView list, int row) => Answer(f =>
     {
-        var picker = (l.ProfileLoader)f;
+        var picker = (ProfileLoader)f;
         if (row < 0) { picker.Cancel.PerformClick(); return; }
         picker.Officers.Items[row].Selected = true;
         picker.Ok.PerformClick();

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Linq;
 using System.Windows.Forms;
 using Core;
-using Remoting2;
 using Resources;
 using Xunit;
 
@@ -16,9 +15,9 @@ public class BrowserFormTests
         string[] keys = { "bf-one", "bf-two" };
         foreach (string key in keys)
         {
-            ServiceKeys.fbi.Add(key);
+            ServiceKeys.AccountKeys.Add(key);
             App.MainForm.StoreValue(key, new RequestContext { Name = "name-" + key });
-            ServiceKeys.fbg[key] = new Hashtable();
+            ServiceKeys.Cookies[key] = new Hashtable();
             ServiceKeys.LocatorKey[key] = new Progress.ConnectionInfo();
         }
         try
@@ -27,8 +26,8 @@ public class BrowserFormTests
             form.Show();
             var items = form.Controls.OfType<ComboBox>().Single().Items.Cast<string>().ToList();
             foreach (string key in keys)
-                Assert.Contains(key + StringTable.gmo(78024) + "name-" + key + StringTable.gmo(78030), items);
-            Assert.Equal(keys[0] + StringTable.gmo(78048), form.Text);
+                Assert.Contains(key + StringTable.GetString(78024) + "name-" + key + StringTable.GetString(78030), items);
+            Assert.Equal(keys[0] + StringTable.GetString(78048), form.Text);
             form.Close();
             Assert.True(form.IsDisposed);
         }
@@ -36,8 +35,8 @@ public class BrowserFormTests
         {
             foreach (string key in keys)
             {
-                ServiceKeys.fbi.Remove(key);
-                ServiceKeys.fbg.Remove(key);
+                ServiceKeys.AccountKeys.Remove(key);
+                ServiceKeys.Cookies.Remove(key);
                 ServiceKeys.LocatorKey.Remove(key);
                 ServiceKeys.Contexts.Remove(key);
             }

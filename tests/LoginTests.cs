@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using App;
 using net.zaltaro.common.ui;
-using Remoting2;
+using Core;
 using Xunit;
 
 // The login path against an in-process stand-in game server: LoginForm registers the account,
@@ -43,11 +43,11 @@ public class LoginTests : IDisposable
             ListViewItem item = form.accountList.Items["login-test-1"];
             Assert.Equal(new[] { "login-test-1", "13", "player-t" }, item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text));
         }
-        var context = (Core.RequestContext)ServiceKeys.fci("login-test-1");
+        var context = (Core.RequestContext)ServiceKeys.GetContext("login-test-1");
         Assert.Equal(7, context.ServerId);
-        Assert.Equal(new[] { 141038, 141144, 141246 }, new[] { ((ap.ActionSlot)context.ThirdSlot).Current, ((ah.ActionCost)context.FirstCost).Current, ((ah.ActionCost)context.SecondCost).Current });
+        Assert.Equal(new[] { 141038, 141144, 141246 }, new[] { ((Core.ActionSlot)context.ThirdSlot).Current, ((Core.ActionCost)context.FirstCost).Current, ((Core.ActionCost)context.SecondCost).Current });
         Assert.Equal("key-1", context.SessionKey);
-        Assert.Contains("login-test-1", ServiceKeys.fbi.Cast<object>());
+        Assert.Contains("login-test-1", ServiceKeys.AccountKeys.Cast<object>());
         Assert.IsType<Progress.ConnectionInfo>(ServiceKeys.LocatorKey["login-test-1"]);
     }
 
@@ -61,9 +61,9 @@ public class LoginTests : IDisposable
         form.Show();
         form.Controls.OfType<TextBox>().Single().Lines = new[] { "login-test-3", "login-test-4 sid-4" };
         form.Controls.OfType<Button>().Single().PerformClick();
-        Assert.Equal(Resources.StringTable.Get(135870), listener.Error);
+        Assert.Equal(Resources.StringTable.GetString(135870), listener.Error);
         Assert.Collection(TestServer.Calls(), c => Assert.EndsWith("#145600   [0, 0, login-test-3]", c), c => Assert.EndsWith("#145600 sid-4  [0, 0, login-test-4]", c));
-        Assert.DoesNotContain("login-test-3", ServiceKeys.fbi.Cast<object>());
+        Assert.DoesNotContain("login-test-3", ServiceKeys.AccountKeys.Cast<object>());
     }
 
     [Fact]
@@ -72,9 +72,9 @@ public class LoginTests : IDisposable
         Reply("sid-2", 145600, "{'#135934':{'#137840':'player-t','#137852':12}}");
         var listener = new Listener();
         LoginForm.login(listener, "login-test-2", "sid-2", "key-2");
-        Assert.Equal(Resources.StringTable.Get(135870), listener.Error);
-        Assert.DoesNotContain("login-test-2", ServiceKeys.fbi.Cast<object>());
+        Assert.Equal(Resources.StringTable.GetString(135870), listener.Error);
+        Assert.DoesNotContain("login-test-2", ServiceKeys.AccountKeys.Cast<object>());
         Assert.False(Config.ConfigKeys.SessionId.ContainsKey("login-test-2") || ServiceKeys.Contexts.ContainsKey("login-test-2")
-            || ServiceKeys.LocatorKey.ContainsKey("login-test-2") || ServiceKeys.fbg.ContainsKey("login-test-2") || ServiceKeys.Replies.ContainsKey("login-test-2"));
+            || ServiceKeys.LocatorKey.ContainsKey("login-test-2") || ServiceKeys.Cookies.ContainsKey("login-test-2") || ServiceKeys.Replies.ContainsKey("login-test-2"));
     }
 }

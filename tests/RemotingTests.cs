@@ -8,7 +8,7 @@ using App.Remoting;
 using Config;
 using FluorineFx;
 using FluorineFx.IO;
-using Remoting2;
+using Core;
 using Xunit;
 
 public class RemotingTests : IDisposable
@@ -117,7 +117,7 @@ public class RemotingTests : IDisposable
         TestServer.Reply(158806, "{\"#158916\": 7, \"#158962\": {\"#158984\": 3, \"#159004\": 10}}", "sid-" + Key);
         AmfRemotingClient.SendAmfRequest(Key, 9);
         var connection = (Progress.ConnectionInfo)ServiceKeys.LocatorKey[Key];
-        Assert.Equal(7, ((Core.RequestContext)ServiceKeys.fci(Key)).Status);
+        Assert.Equal(7, ((Core.RequestContext)ServiceKeys.GetContext(Key)).Status);
         Assert.Equal(new[] { 3, 10 }, new[] { connection.Current, connection.Total });
         Assert.Single(TestServer.Calls());
 
@@ -152,7 +152,7 @@ public class RemotingTests : IDisposable
     [Fact]
     public void StateReplyRefillsStoredContext()
     {
-        var stored = (Core.RequestContext)ServiceKeys.fci(Key);
+        var stored = (Core.RequestContext)ServiceKeys.GetContext(Key);
         stored.Mappings.Add("old");
         TestServer.Reply(147146, "{\"#147252\": 1, \"#147430\": {\"#147442\": {\"#147574\": 8}, \"#147542\": \"Ann\", \"#147554\": 12, \"#147566\": 77}, \"#147470\": {\"#147612\": 1700000000999}, \"#147652\": []}", "sid-" + Key);
         Core.RequestContext context = AmfRemotingClient.ReadAmfResponse(Key, 1, 0, false);
@@ -169,7 +169,7 @@ public class RemotingTests : IDisposable
             ", \"#150652\": " + TestServer.Ids(150670, 150704, 150728, 150742) + ", \"#150754\": " + TestServer.Ids(150774, 150808, 150832, 150846) + "}}", "sid-" + Key);
         context = AmfRemotingClient.ReadAmfResponse(Key, 1, 0, false);
         Assert.Equal(new[] { 147920, 147672, 147942 }, context.ItemRange);
-        Assert.Equal(new[] { 150462, 150568, 150670 }, new[] { ((ap.ActionSlot)context.ThirdSlot).Current, ((ah.ActionCost)context.FirstCost).Current, ((ah.ActionCost)context.SecondCost).Current });
+        Assert.Equal(new[] { 150462, 150568, 150670 }, new[] { ((Core.ActionSlot)context.ThirdSlot).Current, ((Core.ActionCost)context.FirstCost).Current, ((Core.ActionCost)context.SecondCost).Current });
 
         TestServer.Reply(147146, "{\"#147318\": 1, \"#147340\": \"#147362\"}", "sid-" + Key);
         Assert.Equal("#147378", Assert.Throws<Exception>(() => AmfRemotingClient.ReadAmfResponse(Key, 1, 0, false)).Message);

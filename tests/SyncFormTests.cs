@@ -4,8 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using App.Options;
 using Core;
-using Pages;
-using Remoting2;
+using ItemRecord = Pages.ItemRecord;
 using Xunit;
 
 // SyncForm driven through its own start control against the stand-in game server.
@@ -31,10 +30,10 @@ public class SyncFormTests : IDisposable
         Func<ItemRecord> entry = () => new ItemRecord { Attack = total - 2, Defense = 1, Agility = 1, Health = 0 };
         var context = new RequestContext { SessionKey = "h2", UserId = userId, CurrentItem = entry() };
         context.Items.Add(new ItemRecord { Id = userId * 10, Level = 5 });
-        context.PendingBatches.Add(new w.Batch { Id = 7, Item = entry() });
+        context.PendingBatches.Add(new Core.Batch { Id = 7, Item = entry() });
         App.MainForm.StoreValue(key, context);
         ServiceKeys.LocatorKey[key] = new Progress.ConnectionInfo();
-        ServiceKeys.fbi.Add(key);
+        ServiceKeys.AccountKeys.Add(key);
         keys = keys.Concat(new[] { key }).ToArray();
     }
 

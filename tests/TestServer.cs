@@ -60,7 +60,7 @@ static class TestServer
         var context = new Core.RequestContext { SessionKey = "sk-" + key };
         Config.ConfigKeys.SessionId[key] = "sid-" + key;
         App.MainForm.StoreValue(key, context);
-        Remoting2.ServiceKeys.LocatorKey[key] = new Progress.ConnectionInfo();
+        Core.ServiceKeys.LocatorKey[key] = new Progress.ConnectionInfo();
         return context;
     }
 
@@ -69,11 +69,11 @@ static class TestServer
         Config.ConfigKeys.SessionId.Remove(key);
         Config.ConfigKeys.DefaultCode.Remove(key);
         Config.ConfigKeys.ResponseTokens.Remove(key);
-        Remoting2.ServiceKeys.Contexts.Remove(key);
-        Remoting2.ServiceKeys.Replies.Remove(key);
-        Remoting2.ServiceKeys.LocatorKey.Remove(key);
-        Remoting2.ServiceKeys.fbi.Remove(key);
-        Remoting2.ServiceKeys.fbg.Remove(key);
+        Core.ServiceKeys.Contexts.Remove(key);
+        Core.ServiceKeys.Replies.Remove(key);
+        Core.ServiceKeys.LocatorKey.Remove(key);
+        Core.ServiceKeys.AccountKeys.Remove(key);
+        Core.ServiceKeys.Cookies.Remove(key);
         Calls();
     }
 }

@@ -1,3 +1,3 @@
 // The forms and the remoting client call MainForm's static wrappers unqualified.
 global using static App.MainForm;
-global using bh;
+global using net.zaltaro.common;

@@ -99,7 +99,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void RunDosAction()
         {
-            aa.AppActions.dos();
+            AppActions.dos();
         }
         /// <summary>
         /// UnregisterHotKey passes the same control to HotKeyUtil.removeHotKey.
@@ -110,9 +110,9 @@ namespace App
             return (HotKeyUtil.registerHotKey((Control)control));
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void ProcessItem(object item)
+        internal static void LogItem(object item)
         {
-            ab.Logger.dqi(item);
+            Logger.Log(item);
         }
         /// <summary>
         /// Width and Height are in pixels and measure the control's whole bounds.
@@ -281,7 +281,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void RunDovAction(object value)
         {
-            aa.AppActions.dov(value);
+            AppActions.dov(value);
         }
         /// <summary>
         /// Removing an absent key does nothing, while a null key throws ArgumentNullException. A
@@ -301,7 +301,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetEroValue()
         {
-            return (aq.HttpOptions.ero());
+            return (HttpOptions.ero());
         }
         /// <summary>
         /// Keys is a live view of the table, not a copy, so it reflects later additions and
@@ -353,7 +353,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool CheckElc()
         {
-            return (al.StatusChecker.elc());
+            return (StatusChecker.elc());
         }
         /// <summary>
         /// The timeout is in milliseconds and must not be negative. A null or empty text throws
@@ -491,9 +491,9 @@ namespace App
             ((TextBoxBase)textBox).Clear();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object RunFciAction(object value)
+        internal static object GetStoredContext(object value)
         {
-            return (Remoting2.ServiceKeys.fci(value));
+            return (Core.ServiceKeys.GetContext(value));
         }
         /// <summary>
         /// Null elements add nothing, so {"a", null, 3} gives "a3". A null array throws
@@ -580,7 +580,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void RunDouAction()
         {
-            aa.AppActions.dou();
+            AppActions.dou();
         }
         /// <summary>
         /// Environment.Exit ends the process at once with the given exit code, even while other
@@ -714,9 +714,9 @@ namespace App
             return (((Color.Cyan)));
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object RunFckAction(object value, int index)
+        internal static object GetStoredContextAt(object value, int index)
         {
-            return (Remoting2.ServiceKeys.fck(value, index));
+            return (Core.ServiceKeys.GetContextAt(value, index));
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static System.Windows.Forms.DialogResult ShowMessage(object text)
@@ -865,7 +865,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetErpValue()
         {
-            return (aq.HttpOptions.erp());
+            return (HttpOptions.erp());
         }
         /// <summary>
         /// Navigate starts loading and returns at once. Navigating fires first and can cancel the

@@ -161,12 +161,12 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object DecodeValue(object key)
         {
-            return RunFciAction(key);
+            return GetStoredContext(key);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetValueAt(object key, int index)
         {
-            return RunFckAction(key, index);
+            return GetStoredContextAt(key, index);
         }
         /// <summary>
         /// Stores the context as the account's own (index 0), replacing the one stored before.
@@ -174,10 +174,10 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void StoreValue(object key, object context)
         {
-            ArrayList list = (ArrayList)GetHashtableValue(Remoting2.ServiceKeys.Contexts, key);
+            ArrayList list = (ArrayList)GetHashtableValue(Core.ServiceKeys.Contexts, key);
             if (list == null)
             {
-                Remoting2.ServiceKeys.Contexts[key] = list = new ArrayList();
+                Core.ServiceKeys.Contexts[key] = list = new ArrayList();
             }
             if (list.Count == 0)
             {
@@ -211,7 +211,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ApplyItem(object key, object reply)
         {
-            Remoting2.ServiceKeys.Replies[key] = reply;
+            Core.ServiceKeys.Replies[key] = reply;
         }
         /// <summary>
         /// Posts the body to the game server address of the settings file, with the remoting

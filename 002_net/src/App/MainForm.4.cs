@@ -152,7 +152,7 @@ namespace App
                 return;
             }
             Core.RequestContext context = (Core.RequestContext)DecodeValue(key);
-            ListViewItem item = new ListViewItem(new string[] { key, (string)ConcatObjects(context.Level), context.ezw() });
+            ListViewItem item = new ListViewItem(new string[] { key, (string)ConcatObjects(context.Level), context.DisplayName() });
             item.Name = key;
             accountList.Items.Add(item);
         }

@@ -710,8 +710,8 @@ namespace App
 
         internal static void InitializeGlobalState()
         {
-            // Runs the static Bootstrapper.gpg, which takes no arguments and returns nothing.
-            Bootstrapper.gpg();
+            // Runs the static Bootstrapper.EnsureStarted, which takes no arguments and returns nothing.
+            Bootstrapper.EnsureStarted();
         }
 
 

@@ -28,7 +28,7 @@ namespace Core
 		/// <summary>
 		/// The text that names the account in lists: its player name.
 		/// </summary>
-		public string ezw()
+		public string DisplayName()
 		{
 			return Name;
 		}

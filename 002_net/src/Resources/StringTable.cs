@@ -1,7 +1,7 @@
 /*
  * Stand-in for the program's hidden string table. The data behind the ids is not part of this
  * project, so nothing is decoded: each id yields a stable token that names it ("#61196"),
- * distinct for each id. gmo, Get and GetString are the same lookup under the names their callers use.
+ * distinct for each id.
  */
 namespace Resources
 {
@@ -10,16 +10,6 @@ namespace Resources
 		public static string GetString(int id)
 		{
 			return "#" + id;
-		}
-
-		public static string Get(int id)
-		{
-			return GetString(id);
-		}
-
-		public static string gmo(int id)
-		{
-			return GetString(id);
 		}
 	}
 }

@@ -1,7 +1,7 @@
 /*
  * The part of BrowserForm missing from the first commit: InitializeForm, which the constructor
- * calls between Bootstrapper.gpg() and InitializeComponent, as the other constructors of the
- * "gpg, then X(this)" family do (InitializeOutput, Initialize, dgr...).
+ * calls between Bootstrapper.EnsureStarted() and InitializeComponent, as the other constructors of the
+ * "EnsureStarted, then X(this)" family do (InitializeOutput, Initialize, dgr...).
  */
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

@@ -1,8 +1,8 @@
 /*
  * Hosts an embedded WebBrowser next to a drop-down of servers and keeps WinINet cookies in step
- * with whichever server is shown. On Load the drop-down is filled from ServiceKeys.fbi and the
+ * with whichever server is shown. On Load the drop-down is filled from ServiceKeys.AccountKeys and the
  * constructor's server is opened through setWebBrowser. setWebBrowser writes that server's cookie
- * table from ServiceKeys.fbg, builds a URL from its RequestContext fields and navigates. Each
+ * table from ServiceKeys.Cookies, builds a URL from its RequestContext fields and navigates. Each
  * completed document then gets a script run in its window. Picking an entry parses the server name
  * back out of the label and repeats the same path. On close the cookies of the current _server are
  * expired and the browser is disposed.
@@ -20,7 +20,6 @@ using net.zaltaro.common;
 using Config;
 using Core;
 using Progress;
-using Remoting2;
 using Resources;
 
 namespace WebBrowserHost
@@ -74,7 +73,7 @@ namespace WebBrowserHost
             this.webBrowser.Dock = DockStyle.Fill;
             this.webBrowser.Location = new Point(0, 0);
             this.webBrowser.MinimumSize = new Size(20, 20);
-            this.webBrowser.Name = StringTable.gmo(77902);
+            this.webBrowser.Name = StringTable.GetString(77902);
             this.webBrowser.ScriptErrorsSuppressed = true;
             this.webBrowser.ScrollBarsEnabled = false;
             this.webBrowser.Size = new Size(766, 692);
@@ -83,7 +82,7 @@ namespace WebBrowserHost
             this.comboBoxService.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBoxService.FormattingEnabled = true;
             this.comboBoxService.Location = new Point(0, 0);
-            this.comboBoxService.Name = StringTable.gmo(77928);
+            this.comboBoxService.Name = StringTable.GetString(77928);
             this.comboBoxService.Size = new Size(121, 20);
             this.comboBoxService.TabIndex = 1;
             this.comboBoxService.SelectedIndexChanged += new EventHandler(this.selectServer);
@@ -92,11 +91,11 @@ namespace WebBrowserHost
             this.ClientSize = new Size(766, 692);
             this.Controls.Add(this.comboBoxService);
             this.Controls.Add(this.webBrowser);
-            this.Icon = (Icon)manager.GetObject(StringTable.gmo(77950));
+            this.Icon = (Icon)manager.GetObject(StringTable.GetString(77950));
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = StringTable.gmo(77974);
-            this.Text = StringTable.gmo(78012);
+            this.Name = StringTable.GetString(77974);
+            this.Text = StringTable.GetString(78012);
             this.FormClosed += new FormClosedEventHandler(this.closedWindow);
             this.Load += new EventHandler(this.loadHtml);
             this.ResumeLayout(false);
@@ -107,7 +106,7 @@ namespace WebBrowserHost
         /// </summary>
         public BrowserForm(string server)
         {
-            bh.Bootstrapper.gpg();
+            Bootstrapper.EnsureStarted();
             this._log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
             InitializeForm(this);
             this.InitializeComponent();
@@ -116,20 +115,20 @@ namespace WebBrowserHost
 
         /// <summary>
         /// Entries whose lookup or cast throws are skipped silently, so the list can be shorter
-        /// than ServiceKeys.fbi. If the assigned Text matches an item, a DropDownList selects it
+        /// than ServiceKeys.AccountKeys. If the assigned Text matches an item, a DropDownList selects it
         /// and raises SelectedIndexChanged, so selectServer may navigate before the explicit call,
         /// which then returns early through the _lastServer check.
         /// </summary>
         private void loadHtml(object sender, EventArgs e)
         {
-            ArrayList services = (ArrayList)ServiceKeys.fbi;
+            ArrayList services = (ArrayList)ServiceKeys.AccountKeys;
             for (int i = 0; i < services.Count; i++)
             {
                 try
                 {
                     string text = services[i].ToString();
-                    RequestContext context = (RequestContext)ServiceKeys.fci(text);
-                    this.comboBoxService.Items.Add(text + StringTable.gmo(78024) + context.ezw() + StringTable.gmo(78030));
+                    RequestContext context = (RequestContext)ServiceKeys.GetContext(text);
+                    this.comboBoxService.Items.Add(text + StringTable.GetString(78024) + context.DisplayName() + StringTable.GetString(78030));
                 }
                 catch
                 {
@@ -137,8 +136,8 @@ namespace WebBrowserHost
             }
             try
             {
-                RequestContext current = (RequestContext)ServiceKeys.fci(this._server);
-                this.comboBoxService.Text = this._server + StringTable.gmo(78036) + current.ezw() + StringTable.gmo(78042);
+                RequestContext current = (RequestContext)ServiceKeys.GetContext(this._server);
+                this.comboBoxService.Text = this._server + StringTable.GetString(78036) + current.DisplayName() + StringTable.GetString(78042);
                 this.setWebBrowser(this._server);
             }
             catch
@@ -156,15 +155,15 @@ namespace WebBrowserHost
                 {
                     return;
                 }
-                this.Text = server + StringTable.gmo(78048);
-                // A server missing from fbg yields null here; the resulting exception is caught at
+                this.Text = server + StringTable.GetString(78048);
+                // A server missing from Cookies yields null here; the resulting exception is caught at
                 // the end, so nothing navigates.
-                Hashtable cookies = (Hashtable)((Hashtable)ServiceKeys.fbg)[server];
-                if (!cookies.Contains(StringTable.gmo(78062)))
+                Hashtable cookies = (Hashtable)((Hashtable)ServiceKeys.Cookies)[server];
+                if (!cookies.Contains(StringTable.GetString(78062)))
                 {
                     // Adds a default entry to the shared table itself, so it stays for later calls
                     // and for clearCookies.
-                    cookies.Add(StringTable.gmo(78088), StringTable.gmo(78114));
+                    cookies.Add(StringTable.GetString(78088), StringTable.GetString(78114));
                 }
                 IEnumerator enumerator = cookies.Keys.GetEnumerator();
                 while (enumerator.MoveNext())
@@ -176,18 +175,18 @@ namespace WebBrowserHost
                     // one expiry.
                     int expires = DateUtil.getCurTime() + 1800;
                     DateTime expiresTime = DateUtil.toDateTime(expires);
-                    string expiresText = expiresTime.ToString(StringTable.gmo(78124));
-                    InternetSetCookie(StringTable.gmo(78130), name, value + StringTable.gmo(78160) + expiresText + StringTable.gmo(78184));
-                    InternetSetCookie(StringTable.gmo(78190), name, value + StringTable.gmo(78238) + expiresText + StringTable.gmo(78262));
-                    InternetSetCookie(StringTable.gmo(78268), name, value + StringTable.gmo(78334) + expiresText + StringTable.gmo(78358));
-                    InternetSetCookie(StringTable.gmo(78364), name, value + StringTable.gmo(78418) + expiresText + StringTable.gmo(78442));
-                    InternetSetCookie(StringTable.gmo(78448), name, value + StringTable.gmo(78504) + expiresText + StringTable.gmo(78528));
-                    InternetSetCookie(StringTable.gmo(78534), name, value + StringTable.gmo(78580) + expiresText + StringTable.gmo(78604));
+                    string expiresText = expiresTime.ToString(StringTable.GetString(78124));
+                    InternetSetCookie(StringTable.GetString(78130), name, value + StringTable.GetString(78160) + expiresText + StringTable.GetString(78184));
+                    InternetSetCookie(StringTable.GetString(78190), name, value + StringTable.GetString(78238) + expiresText + StringTable.GetString(78262));
+                    InternetSetCookie(StringTable.GetString(78268), name, value + StringTable.GetString(78334) + expiresText + StringTable.GetString(78358));
+                    InternetSetCookie(StringTable.GetString(78364), name, value + StringTable.GetString(78418) + expiresText + StringTable.GetString(78442));
+                    InternetSetCookie(StringTable.GetString(78448), name, value + StringTable.GetString(78504) + expiresText + StringTable.GetString(78528));
+                    InternetSetCookie(StringTable.GetString(78534), name, value + StringTable.GetString(78580) + expiresText + StringTable.GetString(78604));
                     this._lastServer = server;
                 }
                 string firstValue;
                 string secondValue;
-                RequestContext context = (RequestContext)ServiceKeys.fci(server);
+                RequestContext context = (RequestContext)ServiceKeys.GetContext(server);
                 // Servers listed in ConfigKeys.DefaultCode take the ezb/ezd pair, all others
                 // eza/ezc.
                 if (!((ArrayList)ConfigKeys.DefaultCode).Contains(server))
@@ -202,11 +201,11 @@ namespace WebBrowserHost
                 }
                 ConnectionInfo connection = (ConnectionInfo)((Hashtable)ServiceKeys.LocatorKey)[server];
                 string[] parts = new string[6];
-                parts[0] = StringTable.gmo(78610);
+                parts[0] = StringTable.GetString(78610);
                 parts[1] = firstValue;
-                parts[2] = StringTable.gmo(78700);
+                parts[2] = StringTable.GetString(78700);
                 parts[3] = secondValue;
-                parts[4] = StringTable.gmo(78722);
+                parts[4] = StringTable.GetString(78722);
                 parts[5] = (string)context.eze;
                 string url = string.Concat(parts);
                 // For DefaultCode servers the URL built above is replaced entirely, using ezf
@@ -214,11 +213,11 @@ namespace WebBrowserHost
                 if (((ArrayList)ConfigKeys.DefaultCode).Contains(server))
                 {
                     string[] defaultParts = new string[6];
-                    defaultParts[0] = StringTable.gmo(78762);
+                    defaultParts[0] = StringTable.GetString(78762);
                     defaultParts[1] = firstValue;
-                    defaultParts[2] = StringTable.gmo(78864);
+                    defaultParts[2] = StringTable.GetString(78864);
                     defaultParts[3] = secondValue;
-                    defaultParts[4] = StringTable.gmo(78886);
+                    defaultParts[4] = StringTable.GetString(78886);
                     defaultParts[5] = (string)context.ezf;
                     url = string.Concat(defaultParts);
                 }
@@ -239,8 +238,8 @@ namespace WebBrowserHost
         {
             mshtml.IHTMLDocument2 document = (mshtml.IHTMLDocument2)this.webBrowser.Document.DomDocument;
             mshtml.IHTMLWindow2 window = (mshtml.IHTMLWindow2)document.parentWindow;
-            string script = StringTable.gmo(78922);
-            window.execScript(script, StringTable.gmo(79216));
+            string script = StringTable.GetString(78922);
+            window.execScript(script, StringTable.GetString(79216));
         }
 
         /// <summary>
@@ -252,7 +251,7 @@ namespace WebBrowserHost
         {
             try
             {
-                Hashtable cookies = (Hashtable)((Hashtable)ServiceKeys.fbg)[this._server];
+                Hashtable cookies = (Hashtable)((Hashtable)ServiceKeys.Cookies)[this._server];
                 IEnumerator enumerator = cookies.Keys.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
@@ -260,13 +259,13 @@ namespace WebBrowserHost
                     string value = (string)cookies[name];
                     int expires = DateUtil.getCurTime() - 1800;
                     DateTime expiresTime = DateUtil.toDateTime(expires);
-                    string expiresText = expiresTime.ToString(StringTable.gmo(79240));
-                    InternetSetCookie(StringTable.gmo(79246), name, value + StringTable.gmo(79276) + expiresText + StringTable.gmo(79300));
-                    InternetSetCookie(StringTable.gmo(79306), name, value + StringTable.gmo(79354) + expiresText + StringTable.gmo(79378));
-                    InternetSetCookie(StringTable.gmo(79384), name, value + StringTable.gmo(79450) + expiresText + StringTable.gmo(79474));
-                    InternetSetCookie(StringTable.gmo(79480), name, value + StringTable.gmo(79534) + expiresText + StringTable.gmo(79558));
-                    InternetSetCookie(StringTable.gmo(79564), name, value + StringTable.gmo(79620) + expiresText + StringTable.gmo(79644));
-                    InternetSetCookie(StringTable.gmo(79650), name, value + StringTable.gmo(79696) + expiresText + StringTable.gmo(79720));
+                    string expiresText = expiresTime.ToString(StringTable.GetString(79240));
+                    InternetSetCookie(StringTable.GetString(79246), name, value + StringTable.GetString(79276) + expiresText + StringTable.GetString(79300));
+                    InternetSetCookie(StringTable.GetString(79306), name, value + StringTable.GetString(79354) + expiresText + StringTable.GetString(79378));
+                    InternetSetCookie(StringTable.GetString(79384), name, value + StringTable.GetString(79450) + expiresText + StringTable.GetString(79474));
+                    InternetSetCookie(StringTable.GetString(79480), name, value + StringTable.GetString(79534) + expiresText + StringTable.GetString(79558));
+                    InternetSetCookie(StringTable.GetString(79564), name, value + StringTable.GetString(79620) + expiresText + StringTable.GetString(79644));
+                    InternetSetCookie(StringTable.GetString(79650), name, value + StringTable.GetString(79696) + expiresText + StringTable.GetString(79720));
                 }
             }
             catch
@@ -282,8 +281,8 @@ namespace WebBrowserHost
         {
             try
             {
-                this.webBrowser.Url = new Uri(StringTable.gmo(79726));
-                this.webBrowser.Navigate(StringTable.gmo(79770));
+                this.webBrowser.Url = new Uri(StringTable.GetString(79726));
+                this.webBrowser.Navigate(StringTable.GetString(79770));
                 this.webBrowser.Hide();
                 this.clearCookies();
                 this.webBrowser.Dispose();
@@ -299,23 +298,23 @@ namespace WebBrowserHost
             string text = this.comboBoxService.Text;
             // The server name is cut out of the drop-down label. With marker 79820 at index 6, it
             // keeps the first 10 characters (6 + 4); with marker 79832 at index 6 it keeps 11.
-            if (text.IndexOf(StringTable.gmo(79812)) >= 0)
+            if (text.IndexOf(StringTable.GetString(79812)) >= 0)
             {
-                int index = text.IndexOf(StringTable.gmo(79820));
+                int index = text.IndexOf(StringTable.GetString(79820));
                 if (index != -1)
                 {
                     text = text.Substring(0, index + 4);
                 }
                 else
                 {
-                    index = text.IndexOf(StringTable.gmo(79832));
+                    index = text.IndexOf(StringTable.GetString(79832));
                     text = text.Substring(0, index + 5);
                 }
             }
             else
             {
                 // Labels without the first marker are cut just before the 79846 separator.
-                int end = text.IndexOf(StringTable.gmo(79846));
+                int end = text.IndexOf(StringTable.GetString(79846));
                 text = text.Substring(0, end);
             }
             // setWebBrowser reads only its argument, so _server can be updated afterwards. It must

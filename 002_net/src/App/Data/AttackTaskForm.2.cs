@@ -100,7 +100,7 @@ namespace App.Data
         {
             ShowFormDialog(loader);
             DisposeComponent(loader);
-            return ((l.ProfileLoader)loader).OfficerId;
+            return ((ProfileLoader)loader).OfficerId;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Windows.Forms;
 using Core;
 using Progress;
-using Remoting2;
 using Resources;
 
 namespace App.Data
@@ -20,12 +19,12 @@ namespace App.Data
                 string[] aik = (string[])SplitString(ProfileNames, csv);
                 if (aik.Length > 1)
                 {
-                    ShowMessage(StringTable.gmo(61196));
+                    ShowMessage(StringTable.GetString(61196));
                     return;
                 }
 
                 ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
-                l.ProfileLoader i = new l.ProfileLoader((string)ProfileNames, false);
+                ProfileLoader i = new ProfileLoader((string)ProfileNames, false);
                 int key = GetTrackerValue(i);
                 if (i.bsm)
                 {
@@ -39,19 +38,19 @@ namespace App.Data
                 RequestContext ai = (RequestContext)ConvertViaFactory(ProfileNames);
                 Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(ai, key);
                 ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(IndexList), "");
-                AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.gmo(61236), j.Id, StringTable.gmo(61242) }));
+                AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61236), j.Id, StringTable.GetString(61242) }));
                 AddSubItem(GetListViewItemSubItems(lv), ConcatSingle(j.Level));
                 if (j.ftp)
                 {
-                    AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61248));
+                    AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61248));
                 }
                 else if (j.ftq)
                 {
-                    AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61258));
+                    AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61258));
                 }
                 else
                 {
-                    AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61268));
+                    AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61268));
                 }
                 AddToArrayList(fe.fpw, key);
             }
@@ -69,12 +68,12 @@ namespace App.Data
                 string[] aik = (string[])SplitString(ProfileNames, csv);
                 if (aik.Length > 1)
                 {
-                    ShowMessage(StringTable.gmo(61276));
+                    ShowMessage(StringTable.GetString(61276));
                     return;
                 }
 
                 ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
-                l.ProfileLoader i = new l.ProfileLoader((string)ProfileNames, false);
+                ProfileLoader i = new ProfileLoader((string)ProfileNames, false);
                 int key = GetTrackerValue(i);
                 if (i.bsm)
                 {
@@ -88,19 +87,19 @@ namespace App.Data
                 RequestContext ai = (RequestContext)ConvertViaFactory(ProfileNames);
                 Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(ai, key);
                 ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(ExtraList), "");
-                AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.gmo(61316), j.Id, StringTable.gmo(61322) }));
+                AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61316), j.Id, StringTable.GetString(61322) }));
                 AddSubItem(GetListViewItemSubItems(lv), ConcatSingle(j.Level));
                 if (j.ftp)
                 {
-                    AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61328));
+                    AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61328));
                 }
                 else if (j.ftq)
                 {
-                    AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61338));
+                    AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61338));
                 }
                 else
                 {
-                    AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61348));
+                    AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61348));
                 }
                 AddToArrayList(fe.fpy, key);
             }
@@ -151,12 +150,12 @@ namespace App.Data
                 string[] locations = (string[])SplitString(ProfileNames, c_point);
                 if (locations.Length > 1)
                 {
-                    ShowMessage(StringTable.gmo(61356));
+                    ShowMessage(StringTable.GetString(61356));
                     return;
                 }
 
                 ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
-                l.ProfileLoader im = new l.ProfileLoader((string)ProfileNames, false);
+                ProfileLoader im = new ProfileLoader((string)ProfileNames, false);
                 GetTrackerValue(im);
             }
             catch
@@ -178,18 +177,18 @@ namespace App.Data
                     net.zaltaro.game.logic.AttackTaskInfo ai = (net.zaltaro.game.logic.AttackTaskInfo)GetArrayListItem(al, aat);
                     Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(i, ai.myfficerId);
 
-                    ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(attackListView), ConcatObjectArray(new object[] { j.Name, StringTable.gmo(61396), j.Id, StringTable.gmo(61402) }));
-                    AddSubItem(GetListViewItemSubItems(lv), ConcatObjects(j.Level, StringTable.gmo(61408)));
-                    AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { ai.toUserId, StringTable.gmo(61414), ai.toUserCityId, StringTable.gmo(61424) }));
-                    AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { StringTable.gmo(61430), ai.myFootmanNum, StringTable.gmo(61438), ai.myRidermanNum, StringTable.gmo(61448), ai.myArchermanNum, StringTable.gmo(61458), ai.mySpecialmanNum, StringTable.gmo(61468) }));
-                    AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { ai.startHour, StringTable.gmo(61474), ai.endHour, StringTable.gmo(61482) }));
+                    ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(attackListView), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61396), j.Id, StringTable.GetString(61402) }));
+                    AddSubItem(GetListViewItemSubItems(lv), ConcatObjects(j.Level, StringTable.GetString(61408)));
+                    AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { ai.toUserId, StringTable.GetString(61414), ai.toUserCityId, StringTable.GetString(61424) }));
+                    AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { StringTable.GetString(61430), ai.myFootmanNum, StringTable.GetString(61438), ai.myRidermanNum, StringTable.GetString(61448), ai.myArchermanNum, StringTable.GetString(61458), ai.mySpecialmanNum, StringTable.GetString(61468) }));
+                    AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { ai.startHour, StringTable.GetString(61474), ai.endHour, StringTable.GetString(61482) }));
                     if (ai.needchangeOfficer)
                     {
-                        AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61488));
+                        AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61488));
                     }
                     else if (ai.needWithdraw)
                     {
-                        AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61524));
+                        AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61524));
                     }
                 }
             }
@@ -207,7 +206,7 @@ namespace App.Data
                 ConvertViaFactory(ProfileNames);
                 ClearArrayList(fe.fkh);
                 ClearListViewItems(GetListViewItems(attackListView));
-                ShowMessage(StringTable.gmo(61552));
+                ShowMessage(StringTable.GetString(61552));
             }
             catch (Exception)
             {
@@ -219,7 +218,7 @@ namespace App.Data
         {
             try
             {
-                ar.ev form = new ar.ev((string)ProfileNames);
+                RecordWindow form = new RecordWindow((string)ProfileNames);
                 SetFormTopMost(form, true);
                 ShowControl(form);
             }
@@ -237,12 +236,12 @@ namespace App.Data
                 string[] aik = (string[])SplitString(ProfileNames, csv);
                 if (aik.Length > 1)
                 {
-                    ShowMessage(StringTable.gmo(61570));
+                    ShowMessage(StringTable.GetString(61570));
                     return;
                 }
 
                 ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
-                l.ProfileLoader i = new l.ProfileLoader((string)ProfileNames, false);
+                ProfileLoader i = new ProfileLoader((string)ProfileNames, false);
                 int key = GetTrackerValue(i);
                 if (i.bsm)
                 {
@@ -256,19 +255,19 @@ namespace App.Data
                 RequestContext ai = (RequestContext)ConvertViaFactory(ProfileNames);
                 Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(ai, key);
                 ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(GridList), "");
-                AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.gmo(61610), j.Id, StringTable.gmo(61616) }));
+                AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61610), j.Id, StringTable.GetString(61616) }));
                 AddSubItem(GetListViewItemSubItems(lv), ConcatSingle(j.Level));
                 if (j.ftp)
                 {
-                    AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61622));
+                    AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61622));
                 }
                 else if (j.ftq)
                 {
-                    AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61632));
+                    AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61632));
                 }
                 else
                 {
-                    AddSubItem(GetListViewItemSubItems(lv), StringTable.gmo(61642));
+                    AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61642));
                 }
                 AddToArrayList(fe.fqf, key);
             }
@@ -289,7 +288,7 @@ namespace App.Data
                     ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, csi[bpl]);
                     if (fe == null)
                     {
-                        ShowMessage(StringTable.gmo(61650));
+                        ShowMessage(StringTable.GetString(61650));
                         return;
                     }
                     ClearArrayList(fe.fmv);
@@ -313,7 +312,7 @@ namespace App.Data
                     ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, aik[aat]);
                     if (fe == null)
                     {
-                        ShowMessage(StringTable.gmo(61666));
+                        ShowMessage(StringTable.GetString(61666));
                         return;
                     }
                     ClearArrayList(fe.fqf);
@@ -328,7 +327,7 @@ namespace App.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OpenMainWindow(object a, EventArgs b)
         {
-            ShowFormDialog(new x.dw());
+            ShowFormDialog(new MainWindowDialog());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

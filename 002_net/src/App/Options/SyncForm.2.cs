@@ -4,7 +4,7 @@
  * single property of that target. The instance methods have the same shapes as the private
  * delegates: a bool argument, a string argument, or a string return. That lets a holder's method
  * be passed wherever one of those delegates is expected. Each holder constructor first calls
- * EnsureInitialized, which calls Bootstrapper.gpg, and then passes the new instance to a static
+ * EnsureInitialized, which calls Bootstrapper.EnsureStarted, and then passes the new instance to a static
  * method. The remaining static helpers take object-typed targets and cast them to the concrete
  * Windows Forms type, so a target of the wrong type throws InvalidCastException at the cast.
  */
@@ -70,7 +70,7 @@ namespace App.Options
             internal static void EnsureInitialized(
                     )
             {
-                Bootstrapper.gpg();
+                Bootstrapper.EnsureStarted();
             }
 
             /// <summary>
@@ -140,7 +140,7 @@ namespace App.Options
             internal static void EnsureInitialized(
                     )
             {
-                Bootstrapper.gpg();
+                Bootstrapper.EnsureStarted();
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -198,7 +198,7 @@ namespace App.Options
             internal static void EnsureInitialized(
                     )
             {
-                Bootstrapper.gpg();
+                Bootstrapper.EnsureStarted();
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -259,7 +259,7 @@ namespace App.Options
             internal static void EnsureInitialized(
                     )
             {
-                Bootstrapper.gpg();
+                Bootstrapper.EnsureStarted();
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -321,7 +321,7 @@ namespace App.Options
             internal static void EnsureInitialized(
                     )
             {
-                Bootstrapper.gpg();
+                Bootstrapper.EnsureStarted();
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -381,7 +381,7 @@ namespace App.Options
             internal static void EnsureInitialized(
                     )
             {
-                Bootstrapper.gpg();
+                Bootstrapper.EnsureStarted();
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -446,7 +446,7 @@ namespace App.Options
             internal static void EnsureInitialized(
                     )
             {
-                Bootstrapper.gpg();
+                Bootstrapper.EnsureStarted();
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

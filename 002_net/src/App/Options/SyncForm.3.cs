@@ -61,7 +61,7 @@ namespace App.Options
             GroupBox box = Put(this, new GroupBox(), caption, x, 10, 270, caption);
             SetControlHeight(box, 245);
             account = Put(box, new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList }, name[0], 10, 20, 250, null);
-            foreach (object key in Remoting2.ServiceKeys.fbi)
+            foreach (object key in Core.ServiceKeys.AccountKeys)
                 account.Items.Add(key);
             Put(box, new Label(), null, 10, 53, 60, "Target");
             target = Put(box, Numeric(), name[1], 70, 50, 90, null);

@@ -28,13 +28,13 @@ namespace App.Options
                 // false, a message is shown and nothing is disabled.
                 if (!isExporting || !isBusy)
                 {
-                    ShowMessageBox(Resources.StringTable.gmo(80542));
+                    ShowMessageBox(Resources.StringTable.GetString(80542));
                     return;
                 }
                 // Disables the start control first, then resets the status texts of both account
                 // panels before any work begins.
-                SetControlEnabled(lastSelection, false); SetControlText(menuHost, Resources.StringTable.gmo(80568)); SetControlText(primaryLoginLabel, Resources.StringTable.gmo(80578)); SetControlText(copyStatusLabel, Resources.StringTable.gmo(80588));
-                SetControlText(closeButton, Resources.StringTable.gmo(80598)); SetControlText(lastRowIndex, Resources.StringTable.gmo(80608)); SetControlText(doneLabel, Resources.StringTable.gmo(80618)); SetControlText(pageIndex, Resources.StringTable.gmo(80628)); SetControlText(cursorHolder, Resources.StringTable.gmo(80638));
+                SetControlEnabled(lastSelection, false); SetControlText(menuHost, Resources.StringTable.GetString(80568)); SetControlText(primaryLoginLabel, Resources.StringTable.GetString(80578)); SetControlText(copyStatusLabel, Resources.StringTable.GetString(80588));
+                SetControlText(closeButton, Resources.StringTable.GetString(80598)); SetControlText(lastRowIndex, Resources.StringTable.GetString(80608)); SetControlText(doneLabel, Resources.StringTable.GetString(80618)); SetControlText(pageIndex, Resources.StringTable.GetString(80628)); SetControlText(cursorHolder, Resources.StringTable.GetString(80638));
                 // The selected combo items become the session keys that every later step uses for
                 // lookups. If a combo has no selection, the ToString call throws and lands in the
                 // catch below.
@@ -45,7 +45,7 @@ namespace App.Options
                 // enables the start control again and returns before any thread is created.
                 if (AreStringsEqual(primarySession, secondarySession))
                 {
-                    ShowMessageBox(Resources.StringTable.gmo(80648));
+                    ShowMessageBox(Resources.StringTable.GetString(80648));
                     try
                     {
                         SetControlEnabled((Control) lastSelection, true);
@@ -57,7 +57,7 @@ namespace App.Options
             }
             catch
             {
-                ShowMessageBox(Resources.StringTable.gmo(80674));
+                ShowMessageBox(Resources.StringTable.GetString(80674));
                 SetControlEnabled(lastSelection, true);
                 return;
             }
@@ -116,7 +116,7 @@ namespace App.Options
             }
             catch
             {
-                ShowMessageBox(Resources.StringTable.gmo(80692));
+                ShowMessageBox(Resources.StringTable.GetString(80692));
             }
             finally
             {
@@ -144,9 +144,9 @@ namespace App.Options
 
             try
             {
-                SetControlText((Control) menuHost, Resources.StringTable.gmo(80712)); Core.RequestContext context = (Core.RequestContext) LookupObject(primarySession);
+                SetControlText((Control) menuHost, Resources.StringTable.GetString(80712)); Core.RequestContext context = (Core.RequestContext) LookupObject(primarySession);
                 Core.RequestContext otherContext = (Core.RequestContext) FetchValue(secondarySession); Progress.ConnectionInfo connection =
-                    (Progress.ConnectionInfo) GetHashtableValue(Remoting2.ServiceKeys.LocatorKey, primarySession);
+                    (Progress.ConnectionInfo) GetHashtableValue(Core.ServiceKeys.LocatorKey, primarySession);
 
                 // Clears connection.flx before any request is made on this connection.
                 if (connection.flx)
@@ -172,13 +172,13 @@ namespace App.Options
                         if (waitSeconds < ((Pages.ItemRecord) context.CurrentItem).fto - (GetCurrentTime() - context.LoginTime))
                             waitSeconds = ((Pages.ItemRecord) context.CurrentItem).fto - (GetCurrentTime() - context.LoginTime);
                 int i;
-                w.Batch batch;
+                Core.Batch batch;
 
                 // Scans every batch the same way as the main entry. Batches whose Item is null are
                 // skipped.
                 for (i = 0; i < GetArrayListCount(context.PendingBatches); i++)
                 {
-                    batch = (w.Batch) GetArrayListItem(context.PendingBatches, i);
+                    batch = (Core.Batch) GetArrayListItem(context.PendingBatches, i);
                     if (batch.Item != null)
                         if (((Pages.ItemRecord) batch.Item).fto - (GetCurrentTime() - context.LoginTime) >= 0)
                             if (waitSeconds < ((Pages.ItemRecord) batch.Item).fto - (GetCurrentTime() - context.LoginTime))
@@ -196,7 +196,7 @@ namespace App.Options
                 do
                 {
                     SleepThread(1000);
-                    SetControlText((Control) menuHost, (string) ConcatThree(Resources.StringTable.gmo(80728), (object) (waitSeconds - elapsed), Resources.StringTable.gmo(80742)));
+                    SetControlText((Control) menuHost, (string) ConcatThree(Resources.StringTable.GetString(80728), (object) (waitSeconds - elapsed), Resources.StringTable.GetString(80742)));
                     elapsed++;
                 } while (elapsed <= waitSeconds);
                 // The two numeric fields give the range passed to QueryRangeAv for every record
@@ -210,18 +210,18 @@ namespace App.Options
                     // This inner try turns any failure from here on into a status message, instead
                     // of letting it fall to the outer catch directly.
                     record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd);
-                    SetControlText((Control) menuHost, Resources.StringTable.gmo(80748));
+                    SetControlText((Control) menuHost, Resources.StringTable.GetString(80748));
 
                     // A null record is turned into an exception so it takes the same error path as
                     // a failed call.
                     if (record == null)
-                        throw new Exception(Resources.StringTable.gmo(80766));
+                        throw new Exception(Resources.StringTable.GetString(80766));
 
                     // LoadBlock runs only when the checkbox is ticked. Its failures are not caught
                     // here, so they end the step.
                     if (IsCheckBoxChecked(applyFlagPrimary))
                         LoadBlock(primarySession, context.UserId, record.Id);
-                    SetControlText((Control) menuHost, Resources.StringTable.gmo(80780));
+                    SetControlText((Control) menuHost, Resources.StringTable.GetString(80780));
                     // Splits the target into three parts, with the remainder added to the first.
                     // For example, 100 gives 34, 33 and 33; 2 gives 2, 0 and 0. The parts always
                     // add back to the target.
@@ -231,7 +231,7 @@ namespace App.Options
 
                     // The three parts are joined with separator strings from the string table,
                     // giving the text sent as the distribution argument.
-                    string distribution = (string) ConcatArray(new object[] {share + remainder, Resources.StringTable.gmo(80798), share, Resources.StringTable.gmo(80804), share, Resources.StringTable.gmo(80810)});
+                    string distribution = (string) ConcatArray(new object[] {share + remainder, Resources.StringTable.GetString(80798), share, Resources.StringTable.GetString(80804), share, Resources.StringTable.GetString(80810)});
 
                     try
                     {
@@ -248,27 +248,27 @@ namespace App.Options
                     if (context.CurrentItem == null)
                     {
                         {
-                            result = (ASObject) ReadRecord(primarySession, context.UserId, Config.ConfigKeys.dsu, record.Id, Resources.StringTable.gmo(80818), distribution);
-                            if (result.ContainsKey(Resources.StringTable.gmo(80824)))
-                                AreStringsEqual(result[Resources.StringTable.gmo(80840)].ToString(), Resources.StringTable.gmo(80856));
+                            result = (ASObject) ReadRecord(primarySession, context.UserId, Config.ConfigKeys.dsu, record.Id, Resources.StringTable.GetString(80818), distribution);
+                            if (result.ContainsKey(Resources.StringTable.GetString(80824)))
+                                AreStringsEqual(result[Resources.StringTable.GetString(80840)].ToString(), Resources.StringTable.GetString(80856));
                         }
                     }
                     else
                     {
                         {
-                            tagResult = (ASObject) ReadRecordWithTag(primarySession, context.UserId, record.Id, Resources.StringTable.gmo(80862), Config.ConfigKeys.dsu, distribution);
-                            if (tagResult.ContainsKey(Resources.StringTable.gmo(80868)))
-                                AreStringsEqual(tagResult[Resources.StringTable.gmo(80884)].ToString(), Resources.StringTable.gmo(80900));
+                            tagResult = (ASObject) ReadRecordWithTag(primarySession, context.UserId, record.Id, Resources.StringTable.GetString(80862), Config.ConfigKeys.dsu, distribution);
+                            if (tagResult.ContainsKey(Resources.StringTable.GetString(80868)))
+                                AreStringsEqual(tagResult[Resources.StringTable.GetString(80884)].ToString(), Resources.StringTable.GetString(80900));
                         }
                     }
-                    SetControlText((Control) menuHost, Resources.StringTable.gmo(80906));
+                    SetControlText((Control) menuHost, Resources.StringTable.GetString(80906));
                     int index;
-                    w.Batch current;
+                    Core.Batch current;
 
                     ASObject batchResult, batchTagResult;
                     for (index = 0; index < GetArrayListCount(context.PendingBatches); index++)
                     {
-                        current = (w.Batch) GetArrayListItem(context.PendingBatches, index);
+                        current = (Core.Batch) GetArrayListItem(context.PendingBatches, index);
                         // For each batch, the context and the record are fetched again rather than
                         // reused. The loop bound is also re-read from the refreshed context.PendingBatches on
                         // every pass.
@@ -284,29 +284,29 @@ namespace App.Options
                         catch
                         {}
                         share = targetTotal / 3; remainder = targetTotal % 3;
-                        distribution = (string) ConcatArray(new object[] {share + remainder, Resources.StringTable.gmo(80924), share, Resources.StringTable.gmo(80930), share, Resources.StringTable.gmo(80936)});
+                        distribution = (string) ConcatArray(new object[] {share + remainder, Resources.StringTable.GetString(80924), share, Resources.StringTable.GetString(80930), share, Resources.StringTable.GetString(80936)});
 
                         // Chooses the call by the batch's own Item, just as the main entry chose by
                         // context.CurrentItem. The batch is sent under its Id value instead of
                         // Config.ConfigKeys.dsu.
                         if (current.Item == null)
                         {
-                            batchResult = (ASObject) ReadRecord(primarySession, context.UserId, current.Id, record.Id, Resources.StringTable.gmo(80944), distribution);
-                            if (batchResult.ContainsKey(Resources.StringTable.gmo(80950)))
-                                AreStringsEqual(batchResult[Resources.StringTable.gmo(80966)].ToString(), Resources.StringTable.gmo(80982));
+                            batchResult = (ASObject) ReadRecord(primarySession, context.UserId, current.Id, record.Id, Resources.StringTable.GetString(80944), distribution);
+                            if (batchResult.ContainsKey(Resources.StringTable.GetString(80950)))
+                                AreStringsEqual(batchResult[Resources.StringTable.GetString(80966)].ToString(), Resources.StringTable.GetString(80982));
                         }
                         else
                         {
-                            batchTagResult = (ASObject) ReadRecordWithTag(primarySession, context.UserId, record.Id, Resources.StringTable.gmo(80988), current.Id, distribution);
-                            if (batchTagResult.ContainsKey(Resources.StringTable.gmo(80994)))
-                                AreStringsEqual(batchTagResult[Resources.StringTable.gmo(81010)].ToString(), Resources.StringTable.gmo(81026));
+                            batchTagResult = (ASObject) ReadRecordWithTag(primarySession, context.UserId, record.Id, Resources.StringTable.GetString(80988), current.Id, distribution);
+                            if (batchTagResult.ContainsKey(Resources.StringTable.GetString(80994)))
+                                AreStringsEqual(batchTagResult[Resources.StringTable.GetString(81010)].ToString(), Resources.StringTable.GetString(81026));
                         }
                         // Progress runs from 30 to 100 in integer steps. With 3 batches, index 0
                         // gives 30 + 70/3 = 53, and index 2 gives 30 + 210/3 = 100.
-                        SetControlText((Control) menuHost, (string) ConcatThree(Resources.StringTable.gmo(81032), (object) (30 + 70 * (index + 1) / GetArrayListCount(context.PendingBatches)),
-                            Resources.StringTable.gmo(81044)));
+                        SetControlText((Control) menuHost, (string) ConcatThree(Resources.StringTable.GetString(81032), (object) (30 + 70 * (index + 1) / GetArrayListCount(context.PendingBatches)),
+                            Resources.StringTable.GetString(81044)));
                     }
-                    SetControlText((Control) menuHost, Resources.StringTable.gmo(81050));
+                    SetControlText((Control) menuHost, Resources.StringTable.GetString(81050));
                     context = (Core.RequestContext) LookupObject(primarySession);
                     // The check sums four fields, Attack, Defense, Agility and Health, on a freshly looked-up
                     // context. If context.CurrentItem is null here, the access throws and the catch below
@@ -324,7 +324,7 @@ namespace App.Options
                     // A single mismatch makes the whole step return false.
                     for (k = 0; k < GetArrayListCount(context.PendingBatches); k++)
                     {
-                        w.Batch item = (w.Batch) GetArrayListItem(context.PendingBatches, k); int itemTotal =
+                        Core.Batch item = (Core.Batch) GetArrayListItem(context.PendingBatches, k); int itemTotal =
                             ((Pages.ItemRecord) item.Item).Attack + ((Pages.ItemRecord) item.Item).Defense + ((Pages.ItemRecord) item.Item).Agility + ((Pages.ItemRecord) item.Item).Health;
 
                         if (itemTotal != targetTotal)
@@ -334,12 +334,12 @@ namespace App.Options
                     // RunSyncSteps moves on to the next step.
                     if (allMatch)
                     {
-                        SetControlText((Control) menuHost, (string) ConcatThree(Resources.StringTable.gmo(81060), (object) context.UserId, Resources.StringTable.gmo(81074)));
+                        SetControlText((Control) menuHost, (string) ConcatThree(Resources.StringTable.GetString(81060), (object) context.UserId, Resources.StringTable.GetString(81074)));
                         if (interactive)
                             SetControlEnabled((Control) leftPreviewLink, true);
                         return true;
                     }
-                    SetControlText((Control) menuHost, Resources.StringTable.gmo(81080));
+                    SetControlText((Control) menuHost, Resources.StringTable.GetString(81080));
 
                     if (interactive)
                         SetControlEnabled((Control) leftPreviewLink, true);
@@ -350,7 +350,7 @@ namespace App.Options
                     // The joined message and stack trace are built but not kept. Only the message
                     // is shown in menuHost.
                     ConcatTwoStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
-                    SetControlText((Control) menuHost, (string) ConcatThreeStrings(Resources.StringTable.gmo(81100), GetExceptionMessage(ex), Resources.StringTable.gmo(81110)));
+                    SetControlText((Control) menuHost, (string) ConcatThreeStrings(Resources.StringTable.GetString(81100), GetExceptionMessage(ex), Resources.StringTable.GetString(81110)));
 
                     if (interactive)
                         SetControlEnabled((Control) leftPreviewLink, true);
@@ -368,7 +368,7 @@ namespace App.Options
             {
                 // Also catches errors from the wait phase and the session lookups above, such as a
                 // missing context or connection, so this step never throws to its caller.
-                SetControlEnabled((Control) leftPreviewLink, true); SetControlText((Control) menuHost, Resources.StringTable.gmo(81116));
+                SetControlEnabled((Control) leftPreviewLink, true); SetControlText((Control) menuHost, Resources.StringTable.GetString(81116));
             }
             return false;
         }
@@ -383,11 +383,11 @@ namespace App.Options
 
             try
             {
-                SetControlText((Control) lastRowIndex, Resources.StringTable.gmo(81140));
+                SetControlText((Control) lastRowIndex, Resources.StringTable.GetString(81140));
                 Core.RequestContext context = (Core.RequestContext) LookupObject(secondarySession);
                 Core.RequestContext otherContext = (Core.RequestContext) FetchValue(primarySession);
                 Progress.ConnectionInfo connection =
-                    (Progress.ConnectionInfo) GetHashtableValue(Remoting2.ServiceKeys.LocatorKey, secondarySession);
+                    (Progress.ConnectionInfo) GetHashtableValue(Core.ServiceKeys.LocatorKey, secondarySession);
 
                 if (connection.flx)
                     connection.flx = false;
@@ -410,11 +410,11 @@ namespace App.Options
                         if (waitSeconds < ((Pages.ItemRecord) context.CurrentItem).fto - (GetCurrentTime() - context.LoginTime))
                             waitSeconds = ((Pages.ItemRecord) context.CurrentItem).fto - (GetCurrentTime() - context.LoginTime);
                 int i;
-                w.Batch batch;
+                Core.Batch batch;
 
                 for (i = 0; i < GetArrayListCount(context.PendingBatches); i++)
                 {
-                    batch = (w.Batch) GetArrayListItem(context.PendingBatches, i); if (batch.Item != null)
+                    batch = (Core.Batch) GetArrayListItem(context.PendingBatches, i); if (batch.Item != null)
                         if (((Pages.ItemRecord) batch.Item).fto - (GetCurrentTime() - context.LoginTime) >= 0)
                             if (waitSeconds < ((Pages.ItemRecord) batch.Item).fto - (GetCurrentTime() - context.LoginTime))
                                 waitSeconds =
@@ -429,7 +429,7 @@ namespace App.Options
                 do
                 {
                     SleepThread(1000);
-                    SetControlText((Control) lastRowIndex, (string) ConcatThree(Resources.StringTable.gmo(81156), (object) (waitSeconds - elapsed), Resources.StringTable.gmo(81170)));
+                    SetControlText((Control) lastRowIndex, (string) ConcatThree(Resources.StringTable.GetString(81156), (object) (waitSeconds - elapsed), Resources.StringTable.GetString(81170)));
                     elapsed++;
                 } while (elapsed <= waitSeconds);
                 // These two values bound the QueryRangeAv lookups for this session, before the
@@ -440,19 +440,19 @@ namespace App.Options
 
                 try
                 {
-                    record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd); SetControlText((Control) lastRowIndex, Resources.StringTable.gmo(81176));
+                    record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd); SetControlText((Control) lastRowIndex, Resources.StringTable.GetString(81176));
 
                     if (record == null)
-                        throw new Exception(Resources.StringTable.gmo(81194));
+                        throw new Exception(Resources.StringTable.GetString(81194));
 
                     // LoadBlock is optional here too, gated on applyFlagSecondary. An exception
                     // from it goes to the inner catch.
                     if (IsCheckBoxChecked(applyFlagSecondary))
                         LoadBlock(secondarySession, context.UserId, record.Id);
-                    SetControlText((Control) lastRowIndex, Resources.StringTable.gmo(81208));
+                    SetControlText((Control) lastRowIndex, Resources.StringTable.GetString(81208));
                     int share = targetTotal / 3; int remainder = targetTotal % 3;
 
-                    string distribution = (string) ConcatArray(new object[] {share + remainder, Resources.StringTable.gmo(81226), share, Resources.StringTable.gmo(81232), share, Resources.StringTable.gmo(81238)});
+                    string distribution = (string) ConcatArray(new object[] {share + remainder, Resources.StringTable.GetString(81226), share, Resources.StringTable.GetString(81232), share, Resources.StringTable.GetString(81238)});
 
                     try
                     {
@@ -469,33 +469,33 @@ namespace App.Options
                         do
                         {
                             {
-                                result = (ASObject) ReadRecord(secondarySession, context.UserId, Config.ConfigKeys.dsu, record.Id, Resources.StringTable.gmo(81246), distribution);
-                                if (result.ContainsKey(Resources.StringTable.gmo(81252)))
-                                    AreStringsEqual(result[Resources.StringTable.gmo(81268)].ToString(), Resources.StringTable.gmo(81284));
+                                result = (ASObject) ReadRecord(secondarySession, context.UserId, Config.ConfigKeys.dsu, record.Id, Resources.StringTable.GetString(81246), distribution);
+                                if (result.ContainsKey(Resources.StringTable.GetString(81252)))
+                                    AreStringsEqual(result[Resources.StringTable.GetString(81268)].ToString(), Resources.StringTable.GetString(81284));
                             }
-                        } while (result.ContainsKey(Resources.StringTable.gmo(81290)) && AreStringsEqual(result[Resources.StringTable.gmo(81312)].ToString(),
-                            Resources.StringTable.gmo(81334)));
+                        } while (result.ContainsKey(Resources.StringTable.GetString(81290)) && AreStringsEqual(result[Resources.StringTable.GetString(81312)].ToString(),
+                            Resources.StringTable.GetString(81334)));
                     }
                     else
                     {
                         {
                             tagResult =
                                 (ASObject)
-                                    ReadRecordWithTag(secondarySession, context.UserId, record.Id, Resources.StringTable.gmo(81344), Config.ConfigKeys.dsu, distribution);
-                            if (tagResult.ContainsKey(Resources.StringTable.gmo(81350)))
-                                AreStringsEqual(tagResult[Resources.StringTable.gmo(81366)].ToString(), Resources.StringTable.gmo(81382));
+                                    ReadRecordWithTag(secondarySession, context.UserId, record.Id, Resources.StringTable.GetString(81344), Config.ConfigKeys.dsu, distribution);
+                            if (tagResult.ContainsKey(Resources.StringTable.GetString(81350)))
+                                AreStringsEqual(tagResult[Resources.StringTable.GetString(81366)].ToString(), Resources.StringTable.GetString(81382));
                         }
                     }
-                    SetControlText((Control) lastRowIndex, Resources.StringTable.gmo(81388));
+                    SetControlText((Control) lastRowIndex, Resources.StringTable.GetString(81388));
                     int index;
-                    w.Batch current;
+                    Core.Batch current;
 
                     ASObject batchResult, batchTagResult;
                     // Each batch is handled like the main entry, with context and record fetched
                     // again on every pass. The progress text runs from 30 to 100.
                     for (index = 0; index < GetArrayListCount(context.PendingBatches); index++)
                     {
-                        current = (w.Batch) GetArrayListItem(context.PendingBatches, index);
+                        current = (Core.Batch) GetArrayListItem(context.PendingBatches, index);
                         context = (Core.RequestContext) LookupObject(secondarySession); record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd);
 
                         if (IsCheckBoxChecked(applyFlagSecondary))
@@ -507,26 +507,26 @@ namespace App.Options
                         catch
                         {}
                         share = targetTotal / 3; remainder = targetTotal % 3;
-                        distribution = (string) ConcatArray(new object[] {share + remainder, Resources.StringTable.gmo(81406), share, Resources.StringTable.gmo(81412), share, Resources.StringTable.gmo(81418)});
+                        distribution = (string) ConcatArray(new object[] {share + remainder, Resources.StringTable.GetString(81406), share, Resources.StringTable.GetString(81412), share, Resources.StringTable.GetString(81418)});
 
                         if (current.Item == null)
                         {
-                            batchResult = (ASObject) ReadRecord(secondarySession, context.UserId, current.Id, record.Id, Resources.StringTable.gmo(81426), distribution);
-                            if (batchResult.ContainsKey(Resources.StringTable.gmo(81432)))
-                                AreStringsEqual(batchResult[Resources.StringTable.gmo(81448)].ToString(), Resources.StringTable.gmo(81464));
+                            batchResult = (ASObject) ReadRecord(secondarySession, context.UserId, current.Id, record.Id, Resources.StringTable.GetString(81426), distribution);
+                            if (batchResult.ContainsKey(Resources.StringTable.GetString(81432)))
+                                AreStringsEqual(batchResult[Resources.StringTable.GetString(81448)].ToString(), Resources.StringTable.GetString(81464));
                         }
                         else
                         {
-                            batchTagResult = (ASObject) ReadRecordWithTag(secondarySession, context.UserId, record.Id, Resources.StringTable.gmo(81470), current.Id, distribution);
-                            if (batchTagResult.ContainsKey(Resources.StringTable.gmo(81476)))
-                                AreStringsEqual(batchTagResult[Resources.StringTable.gmo(81492)].ToString(), Resources.StringTable.gmo(81508));
+                            batchTagResult = (ASObject) ReadRecordWithTag(secondarySession, context.UserId, record.Id, Resources.StringTable.GetString(81470), current.Id, distribution);
+                            if (batchTagResult.ContainsKey(Resources.StringTable.GetString(81476)))
+                                AreStringsEqual(batchTagResult[Resources.StringTable.GetString(81492)].ToString(), Resources.StringTable.GetString(81508));
                         }
                         // Uses the same integer formula as SyncPrimary. For example, with 2
                         // batches the values are 30 + 70/2 = 65 and then 100.
-                        SetControlText((Control) lastRowIndex, (string) ConcatThree(Resources.StringTable.gmo(81514),
-                            (object) (30 + 70 * (index + 1) / GetArrayListCount(context.PendingBatches)), Resources.StringTable.gmo(81526)));
+                        SetControlText((Control) lastRowIndex, (string) ConcatThree(Resources.StringTable.GetString(81514),
+                            (object) (30 + 70 * (index + 1) / GetArrayListCount(context.PendingBatches)), Resources.StringTable.GetString(81526)));
                     }
-                    SetControlText((Control) lastRowIndex, Resources.StringTable.gmo(81532)); context = (Core.RequestContext) LookupObject(secondarySession);
+                    SetControlText((Control) lastRowIndex, Resources.StringTable.GetString(81532)); context = (Core.RequestContext) LookupObject(secondarySession);
                     // Re-reads the secondary context before checking. The main entry and every
                     // batch must each have Attack, Defense, Agility and Health summing to the target.
                     int total = ((Pages.ItemRecord) context.CurrentItem).Attack + ((Pages.ItemRecord) context.CurrentItem).Defense + ((Pages.ItemRecord) context.CurrentItem).Agility + ((Pages.ItemRecord) context.CurrentItem).Health;
@@ -541,7 +541,7 @@ namespace App.Options
 
                     for (k = 0; k < GetArrayListCount(context.PendingBatches); k++)
                     {
-                        w.Batch item = (w.Batch) GetArrayListItem(context.PendingBatches, k); int
+                        Core.Batch item = (Core.Batch) GetArrayListItem(context.PendingBatches, k); int
                             itemTotal =
                             ((Pages.ItemRecord) item.Item).Attack + ((Pages.ItemRecord) item.Item).Defense + ((Pages.ItemRecord) item.Item).Agility + ((Pages.ItemRecord) item.Item).Health;
 
@@ -552,12 +552,12 @@ namespace App.Options
                     // shown and the step returns false, which stops RunSyncSteps.
                     if (allMatch)
                     {
-                        SetControlText((Control) lastRowIndex, (string) ConcatThree(Resources.StringTable.gmo(81542), (object) context.UserId, Resources.StringTable.gmo(81556)));
+                        SetControlText((Control) lastRowIndex, (string) ConcatThree(Resources.StringTable.GetString(81542), (object) context.UserId, Resources.StringTable.GetString(81556)));
                         if (interactive)
                             SetControlEnabled((Control) fontHolder, true);
                         return true;
                     }
-                    SetControlText((Control) lastRowIndex, Resources.StringTable.gmo(81562));
+                    SetControlText((Control) lastRowIndex, Resources.StringTable.GetString(81562));
 
                     if (interactive)
                         SetControlEnabled((Control) fontHolder, true);
@@ -566,7 +566,7 @@ namespace App.Options
                 catch (Exception ex)
                 {
                     ConcatTwoStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
-                    SetControlText((Control) lastRowIndex, (string) ConcatThreeStrings(Resources.StringTable.gmo(81582), GetExceptionMessage(ex), Resources.StringTable.gmo(81592)));
+                    SetControlText((Control) lastRowIndex, (string) ConcatThreeStrings(Resources.StringTable.GetString(81582), GetExceptionMessage(ex), Resources.StringTable.GetString(81592)));
 
                     if (interactive)
                         SetControlEnabled((Control) fontHolder, true);
@@ -584,7 +584,7 @@ namespace App.Options
             {
                 // Enables fontHolder and sets a final status for any uncaught error. Execution
                 // then falls through to return false.
-                SetControlEnabled((Control) fontHolder, true); SetControlText((Control) lastRowIndex, Resources.StringTable.gmo(81598));
+                SetControlEnabled((Control) fontHolder, true); SetControlText((Control) lastRowIndex, Resources.StringTable.GetString(81598));
             }
             return false;
         }

@@ -38,18 +38,18 @@ namespace App.Remoting
                 else 
                     g = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, a);
 
-                string c = Resources.StringTable.gmo(171024);
+                string c = Resources.StringTable.GetString(171024);
                 // The replacements run in this order, and each works on the result of the one
                 // before. When a is in several lists, every matching substitution applies; when it
                 // is in none, the base address is used unchanged.
                 if (ListContains(Config.ConfigKeys.DefaultCode, a))
-                    c = (string)ReplaceText(c, Resources.StringTable.gmo(171114), Resources.StringTable.gmo(171154));
+                    c = (string)ReplaceText(c, Resources.StringTable.GetString(171114), Resources.StringTable.GetString(171154));
                 if (ListContains(Config.ConfigKeys.RewriteCodesA, a))
-                    c = (string)ReplaceText(c, Resources.StringTable.gmo(171206), Resources.StringTable.gmo(171236));
+                    c = (string)ReplaceText(c, Resources.StringTable.GetString(171206), Resources.StringTable.GetString(171236));
                 if (ListContains(Config.ConfigKeys.RewriteCodesB, a))
-                    c = (string)ReplaceText(c, Resources.StringTable.gmo(171272), Resources.StringTable.gmo(171302));
+                    c = (string)ReplaceText(c, Resources.StringTable.GetString(171272), Resources.StringTable.GetString(171302));
                 if (ListContains(Config.ConfigKeys.RewriteCodesC, a))
-                    c = (string)ReplaceText(c, Resources.StringTable.gmo(171338), Resources.StringTable.gmo(171368));
+                    c = (string)ReplaceText(c, Resources.StringTable.GetString(171338), Resources.StringTable.GetString(171368));
 
                 var g1 = new MemoryStream();
                 var g2 = new AMFSerializer(g1);
@@ -59,10 +59,10 @@ namespace App.Remoting
                 var g5 = new ArrayList();
                 int e = 0;
 
-                g4.Target = Resources.StringTable.gmo(171404);
+                g4.Target = Resources.StringTable.GetString(171404);
                 // e stays 0, so every call carries the same response id, and the reply is read
                 // from Bodies[0] rather than matched by that id.
-                g4.Response = (string)ConcatPair(Resources.StringTable.gmo(171462), e);
+                g4.Response = (string)ConcatPair(Resources.StringTable.GetString(171462), e);
                 Core.RequestContext context = (Core.RequestContext)DecodeValue(a);
                 // A null b becomes an empty string, so the argument list always holds exactly one
                 // item.
@@ -72,16 +72,16 @@ namespace App.Remoting
                 // Both headers are marked must-understand. The first carries the SessionId value for a
                 // as text, and the second carries the SessionKey field of the context decoded from a.
                 // ToString throws when SessionId has no value, which ends the call with null.
-                var g6 = new AMFHeader(Resources.StringTable.gmo(171468), true, GetTableValue(Config.ConfigKeys.SessionId, a).ToString());
+                var g6 = new AMFHeader(Resources.StringTable.GetString(171468), true, GetTableValue(Config.ConfigKeys.SessionId, a).ToString());
                 g3.AddHeader(g6);
-                var g7 = new AMFHeader(Resources.StringTable.gmo(171492), true, context.SessionKey);
+                var g7 = new AMFHeader(Resources.StringTable.GetString(171492), true, context.SessionKey);
                 g3.AddHeader(g7);
                 // The writer is flushed before ToByteArray reads g1, so the whole serialized
                 // message is in the stream when it is posted.
                 g2.WriteMessage(g3);
                 FlushWriter(g2);
 
-                HTTPResult result = (HTTPResult)PostAmfRequest(c, ToByteArray(g1), false, true, aq.HttpOptions.DefaultTimeout, null, g);
+                HTTPResult result = (HTTPResult)PostAmfRequest(c, ToByteArray(g1), false, true, HttpOptions.DefaultTimeout, null, g);
                 // Writer and stream are closed only after the post returns; if the post throws,
                 // they are never closed here.
                 CloseWriter(g2);
@@ -97,14 +97,14 @@ namespace App.Remoting
                 // when the extraction below then fails and null is returned.
                 ApplyItem(a, n2);
                 ArrayList m3 = new ArrayList();
-                object[] o2 = (object[])n2[Resources.StringTable.gmo(171514)];
+                object[] o2 = (object[])n2[Resources.StringTable.GetString(171514)];
                 // Example: a reply array of three objects whose named field holds "4", "9" and
                 // "12" yields the list 4, 9, 12 in that order; an empty array yields an empty
                 // list, not null.
                 for (int n = 0; n < o2.Length; n++)
                 {
                     ASObject o3 = (ASObject)o2[n];
-                    AddToList(m3, ParseInt(o3[Resources.StringTable.gmo(171538)].ToString()));
+                    AddToList(m3, ParseInt(o3[Resources.StringTable.GetString(171538)].ToString()));
                 }
                 return m3;
             }
@@ -132,15 +132,15 @@ namespace App.Remoting
 
                 // Same address selection as PostAmfMessageList, but with its own base and
                 // replacement strings.
-                string GameService = Resources.StringTable.gmo(171554);
+                string GameService = Resources.StringTable.GetString(171554);
                 if (ListContains(Config.ConfigKeys.DefaultCode, a))
-                    GameService = (string)ReplaceText(GameService, Resources.StringTable.gmo(171644), Resources.StringTable.gmo(171684));
+                    GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(171644), Resources.StringTable.GetString(171684));
                 if (ListContains(Config.ConfigKeys.RewriteCodesA, a))
-                    GameService = (string)ReplaceText(GameService, Resources.StringTable.gmo(171736), Resources.StringTable.gmo(171766));
+                    GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(171736), Resources.StringTable.GetString(171766));
                 if (ListContains(Config.ConfigKeys.RewriteCodesB, a))
-                    GameService = (string)ReplaceText(GameService, Resources.StringTable.gmo(171802), Resources.StringTable.gmo(171832));
+                    GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(171802), Resources.StringTable.GetString(171832));
                 if (ListContains(Config.ConfigKeys.RewriteCodesC, a))
-                    GameService = (string)ReplaceText(GameService, Resources.StringTable.gmo(171868), Resources.StringTable.gmo(171898));
+                    GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(171868), Resources.StringTable.GetString(171898));
 
                 var g1 = new MemoryStream();
                 var g2 = new AMFSerializer(g1);
@@ -149,8 +149,8 @@ namespace App.Remoting
                 var g5 = new ArrayList();
                 int e = 0;
 
-                g4.Target = Resources.StringTable.gmo(171934);
-                g4.Response = (string)ConcatPair(Resources.StringTable.gmo(171994), e);
+                g4.Target = Resources.StringTable.GetString(171934);
+                g4.Response = (string)ConcatPair(Resources.StringTable.GetString(171994), e);
                 Core.RequestContext context = (Core.RequestContext)DecodeValue(a);
                 // Only b goes through ConcatObject, and o is added as it is; the order b then o is
                 // the order of the call's arguments.
@@ -158,14 +158,14 @@ namespace App.Remoting
                 AddToList(g5, o);
                 g4.Content = g5;
                 g3.AddBody(g4);
-                var g6 = new AMFHeader(Resources.StringTable.gmo(172000), true, GetTableValue(Config.ConfigKeys.SessionId, a).ToString());
+                var g6 = new AMFHeader(Resources.StringTable.GetString(172000), true, GetTableValue(Config.ConfigKeys.SessionId, a).ToString());
                 g3.AddHeader(g6);
-                var g7 = new AMFHeader(Resources.StringTable.gmo(172024), true, context.SessionKey);
+                var g7 = new AMFHeader(Resources.StringTable.GetString(172024), true, context.SessionKey);
                 g3.AddHeader(g7);
                 g2.WriteMessage(g3);
                 FlushWriter(g2);
 
-                HTTPResult result = (HTTPResult)PostAmfRequest(GameService, ToByteArray(g1), false, true, aq.HttpOptions.DefaultTimeout, null, przs);
+                HTTPResult result = (HTTPResult)PostAmfRequest(GameService, ToByteArray(g1), false, true, HttpOptions.DefaultTimeout, null, przs);
                 CloseWriter(g2);
                 CloseStream(g1);
                 MemoryStream RemS = new MemoryStream(result.b);
@@ -200,15 +200,15 @@ namespace App.Remoting
                 else
                     przs = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, a);
 
-                string GameService = Resources.StringTable.gmo(172086);
+                string GameService = Resources.StringTable.GetString(172086);
                 if (ListContains(Config.ConfigKeys.DefaultCode, a))
-                    GameService = (string)ReplaceText(GameService, Resources.StringTable.gmo(172176), Resources.StringTable.gmo(172216));
+                    GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(172176), Resources.StringTable.GetString(172216));
                 if (ListContains(Config.ConfigKeys.RewriteCodesA, a))
-                    GameService = (string)ReplaceText(GameService, Resources.StringTable.gmo(172268), Resources.StringTable.gmo(172298));
+                    GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(172268), Resources.StringTable.GetString(172298));
                 if (ListContains(Config.ConfigKeys.RewriteCodesB, a))
-                    GameService = (string)ReplaceText(GameService, Resources.StringTable.gmo(172334), Resources.StringTable.gmo(172364));
+                    GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(172334), Resources.StringTable.GetString(172364));
                 if (ListContains(Config.ConfigKeys.RewriteCodesC, a))
-                    GameService = (string)ReplaceText(GameService, Resources.StringTable.gmo(172400), Resources.StringTable.gmo(172430));
+                    GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(172400), Resources.StringTable.GetString(172430));
 
                 var g1 = new MemoryStream();
                 var g2 = new AMFSerializer(g1);
@@ -219,21 +219,21 @@ namespace App.Remoting
 
                 // Target and response prefix come from strings of their own, separate from those
                 // used by PostAmfMessage.
-                g4.Target = Resources.StringTable.gmo(172466);
-                g4.Response = (string)ConcatPair(Resources.StringTable.gmo(172530), e);
+                g4.Target = Resources.StringTable.GetString(172466);
+                g4.Response = (string)ConcatPair(Resources.StringTable.GetString(172530), e);
                 Core.RequestContext context = (Core.RequestContext)DecodeValue(a);
                 AddToList(g5, ConcatObject(b));
                 AddToList(g5, o);
                 g4.Content = g5;
                 g3.AddBody(g4);
-                var g6 = new AMFHeader(Resources.StringTable.gmo(172536), true, GetTableValue(Config.ConfigKeys.SessionId, a).ToString());
+                var g6 = new AMFHeader(Resources.StringTable.GetString(172536), true, GetTableValue(Config.ConfigKeys.SessionId, a).ToString());
                 g3.AddHeader(g6);
-                var g7 = new AMFHeader(Resources.StringTable.gmo(172560), true, context.SessionKey);
+                var g7 = new AMFHeader(Resources.StringTable.GetString(172560), true, context.SessionKey);
                 g3.AddHeader(g7);
                 g2.WriteMessage(g3);
                 FlushWriter(g2);
 
-                HTTPResult result = (HTTPResult)PostAmfRequest(GameService, ToByteArray(g1), false, true, aq.HttpOptions.DefaultTimeout, null, przs);
+                HTTPResult result = (HTTPResult)PostAmfRequest(GameService, ToByteArray(g1), false, true, HttpOptions.DefaultTimeout, null, przs);
                 CloseWriter(g2);
                 CloseStream(g1);
                 MemoryStream RemS = new MemoryStream(result.b);

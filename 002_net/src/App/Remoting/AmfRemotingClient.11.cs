@@ -60,22 +60,22 @@ namespace App.Remoting
                 // substitutions. The checks are not exclusive, so an account found in several
                 // lists gets every matching replacement in this order. Each replacement works on
                 // the text the earlier ones produced.
-                text = Resources.StringTable.gmo(181422);
+                text = Resources.StringTable.GetString(181422);
                 if (ListContains(Config.ConfigKeys.DefaultCode, account))
                 {
-                    text = (string)ReplaceText(text, Resources.StringTable.gmo(181512), Resources.StringTable.gmo(181552));
+                    text = (string)ReplaceText(text, Resources.StringTable.GetString(181512), Resources.StringTable.GetString(181552));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesA, account))
                 {
-                    text = (string)ReplaceText(text, Resources.StringTable.gmo(181604), Resources.StringTable.gmo(181634));
+                    text = (string)ReplaceText(text, Resources.StringTable.GetString(181604), Resources.StringTable.GetString(181634));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesB, account))
                 {
-                    text = (string)ReplaceText(text, Resources.StringTable.gmo(181670), Resources.StringTable.gmo(181700));
+                    text = (string)ReplaceText(text, Resources.StringTable.GetString(181670), Resources.StringTable.GetString(181700));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesC, account))
                 {
-                    text = (string)ReplaceText(text, Resources.StringTable.gmo(181736), Resources.StringTable.gmo(181766));
+                    text = (string)ReplaceText(text, Resources.StringTable.GetString(181736), Resources.StringTable.GetString(181766));
                 }
                 // The request is serialized into memory first so that its bytes can be handed to
                 // PostAmfRequest as one array.
@@ -88,11 +88,11 @@ namespace App.Remoting
                 // The body keeps a reference to this list, so arguments added below still reach
                 // it. The later assignment sets the same list again.
                 amfbody.Content = arrayList;
-                amfbody.Target = Resources.StringTable.gmo(181802);
+                amfbody.Target = Resources.StringTable.GetString(181802);
                 num = 0;
                 // num is always 0 here, so every call from this method carries the same response
                 // identifier.
-                amfbody.Response = (string)ConcatPair(Resources.StringTable.gmo(181858), num);
+                amfbody.Response = (string)ConcatPair(Resources.StringTable.GetString(181858), num);
                 // The account is decoded into a RequestContext whose SessionKey field fills the second
                 // header. If the cast fails, control goes to the catch and the method returns
                 // null.
@@ -105,9 +105,9 @@ namespace App.Remoting
                 // Both headers are marked must-understand. The first carries the account's SessionId
                 // value as a string, and if that value is null, ToString throws and the method
                 // returns null.
-                amfheader = new AMFHeader(Resources.StringTable.gmo(181864), true, GetTableValue(Config.ConfigKeys.SessionId, account).ToString());
+                amfheader = new AMFHeader(Resources.StringTable.GetString(181864), true, GetTableValue(Config.ConfigKeys.SessionId, account).ToString());
                 amfmessage.AddHeader(amfheader);
-                amfheader2 = new AMFHeader(Resources.StringTable.gmo(181888), true, requestContext.SessionKey);
+                amfheader2 = new AMFHeader(Resources.StringTable.GetString(181888), true, requestContext.SessionKey);
                 amfmessage.AddHeader(amfheader2);
                 // Flushing after WriteMessage pushes any buffered bytes into the stream before it
                 // is turned into an array for the post.
@@ -115,7 +115,7 @@ namespace App.Remoting
                 FlushWriter(amfserializer);
                 // Posts the serialized bytes to the rewritten endpoint with the header table
                 // chosen above. All four methods pass the same flags and DefaultTimeout option.
-                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.DefaultTimeout, null, hashtable);
+                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, hashtable);
                 CloseWriter(amfserializer);
                 CloseStream(memoryStream);
                 // The reply bytes in httpresult.b are wrapped in a new stream for FluorineFx to
@@ -181,22 +181,22 @@ namespace App.Remoting
                 // This method's base endpoint, rewritten in the same fixed order by its own search
                 // and replacement entries. An account in none of the four lists keeps the base
                 // string unchanged.
-                text = Resources.StringTable.gmo(181910);
+                text = Resources.StringTable.GetString(181910);
                 if (ListContains(Config.ConfigKeys.DefaultCode, account))
                 {
-                    text = (string)ReplaceText(text, Resources.StringTable.gmo(182000), Resources.StringTable.gmo(182040));
+                    text = (string)ReplaceText(text, Resources.StringTable.GetString(182000), Resources.StringTable.GetString(182040));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesA, account))
                 {
-                    text = (string)ReplaceText(text, Resources.StringTable.gmo(182092), Resources.StringTable.gmo(182122));
+                    text = (string)ReplaceText(text, Resources.StringTable.GetString(182092), Resources.StringTable.GetString(182122));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesB, account))
                 {
-                    text = (string)ReplaceText(text, Resources.StringTable.gmo(182158), Resources.StringTable.gmo(182188));
+                    text = (string)ReplaceText(text, Resources.StringTable.GetString(182158), Resources.StringTable.GetString(182188));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesC, account))
                 {
-                    text = (string)ReplaceText(text, Resources.StringTable.gmo(182224), Resources.StringTable.gmo(182254));
+                    text = (string)ReplaceText(text, Resources.StringTable.GetString(182224), Resources.StringTable.GetString(182254));
                 }
                 memoryStream = new System.IO.MemoryStream();
                 amfserializer = new AMFSerializer(memoryStream);
@@ -206,11 +206,11 @@ namespace App.Remoting
                 amfbody.Content = arrayList;
                 // The target names the remote service call. Each method reads its own entry, and
                 // this is what separates this call from the others on the server.
-                amfbody.Target = Resources.StringTable.gmo(182290);
+                amfbody.Target = Resources.StringTable.GetString(182290);
                 num = 0;
                 // With num fixed at 0, the response identifier is the same on every call from this
                 // method.
-                amfbody.Response = (string)ConcatPair(Resources.StringTable.gmo(182342), num);
+                amfbody.Response = (string)ConcatPair(Resources.StringTable.GetString(182342), num);
                 requestContext = (Core.RequestContext)DecodeValue(account);
                 // Item order fixes the positions the server receives: the argument is at index 0
                 // and number at index 1. Swapping these two calls would swap those positions.
@@ -220,18 +220,18 @@ namespace App.Remoting
                 AddToList(arrayList, number);
                 amfbody.Content = arrayList;
                 amfmessage.AddBody(amfbody);
-                amfheader = new AMFHeader(Resources.StringTable.gmo(182348), true, GetTableValue(Config.ConfigKeys.SessionId, account).ToString());
+                amfheader = new AMFHeader(Resources.StringTable.GetString(182348), true, GetTableValue(Config.ConfigKeys.SessionId, account).ToString());
                 amfmessage.AddHeader(amfheader);
                 // The second header carries the session value decoded from the account. Both
                 // headers are added before WriteMessage, which serializes them along with the
                 // body.
-                amfheader2 = new AMFHeader(Resources.StringTable.gmo(182372), true, requestContext.SessionKey);
+                amfheader2 = new AMFHeader(Resources.StringTable.GetString(182372), true, requestContext.SessionKey);
                 amfmessage.AddHeader(amfheader2);
                 amfserializer.WriteMessage(amfmessage);
                 // Without this flush, bytes still held by the serializer could be missing from the
                 // array sent below.
                 FlushWriter(amfserializer);
-                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.DefaultTimeout, null, hashtable);
+                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, hashtable);
                 CloseWriter(amfserializer);
                 CloseStream(memoryStream);
                 // The reply is decoded from memory, so a truncated or non-AMF reply makes
@@ -293,22 +293,22 @@ namespace App.Remoting
                 }
                 // Base endpoint for this method. The four substitutions below run in sequence, so
                 // their order decides the final text when several apply.
-                text = Resources.StringTable.gmo(182394);
+                text = Resources.StringTable.GetString(182394);
                 if (ListContains(Config.ConfigKeys.DefaultCode, account))
                 {
-                    text = (string)ReplaceText(text, Resources.StringTable.gmo(182484), Resources.StringTable.gmo(182524));
+                    text = (string)ReplaceText(text, Resources.StringTable.GetString(182484), Resources.StringTable.GetString(182524));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesA, account))
                 {
-                    text = (string)ReplaceText(text, Resources.StringTable.gmo(182576), Resources.StringTable.gmo(182606));
+                    text = (string)ReplaceText(text, Resources.StringTable.GetString(182576), Resources.StringTable.GetString(182606));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesB, account))
                 {
-                    text = (string)ReplaceText(text, Resources.StringTable.gmo(182642), Resources.StringTable.gmo(182672));
+                    text = (string)ReplaceText(text, Resources.StringTable.GetString(182642), Resources.StringTable.GetString(182672));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesC, account))
                 {
-                    text = (string)ReplaceText(text, Resources.StringTable.gmo(182708), Resources.StringTable.gmo(182738));
+                    text = (string)ReplaceText(text, Resources.StringTable.GetString(182708), Resources.StringTable.GetString(182738));
                 }
                 memoryStream = new System.IO.MemoryStream();
                 amfserializer = new AMFSerializer(memoryStream);
@@ -316,11 +316,11 @@ namespace App.Remoting
                 amfbody = new AMFBody();
                 arrayList = new ArrayList();
                 amfbody.Content = arrayList;
-                amfbody.Target = Resources.StringTable.gmo(182774);
+                amfbody.Target = Resources.StringTable.GetString(182774);
                 num = 0;
                 // The response identifier is built from this method's prefix and num, which stays
                 // 0.
-                amfbody.Response = (string)ConcatPair(Resources.StringTable.gmo(182820), num);
+                amfbody.Response = (string)ConcatPair(Resources.StringTable.GetString(182820), num);
                 requestContext = (Core.RequestContext)DecodeValue(account);
                 // A null argument again becomes an empty string, so index 0 is always filled
                 // before number is added at index 1.
@@ -328,15 +328,15 @@ namespace App.Remoting
                 AddToList(arrayList, number);
                 amfbody.Content = arrayList;
                 amfmessage.AddBody(amfbody);
-                amfheader = new AMFHeader(Resources.StringTable.gmo(182826), true, GetTableValue(Config.ConfigKeys.SessionId, account).ToString());
+                amfheader = new AMFHeader(Resources.StringTable.GetString(182826), true, GetTableValue(Config.ConfigKeys.SessionId, account).ToString());
                 amfmessage.AddHeader(amfheader);
-                amfheader2 = new AMFHeader(Resources.StringTable.gmo(182850), true, requestContext.SessionKey);
+                amfheader2 = new AMFHeader(Resources.StringTable.GetString(182850), true, requestContext.SessionKey);
                 amfmessage.AddHeader(amfheader2);
                 // The message is written whole into memoryStream. Nothing goes on the network
                 // until PostAmfRequest is called.
                 amfserializer.WriteMessage(amfmessage);
                 FlushWriter(amfserializer);
-                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.DefaultTimeout, null, hashtable);
+                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, hashtable);
                 CloseWriter(amfserializer);
                 CloseStream(memoryStream);
                 // httpresult.b holds the raw reply bytes. A null here throws inside the try and
@@ -398,22 +398,22 @@ namespace App.Remoting
                 }
                 // Base endpoint for this call, then rewritten by whichever of the DefaultCode,
                 // RewriteCodesA, RewriteCodesB and RewriteCodesC lists contain the account.
-                text = Resources.StringTable.gmo(182872);
+                text = Resources.StringTable.GetString(182872);
                 if (ListContains(Config.ConfigKeys.DefaultCode, account))
                 {
-                    text = (string)ReplaceText(text, Resources.StringTable.gmo(182962), Resources.StringTable.gmo(183002));
+                    text = (string)ReplaceText(text, Resources.StringTable.GetString(182962), Resources.StringTable.GetString(183002));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesA, account))
                 {
-                    text = (string)ReplaceText(text, Resources.StringTable.gmo(183054), Resources.StringTable.gmo(183084));
+                    text = (string)ReplaceText(text, Resources.StringTable.GetString(183054), Resources.StringTable.GetString(183084));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesB, account))
                 {
-                    text = (string)ReplaceText(text, Resources.StringTable.gmo(183120), Resources.StringTable.gmo(183150));
+                    text = (string)ReplaceText(text, Resources.StringTable.GetString(183120), Resources.StringTable.GetString(183150));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesC, account))
                 {
-                    text = (string)ReplaceText(text, Resources.StringTable.gmo(183186), Resources.StringTable.gmo(183216));
+                    text = (string)ReplaceText(text, Resources.StringTable.GetString(183186), Resources.StringTable.GetString(183216));
                 }
                 memoryStream = new System.IO.MemoryStream();
                 amfserializer = new AMFSerializer(memoryStream);
@@ -423,9 +423,9 @@ namespace App.Remoting
                 amfbody.Content = arrayList;
                 // This target entry is the only thing in the body that differs from
                 // SendAmfMessage's request. The argument layout is the same.
-                amfbody.Target = Resources.StringTable.gmo(183252);
+                amfbody.Target = Resources.StringTable.GetString(183252);
                 num = 0;
-                amfbody.Response = (string)ConcatPair(Resources.StringTable.gmo(183312), num);
+                amfbody.Response = (string)ConcatPair(Resources.StringTable.GetString(183312), num);
                 requestContext = (Core.RequestContext)DecodeValue(account);
                 // The body holds a single item, with null mapped to an empty string.
                 AddToList(arrayList, argument ?? "");
@@ -433,15 +433,15 @@ namespace App.Remoting
                 amfmessage.AddBody(amfbody);
                 // The SessionId value and the decoded SessionKey value travel as must-understand headers. A
                 // missing SessionId entry throws before anything is sent.
-                amfheader = new AMFHeader(Resources.StringTable.gmo(183318), true, GetTableValue(Config.ConfigKeys.SessionId, account).ToString());
+                amfheader = new AMFHeader(Resources.StringTable.GetString(183318), true, GetTableValue(Config.ConfigKeys.SessionId, account).ToString());
                 amfmessage.AddHeader(amfheader);
-                amfheader2 = new AMFHeader(Resources.StringTable.gmo(183342), true, requestContext.SessionKey);
+                amfheader2 = new AMFHeader(Resources.StringTable.GetString(183342), true, requestContext.SessionKey);
                 amfmessage.AddHeader(amfheader2);
                 amfserializer.WriteMessage(amfmessage);
                 FlushWriter(amfserializer);
                 // The post uses the rewritten endpoint and the chosen header table, with the same
                 // flags and DefaultTimeout option as the other methods.
-                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.DefaultTimeout, null, hashtable);
+                httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, hashtable);
                 CloseWriter(amfserializer);
                 CloseStream(memoryStream);
                 memoryStream = new System.IO.MemoryStream(httpresult.b);

@@ -11,10 +11,9 @@
 using Config;
 using Core;
 using Resources;
-using aq;
+using net.zaltaro.common;
 using FluorineFx;
 using FluorineFx.IO;
-using net.zaltaro.common;
 using System.Collections;
 using System.IO;
 

@@ -69,24 +69,24 @@ namespace App.Remoting
                 // output of the ones before. With DefaultCode and RewriteCodesC both set, for example, the
                 // RewriteCodesC pair is applied to the already rewritten address. Reordering the blocks can
                 // change the final address when the pairs overlap.
-                url = Resources.StringTable.gmo(185330);
+                url = Resources.StringTable.GetString(185330);
                 // Same DefaultCode check as above, so the address rewrite and the header table
                 // choice always agree.
                 if (ListContains(Config.ConfigKeys.DefaultCode, state))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(185420), Resources.StringTable.gmo(185460));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(185420), Resources.StringTable.GetString(185460));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesA, state))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(185512), Resources.StringTable.gmo(185542));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(185512), Resources.StringTable.GetString(185542));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesB, state))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(185578), Resources.StringTable.gmo(185608));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(185578), Resources.StringTable.GetString(185608));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesC, state))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(185644), Resources.StringTable.gmo(185674));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(185644), Resources.StringTable.GetString(185674));
                 }
 
                 new ByteArray();
@@ -101,11 +101,11 @@ namespace App.Remoting
                 arrayList = new ArrayList();
 
                 //Create Body
-                body.Target = Resources.StringTable.gmo(185710);
+                body.Target = Resources.StringTable.GetString(185710);
                 // The response string is the string table entry joined with 0 by ConcatPair; i
                 // never changes, so every call from this method uses the same suffix.
                 i = 0;
-                body.Response = (string)ConcatPair(Resources.StringTable.gmo(185782), i);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(185782), i);
 
                 // DecodeValue must give a RequestContext; any other result makes the cast throw
                 // and the method return null. Its SessionKey field becomes the second header below.
@@ -124,9 +124,9 @@ namespace App.Remoting
                 // Both headers are created with mustUnderstand set to true. The first value is the
                 // SessionId entry of state as text; if that entry is missing, ToString throws and the
                 // call ends with null.
-                header = new AMFHeader(Resources.StringTable.gmo(185788), true, GetTableValue(Config.ConfigKeys.SessionId, state).ToString());
+                header = new AMFHeader(Resources.StringTable.GetString(185788), true, GetTableValue(Config.ConfigKeys.SessionId, state).ToString());
                 message.AddHeader(header);
-                header2 = new AMFHeader(Resources.StringTable.gmo(185812), true, context.SessionKey);
+                header2 = new AMFHeader(Resources.StringTable.GetString(185812), true, context.SessionKey);
                 message.AddHeader(header2);
 
                 // FlushWriter runs before ToByteArray so that anything the serializer still
@@ -135,7 +135,7 @@ namespace App.Remoting
                 FlushWriter(serializer);
                 // The writer and stream are closed only after the post returns, once the request
                 // bytes have already been taken from ms.
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(ms);
 
@@ -201,22 +201,22 @@ namespace App.Remoting
                     headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, state);
                 }
 
-                url = Resources.StringTable.gmo(185834);
+                url = Resources.StringTable.GetString(185834);
                 if (ListContains(Config.ConfigKeys.DefaultCode, state))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(185924), Resources.StringTable.gmo(185964));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(185924), Resources.StringTable.GetString(185964));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesA, state))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(186016), Resources.StringTable.gmo(186046));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(186016), Resources.StringTable.GetString(186046));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesB, state))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(186082), Resources.StringTable.gmo(186112));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(186082), Resources.StringTable.GetString(186112));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesC, state))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(186148), Resources.StringTable.gmo(186178));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(186148), Resources.StringTable.GetString(186178));
                 }
 
                 new ByteArray();
@@ -228,9 +228,9 @@ namespace App.Remoting
                 arrayList = new ArrayList();
 
                 //Create Body
-                body.Target = Resources.StringTable.gmo(186214);
+                body.Target = Resources.StringTable.GetString(186214);
                 i = 0;
-                body.Response = (string)ConcatPair(Resources.StringTable.gmo(186288), i);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(186288), i);
 
                 // The context is decoded before the body content is filled, since the only
                 // argument comes from its UserId field.
@@ -243,14 +243,14 @@ namespace App.Remoting
                 //New body
                 message.AddBody(body);
 
-                header = new AMFHeader(Resources.StringTable.gmo(186294), true, GetTableValue(Config.ConfigKeys.SessionId, state).ToString());
+                header = new AMFHeader(Resources.StringTable.GetString(186294), true, GetTableValue(Config.ConfigKeys.SessionId, state).ToString());
                 message.AddHeader(header);
-                header2 = new AMFHeader(Resources.StringTable.gmo(186318), true, context.SessionKey);
+                header2 = new AMFHeader(Resources.StringTable.GetString(186318), true, context.SessionKey);
                 message.AddHeader(header2);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(ms);
 
@@ -307,22 +307,22 @@ namespace App.Remoting
                     headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, state);
                 }
 
-                url = Resources.StringTable.gmo(186340);
+                url = Resources.StringTable.GetString(186340);
                 if (ListContains(Config.ConfigKeys.DefaultCode, state))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(186430), Resources.StringTable.gmo(186470));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(186430), Resources.StringTable.GetString(186470));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesA, state))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(186522), Resources.StringTable.gmo(186552));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(186522), Resources.StringTable.GetString(186552));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesB, state))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(186588), Resources.StringTable.gmo(186618));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(186588), Resources.StringTable.GetString(186618));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesC, state))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(186654), Resources.StringTable.gmo(186684));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(186654), Resources.StringTable.GetString(186684));
                 }
 
                 new ByteArray();
@@ -334,9 +334,9 @@ namespace App.Remoting
                 arrayList = new ArrayList();
 
                 //Create Body
-                body.Target = Resources.StringTable.gmo(186720);
+                body.Target = Resources.StringTable.GetString(186720);
                 i = 0;
-                body.Response = (string)ConcatPair(Resources.StringTable.gmo(186760), i);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(186760), i);
 
                 context = (Core.RequestContext)DecodeValue(state);
 
@@ -346,14 +346,14 @@ namespace App.Remoting
                 //New body
                 message.AddBody(body);
 
-                header = new AMFHeader(Resources.StringTable.gmo(186766), true, GetTableValue(Config.ConfigKeys.SessionId, state).ToString());
+                header = new AMFHeader(Resources.StringTable.GetString(186766), true, GetTableValue(Config.ConfigKeys.SessionId, state).ToString());
                 message.AddHeader(header);
-                header2 = new AMFHeader(Resources.StringTable.gmo(186790), true, context.SessionKey);
+                header2 = new AMFHeader(Resources.StringTable.GetString(186790), true, context.SessionKey);
                 message.AddHeader(header2);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(ms);
 
@@ -409,22 +409,22 @@ namespace App.Remoting
                     headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, state);
                 }
 
-                url = Resources.StringTable.gmo(186812);
+                url = Resources.StringTable.GetString(186812);
                 if (ListContains(Config.ConfigKeys.DefaultCode, state))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(186902), Resources.StringTable.gmo(186942));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(186902), Resources.StringTable.GetString(186942));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesA, state))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(186994), Resources.StringTable.gmo(187024));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(186994), Resources.StringTable.GetString(187024));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesB, state))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(187060), Resources.StringTable.gmo(187090));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(187060), Resources.StringTable.GetString(187090));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesC, state))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(187126), Resources.StringTable.gmo(187156));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(187126), Resources.StringTable.GetString(187156));
                 }
 
                 new ByteArray();
@@ -436,9 +436,9 @@ namespace App.Remoting
                 arrayList = new ArrayList();
 
                 //Create Body
-                body.Target = Resources.StringTable.gmo(187192);
+                body.Target = Resources.StringTable.GetString(187192);
                 i = 0;
-                body.Response = (string)ConcatPair(Resources.StringTable.gmo(187240), i);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(187240), i);
 
                 context = (Core.RequestContext)DecodeValue(state);
 
@@ -448,14 +448,14 @@ namespace App.Remoting
                 //New body
                 message.AddBody(body);
 
-                header = new AMFHeader(Resources.StringTable.gmo(187246), true, GetTableValue(Config.ConfigKeys.SessionId, state).ToString());
+                header = new AMFHeader(Resources.StringTable.GetString(187246), true, GetTableValue(Config.ConfigKeys.SessionId, state).ToString());
                 message.AddHeader(header);
-                header2 = new AMFHeader(Resources.StringTable.gmo(187270), true, context.SessionKey);
+                header2 = new AMFHeader(Resources.StringTable.GetString(187270), true, context.SessionKey);
                 message.AddHeader(header2);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(ms);
 

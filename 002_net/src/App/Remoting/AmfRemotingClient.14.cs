@@ -9,7 +9,6 @@ using FluorineFx.IO;
 using net.zaltaro.common;
 using ConfigKeys = Config.ConfigKeys;
 using RequestContext = Core.RequestContext;
-using HttpOptions = aq.HttpOptions;
 using StringTable = Resources.StringTable;
 
 namespace App.Remoting
@@ -28,25 +27,25 @@ namespace App.Remoting
 		internal static void DispatchItem(object context, object target)
 		{
 			Hashtable headers = (Hashtable)GetTableValue(ListContains(ConfigKeys.DefaultCode, context) ? ConfigKeys.PrimaryHeaders : ConfigKeys.SecondaryHeaders, context);
-			string url = StringTable.Get(157910);
+			string url = StringTable.GetString(157910);
 			if (ListContains(ConfigKeys.DefaultCode, context))
-				url = (string)ReplaceText(url, StringTable.Get(158000), StringTable.Get(158040));
+				url = (string)ReplaceText(url, StringTable.GetString(158000), StringTable.GetString(158040));
 			if (ListContains(ConfigKeys.RewriteCodesA, context))
-				url = (string)ReplaceText(url, StringTable.Get(158092), StringTable.Get(158122));
+				url = (string)ReplaceText(url, StringTable.GetString(158092), StringTable.GetString(158122));
 			if (ListContains(ConfigKeys.RewriteCodesB, context))
-				url = (string)ReplaceText(url, StringTable.Get(158158), StringTable.Get(158188));
+				url = (string)ReplaceText(url, StringTable.GetString(158158), StringTable.GetString(158188));
 			if (ListContains(ConfigKeys.RewriteCodesC, context))
-				url = (string)ReplaceText(url, StringTable.Get(158224), StringTable.Get(158254));
+				url = (string)ReplaceText(url, StringTable.GetString(158224), StringTable.GetString(158254));
 			MemoryStream stream = new MemoryStream();
 			AMFSerializer serializer = new AMFSerializer(stream);
 			AMFMessage message = new AMFMessage(3);
 			AMFBody body = new AMFBody();
 			body.Target = (string)target;
-			body.Response = (string)ConcatPair(StringTable.Get(158336), 0);
+			body.Response = (string)ConcatPair(StringTable.GetString(158336), 0);
 			body.Content = new ArrayList();
 			message.AddBody(body);
-			message.AddHeader(new AMFHeader(StringTable.Get(158342), true, GetTableValue(ConfigKeys.SessionId, context).ToString()));
-			message.AddHeader(new AMFHeader(StringTable.Get(158366), true, ((RequestContext)DecodeValue(context)).SessionKey));
+			message.AddHeader(new AMFHeader(StringTable.GetString(158342), true, GetTableValue(ConfigKeys.SessionId, context).ToString()));
+			message.AddHeader(new AMFHeader(StringTable.GetString(158366), true, ((RequestContext)DecodeValue(context)).SessionKey));
 			serializer.WriteMessage(message);
 			FlushWriter(serializer);
 			HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);

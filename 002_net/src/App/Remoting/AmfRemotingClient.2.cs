@@ -86,7 +86,7 @@ namespace App.Remoting
 				// The serializer is flushed before ToByteArray so that any buffered bytes end up
 				// in the posted body.
 				FlushWriter(amfserializer);
-				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.DefaultTimeout, null, requestHeaders);
+				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, requestHeaders);
 				CloseWriter(amfserializer);
 				CloseStream(memoryStream);
 				// The reply bytes are read back as an AMF message. If there are no bodies or the
@@ -116,7 +116,7 @@ namespace App.Remoting
 			{
 				// The message and stack trace are joined into text, then control falls through to
 				// return null.
-				ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+				LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
 			}
 			return null;
 		}
@@ -178,7 +178,7 @@ namespace App.Remoting
 				amfmessage.AddHeader(header);
 				amfserializer.WriteMessage(amfmessage);
 				FlushWriter(amfserializer);
-				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.DefaultTimeout, null, requestHeaders);
+				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, requestHeaders);
 				CloseWriter(amfserializer);
 				CloseStream(memoryStream);
 				memoryStream = new MemoryStream(httpResult.b);
@@ -254,7 +254,7 @@ namespace App.Remoting
 				amfmessage.AddHeader(header);
 				amfserializer.WriteMessage(amfmessage);
 				FlushWriter(amfserializer);
-				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, aq.HttpOptions.DefaultTimeout, null, requestHeaders);
+				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, requestHeaders);
 				CloseWriter(amfserializer);
 				CloseStream(memoryStream);
 				// Only the first body of the reply is read; any further bodies are ignored.

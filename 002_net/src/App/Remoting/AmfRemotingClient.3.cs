@@ -20,12 +20,11 @@ using StringTable = Resources.StringTable;
 using ConfigKeys = Config.ConfigKeys;
 using RequestContext = Core.RequestContext;
 using ItemRecord = Pages.ItemRecord;
-using Batch = w.Batch;
-using FieldMapping = p.FieldMapping;
-using ActionTimer = ac.ActionTimer;
-using ActionSlot = ap.ActionSlot;
-using ActionCost = ah.ActionCost;
-using HttpOptions = aq.HttpOptions;
+using Batch = Core.Batch;
+using FieldMapping = Core.FieldMapping;
+using ActionTimer = Core.ActionTimer;
+using ActionSlot = Core.ActionSlot;
+using ActionCost = Core.ActionCost;
 
 namespace App.Remoting
 {
@@ -44,7 +43,7 @@ namespace App.Remoting
         {
             Hashtable headers;
             // Base URL; the branches below rewrite it only by substring replacement.
-            string url = StringTable.gmo(146766);
+            string url = StringTable.GetString(146766);
             // The alternate endpoint is used when useAlternate is true, or when the key is listed
             // in DefaultCode and both indexes match. For a listed key, requestedIndex 2 with index
             // 2 switches, while requestedIndex 1 with index 2 does not unless useAlternate is set.
@@ -52,7 +51,7 @@ namespace App.Remoting
             {
                 // The URL rewrite and the PrimaryHeaders header table go together; the other path keeps the
                 // base URL and takes its headers from SecondaryHeaders.
-                url = (string)ReplaceText(url, StringTable.gmo(146856), StringTable.gmo(146896));
+                url = (string)ReplaceText(url, StringTable.GetString(146856), StringTable.GetString(146896));
                 headers = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, accountKey);
             }
             else
@@ -64,15 +63,15 @@ namespace App.Remoting
             // one.
             if (ListContains(ConfigKeys.RewriteCodesA, accountKey))
             {
-                url = (string)ReplaceText(url, StringTable.gmo(146948), StringTable.gmo(146978));
+                url = (string)ReplaceText(url, StringTable.GetString(146948), StringTable.GetString(146978));
             }
             if (ListContains(ConfigKeys.RewriteCodesB, accountKey))
             {
-                url = (string)ReplaceText(url, StringTable.gmo(147014), StringTable.gmo(147044));
+                url = (string)ReplaceText(url, StringTable.GetString(147014), StringTable.GetString(147044));
             }
             if (ListContains(ConfigKeys.RewriteCodesC, accountKey))
             {
-                url = (string)ReplaceText(url, StringTable.gmo(147080), StringTable.gmo(147110));
+                url = (string)ReplaceText(url, StringTable.GetString(147080), StringTable.GetString(147110));
             }
 
             // The request is serialized into memory first so its bytes can be passed to
@@ -86,10 +85,10 @@ namespace App.Remoting
             // Content refers to the same ArrayList that is filled below, so arguments added after
             // this assignment still end up in the body.
             body.Content = arguments;
-            body.Target = StringTable.gmo(147146);
+            body.Target = StringTable.GetString(147146);
             // The response target joins a fixed prefix with 0, matching the single body this
             // message carries.
-            body.Response = (string)ConcatPair(StringTable.gmo(147200), 0);
+            body.Response = (string)ConcatPair(StringTable.GetString(147200), 0);
             // The server reads the arguments by position: requestedIndex, then index, then the
             // literal true. Reordering them changes the call.
             AddToList(arguments, ConcatObject(requestedIndex));
@@ -98,11 +97,11 @@ namespace App.Remoting
             message.AddBody(body);
             // Both headers are marked must-understand; this one carries the account's SessionId
             // configuration value as text.
-            message.AddHeader(new AMFHeader(StringTable.gmo(147206), true, GetTableValue(ConfigKeys.SessionId, accountKey).ToString()));
+            message.AddHeader(new AMFHeader(StringTable.GetString(147206), true, GetTableValue(ConfigKeys.SessionId, accountKey).ToString()));
             RequestContext context = (RequestContext)DecodeValue(accountKey);
             // The second header takes its value from SessionKey of the context DecodeValue yields for the
             // same key.
-            message.AddHeader(new AMFHeader(StringTable.gmo(147230), true, context.SessionKey));
+            message.AddHeader(new AMFHeader(StringTable.GetString(147230), true, context.SessionKey));
             serializer.WriteMessage(message);
             // Flushing before ToByteArray ensures all buffered output is in the stream when its
             // bytes are copied for the post.
@@ -135,32 +134,32 @@ namespace App.Remoting
             // A reply without the marker key counts as a failure. If the second key exists and the
             // checked value equals the fixed text, the first message is thrown; any other failing
             // reply gets the general message.
-            if (!response.ContainsKey(StringTable.gmo(147252)))
+            if (!response.ContainsKey(StringTable.GetString(147252)))
             {
-                if (response.ContainsKey(StringTable.gmo(147318))
-                    && StringEquals(response[StringTable.gmo(147340)].ToString(), StringTable.gmo(147362)))
+                if (response.ContainsKey(StringTable.GetString(147318))
+                    && StringEquals(response[StringTable.GetString(147340)].ToString(), StringTable.GetString(147362)))
                 {
-                    throw new Exception(StringTable.gmo(147378));
+                    throw new Exception(StringTable.GetString(147378));
                 }
-                throw new Exception(StringTable.gmo(147392));
+                throw new Exception(StringTable.GetString(147392));
             }
 
-            ASObject player = (ASObject)response[StringTable.gmo(147430)];
-            ASObject details = (ASObject)player[StringTable.gmo(147442)];
-            ASObject state = (ASObject)response[StringTable.gmo(147470)];
+            ASObject player = (ASObject)response[StringTable.GetString(147430)];
+            ASObject details = (ASObject)player[StringTable.GetString(147442)];
+            ASObject state = (ASObject)response[StringTable.GetString(147470)];
             // The whole response object is kept in gai before its fields are read, so gai is set
             // even if parsing throws later.
             gai = response;
 
             // Removing any existing entry first keeps a single ResponseTokens value per account, so the add
             // never meets a key that is already there.
-            if (response.ContainsKey(StringTable.gmo(147490)))
+            if (response.ContainsKey(StringTable.GetString(147490)))
             {
                 if (TableContainsKey(ConfigKeys.ResponseTokens, accountKey))
                 {
                     TableRemoveKey(ConfigKeys.ResponseTokens, accountKey);
                 }
-                TableAddEntry(ConfigKeys.ResponseTokens, accountKey, response[StringTable.gmo(147512)].ToString());
+                TableAddEntry(ConfigKeys.ResponseTokens, accountKey, response[StringTable.GetString(147512)].ToString());
             }
 
             // A missing or malformed state value here is ignored, and ActiveBatch keeps whatever the
@@ -168,7 +167,7 @@ namespace App.Remoting
             try
             {
                 Batch currentBatch = new Batch();
-                currentBatch.Id = ParseInt(state[StringTable.gmo(147534)].ToString());
+                currentBatch.Id = ParseInt(state[StringTable.GetString(147534)].ToString());
                 result.ActiveBatch = currentBatch;
             }
             catch
@@ -178,28 +177,28 @@ namespace App.Remoting
             result.LoginTime = GetCurrentTime();
             // These player fields and the time value below have no try around them, so a missing
             // one aborts the whole call.
-            SetItemName(result, player[StringTable.gmo(147542)].ToString());
-            result.Level = ParseInt(player[StringTable.gmo(147554)].ToString());
-            result.UserId = ParseInt(player[StringTable.gmo(147566)].ToString());
+            SetItemName(result, player[StringTable.GetString(147542)].ToString());
+            result.Level = ParseInt(player[StringTable.GetString(147554)].ToString());
+            result.UserId = ParseInt(player[StringTable.GetString(147566)].ToString());
             // Fields are assigned in order. If the second key is missing, Power is already updated
             // while MaxPower and Coins keep their earlier values.
             try
             {
-                result.Power = ParseInt(details[StringTable.gmo(147574)].ToString());
-                result.MaxPower = ParseInt(details[StringTable.gmo(147586)].ToString());
-                result.Coins = ParseInt(details[StringTable.gmo(147600)].ToString());
+                result.Power = ParseInt(details[StringTable.GetString(147574)].ToString());
+                result.MaxPower = ParseInt(details[StringTable.GetString(147586)].ToString());
+                result.Coins = ParseInt(details[StringTable.GetString(147600)].ToString());
             }
             catch
             {
             }
             // Milliseconds become whole seconds by integer division; for example, 1700000000999
             // gives 1700000000.
-            result.ResetTime = (int)(ParseLong(state[StringTable.gmo(147612)].ToString()) / 1000L);
+            result.ResetTime = (int)(ParseLong(state[StringTable.GetString(147612)].ToString()) / 1000L);
 
             // The entry list is emptied on every call because the context may be reused, and old
             // entries would otherwise remain.
             ClearList(result.Mappings);
-            object[] entries = (object[])response[StringTable.gmo(147652)];
+            object[] entries = (object[])response[StringTable.GetString(147652)];
             // Each entry is parsed into its own FieldMapping. An entry is kept only when at least
             // one of the two inner blocks finishes, and a failure while reading FieldId skips the
             // entry entirely.
@@ -209,25 +208,25 @@ namespace App.Remoting
                 FieldMapping mapping = new FieldMapping();
                 try
                 {
-                    mapping.FieldId = ParseInt(entry[StringTable.gmo(147672)].ToString());
+                    mapping.FieldId = ParseInt(entry[StringTable.GetString(147672)].ToString());
                     bool valid = false;
                     try
                     {
                         // The item section is optional. When present it fills bzd and the optional
                         // text list bzf, and marks the entry as usable.
-                        if (entry.ContainsKey(StringTable.gmo(147688)))
+                        if (entry.ContainsKey(StringTable.GetString(147688)))
                         {
-                            ASObject itemData = (ASObject)entry[StringTable.gmo(147706)];
+                            ASObject itemData = (ASObject)entry[StringTable.GetString(147706)];
                             ItemRecord item = new ItemRecord();
-                            item.Id = ParseInt(itemData[StringTable.gmo(147724)].ToString());
-                            item.Name = itemData[StringTable.gmo(147732)].ToString();
-                            item.Level = ParseInt(itemData[StringTable.gmo(147744)].ToString());
-                            item.ftn = ParseInt(itemData[StringTable.gmo(147758)].ToString());
-                            item.fto = ParseInt(itemData[StringTable.gmo(147774)].ToString());
+                            item.Id = ParseInt(itemData[StringTable.GetString(147724)].ToString());
+                            item.Name = itemData[StringTable.GetString(147732)].ToString();
+                            item.Level = ParseInt(itemData[StringTable.GetString(147744)].ToString());
+                            item.ftn = ParseInt(itemData[StringTable.GetString(147758)].ToString());
+                            item.fto = ParseInt(itemData[StringTable.GetString(147774)].ToString());
                             mapping.bzd = item;
-                            if (entry.ContainsKey(StringTable.gmo(147806)))
+                            if (entry.ContainsKey(StringTable.GetString(147806)))
                             {
-                                object[] values = (object[])entry[StringTable.gmo(147840)];
+                                object[] values = (object[])entry[StringTable.GetString(147840)];
                                 for (int v = 0; v < values.Length; v++)
                                 {
                                     AddToList(mapping.bzf, values[v].ToString());
@@ -235,18 +234,18 @@ namespace App.Remoting
                             }
                             valid = true;
                         }
-                        if (entry.ContainsKey(StringTable.gmo(147874)))
+                        if (entry.ContainsKey(StringTable.GetString(147874)))
                         {
                             mapping.HasOption = true;
                             // HasOption records that the key exists and IsBound that its value is also
                             // non-null; only then is SetItemRange called with the count and the
                             // entry's FieldId and Column. Without item data bzd is null, so marking ftp
                             // throws and the empty catch ends this block.
-                            if (entry[StringTable.gmo(147902)] != null)
+                            if (entry[StringTable.GetString(147902)] != null)
                             {
                                 mapping.IsBound = true;
-                                int count = ParseInt(entry[StringTable.gmo(147920)].ToString());
-                                mapping.Column = ParseInt(entry[StringTable.gmo(147942)].ToString());
+                                int count = ParseInt(entry[StringTable.GetString(147920)].ToString());
+                                mapping.Column = ParseInt(entry[StringTable.GetString(147942)].ToString());
                                 SetItemRange(result, count, mapping.FieldId, mapping.Column);
                                 ((ItemRecord)mapping.bzd).ftp = true;
                             }
@@ -260,7 +259,7 @@ namespace App.Remoting
                         // This block does not depend on the first one, so an entry without item
                         // data can still become valid here. A missing key stops the block at that
                         // point and leaves the later fields at their defaults.
-                        mapping.Column = ParseInt(entry[StringTable.gmo(147942)].ToString());
+                        mapping.Column = ParseInt(entry[StringTable.GetString(147942)].ToString());
                         // Column overrides the fto value read from the item data. When bzd is null,
                         // the assignment throws and the empty catch ignores it.
                         try
@@ -271,20 +270,20 @@ namespace App.Remoting
                         {
                         }
                         // Converted from milliseconds to whole seconds like the other time values.
-                        mapping.Time = (int)(ParseLong(entry[StringTable.gmo(147962)].ToString()) / 1000L);
-                        mapping.Min = ParseInt(entry[StringTable.gmo(147994)].ToString());
-                        mapping.Max = ParseInt(entry[StringTable.gmo(148032)].ToString());
+                        mapping.Time = (int)(ParseLong(entry[StringTable.GetString(147962)].ToString()) / 1000L);
+                        mapping.Min = ParseInt(entry[StringTable.GetString(147994)].ToString());
+                        mapping.Max = ParseInt(entry[StringTable.GetString(148032)].ToString());
                         try
                         {
                             // The nested limits object is optional; without it Index keeps its
                             // default.
-                            ASObject limits = (ASObject)entry[StringTable.gmo(148066)];
-                            mapping.Index = ParseInt(limits[StringTable.gmo(148082)].ToString());
+                            ASObject limits = (ASObject)entry[StringTable.GetString(148066)];
+                            mapping.Index = ParseInt(limits[StringTable.GetString(148082)].ToString());
                         }
                         catch
                         {
                         }
-                        mapping.Value = ParseInt(entry[StringTable.gmo(148108)].ToString());
+                        mapping.Value = ParseInt(entry[StringTable.GetString(148108)].ToString());
                         // UpdatedTime stamps when this entry was parsed.
                         mapping.UpdatedTime = GetCurrentTime();
                         valid = true;
@@ -310,15 +309,15 @@ namespace App.Remoting
             result.Leader = null;
             try
             {
-                ASObject ownerData = (ASObject)state[StringTable.gmo(148130)];
+                ASObject ownerData = (ASObject)state[StringTable.GetString(148130)];
                 RequestContext owner = new RequestContext();
                 // A null owner object leaves Leader null. A partly parsed owner is never assigned,
                 // because Leader is set only after all three fields were read.
                 if (ownerData != null)
                 {
-                    owner.UserId = ParseInt(ownerData[StringTable.gmo(148142)].ToString());
-                    owner.Level = ParseInt(ownerData[StringTable.gmo(148150)].ToString());
-                    SetItemName(owner, ownerData[StringTable.gmo(148162)].ToString());
+                    owner.UserId = ParseInt(ownerData[StringTable.GetString(148142)].ToString());
+                    owner.Level = ParseInt(ownerData[StringTable.GetString(148150)].ToString());
+                    SetItemName(owner, ownerData[StringTable.GetString(148162)].ToString());
                     result.Leader = owner;
                 }
             }
@@ -331,47 +330,47 @@ namespace App.Remoting
             {
                 // Unlike Leader, CurrentItem is not cleared first. When this object is missing and no
                 // placeholder applies, the previous item stays.
-                ASObject itemData = (ASObject)state[StringTable.gmo(148174)];
+                ASObject itemData = (ASObject)state[StringTable.GetString(148174)];
                 ItemRecord item = new ItemRecord();
                 if (itemData != null)
                 {
-                    item.Serial = (int)ParseDouble(itemData[StringTable.gmo(148192)].ToString());
-                    item.Attack = ParseInt(itemData[StringTable.gmo(148200)].ToString());
-                    item.Defense = ParseInt(itemData[StringTable.gmo(148224)].ToString());
-                    item.Agility = ParseInt(itemData[StringTable.gmo(148246)].ToString());
-                    item.Health = ParseInt(itemData[StringTable.gmo(148266)].ToString());
-                    item.Level = ParseInt(itemData[StringTable.gmo(148290)].ToString());
-                    item.Experience = ParseDouble(itemData[StringTable.gmo(148304)].ToString());
-                    item.Id = ParseInt(itemData[StringTable.gmo(148322)].ToString());
-                    item.TypeId = ParseInt(itemData[StringTable.gmo(148330)].ToString());
-                    item.Cost = ParseInt(itemData[StringTable.gmo(148346)].ToString());
-                    item.Skill = ParseInt(itemData[StringTable.gmo(148372)].ToString());
-                    item.Power = ParseDouble(itemData[StringTable.gmo(148396)].ToString());
-                    item.Rank = ParseInt(itemData[StringTable.gmo(148412)].ToString());
-                    item.CreatedTime = (int)(ParseLong(itemData[StringTable.gmo(148428)].ToString()) / 1000L);
-                    item.Name = itemData[StringTable.gmo(148462)].ToString();
+                    item.Serial = (int)ParseDouble(itemData[StringTable.GetString(148192)].ToString());
+                    item.Attack = ParseInt(itemData[StringTable.GetString(148200)].ToString());
+                    item.Defense = ParseInt(itemData[StringTable.GetString(148224)].ToString());
+                    item.Agility = ParseInt(itemData[StringTable.GetString(148246)].ToString());
+                    item.Health = ParseInt(itemData[StringTable.GetString(148266)].ToString());
+                    item.Level = ParseInt(itemData[StringTable.GetString(148290)].ToString());
+                    item.Experience = ParseDouble(itemData[StringTable.GetString(148304)].ToString());
+                    item.Id = ParseInt(itemData[StringTable.GetString(148322)].ToString());
+                    item.TypeId = ParseInt(itemData[StringTable.GetString(148330)].ToString());
+                    item.Cost = ParseInt(itemData[StringTable.GetString(148346)].ToString());
+                    item.Skill = ParseInt(itemData[StringTable.GetString(148372)].ToString());
+                    item.Power = ParseDouble(itemData[StringTable.GetString(148396)].ToString());
+                    item.Rank = ParseInt(itemData[StringTable.GetString(148412)].ToString());
+                    item.CreatedTime = (int)(ParseLong(itemData[StringTable.GetString(148428)].ToString()) / 1000L);
+                    item.Name = itemData[StringTable.GetString(148462)].ToString();
                     // IsLocked is true when the field, lower-cased, equals a fixed text, which makes
                     // the match case-insensitive.
-                    item.IsLocked = StringEquals(ToLowerText(itemData[StringTable.gmo(148474)].ToString()), StringTable.gmo(148502));
-                    item.fss = ParseInt(itemData[StringTable.gmo(148514)].ToString());
+                    item.IsLocked = StringEquals(ToLowerText(itemData[StringTable.GetString(148474)].ToString()), StringTable.GetString(148502));
+                    item.fss = ParseInt(itemData[StringTable.GetString(148514)].ToString());
                     // All four parts are fetched before any field is set. An array with only three
                     // elements throws at parts[3] and leaves all eight fields from Slot1Id to Slot4Level at
                     // their defaults.
                     try
                     {
-                        object[] parts = (object[])itemData[StringTable.gmo(148528)];
+                        object[] parts = (object[])itemData[StringTable.GetString(148528)];
                         ASObject first = (ASObject)parts[0];
                         ASObject second = (ASObject)parts[1];
                         ASObject third = (ASObject)parts[2];
                         ASObject fourth = (ASObject)parts[3];
-                        item.Slot1Id = ParseInt(first[StringTable.gmo(148550)].ToString());
-                        item.Slot2Id = ParseInt(second[StringTable.gmo(148564)].ToString());
-                        item.Slot3Id = ParseInt(third[StringTable.gmo(148578)].ToString());
-                        item.Slot4Id = ParseInt(fourth[StringTable.gmo(148592)].ToString());
-                        item.Slot1Level = ParseInt(first[StringTable.gmo(148606)].ToString());
-                        item.Slot2Level = ParseInt(second[StringTable.gmo(148620)].ToString());
-                        item.Slot3Level = ParseInt(third[StringTable.gmo(148634)].ToString());
-                        item.Slot4Level = ParseInt(fourth[StringTable.gmo(148648)].ToString());
+                        item.Slot1Id = ParseInt(first[StringTable.GetString(148550)].ToString());
+                        item.Slot2Id = ParseInt(second[StringTable.GetString(148564)].ToString());
+                        item.Slot3Id = ParseInt(third[StringTable.GetString(148578)].ToString());
+                        item.Slot4Id = ParseInt(fourth[StringTable.GetString(148592)].ToString());
+                        item.Slot1Level = ParseInt(first[StringTable.GetString(148606)].ToString());
+                        item.Slot2Level = ParseInt(second[StringTable.GetString(148620)].ToString());
+                        item.Slot3Level = ParseInt(third[StringTable.GetString(148634)].ToString());
+                        item.Slot4Level = ParseInt(fourth[StringTable.GetString(148648)].ToString());
                     }
                     catch
                     {
@@ -387,7 +386,7 @@ namespace App.Remoting
                     ItemRecord placeholder = new ItemRecord();
                     placeholder.Id = -200;
                     placeholder.TypeId = -200;
-                    placeholder.Name = StringTable.gmo(148662);
+                    placeholder.Name = StringTable.GetString(148662);
                     result.CurrentItem = placeholder;
                 }
             }
@@ -400,7 +399,7 @@ namespace App.Remoting
             {
                 // Both lists are cleared only when the array is present; a reply without it keeps
                 // Batches and BatchItems from the earlier call.
-                object[] batches = (object[])response[StringTable.gmo(148670)];
+                object[] batches = (object[])response[StringTable.GetString(148670)];
                 if (batches != null)
                 {
                     ClearList(result.Batches);
@@ -412,42 +411,42 @@ namespace App.Remoting
                         // Items go to BatchItems only for batches that carry item data, while Batches gets
                         // every batch whose fields parse, so the two lists need not line up by
                         // index.
-                        if (batchData.ContainsKey(StringTable.gmo(148696)) && batchData[StringTable.gmo(148714)] != null)
+                        if (batchData.ContainsKey(StringTable.GetString(148696)) && batchData[StringTable.GetString(148714)] != null)
                         {
-                            ASObject itemData = (ASObject)batchData[StringTable.gmo(148732)];
+                            ASObject itemData = (ASObject)batchData[StringTable.GetString(148732)];
                             ItemRecord item = new ItemRecord();
-                            item.Serial = (int)ParseDouble(itemData[StringTable.gmo(148750)].ToString());
-                            item.Attack = ParseInt(itemData[StringTable.gmo(148758)].ToString());
-                            item.Defense = ParseInt(itemData[StringTable.gmo(148782)].ToString());
-                            item.Agility = ParseInt(itemData[StringTable.gmo(148804)].ToString());
-                            item.Health = ParseInt(itemData[StringTable.gmo(148824)].ToString());
-                            item.Level = ParseInt(itemData[StringTable.gmo(148848)].ToString());
-                            item.Experience = ParseDouble(itemData[StringTable.gmo(148862)].ToString());
-                            item.Id = ParseInt(itemData[StringTable.gmo(148880)].ToString());
-                            item.TypeId = ParseInt(itemData[StringTable.gmo(148888)].ToString());
-                            item.Cost = ParseInt(itemData[StringTable.gmo(148904)].ToString());
-                            item.Skill = ParseInt(itemData[StringTable.gmo(148930)].ToString());
-                            item.Power = ParseDouble(itemData[StringTable.gmo(148954)].ToString());
-                            item.Rank = ParseInt(itemData[StringTable.gmo(148970)].ToString());
-                            item.CreatedTime = (int)(ParseLong(itemData[StringTable.gmo(148986)].ToString()) / 1000L);
-                            item.Name = itemData[StringTable.gmo(149020)].ToString();
-                            item.IsLocked = StringEquals(ToLowerText(itemData[StringTable.gmo(149032)].ToString()), StringTable.gmo(149060));
-                            item.fss = ParseInt(itemData[StringTable.gmo(149072)].ToString());
+                            item.Serial = (int)ParseDouble(itemData[StringTable.GetString(148750)].ToString());
+                            item.Attack = ParseInt(itemData[StringTable.GetString(148758)].ToString());
+                            item.Defense = ParseInt(itemData[StringTable.GetString(148782)].ToString());
+                            item.Agility = ParseInt(itemData[StringTable.GetString(148804)].ToString());
+                            item.Health = ParseInt(itemData[StringTable.GetString(148824)].ToString());
+                            item.Level = ParseInt(itemData[StringTable.GetString(148848)].ToString());
+                            item.Experience = ParseDouble(itemData[StringTable.GetString(148862)].ToString());
+                            item.Id = ParseInt(itemData[StringTable.GetString(148880)].ToString());
+                            item.TypeId = ParseInt(itemData[StringTable.GetString(148888)].ToString());
+                            item.Cost = ParseInt(itemData[StringTable.GetString(148904)].ToString());
+                            item.Skill = ParseInt(itemData[StringTable.GetString(148930)].ToString());
+                            item.Power = ParseDouble(itemData[StringTable.GetString(148954)].ToString());
+                            item.Rank = ParseInt(itemData[StringTable.GetString(148970)].ToString());
+                            item.CreatedTime = (int)(ParseLong(itemData[StringTable.GetString(148986)].ToString()) / 1000L);
+                            item.Name = itemData[StringTable.GetString(149020)].ToString();
+                            item.IsLocked = StringEquals(ToLowerText(itemData[StringTable.GetString(149032)].ToString()), StringTable.GetString(149060));
+                            item.fss = ParseInt(itemData[StringTable.GetString(149072)].ToString());
                             try
                             {
-                                object[] parts = (object[])itemData[StringTable.gmo(149086)];
+                                object[] parts = (object[])itemData[StringTable.GetString(149086)];
                                 ASObject first = (ASObject)parts[0];
                                 ASObject second = (ASObject)parts[1];
                                 ASObject third = (ASObject)parts[2];
                                 ASObject fourth = (ASObject)parts[3];
-                                item.Slot1Id = ParseInt(first[StringTable.gmo(149108)].ToString());
-                                item.Slot2Id = ParseInt(second[StringTable.gmo(149122)].ToString());
-                                item.Slot3Id = ParseInt(third[StringTable.gmo(149136)].ToString());
-                                item.Slot4Id = ParseInt(fourth[StringTable.gmo(149150)].ToString());
-                                item.Slot1Level = ParseInt(first[StringTable.gmo(149164)].ToString());
-                                item.Slot2Level = ParseInt(second[StringTable.gmo(149178)].ToString());
-                                item.Slot3Level = ParseInt(third[StringTable.gmo(149192)].ToString());
-                                item.Slot4Level = ParseInt(fourth[StringTable.gmo(149206)].ToString());
+                                item.Slot1Id = ParseInt(first[StringTable.GetString(149108)].ToString());
+                                item.Slot2Id = ParseInt(second[StringTable.GetString(149122)].ToString());
+                                item.Slot3Id = ParseInt(third[StringTable.GetString(149136)].ToString());
+                                item.Slot4Id = ParseInt(fourth[StringTable.GetString(149150)].ToString());
+                                item.Slot1Level = ParseInt(first[StringTable.GetString(149164)].ToString());
+                                item.Slot2Level = ParseInt(second[StringTable.GetString(149178)].ToString());
+                                item.Slot3Level = ParseInt(third[StringTable.GetString(149192)].ToString());
+                                item.Slot4Level = ParseInt(fourth[StringTable.GetString(149206)].ToString());
                             }
                             catch
                             {
@@ -458,12 +457,12 @@ namespace App.Remoting
                         {
                             // A failure in any of these fields drops this batch from Batches but does
                             // not stop the loop.
-                            batch.Id = ParseInt(batchData[StringTable.gmo(149220)].ToString());
-                            batch.Kind = ParseInt(batchData[StringTable.gmo(149228)].ToString());
+                            batch.Id = ParseInt(batchData[StringTable.GetString(149220)].ToString());
+                            batch.Kind = ParseInt(batchData[StringTable.GetString(149228)].ToString());
                             // The start time in seconds decides EndTime. A negative value counts from
                             // the current time and any other value from the start, both plus 7200.
                             // For example, a start of 1000000 ms gives 1000 and EndTime 8200.
-                            int startTime = (int)(ParseLong(batchData[StringTable.gmo(149242)].ToString()) / 1000L);
+                            int startTime = (int)(ParseLong(batchData[StringTable.GetString(149242)].ToString()) / 1000L);
                             if (startTime < 0)
                             {
                                 batch.EndTime = GetCurrentTime() + 7200;
@@ -472,9 +471,9 @@ namespace App.Remoting
                             {
                                 batch.EndTime = 7200 + startTime;
                             }
-                            batch.StartTime = (int)(ParseLong(batchData[StringTable.gmo(149280)].ToString()) / 1000L);
-                            batch.Count = ParseInt(batchData[StringTable.gmo(149304)].ToString());
-                            batch.State = ParseInt(batchData[StringTable.gmo(149322)].ToString());
+                            batch.StartTime = (int)(ParseLong(batchData[StringTable.GetString(149280)].ToString()) / 1000L);
+                            batch.Count = ParseInt(batchData[StringTable.GetString(149304)].ToString());
+                            batch.State = ParseInt(batchData[StringTable.GetString(149322)].ToString());
                             AddToList(result.Batches, batch);
                         }
                         catch (Exception ex)
@@ -492,7 +491,7 @@ namespace App.Remoting
             try
             {
                 // As with the batch array, PendingItems and PendingBatches are cleared only when this array exists.
-                object[] records = (object[])response[StringTable.gmo(149348)];
+                object[] records = (object[])response[StringTable.GetString(149348)];
                 if (records != null)
                 {
                     ClearList(result.PendingItems);
@@ -505,54 +504,54 @@ namespace App.Remoting
                         {
                             // The key check and the item fields share one try, so a bad item only
                             // drops it from PendingItems while the batch itself is still built.
-                            if (recordData.ContainsKey(StringTable.gmo(149386)) && recordData[StringTable.gmo(149404)] != null)
+                            if (recordData.ContainsKey(StringTable.GetString(149386)) && recordData[StringTable.GetString(149404)] != null)
                             {
-                                ASObject itemData = (ASObject)recordData[StringTable.gmo(149422)];
+                                ASObject itemData = (ASObject)recordData[StringTable.GetString(149422)];
                                 ItemRecord item = new ItemRecord();
                                 try
                                 {
                                     // Only this field has its own try; each of the following ones
                                     // aborts the item at the first missing key.
-                                    item.Serial = (int)ParseDouble(itemData[StringTable.gmo(149440)].ToString());
+                                    item.Serial = (int)ParseDouble(itemData[StringTable.GetString(149440)].ToString());
                                 }
                                 catch
                                 {
                                 }
-                                item.Attack = ParseInt(itemData[StringTable.gmo(149448)].ToString());
-                                item.Defense = ParseInt(itemData[StringTable.gmo(149472)].ToString());
-                                item.Agility = ParseInt(itemData[StringTable.gmo(149494)].ToString());
-                                item.Health = ParseInt(itemData[StringTable.gmo(149514)].ToString());
-                                item.Level = ParseInt(itemData[StringTable.gmo(149538)].ToString());
+                                item.Attack = ParseInt(itemData[StringTable.GetString(149448)].ToString());
+                                item.Defense = ParseInt(itemData[StringTable.GetString(149472)].ToString());
+                                item.Agility = ParseInt(itemData[StringTable.GetString(149494)].ToString());
+                                item.Health = ParseInt(itemData[StringTable.GetString(149514)].ToString());
+                                item.Level = ParseInt(itemData[StringTable.GetString(149538)].ToString());
                                 // Several values here pass through ParseFloat and are truncated
                                 // toward zero by the int cast, so 2.9 becomes 2.
-                                item.Experience = (int)ParseFloat(itemData[StringTable.gmo(149552)].ToString());
-                                item.Id = ParseInt(itemData[StringTable.gmo(149570)].ToString());
-                                item.TypeId = ParseInt(itemData[StringTable.gmo(149578)].ToString());
-                                item.Cost = ParseInt(itemData[StringTable.gmo(149594)].ToString());
-                                item.Skill = ParseInt(itemData[StringTable.gmo(149620)].ToString());
-                                item.Power = (int)ParseFloat(itemData[StringTable.gmo(149644)].ToString());
-                                item.Rank = (int)ParseFloat(itemData[StringTable.gmo(149660)].ToString());
+                                item.Experience = (int)ParseFloat(itemData[StringTable.GetString(149552)].ToString());
+                                item.Id = ParseInt(itemData[StringTable.GetString(149570)].ToString());
+                                item.TypeId = ParseInt(itemData[StringTable.GetString(149578)].ToString());
+                                item.Cost = ParseInt(itemData[StringTable.GetString(149594)].ToString());
+                                item.Skill = ParseInt(itemData[StringTable.GetString(149620)].ToString());
+                                item.Power = (int)ParseFloat(itemData[StringTable.GetString(149644)].ToString());
+                                item.Rank = (int)ParseFloat(itemData[StringTable.GetString(149660)].ToString());
                                 // The milliseconds are divided in floating point and then
                                 // truncated; for example, 1500.7 gives 1.
-                                item.CreatedTime = (int)(ParseDouble(itemData[StringTable.gmo(149676)].ToString()) / 1000d);
-                                item.Name = itemData[StringTable.gmo(149710)].ToString();
-                                item.IsLocked = StringEquals(ToLowerText(itemData[StringTable.gmo(149722)].ToString()), StringTable.gmo(149750));
-                                item.fss = ParseInt(itemData[StringTable.gmo(149762)].ToString());
+                                item.CreatedTime = (int)(ParseDouble(itemData[StringTable.GetString(149676)].ToString()) / 1000d);
+                                item.Name = itemData[StringTable.GetString(149710)].ToString();
+                                item.IsLocked = StringEquals(ToLowerText(itemData[StringTable.GetString(149722)].ToString()), StringTable.GetString(149750));
+                                item.fss = ParseInt(itemData[StringTable.GetString(149762)].ToString());
                                 try
                                 {
-                                    object[] parts = (object[])itemData[StringTable.gmo(149776)];
+                                    object[] parts = (object[])itemData[StringTable.GetString(149776)];
                                     ASObject first = (ASObject)parts[0];
                                     ASObject second = (ASObject)parts[1];
                                     ASObject third = (ASObject)parts[2];
                                     ASObject fourth = (ASObject)parts[3];
-                                    item.Slot1Id = ParseInt(first[StringTable.gmo(149798)].ToString());
-                                    item.Slot2Id = ParseInt(second[StringTable.gmo(149812)].ToString());
-                                    item.Slot3Id = ParseInt(third[StringTable.gmo(149826)].ToString());
-                                    item.Slot4Id = ParseInt(fourth[StringTable.gmo(149840)].ToString());
-                                    item.Slot1Level = ParseInt(first[StringTable.gmo(149854)].ToString());
-                                    item.Slot2Level = ParseInt(second[StringTable.gmo(149868)].ToString());
-                                    item.Slot3Level = ParseInt(third[StringTable.gmo(149882)].ToString());
-                                    item.Slot4Level = ParseInt(fourth[StringTable.gmo(149896)].ToString());
+                                    item.Slot1Id = ParseInt(first[StringTable.GetString(149798)].ToString());
+                                    item.Slot2Id = ParseInt(second[StringTable.GetString(149812)].ToString());
+                                    item.Slot3Id = ParseInt(third[StringTable.GetString(149826)].ToString());
+                                    item.Slot4Id = ParseInt(fourth[StringTable.GetString(149840)].ToString());
+                                    item.Slot1Level = ParseInt(first[StringTable.GetString(149854)].ToString());
+                                    item.Slot2Level = ParseInt(second[StringTable.GetString(149868)].ToString());
+                                    item.Slot3Level = ParseInt(third[StringTable.GetString(149882)].ToString());
+                                    item.Slot4Level = ParseInt(fourth[StringTable.GetString(149896)].ToString());
                                 }
                                 catch
                                 {
@@ -572,17 +571,17 @@ namespace App.Remoting
                         // These three reads sit outside the inner try. A missing one throws to the
                         // outer catch and ends the whole loop, keeping only the records already
                         // added.
-                        batch.Id = ParseInt(recordData[StringTable.gmo(149910)].ToString());
-                        batch.djl = ParseInt(recordData[StringTable.gmo(149918)].ToString());
-                        batch.Kind = ParseInt(recordData[StringTable.gmo(149934)].ToString());
+                        batch.Id = ParseInt(recordData[StringTable.GetString(149910)].ToString());
+                        batch.djl = ParseInt(recordData[StringTable.GetString(149918)].ToString());
+                        batch.Kind = ParseInt(recordData[StringTable.GetString(149934)].ToString());
                         try
                         {
                             // Seconds from milliseconds, minus 21600; for example, 30000000 ms
                             // gives 30000 and EndTime 8400. If this throws, Stage and Target are skipped
                             // but the batch is still added.
-                            batch.EndTime = (int)(ParseDouble(recordData[StringTable.gmo(149948)].ToString()) / 1000d) - 21600;
-                            batch.Stage = ParseInt(recordData[StringTable.gmo(149988)].ToString());
-                            batch.Target = ParseInt(recordData[StringTable.gmo(150022)].ToString());
+                            batch.EndTime = (int)(ParseDouble(recordData[StringTable.GetString(149948)].ToString()) / 1000d) - 21600;
+                            batch.Stage = ParseInt(recordData[StringTable.GetString(149988)].ToString());
+                            batch.Target = ParseInt(recordData[StringTable.GetString(150022)].ToString());
                         }
                         catch (Exception ex)
                         {
@@ -603,77 +602,77 @@ namespace App.Remoting
                 // A null actions object skips this section. Otherwise its sub-objects are read in
                 // order, and the first missing one ends the section while the records assigned
                 // before it stay.
-                ASObject actions = (ASObject)response[StringTable.gmo(150050)];
+                ASObject actions = (ASObject)response[StringTable.GetString(150050)];
                 if (actions != null)
                 {
-                    ASObject times = (ASObject)actions[StringTable.gmo(150074)];
+                    ASObject times = (ASObject)actions[StringTable.GetString(150074)];
                     ActionTimer timer = new ActionTimer();
                     // All timer values come from the times object, with NextTime converted from
                     // milliseconds to seconds.
-                    timer.Maximum = ParseInt(times[StringTable.gmo(150100)].ToString());
-                    timer.NextTime = (int)(ParseLong(times[StringTable.gmo(150114)].ToString()) / 1000L);
-                    timer.Current = ParseInt(times[StringTable.gmo(150134)].ToString());
-                    timer.Interval = ParseInt(times[StringTable.gmo(150158)].ToString());
-                    timer.Step = ParseInt(times[StringTable.gmo(150184)].ToString());
-                    timer.Limit = ParseInt(times[StringTable.gmo(150198)].ToString());
+                    timer.Maximum = ParseInt(times[StringTable.GetString(150100)].ToString());
+                    timer.NextTime = (int)(ParseLong(times[StringTable.GetString(150114)].ToString()) / 1000L);
+                    timer.Current = ParseInt(times[StringTable.GetString(150134)].ToString());
+                    timer.Interval = ParseInt(times[StringTable.GetString(150158)].ToString());
+                    timer.Step = ParseInt(times[StringTable.GetString(150184)].ToString());
+                    timer.Limit = ParseInt(times[StringTable.GetString(150198)].ToString());
                     result.Timer = timer;
 
-                    ASObject firstSlotData = (ASObject)actions[StringTable.gmo(150210)];
+                    ASObject firstSlotData = (ASObject)actions[StringTable.GetString(150210)];
                     ActionSlot firstSlot = new ActionSlot();
-                    firstSlot.Current = ParseInt(firstSlotData[StringTable.gmo(150234)].ToString());
+                    firstSlot.Current = ParseInt(firstSlotData[StringTable.GetString(150234)].ToString());
                     // The slot's NextTime is read from the shared times object, not from the slot's own
                     // data, and each slot uses a different key there.
-                    firstSlot.NextTime = (int)(ParseLong(times[StringTable.gmo(150248)].ToString()) / 1000L);
-                    firstSlot.Interval = ParseInt(firstSlotData[StringTable.gmo(150268)].ToString());
-                    firstSlot.Maximum = ParseInt(firstSlotData[StringTable.gmo(150296)].ToString());
-                    firstSlot.Step = ParseInt(firstSlotData[StringTable.gmo(150310)].ToString());
+                    firstSlot.NextTime = (int)(ParseLong(times[StringTable.GetString(150248)].ToString()) / 1000L);
+                    firstSlot.Interval = ParseInt(firstSlotData[StringTable.GetString(150268)].ToString());
+                    firstSlot.Maximum = ParseInt(firstSlotData[StringTable.GetString(150296)].ToString());
+                    firstSlot.Step = ParseInt(firstSlotData[StringTable.GetString(150310)].ToString());
                     result.FirstSlot = firstSlot;
 
-                    ASObject secondSlotData = (ASObject)actions[StringTable.gmo(150322)];
+                    ASObject secondSlotData = (ASObject)actions[StringTable.GetString(150322)];
                     ActionSlot secondSlot = new ActionSlot();
-                    secondSlot.Current = ParseInt(secondSlotData[StringTable.gmo(150344)].ToString());
-                    secondSlot.NextTime = (int)(ParseLong(times[StringTable.gmo(150358)].ToString()) / 1000L);
-                    secondSlot.Interval = ParseInt(secondSlotData[StringTable.gmo(150378)].ToString());
-                    secondSlot.Maximum = ParseInt(secondSlotData[StringTable.gmo(150406)].ToString());
-                    secondSlot.Step = ParseInt(secondSlotData[StringTable.gmo(150420)].ToString());
+                    secondSlot.Current = ParseInt(secondSlotData[StringTable.GetString(150344)].ToString());
+                    secondSlot.NextTime = (int)(ParseLong(times[StringTable.GetString(150358)].ToString()) / 1000L);
+                    secondSlot.Interval = ParseInt(secondSlotData[StringTable.GetString(150378)].ToString());
+                    secondSlot.Maximum = ParseInt(secondSlotData[StringTable.GetString(150406)].ToString());
+                    secondSlot.Step = ParseInt(secondSlotData[StringTable.GetString(150420)].ToString());
                     result.SecondSlot = secondSlot;
 
-                    ASObject thirdSlotData = (ASObject)actions[StringTable.gmo(150432)];
+                    ASObject thirdSlotData = (ASObject)actions[StringTable.GetString(150432)];
                     ActionSlot thirdSlot = new ActionSlot();
-                    thirdSlot.Current = ParseInt(thirdSlotData[StringTable.gmo(150462)].ToString());
-                    thirdSlot.NextTime = (int)(ParseLong(times[StringTable.gmo(150476)].ToString()) / 1000L);
-                    thirdSlot.Interval = ParseInt(thirdSlotData[StringTable.gmo(150496)].ToString());
-                    thirdSlot.Maximum = ParseInt(thirdSlotData[StringTable.gmo(150524)].ToString());
-                    thirdSlot.Step = ParseInt(thirdSlotData[StringTable.gmo(150538)].ToString());
+                    thirdSlot.Current = ParseInt(thirdSlotData[StringTable.GetString(150462)].ToString());
+                    thirdSlot.NextTime = (int)(ParseLong(times[StringTable.GetString(150476)].ToString()) / 1000L);
+                    thirdSlot.Interval = ParseInt(thirdSlotData[StringTable.GetString(150496)].ToString());
+                    thirdSlot.Maximum = ParseInt(thirdSlotData[StringTable.GetString(150524)].ToString());
+                    thirdSlot.Step = ParseInt(thirdSlotData[StringTable.GetString(150538)].ToString());
                     result.ThirdSlot = thirdSlot;
 
-                    ASObject firstCostData = (ASObject)actions[StringTable.gmo(150550)];
+                    ASObject firstCostData = (ASObject)actions[StringTable.GetString(150550)];
                     ActionCost firstCost = new ActionCost();
-                    firstCost.Current = ParseInt(firstCostData[StringTable.gmo(150568)].ToString());
+                    firstCost.Current = ParseInt(firstCostData[StringTable.GetString(150568)].ToString());
                     // Like the slots, each cost takes NextTime from the shared times object, converted
                     // to whole seconds.
-                    firstCost.NextTime = (int)(ParseLong(times[StringTable.gmo(150582)].ToString()) / 1000L);
-                    firstCost.Step = ParseInt(firstCostData[StringTable.gmo(150602)].ToString());
-                    firstCost.Maximum = ParseInt(firstCostData[StringTable.gmo(150626)].ToString());
-                    firstCost.Interval = ParseInt(firstCostData[StringTable.gmo(150640)].ToString());
+                    firstCost.NextTime = (int)(ParseLong(times[StringTable.GetString(150582)].ToString()) / 1000L);
+                    firstCost.Step = ParseInt(firstCostData[StringTable.GetString(150602)].ToString());
+                    firstCost.Maximum = ParseInt(firstCostData[StringTable.GetString(150626)].ToString());
+                    firstCost.Interval = ParseInt(firstCostData[StringTable.GetString(150640)].ToString());
                     result.FirstCost = firstCost;
 
-                    ASObject secondCostData = (ASObject)actions[StringTable.gmo(150652)];
+                    ASObject secondCostData = (ASObject)actions[StringTable.GetString(150652)];
                     ActionCost secondCost = new ActionCost();
-                    secondCost.Current = ParseInt(secondCostData[StringTable.gmo(150670)].ToString());
-                    secondCost.NextTime = (int)(ParseLong(times[StringTable.gmo(150684)].ToString()) / 1000L);
-                    secondCost.Step = ParseInt(secondCostData[StringTable.gmo(150704)].ToString());
-                    secondCost.Maximum = ParseInt(secondCostData[StringTable.gmo(150728)].ToString());
-                    secondCost.Interval = ParseInt(secondCostData[StringTable.gmo(150742)].ToString());
+                    secondCost.Current = ParseInt(secondCostData[StringTable.GetString(150670)].ToString());
+                    secondCost.NextTime = (int)(ParseLong(times[StringTable.GetString(150684)].ToString()) / 1000L);
+                    secondCost.Step = ParseInt(secondCostData[StringTable.GetString(150704)].ToString());
+                    secondCost.Maximum = ParseInt(secondCostData[StringTable.GetString(150728)].ToString());
+                    secondCost.Interval = ParseInt(secondCostData[StringTable.GetString(150742)].ToString());
                     result.SecondCost = secondCost;
 
-                    ASObject thirdCostData = (ASObject)actions[StringTable.gmo(150754)];
+                    ASObject thirdCostData = (ASObject)actions[StringTable.GetString(150754)];
                     ActionCost thirdCost = new ActionCost();
-                    thirdCost.Current = ParseInt(thirdCostData[StringTable.gmo(150774)].ToString());
-                    thirdCost.NextTime = (int)(ParseLong(times[StringTable.gmo(150788)].ToString()) / 1000L);
-                    thirdCost.Step = ParseInt(thirdCostData[StringTable.gmo(150808)].ToString());
-                    thirdCost.Maximum = ParseInt(thirdCostData[StringTable.gmo(150832)].ToString());
-                    thirdCost.Interval = ParseInt(thirdCostData[StringTable.gmo(150846)].ToString());
+                    thirdCost.Current = ParseInt(thirdCostData[StringTable.GetString(150774)].ToString());
+                    thirdCost.NextTime = (int)(ParseLong(times[StringTable.GetString(150788)].ToString()) / 1000L);
+                    thirdCost.Step = ParseInt(thirdCostData[StringTable.GetString(150808)].ToString());
+                    thirdCost.Maximum = ParseInt(thirdCostData[StringTable.GetString(150832)].ToString());
+                    thirdCost.Interval = ParseInt(thirdCostData[StringTable.GetString(150846)].ToString());
                     result.ThirdCost = thirdCost;
                 }
             }

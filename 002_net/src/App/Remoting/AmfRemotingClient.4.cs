@@ -52,12 +52,12 @@ namespace App.Remoting
                 // the session has under PrimaryHeaders or SecondaryHeaders is passed on unchanged as the request headers.
                 Hashtable headers = null;
 
-                String url = Resources.StringTable.gmo(150858);
+                String url = Resources.StringTable.GetString(150858);
                 // The condition groups as (DefaultCode member and first == second) or alternate,
                 // so alternate alone is enough to select this branch.
                 if ((ListContains(Config.ConfigKeys.DefaultCode, session) && first == second) || alternate)
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(150948), Resources.StringTable.gmo(150988));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(150948), Resources.StringTable.GetString(150988));
                     headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, session);
                 }
                 else
@@ -69,15 +69,15 @@ namespace App.Remoting
                 // matching replacement.
                 if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(151040), Resources.StringTable.gmo(151070));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(151040), Resources.StringTable.GetString(151070));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(151106), Resources.StringTable.gmo(151136));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(151106), Resources.StringTable.GetString(151136));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(151172), Resources.StringTable.gmo(151202));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(151172), Resources.StringTable.GetString(151202));
                 }
 
                 stream = new MemoryStream();
@@ -91,12 +91,12 @@ namespace App.Remoting
                 body = new AMFBody();
                 args = new ArrayList();
                 body.Content = args;
-                body.Target = Resources.StringTable.gmo(151238);
+                body.Target = Resources.StringTable.GetString(151238);
                 responseIndex = 0;
                 // The reply is matched to this body through a response name built from a fixed
                 // prefix and the index 0; only one body is sent, so the reply is read back from
                 // Bodies[0] below.
-                body.Response = (string)ConcatPair(Resources.StringTable.gmo(151292), responseIndex);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(151292), responseIndex);
 
                 // The request context decoded from the session supplies the SessionKey value used for the
                 // second header.
@@ -112,9 +112,9 @@ namespace App.Remoting
                 // Both headers are sent with mustUnderstand set to true. If GetTableValue returns
                 // null for SessionId, ToString throws here and the method returns null without posting
                 // anything.
-                keyHeader = new AMFHeader(Resources.StringTable.gmo(151298), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
+                keyHeader = new AMFHeader(Resources.StringTable.GetString(151298), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(keyHeader);
-                contextHeader = new AMFHeader(Resources.StringTable.gmo(151322), true, context.SessionKey);
+                contextHeader = new AMFHeader(Resources.StringTable.GetString(151322), true, context.SessionKey);
                 message.AddHeader(contextHeader);
 
                 // The message must be fully written and flushed before ToByteArray reads the
@@ -123,7 +123,7 @@ namespace App.Remoting
                 FlushWriter(serializer);
                 // The request bytes are posted to the endpoint with the header table chosen above;
                 // result.b holds the raw reply body that is decoded next.
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
 
@@ -190,22 +190,22 @@ namespace App.Remoting
                     headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, session);
                 }
 
-                url = Resources.StringTable.gmo(151344);
+                url = Resources.StringTable.GetString(151344);
                 if (ListContains(Config.ConfigKeys.DefaultCode, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(151434), Resources.StringTable.gmo(151474));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(151434), Resources.StringTable.GetString(151474));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(151526), Resources.StringTable.gmo(151556));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(151526), Resources.StringTable.GetString(151556));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(151592), Resources.StringTable.gmo(151622));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(151592), Resources.StringTable.GetString(151622));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(151658), Resources.StringTable.gmo(151688));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(151658), Resources.StringTable.GetString(151688));
                 }
 
                 stream = new MemoryStream();
@@ -217,9 +217,9 @@ namespace App.Remoting
                 body = new AMFBody();
                 args = new ArrayList();
                 body.Content = args;
-                body.Target = Resources.StringTable.gmo(151724);
+                body.Target = Resources.StringTable.GetString(151724);
                 responseIndex = 0;
-                body.Response = (string)ConcatPair(Resources.StringTable.gmo(151766), responseIndex);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(151766), responseIndex);
 
                 context = (Core.RequestContext)DecodeValue(session);
                 // A null text is sent as an empty string, so the argument list always has five
@@ -228,21 +228,21 @@ namespace App.Remoting
                 AddToList(args, ConcatObject(id));
                 // mode is used twice: here it chooses one of two fixed strings, with a value equal
                 // to dsu taking the first, and it is also sent again as the last raw argument.
-                AddToList(args, mode == Config.ConfigKeys.dsu ? Resources.StringTable.gmo(151778) : Resources.StringTable.gmo(151772));
+                AddToList(args, mode == Config.ConfigKeys.dsu ? Resources.StringTable.GetString(151778) : Resources.StringTable.GetString(151772));
                 // The literal 2 is sent as its own argument between the selected string and mode.
                 AddToList(args, 2);
                 AddToList(args, mode);
                 body.Content = args;
                 message.AddBody(body);
 
-                keyHeader = new AMFHeader(Resources.StringTable.gmo(151784), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
+                keyHeader = new AMFHeader(Resources.StringTable.GetString(151784), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(keyHeader);
-                contextHeader = new AMFHeader(Resources.StringTable.gmo(151808), true, context.SessionKey);
+                contextHeader = new AMFHeader(Resources.StringTable.GetString(151808), true, context.SessionKey);
                 message.AddHeader(contextHeader);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
 
@@ -300,22 +300,22 @@ namespace App.Remoting
                     headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, session);
                 }
 
-                url = Resources.StringTable.gmo(151830);
+                url = Resources.StringTable.GetString(151830);
                 if (ListContains(Config.ConfigKeys.DefaultCode, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(151920), Resources.StringTable.gmo(151960));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(151920), Resources.StringTable.GetString(151960));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(152012), Resources.StringTable.gmo(152042));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(152012), Resources.StringTable.GetString(152042));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(152078), Resources.StringTable.gmo(152108));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(152078), Resources.StringTable.GetString(152108));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(152144), Resources.StringTable.gmo(152174));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(152144), Resources.StringTable.GetString(152174));
                 }
 
                 stream = new MemoryStream();
@@ -327,9 +327,9 @@ namespace App.Remoting
                 body = new AMFBody();
                 args = new ArrayList();
                 body.Content = args;
-                body.Target = Resources.StringTable.gmo(152210);
+                body.Target = Resources.StringTable.GetString(152210);
                 responseIndex = 0;
-                body.Response = (string)ConcatPair(Resources.StringTable.gmo(152252), responseIndex);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(152252), responseIndex);
 
                 context = (Core.RequestContext)DecodeValue(session);
                 // As in InvokeAmfBatch, a null text becomes an empty string so the positions of
@@ -346,14 +346,14 @@ namespace App.Remoting
                 body.Content = args;
                 message.AddBody(body);
 
-                keyHeader = new AMFHeader(Resources.StringTable.gmo(152258), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
+                keyHeader = new AMFHeader(Resources.StringTable.GetString(152258), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(keyHeader);
-                contextHeader = new AMFHeader(Resources.StringTable.gmo(152282), true, context.SessionKey);
+                contextHeader = new AMFHeader(Resources.StringTable.GetString(152282), true, context.SessionKey);
                 message.AddHeader(contextHeader);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
 

@@ -15,7 +15,6 @@ using FluorineFx;
 using FluorineFx.IO;
 using net.zaltaro.common;
 using Config;
-using aq;
 using Core;
 using Resources;
 
@@ -130,7 +129,7 @@ namespace App.Remoting
             catch (Exception e)
             {
                 // Combines the exception's message and stack trace.
-                ProcessItem(ConcatTexts(GetExceptionMessage(e), GetExceptionStackTrace(e)));
+                LogItem(ConcatTexts(GetExceptionMessage(e), GetExceptionStackTrace(e)));
             }
             // Reached only after an exception, so null always means the call did not complete.
             return null;
@@ -214,7 +213,7 @@ namespace App.Remoting
             }
             catch (Exception e)
             {
-                ProcessItem(ConcatTexts(GetExceptionMessage(e), GetExceptionStackTrace(e)));
+                LogItem(ConcatTexts(GetExceptionMessage(e), GetExceptionStackTrace(e)));
             }
             // Any failure while building, posting or reading the call ends here with null.
             return null;
@@ -298,7 +297,7 @@ namespace App.Remoting
             }
             catch (Exception e)
             {
-                ProcessItem(ConcatTexts(GetExceptionMessage(e), GetExceptionStackTrace(e)));
+                LogItem(ConcatTexts(GetExceptionMessage(e), GetExceptionStackTrace(e)));
             }
             // Null is the only result after a failure; callers cannot tell from it which step
             // failed.

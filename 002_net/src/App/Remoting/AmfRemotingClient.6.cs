@@ -17,8 +17,7 @@ using net.zaltaro.common;
 using ConfigKeys = Config.ConfigKeys;
 using RequestContext = Core.RequestContext;
 using ConnectionInfo = Progress.ConnectionInfo;
-using ServiceKeys = Remoting2.ServiceKeys;
-using HttpOptions = aq.HttpOptions;
+using ServiceKeys = Core.ServiceKeys;
 using StringTable = Resources.StringTable;
 
 namespace App.Remoting
@@ -44,15 +43,15 @@ namespace App.Remoting
         // The endpoint starts as a template and is rewritten by independent checks. A context
         // listed in several variants gets every matching replacement, in this order, and a context
         // in none keeps the template unchanged.
-        string index = StringTable.Get(157910);
+        string index = StringTable.GetString(157910);
         if (ListContains(ConfigKeys.DefaultCode, context))
-          index = (string) ReplaceText(index, StringTable.Get(158000), StringTable.Get(158040));
+          index = (string) ReplaceText(index, StringTable.GetString(158000), StringTable.GetString(158040));
         if (ListContains(ConfigKeys.RewriteCodesA, context))
-          index = (string) ReplaceText(index, StringTable.Get(158092), StringTable.Get(158122));
+          index = (string) ReplaceText(index, StringTable.GetString(158092), StringTable.GetString(158122));
         if (ListContains(ConfigKeys.RewriteCodesB, context))
-          index = (string) ReplaceText(index, StringTable.Get(158158), StringTable.Get(158188));
+          index = (string) ReplaceText(index, StringTable.GetString(158158), StringTable.GetString(158188));
         if (ListContains(ConfigKeys.RewriteCodesC, context))
-          index = (string) ReplaceText(index, StringTable.Get(158224), StringTable.Get(158254));
+          index = (string) ReplaceText(index, StringTable.GetString(158224), StringTable.GetString(158254));
 
         MemoryStream memoryStream = new MemoryStream();
         AMFSerializer amfSerializer = new AMFSerializer((Stream) memoryStream);
@@ -62,11 +61,11 @@ namespace App.Remoting
         AMFBody body = new AMFBody();
         ArrayList arrayList = new ArrayList();
         body.Content = (object) arrayList;
-        body.Target = StringTable.Get(158290);
+        body.Target = StringTable.GetString(158290);
         int num = 0;
         // The response id is the fixed prefix joined with 0, because the message carries exactly
         // one body.
-        body.Response = (string) ConcatPair(StringTable.Get(158336), (object) num);
+        body.Response = (string) ConcatPair(StringTable.GetString(158336), (object) num);
         // The context is decoded here to supply the session key header. If the context decodes to
         // the wrong type, the cast throws and control moves to the catch.
         RequestContext userInfo = (RequestContext) DecodeValue(context);
@@ -78,9 +77,9 @@ namespace App.Remoting
         amfMessage.AddBody(body);
         // Both headers are marked as required. The session id entry is turned into text, so a null
         // entry throws before anything is sent.
-        AMFHeader ampfHeader1 = new AMFHeader(StringTable.Get(158342), true, (object) GetTableValue(ConfigKeys.SessionId, context).ToString());
+        AMFHeader ampfHeader1 = new AMFHeader(StringTable.GetString(158342), true, (object) GetTableValue(ConfigKeys.SessionId, context).ToString());
         amfMessage.AddHeader(ampfHeader1);
-        AMFHeader ampfHeader2 = new AMFHeader(StringTable.Get(158366), true, userInfo.SessionKey);
+        AMFHeader ampfHeader2 = new AMFHeader(StringTable.GetString(158366), true, userInfo.SessionKey);
         amfMessage.AddHeader(ampfHeader2);
         amfSerializer.WriteMessage(amfMessage);
         // Flushing before ToByteArray ensures every serialized byte is in the stream when the
@@ -105,15 +104,15 @@ namespace App.Remoting
         ApplyItem(context, response);
         // A fixed follow-up action is dispatched only when the result field equals the expected
         // text. If the field is missing, ToString throws after state has already been applied.
-        if (StringEquals(response[StringTable.Get(158388)].ToString(), StringTable.Get(158404)))
-          DispatchItem(context, StringTable.Get(158410));
+        if (StringEquals(response[StringTable.GetString(158388)].ToString(), StringTable.GetString(158404)))
+          DispatchItem(context, StringTable.GetString(158410));
         return response;
       }
       catch (Exception ex)
       {
         // The exception message and stack trace are combined here, and the method then falls
         // through to return null.
-        ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+        LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
       }
       return (ASObject) null;
     }
@@ -137,15 +136,15 @@ namespace App.Remoting
             hashtable = (Hashtable) GetTableValue(ConfigKeys.SecondaryHeaders, context);
           // Uses its own endpoint template, replacement pairs and body target, but applies the
           // same variant rules as InvokeAmfCall.
-          string index = StringTable.Get(158426);
+          string index = StringTable.GetString(158426);
           if (ListContains(ConfigKeys.DefaultCode, context))
-            index = (string) ReplaceText(index, StringTable.Get(158516), StringTable.Get(158556));
+            index = (string) ReplaceText(index, StringTable.GetString(158516), StringTable.GetString(158556));
           if (ListContains(ConfigKeys.RewriteCodesA, context))
-            index = (string) ReplaceText(index, StringTable.Get(158608), StringTable.Get(158638));
+            index = (string) ReplaceText(index, StringTable.GetString(158608), StringTable.GetString(158638));
           if (ListContains(ConfigKeys.RewriteCodesB, context))
-            index = (string) ReplaceText(index, StringTable.Get(158674), StringTable.Get(158704));
+            index = (string) ReplaceText(index, StringTable.GetString(158674), StringTable.GetString(158704));
           if (ListContains(ConfigKeys.RewriteCodesC, context))
-            index = (string) ReplaceText(index, StringTable.Get(158740), StringTable.Get(158770));
+            index = (string) ReplaceText(index, StringTable.GetString(158740), StringTable.GetString(158770));
 
           MemoryStream memoryStream = new MemoryStream();
           AMFSerializer amfSerializer = new AMFSerializer((Stream) memoryStream);
@@ -153,16 +152,16 @@ namespace App.Remoting
           AMFBody body = new AMFBody();
           ArrayList arrayList = new ArrayList();
           body.Content = (object) arrayList;
-          body.Target = StringTable.Get(158806);
+          body.Target = StringTable.GetString(158806);
           int num3 = 0;
-          body.Response = (string) ConcatPair(StringTable.Get(158864), (object) num3);
+          body.Response = (string) ConcatPair(StringTable.GetString(158864), (object) num3);
           RequestContext userInfo = (RequestContext) DecodeValue(context);
           AddToList(arrayList, ConcatObject((object) command));
           body.Content = (object) arrayList;
           amfMessage.AddBody(body);
-          AMFHeader ampfHeader1 = new AMFHeader(StringTable.Get(158870), true, (object) GetTableValue(ConfigKeys.SessionId, context).ToString());
+          AMFHeader ampfHeader1 = new AMFHeader(StringTable.GetString(158870), true, (object) GetTableValue(ConfigKeys.SessionId, context).ToString());
           amfMessage.AddHeader(ampfHeader1);
-          AMFHeader ampfHeader2 = new AMFHeader(StringTable.Get(158894), true, userInfo.SessionKey);
+          AMFHeader ampfHeader2 = new AMFHeader(StringTable.GetString(158894), true, userInfo.SessionKey);
           amfMessage.AddHeader(ampfHeader2);
           amfSerializer.WriteMessage(amfMessage);
           FlushWriter(amfSerializer);
@@ -180,20 +179,20 @@ namespace App.Remoting
           // After ApplyItem, the context is decoded again and the reply's status field is parsed
           // as an integer into it.
           RequestContext userInfo1 = (RequestContext) DecodeValue(context);
-          userInfo1.Status = ParseInt(fk[StringTable.Get(158916)].ToString());
+          userInfo1.Status = ParseInt(fk[StringTable.GetString(158916)].ToString());
           // The reply variable is replaced here by a nested object, so the two counters below are
           // read from that inner object, not from the top level.
-          fk = (ASObject) fk[StringTable.Get(158962)];
+          fk = (ASObject) fk[StringTable.GetString(158962)];
           ConnectionInfo fe = (ConnectionInfo) GetTableValue(ServiceKeys.LocatorKey, context);
           // If either counter fails to parse, Status has already been written while the counters
           // are left as they were, and the loop sends the whole request again.
-          fe.Current = ParseInt(fk[StringTable.Get(158984)].ToString());
-          fe.Total = ParseInt(fk[StringTable.Get(159004)].ToString());
+          fe.Current = ParseInt(fk[StringTable.GetString(158984)].ToString());
+          fe.Total = ParseInt(fk[StringTable.GetString(159004)].ToString());
           return;
         }
         catch (Exception ex)
         {
-          ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+          LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
         }
         // The attempt counter only advances after a failure, because a successful pass has already
         // returned.
@@ -214,15 +213,15 @@ namespace App.Remoting
           hashtable = (Hashtable) GetTableValue(ConfigKeys.PrimaryHeaders, context);
         else
           hashtable = (Hashtable) GetTableValue(ConfigKeys.SecondaryHeaders, context);
-        string index = StringTable.Get(159026);
+        string index = StringTable.GetString(159026);
         if (ListContains(ConfigKeys.DefaultCode, context))
-          index = (string) ReplaceText(index, StringTable.Get(159116), StringTable.Get(159156));
+          index = (string) ReplaceText(index, StringTable.GetString(159116), StringTable.GetString(159156));
         if (ListContains(ConfigKeys.RewriteCodesA, context))
-          index = (string) ReplaceText(index, StringTable.Get(159208), StringTable.Get(159238));
+          index = (string) ReplaceText(index, StringTable.GetString(159208), StringTable.GetString(159238));
         if (ListContains(ConfigKeys.RewriteCodesB, context))
-          index = (string) ReplaceText(index, StringTable.Get(159274), StringTable.Get(159304));
+          index = (string) ReplaceText(index, StringTable.GetString(159274), StringTable.GetString(159304));
         if (ListContains(ConfigKeys.RewriteCodesC, context))
-          index = (string) ReplaceText(index, StringTable.Get(159340), StringTable.Get(159370));
+          index = (string) ReplaceText(index, StringTable.GetString(159340), StringTable.GetString(159370));
 
         MemoryStream memoryStream = new MemoryStream();
         AMFSerializer amfSerializer = new AMFSerializer((Stream) memoryStream);
@@ -230,16 +229,16 @@ namespace App.Remoting
         AMFBody body = new AMFBody();
         ArrayList arrayList = new ArrayList();
         body.Content = (object) arrayList;
-        body.Target = StringTable.Get(159406);
+        body.Target = StringTable.GetString(159406);
         int num = 0;
-        body.Response = (string) ConcatPair(StringTable.Get(159480), (object) num);
+        body.Response = (string) ConcatPair(StringTable.GetString(159480), (object) num);
         RequestContext userInfo = (RequestContext) DecodeValue(context);
         AddToList(arrayList, ConcatObject((object) command));
         body.Content = (object) arrayList;
         amfMessage.AddBody(body);
-        AMFHeader ampfHeader1 = new AMFHeader(StringTable.Get(159486), true, (object) GetTableValue(ConfigKeys.SessionId, context).ToString());
+        AMFHeader ampfHeader1 = new AMFHeader(StringTable.GetString(159486), true, (object) GetTableValue(ConfigKeys.SessionId, context).ToString());
         amfMessage.AddHeader(ampfHeader1);
-        AMFHeader ampfHeader2 = new AMFHeader(StringTable.Get(159510), true, userInfo.SessionKey);
+        AMFHeader ampfHeader2 = new AMFHeader(StringTable.GetString(159510), true, userInfo.SessionKey);
         amfMessage.AddHeader(ampfHeader2);
         amfSerializer.WriteMessage(amfMessage);
         FlushWriter(amfSerializer);
@@ -257,17 +256,17 @@ namespace App.Remoting
         // When the result matches, a numeric key is parsed from the reply and placed between two
         // fixed texts to name the dispatched action. For example, key 12 yields the prefix, then
         // 12 as FormatSystemValue renders it, then the suffix.
-        if (StringEquals(response[StringTable.Get(159532)].ToString(), StringTable.Get(159548)))
+        if (StringEquals(response[StringTable.GetString(159532)].ToString(), StringTable.GetString(159548)))
         {
-          int key = ParseInt(response[StringTable.Get(159554)].ToString());
-          DispatchItem(context, ConcatThree(StringTable.Get(159568), FormatSystemValue(key), StringTable.Get(159596)));
+          int key = ParseInt(response[StringTable.GetString(159554)].ToString());
+          DispatchItem(context, ConcatThree(StringTable.GetString(159568), FormatSystemValue(key), StringTable.GetString(159596)));
         }
       }
       catch (Exception ex)
       {
         // Exception text and stack trace are combined here, and the call ends without reporting
         // the failure to its caller.
-        ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+        LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
       }
     }
   }

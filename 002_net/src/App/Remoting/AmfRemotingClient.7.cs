@@ -46,22 +46,22 @@ namespace App.Remoting
                 // text in it; the tests are independent, so a session in several lists gets every
                 // matching replacement, applied in this order, each on the result of the previous
                 // one.
-                string url = Resources.StringTable.gmo(159602);
+                string url = Resources.StringTable.GetString(159602);
                 if (ListContains(Config.ConfigKeys.DefaultCode, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(159692), Resources.StringTable.gmo(159732));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(159692), Resources.StringTable.GetString(159732));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(159784), Resources.StringTable.gmo(159814));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(159784), Resources.StringTable.GetString(159814));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(159850), Resources.StringTable.gmo(159880));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(159850), Resources.StringTable.GetString(159880));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(159916), Resources.StringTable.gmo(159946));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(159916), Resources.StringTable.GetString(159946));
                 }
 
                 MemoryStream stream = new MemoryStream();
@@ -73,11 +73,11 @@ namespace App.Remoting
                 // body.Content now refers to the same list that the AddToList calls fill, so it
                 // already sees every parameter added below.
                 body.Content = parameters;
-                body.Target = Resources.StringTable.gmo(159982);
+                body.Target = Resources.StringTable.GetString(159982);
                 int responseIndex = 0;
                 // The response name is a fixed prefix joined with index 0; only one body is sent,
                 // so 0 is the only index used.
-                body.Response = (string)ConcatPair(Resources.StringTable.gmo(160022), responseIndex);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(160022), responseIndex);
 
                 // The session is decoded into a RequestContext only to supply SessionKey for the second
                 // header; a failed cast throws and the method returns null.
@@ -95,9 +95,9 @@ namespace App.Remoting
                 // Both headers are sent with mustUnderstand set to true. The first carries the
                 // session's SessionId table entry as text; if that entry is missing, ToString throws and
                 // the call yields null.
-                AMFHeader idHeader = new AMFHeader(Resources.StringTable.gmo(160028), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
+                AMFHeader idHeader = new AMFHeader(Resources.StringTable.GetString(160028), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(idHeader);
-                AMFHeader contextHeader = new AMFHeader(Resources.StringTable.gmo(160052), true, context.SessionKey);
+                AMFHeader contextHeader = new AMFHeader(Resources.StringTable.GetString(160052), true, context.SessionKey);
                 message.AddHeader(contextHeader);
 
                 // The whole message is written and the writer step finishes before ToByteArray
@@ -106,7 +106,7 @@ namespace App.Remoting
                 FlushWriter(serializer);
                 // Posts with the header table chosen above; the writer and stream are closed only
                 // after the post returns.
-                HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
+                HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
 
@@ -127,7 +127,7 @@ namespace App.Remoting
             {
                 // The message and stack trace are joined and logged; the caller learns of the
                 // failure only through null.
-                ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+                LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }
@@ -154,22 +154,22 @@ namespace App.Remoting
 
                 // Same conditional replacement chain as in SendAmfRequest, starting from a
                 // different base entry with different search and replacement pairs.
-                string url = Resources.StringTable.gmo(160074);
+                string url = Resources.StringTable.GetString(160074);
                 if (ListContains(Config.ConfigKeys.DefaultCode, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(160164), Resources.StringTable.gmo(160204));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(160164), Resources.StringTable.GetString(160204));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(160256), Resources.StringTable.gmo(160286));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(160256), Resources.StringTable.GetString(160286));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(160322), Resources.StringTable.gmo(160352));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(160322), Resources.StringTable.GetString(160352));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(160388), Resources.StringTable.gmo(160418));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(160388), Resources.StringTable.GetString(160418));
                 }
 
                 MemoryStream stream = new MemoryStream();
@@ -178,9 +178,9 @@ namespace App.Remoting
                 AMFBody body = new AMFBody();
                 ArrayList parameters = new ArrayList();
                 body.Content = parameters;
-                body.Target = Resources.StringTable.gmo(160454);
+                body.Target = Resources.StringTable.GetString(160454);
                 int responseIndex = 0;
-                body.Response = (string)ConcatPair(Resources.StringTable.gmo(160518), responseIndex);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(160518), responseIndex);
 
                 Core.RequestContext context = (Core.RequestContext)DecodeValue(session);
                 // The command is the only parameter, so the server receives a one-element list.
@@ -188,16 +188,16 @@ namespace App.Remoting
                 body.Content = parameters;
                 message.AddBody(body);
 
-                AMFHeader idHeader = new AMFHeader(Resources.StringTable.gmo(160524), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
+                AMFHeader idHeader = new AMFHeader(Resources.StringTable.GetString(160524), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(idHeader);
-                AMFHeader contextHeader = new AMFHeader(Resources.StringTable.gmo(160548), true, context.SessionKey);
+                AMFHeader contextHeader = new AMFHeader(Resources.StringTable.GetString(160548), true, context.SessionKey);
                 message.AddHeader(contextHeader);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
                 // Same post, close and decode sequence as in SendAmfRequest; an exception at any
                 // of these steps reaches the catch below.
-                HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
+                HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
 
@@ -214,7 +214,7 @@ namespace App.Remoting
             {
                 // As elsewhere, the joined error text is logged and the method falls through to
                 // return null.
-                ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+                LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }
@@ -240,22 +240,22 @@ namespace App.Remoting
 
                 // URL derivation runs the same four ordered tests, each replacing text only when
                 // the session is in the matching list.
-                string url = Resources.StringTable.gmo(160570);
+                string url = Resources.StringTable.GetString(160570);
                 if (ListContains(Config.ConfigKeys.DefaultCode, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(160660), Resources.StringTable.gmo(160700));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(160660), Resources.StringTable.GetString(160700));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(160752), Resources.StringTable.gmo(160782));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(160752), Resources.StringTable.GetString(160782));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(160818), Resources.StringTable.gmo(160848));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(160818), Resources.StringTable.GetString(160848));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(160884), Resources.StringTable.gmo(160914));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(160884), Resources.StringTable.GetString(160914));
                 }
 
                 MemoryStream stream = new MemoryStream();
@@ -264,9 +264,9 @@ namespace App.Remoting
                 AMFBody body = new AMFBody();
                 ArrayList parameters = new ArrayList();
                 body.Content = parameters;
-                body.Target = Resources.StringTable.gmo(160950);
+                body.Target = Resources.StringTable.GetString(160950);
                 int responseIndex = 0;
-                body.Response = (string)ConcatPair(Resources.StringTable.gmo(161018), responseIndex);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(161018), responseIndex);
 
                 Core.RequestContext context = (Core.RequestContext)DecodeValue(session);
                 // Two parameters go out: the command converted by ConcatObject, then arg1 boxed as
@@ -277,15 +277,15 @@ namespace App.Remoting
                 body.Content = parameters;
                 message.AddBody(body);
 
-                AMFHeader idHeader = new AMFHeader(Resources.StringTable.gmo(161024), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
+                AMFHeader idHeader = new AMFHeader(Resources.StringTable.GetString(161024), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(idHeader);
-                AMFHeader contextHeader = new AMFHeader(Resources.StringTable.gmo(161048), true, context.SessionKey);
+                AMFHeader contextHeader = new AMFHeader(Resources.StringTable.GetString(161048), true, context.SessionKey);
                 message.AddHeader(contextHeader);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
                 // Same header table, options and flags as the other methods.
-                HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
+                HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
 
@@ -301,7 +301,7 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+                LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }
@@ -328,22 +328,22 @@ namespace App.Remoting
 
                 // Same conditional replacement chain, with this method's own base URL and
                 // replacement pairs.
-                string url = Resources.StringTable.gmo(161070);
+                string url = Resources.StringTable.GetString(161070);
                 if (ListContains(Config.ConfigKeys.DefaultCode, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(161160), Resources.StringTable.gmo(161200));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(161160), Resources.StringTable.GetString(161200));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(161252), Resources.StringTable.gmo(161282));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(161252), Resources.StringTable.GetString(161282));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(161318), Resources.StringTable.gmo(161348));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(161318), Resources.StringTable.GetString(161348));
                 }
                 if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
-                    url = (string)ReplaceText(url, Resources.StringTable.gmo(161384), Resources.StringTable.gmo(161414));
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(161384), Resources.StringTable.GetString(161414));
                 }
 
                 MemoryStream stream = new MemoryStream();
@@ -352,9 +352,9 @@ namespace App.Remoting
                 AMFBody body = new AMFBody();
                 ArrayList parameters = new ArrayList();
                 body.Content = parameters;
-                body.Target = Resources.StringTable.gmo(161450);
+                body.Target = Resources.StringTable.GetString(161450);
                 int responseIndex = 0;
-                body.Response = (string)ConcatPair(Resources.StringTable.gmo(161514), responseIndex);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(161514), responseIndex);
 
                 Core.RequestContext context = (Core.RequestContext)DecodeValue(session);
                 AddToList(parameters, ConcatObject(command));
@@ -362,20 +362,20 @@ namespace App.Remoting
                 AddToList(parameters, ConcatObject(arg1));
                 // The bool is not sent as an AMF boolean; flag selects one of two string-table
                 // entries, with true picking the first and false the second.
-                AddToList(parameters, flag ? Resources.StringTable.gmo(161526) : Resources.StringTable.gmo(161520));
+                AddToList(parameters, flag ? Resources.StringTable.GetString(161526) : Resources.StringTable.GetString(161520));
                 AddToList(parameters, arg2);
                 body.Content = parameters;
                 message.AddBody(body);
 
-                AMFHeader idHeader = new AMFHeader(Resources.StringTable.gmo(161532), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
+                AMFHeader idHeader = new AMFHeader(Resources.StringTable.GetString(161532), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(idHeader);
-                AMFHeader contextHeader = new AMFHeader(Resources.StringTable.gmo(161556), true, context.SessionKey);
+                AMFHeader contextHeader = new AMFHeader(Resources.StringTable.GetString(161556), true, context.SessionKey);
                 message.AddHeader(contextHeader);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
                 // Post, close and decode follow the same order as in SendAmfRequest.
-                HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers);
+                HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
 
@@ -392,7 +392,7 @@ namespace App.Remoting
             {
                 // The null return sits inside the catch block, which gives the same result as the
                 // other methods' return after the catch.
-                ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+                LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
                 return null;
             }
         }

@@ -44,22 +44,22 @@ namespace App.Remoting
                     headers = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, account);
                 }
 
-                url = StringTable.gmo(163580);
+                url = StringTable.GetString(163580);
                 if (ListContains(ConfigKeys.DefaultCode, account))
                 {
-                    url = (string)ReplaceText(url, StringTable.gmo(163670), StringTable.gmo(163710));
+                    url = (string)ReplaceText(url, StringTable.GetString(163670), StringTable.GetString(163710));
                 }
                 if (ListContains(ConfigKeys.RewriteCodesA, account))
                 {
-                    url = (string)ReplaceText(url, StringTable.gmo(163762), StringTable.gmo(163792));
+                    url = (string)ReplaceText(url, StringTable.GetString(163762), StringTable.GetString(163792));
                 }
                 if (ListContains(ConfigKeys.RewriteCodesB, account))
                 {
-                    url = (string)ReplaceText(url, StringTable.gmo(163828), StringTable.gmo(163858));
+                    url = (string)ReplaceText(url, StringTable.GetString(163828), StringTable.GetString(163858));
                 }
                 if (ListContains(ConfigKeys.RewriteCodesC, account))
                 {
-                    url = (string)ReplaceText(url, StringTable.gmo(163894), StringTable.gmo(163924));
+                    url = (string)ReplaceText(url, StringTable.GetString(163894), StringTable.GetString(163924));
                 }
 
                 stream = new MemoryStream();
@@ -68,22 +68,22 @@ namespace App.Remoting
                 body = new AMFBody();
                 content = new ArrayList();
                 body.Content = content;
-                body.Target = StringTable.gmo(163960);
+                body.Target = StringTable.GetString(163960);
                 responseIndex = 0;
-                body.Response = (string)ConcatPair(StringTable.gmo(164018), responseIndex);
+                body.Response = (string)ConcatPair(StringTable.GetString(164018), responseIndex);
                 context = (RequestContext)DecodeValue(account);
                 AddToList(content, ConcatObject(param1));
                 AddToList(content, ConcatObject(param2));
                 AddToList(content, param3);
                 body.Content = content;
                 message.AddBody(body);
-                sessionHeader = new AMFHeader(StringTable.gmo(164024), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
+                sessionHeader = new AMFHeader(StringTable.GetString(164024), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
                 message.AddHeader(sessionHeader);
-                contextHeader = new AMFHeader(StringTable.gmo(164048), true, context.SessionKey);
+                contextHeader = new AMFHeader(StringTable.GetString(164048), true, context.SessionKey);
                 message.AddHeader(contextHeader);
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers); // request message
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers); // request message
                 CloseWriter(serializer);
                 CloseStream(stream);
 
@@ -97,7 +97,7 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+                LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }
@@ -126,22 +126,22 @@ namespace App.Remoting
                 if (ListContains(ConfigKeys.DefaultCode, account)) { headers = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, account); }
                 else { headers = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, account); }
 
-                url = StringTable.gmo(164070);
+                url = StringTable.GetString(164070);
                 if (ListContains(ConfigKeys.DefaultCode, account))
                 {
-                    url = (string)ReplaceText(url, StringTable.gmo(164160), StringTable.gmo(164200));
+                    url = (string)ReplaceText(url, StringTable.GetString(164160), StringTable.GetString(164200));
                 }
                 if (ListContains(ConfigKeys.RewriteCodesA, account))
                 {
-                    url = (string)ReplaceText(url, StringTable.gmo(164252), StringTable.gmo(164282));
+                    url = (string)ReplaceText(url, StringTable.GetString(164252), StringTable.GetString(164282));
                 }
                 if (ListContains(ConfigKeys.RewriteCodesB, account))
                 {
-                    url = (string)ReplaceText(url, StringTable.gmo(164318), StringTable.gmo(164348));
+                    url = (string)ReplaceText(url, StringTable.GetString(164318), StringTable.GetString(164348));
                 }
                 if (ListContains(ConfigKeys.RewriteCodesC, account))
                 {
-                    url = (string)ReplaceText(url, StringTable.gmo(164384), StringTable.gmo(164414));
+                    url = (string)ReplaceText(url, StringTable.GetString(164384), StringTable.GetString(164414));
                 }
 
                 stream = new MemoryStream();
@@ -150,9 +150,9 @@ namespace App.Remoting
                 body = new AMFBody();
                 content = new ArrayList();
                 body.Content = content;
-                body.Target = StringTable.gmo(164450);
+                body.Target = StringTable.GetString(164450);
                 responseIndex = 0;
-                body.Response = (string)ConcatPair(StringTable.gmo(164532), responseIndex);
+                body.Response = (string)ConcatPair(StringTable.GetString(164532), responseIndex);
                 context = (RequestContext)DecodeValue(account);
 
                 AddToList(content, ConcatObject(param1));
@@ -160,14 +160,14 @@ namespace App.Remoting
                 AddToList(content, param3);
                 body.Content = content;
                 message.AddBody(body);
-                sessionHeader = new AMFHeader(StringTable.gmo(164538), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
+                sessionHeader = new AMFHeader(StringTable.GetString(164538), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
                 message.AddHeader(sessionHeader);
-                contextHeader = new AMFHeader(StringTable.gmo(164562), true, context.SessionKey);
+                contextHeader = new AMFHeader(StringTable.GetString(164562), true, context.SessionKey);
                 message.AddHeader(contextHeader);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers); // request message
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers); // request message
                 CloseWriter(serializer);
                 CloseStream(stream);
 
@@ -181,7 +181,7 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+                LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }
@@ -216,22 +216,22 @@ namespace App.Remoting
                     headers = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, account);
                 }
 
-                url = StringTable.gmo(164584);
+                url = StringTable.GetString(164584);
                 if (ListContains(ConfigKeys.DefaultCode, account))
                 {
-                    url = (string)ReplaceText(url, StringTable.gmo(164674), StringTable.gmo(164714));
+                    url = (string)ReplaceText(url, StringTable.GetString(164674), StringTable.GetString(164714));
                 }
                 if (ListContains(ConfigKeys.RewriteCodesA, account))
                 {
-                    url = (string)ReplaceText(url, StringTable.gmo(164766), StringTable.gmo(164796));
+                    url = (string)ReplaceText(url, StringTable.GetString(164766), StringTable.GetString(164796));
                 }
                 if (ListContains(ConfigKeys.RewriteCodesB, account))
                 {
-                    url = (string)ReplaceText(url, StringTable.gmo(164832), StringTable.gmo(164862));
+                    url = (string)ReplaceText(url, StringTable.GetString(164832), StringTable.GetString(164862));
                 }
                 if (ListContains(ConfigKeys.RewriteCodesC, account))
                 {
-                    url = (string)ReplaceText(url, StringTable.gmo(164898), StringTable.gmo(164928));
+                    url = (string)ReplaceText(url, StringTable.GetString(164898), StringTable.GetString(164928));
                 }
 
                 stream = new MemoryStream();
@@ -240,21 +240,21 @@ namespace App.Remoting
                 body = new AMFBody();
                 content = new ArrayList();
                 body.Content = content;
-                body.Target = StringTable.gmo(164964);
+                body.Target = StringTable.GetString(164964);
                 responseIndex = 0;
-                body.Response = (string)ConcatPair(StringTable.gmo(165008), responseIndex);
+                body.Response = (string)ConcatPair(StringTable.GetString(165008), responseIndex);
                 context = (RequestContext)DecodeValue(account);
                 AddToList(content, ConcatObject(param1));
                 AddToList(content, param2);
                 body.Content = content;
                 message.AddBody(body);
-                sessionHeader = new AMFHeader(StringTable.gmo(165014), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
+                sessionHeader = new AMFHeader(StringTable.GetString(165014), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
                 message.AddHeader(sessionHeader);
-                contextHeader = new AMFHeader(StringTable.gmo(165038), true, context.SessionKey);
+                contextHeader = new AMFHeader(StringTable.GetString(165038), true, context.SessionKey);
                 message.AddHeader(contextHeader);
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers); // request message
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers); // request message
                 CloseWriter(serializer);
                 CloseStream(stream);
 
@@ -269,7 +269,7 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+                LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }
@@ -303,22 +303,22 @@ namespace App.Remoting
                     headers = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, account);
                 }
 
-                url = StringTable.gmo(165060);
+                url = StringTable.GetString(165060);
                 if (ListContains(ConfigKeys.DefaultCode, account))
                 {
-                    url = (string)ReplaceText(url, StringTable.gmo(165150), StringTable.gmo(165190));
+                    url = (string)ReplaceText(url, StringTable.GetString(165150), StringTable.GetString(165190));
                 }
                 if (ListContains(ConfigKeys.RewriteCodesA, account))
                 {
-                    url = (string)ReplaceText(url, StringTable.gmo(165242), StringTable.gmo(165272));
+                    url = (string)ReplaceText(url, StringTable.GetString(165242), StringTable.GetString(165272));
                 }
                 if (ListContains(ConfigKeys.RewriteCodesB, account))
                 {
-                    url = (string)ReplaceText(url, StringTable.gmo(165308), StringTable.gmo(165338));
+                    url = (string)ReplaceText(url, StringTable.GetString(165308), StringTable.GetString(165338));
                 }
                 if (ListContains(ConfigKeys.RewriteCodesC, account))
                 {
-                    url = (string)ReplaceText(url, StringTable.gmo(165374), StringTable.gmo(165404));
+                    url = (string)ReplaceText(url, StringTable.GetString(165374), StringTable.GetString(165404));
                 }
 
                 stream = new MemoryStream();
@@ -327,22 +327,22 @@ namespace App.Remoting
                 body = new AMFBody();
                 content = new ArrayList();
                 body.Content = content;
-                body.Target = StringTable.gmo(165440);
+                body.Target = StringTable.GetString(165440);
                 responseIndex = 0;
-                body.Response = (string)ConcatPair(StringTable.gmo(165488), responseIndex);
+                body.Response = (string)ConcatPair(StringTable.GetString(165488), responseIndex);
                 context = (RequestContext)DecodeValue(account);
                 AddToList(content, ConcatObject(param1));
                 AddToList(content, param2);
                 AddToList(content, param3);
                 body.Content = content;
                 message.AddBody(body);
-                sessionHeader = new AMFHeader(StringTable.gmo(165494), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
+                sessionHeader = new AMFHeader(StringTable.GetString(165494), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
                 message.AddHeader(sessionHeader);
-                contextHeader = new AMFHeader(StringTable.gmo(165518), true, context.SessionKey);
+                contextHeader = new AMFHeader(StringTable.GetString(165518), true, context.SessionKey);
                 message.AddHeader(contextHeader);
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
-                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, aq.HttpOptions.DefaultTimeout, null, headers); // request message
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers); // request message
                 CloseWriter(serializer);
                 CloseStream(stream);
 
@@ -356,7 +356,7 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+                LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }

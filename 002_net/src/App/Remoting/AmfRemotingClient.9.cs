@@ -13,7 +13,6 @@ using System;
 using Config;
 using FluorineFx;
 using FluorineFx.IO;
-using aq;
 using net.zaltaro.common;
 using System.Collections;
 using System.IO;
@@ -40,18 +39,18 @@ namespace App.Remoting
                 // The address starts as a fixed string, and each flag found in a rewrites it in
                 // turn. Each ReplaceText works on the output of the one before, so when several
                 // flags are set their replacements stack in this order.
-                string text = StringTable.gmo(165540);
+                string text = StringTable.GetString(165540);
                 if (ListContains(ConfigKeys.DefaultCode, a)) {
-                    text = (string)ReplaceText(text, StringTable.gmo(165630), StringTable.gmo(165670));
+                    text = (string)ReplaceText(text, StringTable.GetString(165630), StringTable.GetString(165670));
                 }
                 if (ListContains(ConfigKeys.RewriteCodesA, a)) {
-                    text = (string)ReplaceText(text, StringTable.gmo(165722), StringTable.gmo(165752));
+                    text = (string)ReplaceText(text, StringTable.GetString(165722), StringTable.GetString(165752));
                 }
                 if (ListContains(ConfigKeys.RewriteCodesB, a)) {
-                    text = (string)ReplaceText(text, StringTable.gmo(165788), StringTable.gmo(165818));
+                    text = (string)ReplaceText(text, StringTable.GetString(165788), StringTable.GetString(165818));
                 }
                 if (ListContains(ConfigKeys.RewriteCodesC, a)) {
-                    text = (string)ReplaceText(text, StringTable.gmo(165854), StringTable.gmo(165884));
+                    text = (string)ReplaceText(text, StringTable.GetString(165854), StringTable.GetString(165884));
                 }
                 MemoryStream memoryStream = new MemoryStream();
                 AMFSerializer aMFSerializer = new AMFSerializer(memoryStream);
@@ -60,11 +59,11 @@ namespace App.Remoting
                 AMFBody aMFBody = new AMFBody();
                 ArrayList arrayList = new ArrayList();
                 aMFBody.Content = arrayList;
-                aMFBody.Target = StringTable.gmo(165920);
+                aMFBody.Target = StringTable.GetString(165920);
                 int num = 0;
                 // num is always 0, so every call uses the same response id: the fixed text joined
                 // with 0.
-                aMFBody.Response = (string)ConcatPair(StringTable.gmo(165980), num);
+                aMFBody.Response = (string)ConcatPair(StringTable.GetString(165980), num);
                 // a must decode to a RequestContext, whose SessionKey value becomes the second header; a
                 // failed cast goes to the catch.
                 RequestContext aMFParam = (RequestContext)DecodeValue(a);
@@ -72,9 +71,9 @@ namespace App.Remoting
                 aMFMessage.AddBody(aMFBody);
                 // The first header carries the SessionId setting as text; if that setting comes back
                 // null, ToString throws and the call also ends in the catch.
-                AMFHeader aMFHeader = new AMFHeader(StringTable.gmo(165986), true, GetTableValue(ConfigKeys.SessionId, a).ToString());
+                AMFHeader aMFHeader = new AMFHeader(StringTable.GetString(165986), true, GetTableValue(ConfigKeys.SessionId, a).ToString());
                 aMFMessage.AddHeader(aMFHeader);
-                AMFHeader aMFHeader2 = new AMFHeader(StringTable.gmo(166010), true, aMFParam.SessionKey);
+                AMFHeader aMFHeader2 = new AMFHeader(StringTable.GetString(166010), true, aMFParam.SessionKey);
                 aMFMessage.AddHeader(aMFHeader2);
                 aMFSerializer.WriteMessage(aMFMessage);
                 // Flushing before ToByteArray ensures that bytes the serializer still holds reach
@@ -99,7 +98,7 @@ namespace App.Remoting
 			{
 				// The exception message and stack trace are joined here, and the method then goes
 				// on to return null.
-				ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+				LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
 			}
 			return null;
 		}
@@ -118,18 +117,18 @@ namespace App.Remoting
 				}
 				// The endpoint is rewritten by the same flag checks as in SendAmfRequest2, but
 				// from this method's own base string and replacement pairs.
-				string text = StringTable.gmo(166032);
+				string text = StringTable.GetString(166032);
 				if (ListContains(ConfigKeys.DefaultCode, a)) {
-					text = (string)ReplaceText(text, StringTable.gmo(166122), StringTable.gmo(166162));
+					text = (string)ReplaceText(text, StringTable.GetString(166122), StringTable.GetString(166162));
 				}
 				if (ListContains(ConfigKeys.RewriteCodesA, a)) {
-					text = (string)ReplaceText(text, StringTable.gmo(166214), StringTable.gmo(166244));
+					text = (string)ReplaceText(text, StringTable.GetString(166214), StringTable.GetString(166244));
 				}
 				if (ListContains(ConfigKeys.RewriteCodesB, a)) {
-					text = (string)ReplaceText(text, StringTable.gmo(166280), StringTable.gmo(166310));
+					text = (string)ReplaceText(text, StringTable.GetString(166280), StringTable.GetString(166310));
 				}
 				if (ListContains(ConfigKeys.RewriteCodesC, a)) {
-					text = (string)ReplaceText(text, StringTable.gmo(166346), StringTable.gmo(166376));
+					text = (string)ReplaceText(text, StringTable.GetString(166346), StringTable.GetString(166376));
 				}
 				MemoryStream memoryStream = new MemoryStream();
 				AMFSerializer aMFSerializer = new AMFSerializer(memoryStream);
@@ -137,18 +136,18 @@ namespace App.Remoting
 				AMFBody aMFBody = new AMFBody();
 				ArrayList arrayList = new ArrayList();
 				aMFBody.Content = arrayList;
-				aMFBody.Target = StringTable.gmo(166412);
+				aMFBody.Target = StringTable.GetString(166412);
 				int num = 0;
-				aMFBody.Response = (string)ConcatPair(StringTable.gmo(166474), num);
+				aMFBody.Response = (string)ConcatPair(StringTable.GetString(166474), num);
 				RequestContext aMFParam = (RequestContext)DecodeValue(a);
 				// Arguments enter the list in call order, b then o, and both pass through
 				// ConcatObject.
 				AddToList(arrayList, ConcatObject(b));
 				AddToList(arrayList, ConcatObject(o));
 				aMFMessage.AddBody(aMFBody);
-				AMFHeader aMFHeader = new AMFHeader(StringTable.gmo(166480), true, GetTableValue(ConfigKeys.SessionId, a).ToString());
+				AMFHeader aMFHeader = new AMFHeader(StringTable.GetString(166480), true, GetTableValue(ConfigKeys.SessionId, a).ToString());
 				aMFMessage.AddHeader(aMFHeader);
-				AMFHeader aMFHeader2 = new AMFHeader(StringTable.gmo(166504), true, aMFParam.SessionKey);
+				AMFHeader aMFHeader2 = new AMFHeader(StringTable.GetString(166504), true, aMFParam.SessionKey);
 				aMFMessage.AddHeader(aMFHeader2);
 				aMFSerializer.WriteMessage(aMFMessage);
 				FlushWriter(aMFSerializer);
@@ -168,7 +167,7 @@ namespace App.Remoting
 			catch (Exception ex)
 			{
 				// As in SendAmfRequest2, the error text is joined and the method returns null.
-				ProcessItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+				LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
 			}
 			return null;
 		}
@@ -185,18 +184,18 @@ namespace App.Remoting
 				else {
 					hashtable = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, a);
 				}
-				string text = StringTable.gmo(166526);
+				string text = StringTable.GetString(166526);
 				if (ListContains(ConfigKeys.DefaultCode, a)) {
-					text = (string)ReplaceText(text, StringTable.gmo(166616), StringTable.gmo(166656));
+					text = (string)ReplaceText(text, StringTable.GetString(166616), StringTable.GetString(166656));
 				}
 				if (ListContains(ConfigKeys.RewriteCodesA, a)) {
-					text = (string)ReplaceText(text, StringTable.gmo(166708), StringTable.gmo(166738));
+					text = (string)ReplaceText(text, StringTable.GetString(166708), StringTable.GetString(166738));
 				}
 				if (ListContains(ConfigKeys.RewriteCodesB, a)) {
-					text = (string)ReplaceText(text, StringTable.gmo(166774), StringTable.gmo(166804));
+					text = (string)ReplaceText(text, StringTable.GetString(166774), StringTable.GetString(166804));
 				}
 				if (ListContains(ConfigKeys.RewriteCodesC, a)) {
-					text = (string)ReplaceText(text, StringTable.gmo(166840), StringTable.gmo(166870));
+					text = (string)ReplaceText(text, StringTable.GetString(166840), StringTable.GetString(166870));
 				}
 				MemoryStream memoryStream = new MemoryStream();
 				AMFSerializer aMFSerializer = new AMFSerializer(memoryStream);
@@ -204,20 +203,20 @@ namespace App.Remoting
 				AMFBody aMFBody = new AMFBody();
 				ArrayList arrayList = new ArrayList();
 				aMFBody.Content = arrayList;
-				aMFBody.Target = StringTable.gmo(166906);
+				aMFBody.Target = StringTable.GetString(166906);
 				int num = 0;
-				aMFBody.Response = (string)ConcatPair(StringTable.gmo(166970), num);
+				aMFBody.Response = (string)ConcatPair(StringTable.GetString(166970), num);
 				// Unlike SendAmfRetryRequest, only b goes through ConcatObject here, while o is
 				// added as a plain boxed int.
 				AddToList(arrayList, ConcatObject(b));
 				AddToList(arrayList, o);
 				aMFMessage.AddBody(aMFBody);
-				AMFHeader aMFHeader = new AMFHeader(StringTable.gmo(166976), true, GetTableValue(ConfigKeys.SessionId, a).ToString());
+				AMFHeader aMFHeader = new AMFHeader(StringTable.GetString(166976), true, GetTableValue(ConfigKeys.SessionId, a).ToString());
 				aMFMessage.AddHeader(aMFHeader);
 				// The context is decoded after the first header here, yet the two headers are
 				// still added in the same order as in the other methods.
 				RequestContext aMFParam = (RequestContext)DecodeValue(a);
-				AMFHeader aMFHeader2 = new AMFHeader(StringTable.gmo(167000), true, aMFParam.SessionKey);
+				AMFHeader aMFHeader2 = new AMFHeader(StringTable.GetString(167000), true, aMFParam.SessionKey);
 				aMFMessage.AddHeader(aMFHeader2);
 				aMFSerializer.WriteMessage(aMFMessage);
 				FlushWriter(aMFSerializer);
@@ -252,18 +251,18 @@ namespace App.Remoting
 				else {
 					hashtable = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, a);
 				}
-				string text = StringTable.gmo(167022);
+				string text = StringTable.GetString(167022);
 				if (ListContains(ConfigKeys.DefaultCode, a)) {
-					text = (string)ReplaceText(text, StringTable.gmo(167112), StringTable.gmo(167152));
+					text = (string)ReplaceText(text, StringTable.GetString(167112), StringTable.GetString(167152));
 				}
 				if (ListContains(ConfigKeys.RewriteCodesA, a)) {
-					text = (string)ReplaceText(text, StringTable.gmo(167204), StringTable.gmo(167234));
+					text = (string)ReplaceText(text, StringTable.GetString(167204), StringTable.GetString(167234));
 				}
 				if (ListContains(ConfigKeys.RewriteCodesB, a)) {
-					text = (string)ReplaceText(text, StringTable.gmo(167270), StringTable.gmo(167300));
+					text = (string)ReplaceText(text, StringTable.GetString(167270), StringTable.GetString(167300));
 				}
 				if (ListContains(ConfigKeys.RewriteCodesC, a)) {
-					text = (string)ReplaceText(text, StringTable.gmo(167336), StringTable.gmo(167366));
+					text = (string)ReplaceText(text, StringTable.GetString(167336), StringTable.GetString(167366));
 				}
 				MemoryStream memoryStream = new MemoryStream();
 				AMFSerializer aMFSerializer = new AMFSerializer(memoryStream);
@@ -271,9 +270,9 @@ namespace App.Remoting
 				AMFBody aMFBody = new AMFBody();
 				ArrayList arrayList = new ArrayList();
 				aMFBody.Content = arrayList;
-				aMFBody.Target = StringTable.gmo(167402);
+				aMFBody.Target = StringTable.GetString(167402);
 				int num = 0;
-				aMFBody.Response = (string)ConcatPair(StringTable.gmo(167458), num);
+				aMFBody.Response = (string)ConcatPair(StringTable.GetString(167458), num);
 				RequestContext aMFParam = (RequestContext)DecodeValue(a);
 				// The first argument comes from the decoded context's UserId, not from a parameter,
 				// so a must decode even before any header is built.
@@ -281,10 +280,10 @@ namespace App.Remoting
 				// The second argument depends on INI values checked in order. If the first trimmed
 				// value matches its constant, the argument is 1. Otherwise, if the second matches
 				// its constant, it is 3.
-				if (StringEquals(TrimText(GetIniValue(StringTable.gmo(167464), StringTable.gmo(167478))), StringTable.gmo(167496))) {
+				if (StringEquals(TrimText(GetIniValue(StringTable.GetString(167464), StringTable.GetString(167478))), StringTable.GetString(167496))) {
 					AddToList(arrayList, 1);
 				}
-				else if (StringEquals(TrimText(GetIniValue(StringTable.gmo(167502), StringTable.gmo(167516))), StringTable.gmo(167534))) {
+				else if (StringEquals(TrimText(GetIniValue(StringTable.GetString(167502), StringTable.GetString(167516))), StringTable.GetString(167534))) {
 					AddToList(arrayList, 3);
 				}
 				else {
@@ -293,9 +292,9 @@ namespace App.Remoting
 					AddToList(arrayList, 2);
 				}
 				aMFMessage.AddBody(aMFBody);
-				AMFHeader aMFHeader = new AMFHeader(StringTable.gmo(167540), true, GetTableValue(ConfigKeys.SessionId, a).ToString());
+				AMFHeader aMFHeader = new AMFHeader(StringTable.GetString(167540), true, GetTableValue(ConfigKeys.SessionId, a).ToString());
 				aMFMessage.AddHeader(aMFHeader);
-				AMFHeader aMFHeader2 = new AMFHeader(StringTable.gmo(167564), true, aMFParam.SessionKey);
+				AMFHeader aMFHeader2 = new AMFHeader(StringTable.GetString(167564), true, aMFParam.SessionKey);
 				aMFMessage.AddHeader(aMFHeader2);
 				aMFSerializer.WriteMessage(aMFMessage);
 				FlushWriter(aMFSerializer);

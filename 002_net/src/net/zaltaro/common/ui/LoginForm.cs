@@ -8,7 +8,7 @@ using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 using Config;
-using Remoting2;
+using Core;
 
 namespace net.zaltaro.common.ui
 {
@@ -47,17 +47,17 @@ namespace net.zaltaro.common.ui
 		/// <summary>
 		/// Records the account key with its first session value (the value of the first remoting
 		/// header, ConfigKeys.SessionId) and adds the account to the tables the other windows
-		/// read: a new ConnectionInfo in ServiceKeys.LocatorKey, the key in fbi, an empty cookie
-		/// table in fbg.
+		/// read: a new ConnectionInfo in ServiceKeys.LocatorKey, the key in AccountKeys, an empty cookie
+		/// table in Cookies.
 		/// </summary>
 		public static void register(string key, string sessionId)
 		{
 			ConfigKeys.SessionId[key] = sessionId;
 			ServiceKeys.LocatorKey[key] = new Progress.ConnectionInfo();
-			ServiceKeys.fbg[key] = new Hashtable();
-			if (!ListContains(ServiceKeys.fbi, key))
+			ServiceKeys.Cookies[key] = new Hashtable();
+			if (!ListContains(ServiceKeys.AccountKeys, key))
 			{
-				AddToList(ServiceKeys.fbi, key);
+				AddToList(ServiceKeys.AccountKeys, key);
 			}
 		}
 
@@ -66,11 +66,11 @@ namespace net.zaltaro.common.ui
 		/// </summary>
 		public static void unregister(string key)
 		{
-			foreach (Hashtable table in new Hashtable[] { ConfigKeys.SessionId, ConfigKeys.ResponseTokens, ServiceKeys.LocatorKey, ServiceKeys.MemberLists, ServiceKeys.UserIds, ServiceKeys.fbg, ServiceKeys.Contexts, ServiceKeys.Replies })
+			foreach (Hashtable table in new Hashtable[] { ConfigKeys.SessionId, ConfigKeys.ResponseTokens, ServiceKeys.LocatorKey, ServiceKeys.MemberLists, ServiceKeys.UserIds, ServiceKeys.Cookies, ServiceKeys.Contexts, ServiceKeys.Replies })
 			{
 				table.Remove(key);
 			}
-			ServiceKeys.fbi.Remove(key);
+			ServiceKeys.AccountKeys.Remove(key);
 		}
 
 		/// <summary>

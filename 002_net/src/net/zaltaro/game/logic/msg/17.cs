@@ -3,7 +3,7 @@
  * fields. WorldBattleEquipProto nests a WorldBattleEquipTechnologyProto and a star-info object.
  * EnterCityRespCmdProto groups the defending country, troop leader, city resources, defending
  * troop and city-build data. Every class carries the same three static helpers: EnsureInitialized
- * calls Bootstrapper.gpg, and the other two return fixed booleans.
+ * calls Bootstrapper.EnsureStarted, and the other two return fixed booleans.
  */
 using System.Collections;
 
@@ -23,7 +23,7 @@ namespace net.zaltaro.game.logic.msg
         internal static void EnsureInitialized(
                 )
         {
-            Bootstrapper.gpg();
+            Bootstrapper.EnsureStarted();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -56,7 +56,7 @@ namespace net.zaltaro.game.logic.msg
         internal static void EnsureInitialized(
                 )
         {
-            Bootstrapper.gpg();
+            Bootstrapper.EnsureStarted();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -104,7 +104,7 @@ namespace net.zaltaro.game.logic.msg
         internal static void EnsureInitialized(
                 )
         {
-            Bootstrapper.gpg();
+            Bootstrapper.EnsureStarted();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -138,7 +138,7 @@ namespace net.zaltaro.game.logic.msg
         internal static void EnsureInitialized(
                 )
         {
-            Bootstrapper.gpg();
+            Bootstrapper.EnsureStarted();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -297,7 +297,7 @@ namespace net.zaltaro.game.logic.msg
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void InvokeGpg()
         {
-            Bootstrapper.gpg();
+            Bootstrapper.EnsureStarted();
         }
 
         /// <summary>
@@ -369,7 +369,7 @@ namespace net.zaltaro.game.logic.msg
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void InvokeGpgStub()
         {
-            Bootstrapper.gpg();
+            Bootstrapper.EnsureStarted();
         }
     }
 }

@@ -1,4 +1,4 @@
-namespace aq
+namespace net.zaltaro.common
 {
 	public class HttpOptions
 	{

@@ -1,4 +1,4 @@
-namespace ah
+namespace Core
 {
 	public class ActionCost
 	{

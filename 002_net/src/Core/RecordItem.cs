@@ -1,4 +1,4 @@
-namespace ag
+namespace Core
 {
 	public class RecordItem
 	{

@@ -1,4 +1,4 @@
-namespace ap
+namespace Core
 {
 	public class ActionSlot
 	{

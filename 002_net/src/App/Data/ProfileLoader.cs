@@ -7,7 +7,7 @@
  */
 using System.Windows.Forms;
 
-namespace l
+namespace App.Data
 {
 	public class ProfileLoader : Form
 	{

@@ -1,4 +1,4 @@
-namespace aa
+namespace net.zaltaro.common
 {
 	/// <summary>
 	/// Nothing in the project says what these do: their only callers are MainForm's RunDosAction,

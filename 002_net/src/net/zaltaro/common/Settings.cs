@@ -1,4 +1,4 @@
-namespace am
+namespace net.zaltaro.common
 {
 	public class Settings
 	{

@@ -1,4 +1,4 @@
-namespace w
+namespace Core
 {
 	public class Batch
 	{

@@ -3,11 +3,11 @@
  * constructed with the account key. Nothing in the tree shows its contents, so it is a plain
  * window titled with the account key.
  */
-namespace ar
+namespace App.Data
 {
-	public class ev : System.Windows.Forms.Form
+	public class RecordWindow : System.Windows.Forms.Form
 	{
-		public ev(string account)
+		public RecordWindow(string account)
 		{
 			Text = account;
 		}

@@ -1,4 +1,4 @@
-namespace ac
+namespace Core
 {
 	public class ActionTimer
 	{

@@ -1,4 +1,4 @@
-namespace al
+namespace net.zaltaro.common
 {
 	public class StatusChecker
 	{

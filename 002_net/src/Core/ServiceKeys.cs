@@ -1,6 +1,6 @@
 using System.Collections;
 
-namespace Remoting2
+namespace Core
 {
 	/// <summary>
 	/// Per-account state tables, keyed by the account (server) key.
@@ -12,19 +12,19 @@ namespace Remoting2
 		public static Hashtable MemberLists = new Hashtable();
 		public static Hashtable UserIds = new Hashtable();
 		// The logged-in account keys, and per key its table of browser cookies (name -> value).
-		public static ArrayList fbi = new ArrayList();
-		public static Hashtable fbg = new Hashtable();
+		public static ArrayList AccountKeys = new ArrayList();
+		public static Hashtable Cookies = new Hashtable();
 		// Account key -> ArrayList of its stored RequestContexts; index 0 is the account's own.
 		public static Hashtable Contexts = new Hashtable();
 		// Account key -> the last reply the game server sent for it.
 		public static Hashtable Replies = new Hashtable();
 
-		public static object fci(object key)
+		public static object GetContext(object key)
 		{
-			return fck(key, 0);
+			return GetContextAt(key, 0);
 		}
 
-		public static object fck(object key, int index)
+		public static object GetContextAt(object key, int index)
 		{
 			ArrayList list = (ArrayList)Contexts[key];
 			return list != null && index < list.Count ? list[index] : null;

@@ -1,6 +1,6 @@
 using System.Collections;
 
-namespace p
+namespace Core
 {
 	public class FieldMapping
 	{

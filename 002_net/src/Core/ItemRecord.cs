@@ -1,4 +1,4 @@
-namespace be
+namespace Core
 {
 	public class ItemRecord
 	{

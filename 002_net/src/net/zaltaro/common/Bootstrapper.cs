@@ -1,4 +1,4 @@
-namespace bh
+namespace net.zaltaro.common
 {
 	/// <summary>
 	/// Process-wide set-up that constructors run first; only the first call does the work.
@@ -7,7 +7,7 @@ namespace bh
 	{
 		private static bool started;
 
-		public static void gpg()
+		public static void EnsureStarted()
 		{
 			if (started)
 			{
