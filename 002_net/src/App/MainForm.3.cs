@@ -15,39 +15,9 @@ namespace App
     public partial class MainForm
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool ListContains(object list, object item)
-        {
-            return ArrayListContains(list, item);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetTableValue(object table, object key)
-        {
-            return GetHashtableValue(table, key);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void AddToList(object list, object item)
-        {
-            AddToArrayList(list, item);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetArrayListItem(object list, int index)
-        {
-            return GetListItemAt(list, index);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ConcatObject(object value)
-        {
-            return ConcatObjects(value);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ConcatPair(object first, object second)
         {
             return string.Concat(first, second);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ConcatTexts(object first, object second)
-        {
-            return ConcatStrings(first, second);
         }
         /// <summary>
         /// Unlike ConcatThreeStrings, the parts may be any objects, so a boxed number is written as
@@ -59,24 +29,9 @@ namespace App
             return string.Concat(first, second, third);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool StringEquals(object first, object second)
-        {
-            return AreStringsEqual(first, second);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetIniValue(object section, object key)
-        {
-            return ReadIniValue(section, key);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ToLowerText(object text)
         {
             return ((string)text).ToLower();
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object TrimText(object text)
-        {
-            return TrimString(text);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static long ParseLong(object text)
@@ -121,11 +76,6 @@ namespace App
         {
             return ((Hashtable)table).ContainsKey(key);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void TableRemoveKey(object table, object key)
-        {
-            RemoveHashtableKey(table, key);
-        }
         /// <summary>
         /// Hashtable.Add throws ArgumentException for a key that is already there, which is why
         /// callers remove the key first.
@@ -154,19 +104,6 @@ namespace App
         internal static object ToByteArray(object stream)
         {
             return ((MemoryStream)stream).ToArray();
-        }
-        /// <summary>
-        /// The account's stored RequestContext, or null before it logged in.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object DecodeValue(object key)
-        {
-            return GetStoredContext(key);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetValueAt(object key, int index)
-        {
-            return GetStoredContextAt(key, index);
         }
         /// <summary>
         /// Stores the context as the account's own (index 0), replacing the one stored before.

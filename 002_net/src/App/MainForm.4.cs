@@ -151,7 +151,7 @@ namespace App
                 ShowMessageWithOwnerText(this, error);
                 return;
             }
-            Core.RequestContext context = (Core.RequestContext)DecodeValue(key);
+            Core.RequestContext context = (Core.RequestContext)GetStoredContext(key);
             ListViewItem item = new ListViewItem(new string[] { key, (string)ConcatObjects(context.Level), context.DisplayName() });
             item.Name = key;
             accountList.Items.Add(item);

@@ -103,11 +103,6 @@ namespace App.Data
             return ((ProfileLoader)loader).OfficerId;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ConvertViaFactory(object key)
-        {
-            return DecodeValue(key);
-        }
 
         /// <summary>
         /// The officer of the context with the id, or null.
@@ -131,11 +126,6 @@ namespace App.Data
             ((ListView.ListViewItemCollection)items).Clear();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ConcatObjects(object first, object second)
-        {
-            return ConcatPair(first, second);
-        }
 
         // The instance's base Dispose can be called only from the instance, so this is not static;
         // form is always this.
@@ -145,30 +135,5 @@ namespace App.Data
             base.Dispose(disposing);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void ClearArrayList(object list)
-        {
-            ClearList(list);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void ClearHashtable(object table)
-        {
-            ClearTable(table);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ConcatSingle(object value)
-        {
-            return MainForm.ConcatObjects(value);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetListViewItemSubItems(object item)
-        {
-            return GetListViewSubItems(item);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void DisposeObject(object component)
-        {
-            DisposeComponent(component);
-        }
     }
 }

@@ -35,22 +35,22 @@ namespace App.Data
                     return;
                 }
 
-                RequestContext ai = (RequestContext)ConvertViaFactory(ProfileNames);
+                RequestContext ai = (RequestContext)GetStoredContext(ProfileNames);
                 Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(ai, key);
                 ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(IndexList), "");
-                AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61236), j.Id, StringTable.GetString(61242) }));
-                AddSubItem(GetListViewItemSubItems(lv), ConcatSingle(j.Level));
+                AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61236), j.Id, StringTable.GetString(61242) }));
+                AddSubItem(GetListViewSubItems(lv), ConcatObjects(j.Level));
                 if (j.ftp)
                 {
-                    AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61248));
+                    AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61248));
                 }
                 else if (j.ftq)
                 {
-                    AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61258));
+                    AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61258));
                 }
                 else
                 {
-                    AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61268));
+                    AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61268));
                 }
                 AddToArrayList(fe.fpw, key);
             }
@@ -84,22 +84,22 @@ namespace App.Data
                     return;
                 }
 
-                RequestContext ai = (RequestContext)ConvertViaFactory(ProfileNames);
+                RequestContext ai = (RequestContext)GetStoredContext(ProfileNames);
                 Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(ai, key);
                 ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(ExtraList), "");
-                AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61316), j.Id, StringTable.GetString(61322) }));
-                AddSubItem(GetListViewItemSubItems(lv), ConcatSingle(j.Level));
+                AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61316), j.Id, StringTable.GetString(61322) }));
+                AddSubItem(GetListViewSubItems(lv), ConcatObjects(j.Level));
                 if (j.ftp)
                 {
-                    AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61328));
+                    AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61328));
                 }
                 else if (j.ftq)
                 {
-                    AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61338));
+                    AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61338));
                 }
                 else
                 {
-                    AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61348));
+                    AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61348));
                 }
                 AddToArrayList(fe.fpy, key);
             }
@@ -114,7 +114,7 @@ namespace App.Data
             foreach (string key in (string[])SplitString(ProfileNames, new char[] { ',' }))
             {
                 ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
-                ClearHashtable(fe.fpt);
+                ClearTable(fe.fpt);
             }
             ClearListViewItems(GetListViewItems(FooterBox));
         }
@@ -125,7 +125,7 @@ namespace App.Data
             foreach (string key in (string[])SplitString(ProfileNames, new char[] { ',' }))
             {
                 ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
-                ClearArrayList(fe.fpw);
+                ClearList(fe.fpw);
             }
             ClearListViewItems(GetListViewItems(IndexList));
         }
@@ -136,7 +136,7 @@ namespace App.Data
             foreach (string key in (string[])SplitString(ProfileNames, new char[] { ',' }))
             {
                 ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
-                ClearArrayList(fe.fpy);
+                ClearList(fe.fpy);
             }
             ClearListViewItems(GetListViewItems(ExtraList));
         }
@@ -169,26 +169,26 @@ namespace App.Data
             try
             {
                 ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
-                RequestContext i = (RequestContext)ConvertViaFactory(ProfileNames);
+                RequestContext i = (RequestContext)GetStoredContext(ProfileNames);
                 ArrayList al = (ArrayList)fe.fkh;
                 ClearListViewItems(GetListViewItems(attackListView));
                 for (int aat = 0; aat < GetArrayListCount(al); aat++)
                 {
-                    net.zaltaro.game.logic.AttackTaskInfo ai = (net.zaltaro.game.logic.AttackTaskInfo)GetArrayListItem(al, aat);
+                    net.zaltaro.game.logic.AttackTaskInfo ai = (net.zaltaro.game.logic.AttackTaskInfo)GetListItemAt(al, aat);
                     Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(i, ai.myfficerId);
 
                     ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(attackListView), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61396), j.Id, StringTable.GetString(61402) }));
-                    AddSubItem(GetListViewItemSubItems(lv), ConcatObjects(j.Level, StringTable.GetString(61408)));
-                    AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { ai.toUserId, StringTable.GetString(61414), ai.toUserCityId, StringTable.GetString(61424) }));
-                    AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { StringTable.GetString(61430), ai.myFootmanNum, StringTable.GetString(61438), ai.myRidermanNum, StringTable.GetString(61448), ai.myArchermanNum, StringTable.GetString(61458), ai.mySpecialmanNum, StringTable.GetString(61468) }));
-                    AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { ai.startHour, StringTable.GetString(61474), ai.endHour, StringTable.GetString(61482) }));
+                    AddSubItem(GetListViewSubItems(lv), ConcatPair(j.Level, StringTable.GetString(61408)));
+                    AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { ai.toUserId, StringTable.GetString(61414), ai.toUserCityId, StringTable.GetString(61424) }));
+                    AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { StringTable.GetString(61430), ai.myFootmanNum, StringTable.GetString(61438), ai.myRidermanNum, StringTable.GetString(61448), ai.myArchermanNum, StringTable.GetString(61458), ai.mySpecialmanNum, StringTable.GetString(61468) }));
+                    AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { ai.startHour, StringTable.GetString(61474), ai.endHour, StringTable.GetString(61482) }));
                     if (ai.needchangeOfficer)
                     {
-                        AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61488));
+                        AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61488));
                     }
                     else if (ai.needWithdraw)
                     {
-                        AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61524));
+                        AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61524));
                     }
                 }
             }
@@ -203,8 +203,8 @@ namespace App.Data
             try
             {
                 ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
-                ConvertViaFactory(ProfileNames);
-                ClearArrayList(fe.fkh);
+                GetStoredContext(ProfileNames);
+                ClearList(fe.fkh);
                 ClearListViewItems(GetListViewItems(attackListView));
                 ShowMessage(StringTable.GetString(61552));
             }
@@ -252,22 +252,22 @@ namespace App.Data
                     return;
                 }
 
-                RequestContext ai = (RequestContext)ConvertViaFactory(ProfileNames);
+                RequestContext ai = (RequestContext)GetStoredContext(ProfileNames);
                 Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(ai, key);
                 ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(GridList), "");
-                AddSubItem(GetListViewItemSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61610), j.Id, StringTable.GetString(61616) }));
-                AddSubItem(GetListViewItemSubItems(lv), ConcatSingle(j.Level));
+                AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61610), j.Id, StringTable.GetString(61616) }));
+                AddSubItem(GetListViewSubItems(lv), ConcatObjects(j.Level));
                 if (j.ftp)
                 {
-                    AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61622));
+                    AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61622));
                 }
                 else if (j.ftq)
                 {
-                    AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61632));
+                    AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61632));
                 }
                 else
                 {
-                    AddSubItem(GetListViewItemSubItems(lv), StringTable.GetString(61642));
+                    AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61642));
                 }
                 AddToArrayList(fe.fqf, key);
             }
@@ -291,7 +291,7 @@ namespace App.Data
                         ShowMessage(StringTable.GetString(61650));
                         return;
                     }
-                    ClearArrayList(fe.fmv);
+                    ClearList(fe.fmv);
                     ClearListViewItems(GetListViewItems(TargetListView));
                 }
             }
@@ -315,7 +315,7 @@ namespace App.Data
                         ShowMessage(StringTable.GetString(61666));
                         return;
                     }
-                    ClearArrayList(fe.fqf);
+                    ClearList(fe.fqf);
                     ClearListViewItems(GetListViewItems(GridList));
                 }
             }
@@ -337,7 +337,7 @@ namespace App.Data
             {
                 if (cachedHandle != null)
                 {
-                    DisposeObject(cachedHandle);
+                    DisposeComponent(cachedHandle);
                 }
             }
             DisposeForm(this, disposing);

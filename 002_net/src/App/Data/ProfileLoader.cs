@@ -27,7 +27,7 @@ namespace App.Data
 			Officers.Columns.Add("Officer", 140);
 			Officers.Columns.Add("Id");
 			Officers.Columns.Add("Level");
-			foreach (Pages.ItemRecord item in ((Core.RequestContext)App.MainForm.DecodeValue(account)).Items)
+			foreach (Pages.ItemRecord item in ((Core.RequestContext)App.MainForm.GetStoredContext(account)).Items)
 			{
 				Officers.Items.Add(new ListViewItem(new string[] { item.Name, item.Id.ToString(), item.Level.ToString() })).Tag = item.Id;
 			}

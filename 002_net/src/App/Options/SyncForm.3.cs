@@ -130,44 +130,14 @@ namespace App.Options
             ControlContext.SetControlText(target, value);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static DialogResult ShowMessageBox(object text)
-        {
-            return ShowMessage(text);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetSelectedComboItem(object comboBox)
         {
             return ((ComboBox) comboBox).SelectedItem;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static decimal GetNumericValue(object numericUpDown)
-        {
-            return GetNumericUpDownValue(numericUpDown);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool IsCheckBoxChecked(object checkBox)
         {
             return ((CheckBox) checkBox).Checked;
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ConcatArray(object values)
-        {
-            return ConcatObjectArray(values);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ConcatTwoStrings(object first, object second)
-        {
-            return ConcatStrings(first, second);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object LookupObject(object key)
-        {
-            return DecodeValue(key);
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FetchValue(object key)
-        {
-            return DecodeValue(key);
         }
         /// <summary>
         /// The record a step works on: the first of the account's items whose level lies within

@@ -28,7 +28,7 @@ namespace App.Options
                 // false, a message is shown and nothing is disabled.
                 if (!isExporting || !isBusy)
                 {
-                    ShowMessageBox(Resources.StringTable.GetString(80542));
+                    ShowMessage(Resources.StringTable.GetString(80542));
                     return;
                 }
                 // Disables the start control first, then resets the status texts of both account
@@ -45,7 +45,7 @@ namespace App.Options
                 // enables the start control again and returns before any thread is created.
                 if (AreStringsEqual(primarySession, secondarySession))
                 {
-                    ShowMessageBox(Resources.StringTable.GetString(80648));
+                    ShowMessage(Resources.StringTable.GetString(80648));
                     try
                     {
                         SetControlEnabled((Control) lastSelection, true);
@@ -57,7 +57,7 @@ namespace App.Options
             }
             catch
             {
-                ShowMessageBox(Resources.StringTable.GetString(80674));
+                ShowMessage(Resources.StringTable.GetString(80674));
                 SetControlEnabled(lastSelection, true);
                 return;
             }
@@ -116,7 +116,7 @@ namespace App.Options
             }
             catch
             {
-                ShowMessageBox(Resources.StringTable.GetString(80692));
+                ShowMessage(Resources.StringTable.GetString(80692));
             }
             finally
             {
@@ -144,8 +144,8 @@ namespace App.Options
 
             try
             {
-                SetControlText((Control) menuHost, Resources.StringTable.GetString(80712)); Core.RequestContext context = (Core.RequestContext) LookupObject(primarySession);
-                Core.RequestContext otherContext = (Core.RequestContext) FetchValue(secondarySession); Progress.ConnectionInfo connection =
+                SetControlText((Control) menuHost, Resources.StringTable.GetString(80712)); Core.RequestContext context = (Core.RequestContext) GetStoredContext(primarySession);
+                Core.RequestContext otherContext = (Core.RequestContext) GetStoredContext(secondarySession); Progress.ConnectionInfo connection =
                     (Progress.ConnectionInfo) GetHashtableValue(Core.ServiceKeys.LocatorKey, primarySession);
 
                 // Clears connection.flx before any request is made on this connection.
@@ -153,7 +153,7 @@ namespace App.Options
                     connection.flx = false;
                 // The target total each formation must reach. It is also split three ways for the
                 // requests below.
-                int targetTotal = DecimalToInt(GetNumericValue(leftTitleLabel));
+                int targetTotal = DecimalToInt(GetNumericUpDownValue(leftTitleLabel));
                 string otherName = "";
 
                 try
@@ -178,7 +178,7 @@ namespace App.Options
                 // skipped.
                 for (i = 0; i < GetArrayListCount(context.PendingBatches); i++)
                 {
-                    batch = (Core.Batch) GetArrayListItem(context.PendingBatches, i);
+                    batch = (Core.Batch) GetListItemAt(context.PendingBatches, i);
                     if (batch.Item != null)
                         if (((Pages.ItemRecord) batch.Item).fto - (GetCurrentTime() - context.LoginTime) >= 0)
                             if (waitSeconds < ((Pages.ItemRecord) batch.Item).fto - (GetCurrentTime() - context.LoginTime))
@@ -201,8 +201,8 @@ namespace App.Options
                 } while (elapsed <= waitSeconds);
                 // The two numeric fields give the range passed to QueryRangeAv for every record
                 // lookup in this step.
-                int rangeStart = DecimalToInt(GetNumericValue(lowerBoundSource));
-                int rangeEnd = DecimalToInt(GetNumericValue(customerField));
+                int rangeStart = DecimalToInt(GetNumericUpDownValue(lowerBoundSource));
+                int rangeEnd = DecimalToInt(GetNumericUpDownValue(customerField));
                 Pages.ItemRecord record = null;
 
                 try
@@ -231,7 +231,7 @@ namespace App.Options
 
                     // The three parts are joined with separator strings from the string table,
                     // giving the text sent as the distribution argument.
-                    string distribution = (string) ConcatArray(new object[] {share + remainder, Resources.StringTable.GetString(80798), share, Resources.StringTable.GetString(80804), share, Resources.StringTable.GetString(80810)});
+                    string distribution = (string) ConcatObjectArray(new object[] {share + remainder, Resources.StringTable.GetString(80798), share, Resources.StringTable.GetString(80804), share, Resources.StringTable.GetString(80810)});
 
                     try
                     {
@@ -268,11 +268,11 @@ namespace App.Options
                     ASObject batchResult, batchTagResult;
                     for (index = 0; index < GetArrayListCount(context.PendingBatches); index++)
                     {
-                        current = (Core.Batch) GetArrayListItem(context.PendingBatches, index);
+                        current = (Core.Batch) GetListItemAt(context.PendingBatches, index);
                         // For each batch, the context and the record are fetched again rather than
                         // reused. The loop bound is also re-read from the refreshed context.PendingBatches on
                         // every pass.
-                        context = (Core.RequestContext) LookupObject(primarySession);
+                        context = (Core.RequestContext) GetStoredContext(primarySession);
                         record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd);
 
                         if (IsCheckBoxChecked(applyFlagPrimary))
@@ -284,7 +284,7 @@ namespace App.Options
                         catch
                         {}
                         share = targetTotal / 3; remainder = targetTotal % 3;
-                        distribution = (string) ConcatArray(new object[] {share + remainder, Resources.StringTable.GetString(80924), share, Resources.StringTable.GetString(80930), share, Resources.StringTable.GetString(80936)});
+                        distribution = (string) ConcatObjectArray(new object[] {share + remainder, Resources.StringTable.GetString(80924), share, Resources.StringTable.GetString(80930), share, Resources.StringTable.GetString(80936)});
 
                         // Chooses the call by the batch's own Item, just as the main entry chose by
                         // context.CurrentItem. The batch is sent under its Id value instead of
@@ -307,7 +307,7 @@ namespace App.Options
                             Resources.StringTable.GetString(81044)));
                     }
                     SetControlText((Control) menuHost, Resources.StringTable.GetString(81050));
-                    context = (Core.RequestContext) LookupObject(primarySession);
+                    context = (Core.RequestContext) GetStoredContext(primarySession);
                     // The check sums four fields, Attack, Defense, Agility and Health, on a freshly looked-up
                     // context. If context.CurrentItem is null here, the access throws and the catch below
                     // reports it.
@@ -324,7 +324,7 @@ namespace App.Options
                     // A single mismatch makes the whole step return false.
                     for (k = 0; k < GetArrayListCount(context.PendingBatches); k++)
                     {
-                        Core.Batch item = (Core.Batch) GetArrayListItem(context.PendingBatches, k); int itemTotal =
+                        Core.Batch item = (Core.Batch) GetListItemAt(context.PendingBatches, k); int itemTotal =
                             ((Pages.ItemRecord) item.Item).Attack + ((Pages.ItemRecord) item.Item).Defense + ((Pages.ItemRecord) item.Item).Agility + ((Pages.ItemRecord) item.Item).Health;
 
                         if (itemTotal != targetTotal)
@@ -349,7 +349,7 @@ namespace App.Options
                 {
                     // The joined message and stack trace are built but not kept. Only the message
                     // is shown in menuHost.
-                    ConcatTwoStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                    ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
                     SetControlText((Control) menuHost, (string) ConcatThreeStrings(Resources.StringTable.GetString(81100), GetExceptionMessage(ex), Resources.StringTable.GetString(81110)));
 
                     if (interactive)
@@ -384,8 +384,8 @@ namespace App.Options
             try
             {
                 SetControlText((Control) lastRowIndex, Resources.StringTable.GetString(81140));
-                Core.RequestContext context = (Core.RequestContext) LookupObject(secondarySession);
-                Core.RequestContext otherContext = (Core.RequestContext) FetchValue(primarySession);
+                Core.RequestContext context = (Core.RequestContext) GetStoredContext(secondarySession);
+                Core.RequestContext otherContext = (Core.RequestContext) GetStoredContext(primarySession);
                 Progress.ConnectionInfo connection =
                     (Progress.ConnectionInfo) GetHashtableValue(Core.ServiceKeys.LocatorKey, secondarySession);
 
@@ -394,7 +394,7 @@ namespace App.Options
                 // The target total for the secondary account. It is split and checked exactly as
                 // in SyncPrimary: 100 gives 34, 33 and 33, and every formation must then sum to
                 // 100.
-                int targetTotal = DecimalToInt(GetNumericValue(leftPathLabel));
+                int targetTotal = DecimalToInt(GetNumericUpDownValue(leftPathLabel));
                 string otherName = "";
 
                 try
@@ -414,7 +414,7 @@ namespace App.Options
 
                 for (i = 0; i < GetArrayListCount(context.PendingBatches); i++)
                 {
-                    batch = (Core.Batch) GetArrayListItem(context.PendingBatches, i); if (batch.Item != null)
+                    batch = (Core.Batch) GetListItemAt(context.PendingBatches, i); if (batch.Item != null)
                         if (((Pages.ItemRecord) batch.Item).fto - (GetCurrentTime() - context.LoginTime) >= 0)
                             if (waitSeconds < ((Pages.ItemRecord) batch.Item).fto - (GetCurrentTime() - context.LoginTime))
                                 waitSeconds =
@@ -434,8 +434,8 @@ namespace App.Options
                 } while (elapsed <= waitSeconds);
                 // These two values bound the QueryRangeAv lookups for this session, before the
                 // first request and again for each batch.
-                int rangeStart = DecimalToInt(GetNumericValue(leftTotalLabel));
-                int rangeEnd = DecimalToInt(GetNumericValue(maxLevelSource));
+                int rangeStart = DecimalToInt(GetNumericUpDownValue(leftTotalLabel));
+                int rangeEnd = DecimalToInt(GetNumericUpDownValue(maxLevelSource));
                 Pages.ItemRecord record = null;
 
                 try
@@ -452,7 +452,7 @@ namespace App.Options
                     SetControlText((Control) lastRowIndex, Resources.StringTable.GetString(81208));
                     int share = targetTotal / 3; int remainder = targetTotal % 3;
 
-                    string distribution = (string) ConcatArray(new object[] {share + remainder, Resources.StringTable.GetString(81226), share, Resources.StringTable.GetString(81232), share, Resources.StringTable.GetString(81238)});
+                    string distribution = (string) ConcatObjectArray(new object[] {share + remainder, Resources.StringTable.GetString(81226), share, Resources.StringTable.GetString(81232), share, Resources.StringTable.GetString(81238)});
 
                     try
                     {
@@ -495,8 +495,8 @@ namespace App.Options
                     // again on every pass. The progress text runs from 30 to 100.
                     for (index = 0; index < GetArrayListCount(context.PendingBatches); index++)
                     {
-                        current = (Core.Batch) GetArrayListItem(context.PendingBatches, index);
-                        context = (Core.RequestContext) LookupObject(secondarySession); record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd);
+                        current = (Core.Batch) GetListItemAt(context.PendingBatches, index);
+                        context = (Core.RequestContext) GetStoredContext(secondarySession); record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd);
 
                         if (IsCheckBoxChecked(applyFlagSecondary))
                             LoadBlock(secondarySession, context.UserId, record.Id);
@@ -507,7 +507,7 @@ namespace App.Options
                         catch
                         {}
                         share = targetTotal / 3; remainder = targetTotal % 3;
-                        distribution = (string) ConcatArray(new object[] {share + remainder, Resources.StringTable.GetString(81406), share, Resources.StringTable.GetString(81412), share, Resources.StringTable.GetString(81418)});
+                        distribution = (string) ConcatObjectArray(new object[] {share + remainder, Resources.StringTable.GetString(81406), share, Resources.StringTable.GetString(81412), share, Resources.StringTable.GetString(81418)});
 
                         if (current.Item == null)
                         {
@@ -526,7 +526,7 @@ namespace App.Options
                         SetControlText((Control) lastRowIndex, (string) ConcatThree(Resources.StringTable.GetString(81514),
                             (object) (30 + 70 * (index + 1) / GetArrayListCount(context.PendingBatches)), Resources.StringTable.GetString(81526)));
                     }
-                    SetControlText((Control) lastRowIndex, Resources.StringTable.GetString(81532)); context = (Core.RequestContext) LookupObject(secondarySession);
+                    SetControlText((Control) lastRowIndex, Resources.StringTable.GetString(81532)); context = (Core.RequestContext) GetStoredContext(secondarySession);
                     // Re-reads the secondary context before checking. The main entry and every
                     // batch must each have Attack, Defense, Agility and Health summing to the target.
                     int total = ((Pages.ItemRecord) context.CurrentItem).Attack + ((Pages.ItemRecord) context.CurrentItem).Defense + ((Pages.ItemRecord) context.CurrentItem).Agility + ((Pages.ItemRecord) context.CurrentItem).Health;
@@ -541,7 +541,7 @@ namespace App.Options
 
                     for (k = 0; k < GetArrayListCount(context.PendingBatches); k++)
                     {
-                        Core.Batch item = (Core.Batch) GetArrayListItem(context.PendingBatches, k); int
+                        Core.Batch item = (Core.Batch) GetListItemAt(context.PendingBatches, k); int
                             itemTotal =
                             ((Pages.ItemRecord) item.Item).Attack + ((Pages.ItemRecord) item.Item).Defense + ((Pages.ItemRecord) item.Item).Agility + ((Pages.ItemRecord) item.Item).Health;
 
@@ -565,7 +565,7 @@ namespace App.Options
                 }
                 catch (Exception ex)
                 {
-                    ConcatTwoStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                    ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
                     SetControlText((Control) lastRowIndex, (string) ConcatThreeStrings(Resources.StringTable.GetString(81582), GetExceptionMessage(ex), Resources.StringTable.GetString(81592)));
 
                     if (interactive)

@@ -33,22 +33,22 @@ namespace App.Remoting
                 Hashtable g = null;
                 // Membership of a in DefaultCode picks table PrimaryHeaders, otherwise SecondaryHeaders; the chosen table
                 // is used only as the last argument of PostAmfRequest.
-                if (ListContains(Config.ConfigKeys.DefaultCode, a))
-                    g = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, a);
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, a))
+                    g = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, a);
                 else 
-                    g = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, a);
+                    g = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, a);
 
                 string c = Resources.StringTable.GetString(171024);
                 // The replacements run in this order, and each works on the result of the one
                 // before. When a is in several lists, every matching substitution applies; when it
                 // is in none, the base address is used unchanged.
-                if (ListContains(Config.ConfigKeys.DefaultCode, a))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, a))
                     c = (string)ReplaceText(c, Resources.StringTable.GetString(171114), Resources.StringTable.GetString(171154));
-                if (ListContains(Config.ConfigKeys.RewriteCodesA, a))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, a))
                     c = (string)ReplaceText(c, Resources.StringTable.GetString(171206), Resources.StringTable.GetString(171236));
-                if (ListContains(Config.ConfigKeys.RewriteCodesB, a))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, a))
                     c = (string)ReplaceText(c, Resources.StringTable.GetString(171272), Resources.StringTable.GetString(171302));
-                if (ListContains(Config.ConfigKeys.RewriteCodesC, a))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, a))
                     c = (string)ReplaceText(c, Resources.StringTable.GetString(171338), Resources.StringTable.GetString(171368));
 
                 var g1 = new MemoryStream();
@@ -63,16 +63,16 @@ namespace App.Remoting
                 // e stays 0, so every call carries the same response id, and the reply is read
                 // from Bodies[0] rather than matched by that id.
                 g4.Response = (string)ConcatPair(Resources.StringTable.GetString(171462), e);
-                Core.RequestContext context = (Core.RequestContext)DecodeValue(a);
+                Core.RequestContext context = (Core.RequestContext)GetStoredContext(a);
                 // A null b becomes an empty string, so the argument list always holds exactly one
                 // item.
-                AddToList(g5, b ?? "");
+                AddToArrayList(g5, b ?? "");
                 g4.Content = g5;
                 g3.AddBody(g4);
                 // Both headers are marked must-understand. The first carries the SessionId value for a
                 // as text, and the second carries the SessionKey field of the context decoded from a.
                 // ToString throws when SessionId has no value, which ends the call with null.
-                var g6 = new AMFHeader(Resources.StringTable.GetString(171468), true, GetTableValue(Config.ConfigKeys.SessionId, a).ToString());
+                var g6 = new AMFHeader(Resources.StringTable.GetString(171468), true, GetHashtableValue(Config.ConfigKeys.SessionId, a).ToString());
                 g3.AddHeader(g6);
                 var g7 = new AMFHeader(Resources.StringTable.GetString(171492), true, context.SessionKey);
                 g3.AddHeader(g7);
@@ -104,7 +104,7 @@ namespace App.Remoting
                 for (int n = 0; n < o2.Length; n++)
                 {
                     ASObject o3 = (ASObject)o2[n];
-                    AddToList(m3, ParseInt(o3[Resources.StringTable.GetString(171538)].ToString()));
+                    AddToArrayList(m3, ParseInt(o3[Resources.StringTable.GetString(171538)].ToString()));
                 }
                 return m3;
             }
@@ -115,7 +115,7 @@ namespace App.Remoting
         }
 
         /// <summary>
-        /// Sends b, passed through ConcatObject, and o as a two-item argument list, and gives the
+        /// Sends b, passed through ConcatObjects, and o as a two-item argument list, and gives the
         /// reply to ApplyItem without returning it. Any exception is caught and the method simply
         /// returns.
         /// </summary>
@@ -125,21 +125,21 @@ namespace App.Remoting
             try
             {
                 Hashtable przs = null;
-                if (ListContains(Config.ConfigKeys.DefaultCode, a))
-                    przs = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, a);
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, a))
+                    przs = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, a);
                 else
-                    przs = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, a);
+                    przs = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, a);
 
                 // Same address selection as PostAmfMessageList, but with its own base and
                 // replacement strings.
                 string GameService = Resources.StringTable.GetString(171554);
-                if (ListContains(Config.ConfigKeys.DefaultCode, a))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, a))
                     GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(171644), Resources.StringTable.GetString(171684));
-                if (ListContains(Config.ConfigKeys.RewriteCodesA, a))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, a))
                     GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(171736), Resources.StringTable.GetString(171766));
-                if (ListContains(Config.ConfigKeys.RewriteCodesB, a))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, a))
                     GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(171802), Resources.StringTable.GetString(171832));
-                if (ListContains(Config.ConfigKeys.RewriteCodesC, a))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, a))
                     GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(171868), Resources.StringTable.GetString(171898));
 
                 var g1 = new MemoryStream();
@@ -151,14 +151,14 @@ namespace App.Remoting
 
                 g4.Target = Resources.StringTable.GetString(171934);
                 g4.Response = (string)ConcatPair(Resources.StringTable.GetString(171994), e);
-                Core.RequestContext context = (Core.RequestContext)DecodeValue(a);
-                // Only b goes through ConcatObject, and o is added as it is; the order b then o is
+                Core.RequestContext context = (Core.RequestContext)GetStoredContext(a);
+                // Only b goes through ConcatObjects, and o is added as it is; the order b then o is
                 // the order of the call's arguments.
-                AddToList(g5, ConcatObject(b));
-                AddToList(g5, o);
+                AddToArrayList(g5, ConcatObjects(b));
+                AddToArrayList(g5, o);
                 g4.Content = g5;
                 g3.AddBody(g4);
-                var g6 = new AMFHeader(Resources.StringTable.GetString(172000), true, GetTableValue(Config.ConfigKeys.SessionId, a).ToString());
+                var g6 = new AMFHeader(Resources.StringTable.GetString(172000), true, GetHashtableValue(Config.ConfigKeys.SessionId, a).ToString());
                 g3.AddHeader(g6);
                 var g7 = new AMFHeader(Resources.StringTable.GetString(172024), true, context.SessionKey);
                 g3.AddHeader(g7);
@@ -195,19 +195,19 @@ namespace App.Remoting
             try
             {
                 Hashtable przs = null;
-                if (ListContains(Config.ConfigKeys.DefaultCode, a))
-                    przs = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, a);
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, a))
+                    przs = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, a);
                 else
-                    przs = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, a);
+                    przs = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, a);
 
                 string GameService = Resources.StringTable.GetString(172086);
-                if (ListContains(Config.ConfigKeys.DefaultCode, a))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, a))
                     GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(172176), Resources.StringTable.GetString(172216));
-                if (ListContains(Config.ConfigKeys.RewriteCodesA, a))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, a))
                     GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(172268), Resources.StringTable.GetString(172298));
-                if (ListContains(Config.ConfigKeys.RewriteCodesB, a))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, a))
                     GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(172334), Resources.StringTable.GetString(172364));
-                if (ListContains(Config.ConfigKeys.RewriteCodesC, a))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, a))
                     GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(172400), Resources.StringTable.GetString(172430));
 
                 var g1 = new MemoryStream();
@@ -221,12 +221,12 @@ namespace App.Remoting
                 // used by PostAmfMessage.
                 g4.Target = Resources.StringTable.GetString(172466);
                 g4.Response = (string)ConcatPair(Resources.StringTable.GetString(172530), e);
-                Core.RequestContext context = (Core.RequestContext)DecodeValue(a);
-                AddToList(g5, ConcatObject(b));
-                AddToList(g5, o);
+                Core.RequestContext context = (Core.RequestContext)GetStoredContext(a);
+                AddToArrayList(g5, ConcatObjects(b));
+                AddToArrayList(g5, o);
                 g4.Content = g5;
                 g3.AddBody(g4);
-                var g6 = new AMFHeader(Resources.StringTable.GetString(172536), true, GetTableValue(Config.ConfigKeys.SessionId, a).ToString());
+                var g6 = new AMFHeader(Resources.StringTable.GetString(172536), true, GetHashtableValue(Config.ConfigKeys.SessionId, a).ToString());
                 g3.AddHeader(g6);
                 var g7 = new AMFHeader(Resources.StringTable.GetString(172560), true, context.SessionKey);
                 g3.AddHeader(g7);

@@ -48,32 +48,32 @@ namespace App.Remoting
                 // Accounts in the DefaultCode list use the header table stored under PrimaryHeaders and all
                 // other accounts use the one under SecondaryHeaders. The chosen table is passed as the last
                 // argument to PostAmfRequest.
-                if (ListContains(Config.ConfigKeys.DefaultCode, account))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, account))
                 {
-                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, account);
+                    hashtable = (System.Collections.Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, account);
                 }
                 else
                 {
-                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, account);
+                    hashtable = (System.Collections.Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, account);
                 }
                 // The endpoint starts from a base string and then goes through up to four separate
                 // substitutions. The checks are not exclusive, so an account found in several
                 // lists gets every matching replacement in this order. Each replacement works on
                 // the text the earlier ones produced.
                 text = Resources.StringTable.GetString(181422);
-                if (ListContains(Config.ConfigKeys.DefaultCode, account))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.GetString(181512), Resources.StringTable.GetString(181552));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesA, account))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.GetString(181604), Resources.StringTable.GetString(181634));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesB, account))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.GetString(181670), Resources.StringTable.GetString(181700));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesC, account))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.GetString(181736), Resources.StringTable.GetString(181766));
                 }
@@ -96,16 +96,16 @@ namespace App.Remoting
                 // The account is decoded into a RequestContext whose SessionKey field fills the second
                 // header. If the cast fails, control goes to the catch and the method returns
                 // null.
-                requestContext = (Core.RequestContext)DecodeValue(account);
+                requestContext = (Core.RequestContext)GetStoredContext(account);
                 // A null argument is sent as an empty string, so the body always holds exactly one
                 // item.
-                AddToList(arrayList, argument ?? "");
+                AddToArrayList(arrayList, argument ?? "");
                 amfbody.Content = arrayList;
                 amfmessage.AddBody(amfbody);
                 // Both headers are marked must-understand. The first carries the account's SessionId
                 // value as a string, and if that value is null, ToString throws and the method
                 // returns null.
-                amfheader = new AMFHeader(Resources.StringTable.GetString(181864), true, GetTableValue(Config.ConfigKeys.SessionId, account).ToString());
+                amfheader = new AMFHeader(Resources.StringTable.GetString(181864), true, GetHashtableValue(Config.ConfigKeys.SessionId, account).ToString());
                 amfmessage.AddHeader(amfheader);
                 amfheader2 = new AMFHeader(Resources.StringTable.GetString(181888), true, requestContext.SessionKey);
                 amfmessage.AddHeader(amfheader2);
@@ -170,31 +170,31 @@ namespace App.Remoting
             {
                 // Header-table choice works as in SendAmfMessage: PrimaryHeaders for DefaultCode accounts,
                 // SecondaryHeaders for all others.
-                if (ListContains(Config.ConfigKeys.DefaultCode, account))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, account))
                 {
-                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, account);
+                    hashtable = (System.Collections.Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, account);
                 }
                 else
                 {
-                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, account);
+                    hashtable = (System.Collections.Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, account);
                 }
                 // This method's base endpoint, rewritten in the same fixed order by its own search
                 // and replacement entries. An account in none of the four lists keeps the base
                 // string unchanged.
                 text = Resources.StringTable.GetString(181910);
-                if (ListContains(Config.ConfigKeys.DefaultCode, account))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.GetString(182000), Resources.StringTable.GetString(182040));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesA, account))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.GetString(182092), Resources.StringTable.GetString(182122));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesB, account))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.GetString(182158), Resources.StringTable.GetString(182188));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesC, account))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.GetString(182224), Resources.StringTable.GetString(182254));
                 }
@@ -211,16 +211,16 @@ namespace App.Remoting
                 // With num fixed at 0, the response identifier is the same on every call from this
                 // method.
                 amfbody.Response = (string)ConcatPair(Resources.StringTable.GetString(182342), num);
-                requestContext = (Core.RequestContext)DecodeValue(account);
+                requestContext = (Core.RequestContext)GetStoredContext(account);
                 // Item order fixes the positions the server receives: the argument is at index 0
                 // and number at index 1. Swapping these two calls would swap those positions.
-                AddToList(arrayList, argument ?? "");
+                AddToArrayList(arrayList, argument ?? "");
                 // number is boxed when it is added to the ArrayList and goes out as an integer
                 // value in the second slot.
-                AddToList(arrayList, number);
+                AddToArrayList(arrayList, number);
                 amfbody.Content = arrayList;
                 amfmessage.AddBody(amfbody);
-                amfheader = new AMFHeader(Resources.StringTable.GetString(182348), true, GetTableValue(Config.ConfigKeys.SessionId, account).ToString());
+                amfheader = new AMFHeader(Resources.StringTable.GetString(182348), true, GetHashtableValue(Config.ConfigKeys.SessionId, account).ToString());
                 amfmessage.AddHeader(amfheader);
                 // The second header carries the session value decoded from the account. Both
                 // headers are added before WriteMessage, which serializes them along with the
@@ -283,30 +283,30 @@ namespace App.Remoting
             try
             {
                 // The same PrimaryHeaders or SecondaryHeaders choice decides which HTTP header table goes with the post.
-                if (ListContains(Config.ConfigKeys.DefaultCode, account))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, account))
                 {
-                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, account);
+                    hashtable = (System.Collections.Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, account);
                 }
                 else
                 {
-                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, account);
+                    hashtable = (System.Collections.Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, account);
                 }
                 // Base endpoint for this method. The four substitutions below run in sequence, so
                 // their order decides the final text when several apply.
                 text = Resources.StringTable.GetString(182394);
-                if (ListContains(Config.ConfigKeys.DefaultCode, account))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.GetString(182484), Resources.StringTable.GetString(182524));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesA, account))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.GetString(182576), Resources.StringTable.GetString(182606));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesB, account))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.GetString(182642), Resources.StringTable.GetString(182672));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesC, account))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.GetString(182708), Resources.StringTable.GetString(182738));
                 }
@@ -321,14 +321,14 @@ namespace App.Remoting
                 // The response identifier is built from this method's prefix and num, which stays
                 // 0.
                 amfbody.Response = (string)ConcatPair(Resources.StringTable.GetString(182820), num);
-                requestContext = (Core.RequestContext)DecodeValue(account);
+                requestContext = (Core.RequestContext)GetStoredContext(account);
                 // A null argument again becomes an empty string, so index 0 is always filled
                 // before number is added at index 1.
-                AddToList(arrayList, argument ?? "");
-                AddToList(arrayList, number);
+                AddToArrayList(arrayList, argument ?? "");
+                AddToArrayList(arrayList, number);
                 amfbody.Content = arrayList;
                 amfmessage.AddBody(amfbody);
-                amfheader = new AMFHeader(Resources.StringTable.GetString(182826), true, GetTableValue(Config.ConfigKeys.SessionId, account).ToString());
+                amfheader = new AMFHeader(Resources.StringTable.GetString(182826), true, GetHashtableValue(Config.ConfigKeys.SessionId, account).ToString());
                 amfmessage.AddHeader(amfheader);
                 amfheader2 = new AMFHeader(Resources.StringTable.GetString(182850), true, requestContext.SessionKey);
                 amfmessage.AddHeader(amfheader2);
@@ -388,30 +388,30 @@ namespace App.Remoting
             try
             {
                 // PrimaryHeaders or SecondaryHeaders picks the header table, as in the other three methods.
-                if (ListContains(Config.ConfigKeys.DefaultCode, account))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, account))
                 {
-                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, account);
+                    hashtable = (System.Collections.Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, account);
                 }
                 else
                 {
-                    hashtable = (System.Collections.Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, account);
+                    hashtable = (System.Collections.Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, account);
                 }
                 // Base endpoint for this call, then rewritten by whichever of the DefaultCode,
                 // RewriteCodesA, RewriteCodesB and RewriteCodesC lists contain the account.
                 text = Resources.StringTable.GetString(182872);
-                if (ListContains(Config.ConfigKeys.DefaultCode, account))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.GetString(182962), Resources.StringTable.GetString(183002));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesA, account))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.GetString(183054), Resources.StringTable.GetString(183084));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesB, account))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.GetString(183120), Resources.StringTable.GetString(183150));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesC, account))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, account))
                 {
                     text = (string)ReplaceText(text, Resources.StringTable.GetString(183186), Resources.StringTable.GetString(183216));
                 }
@@ -426,14 +426,14 @@ namespace App.Remoting
                 amfbody.Target = Resources.StringTable.GetString(183252);
                 num = 0;
                 amfbody.Response = (string)ConcatPair(Resources.StringTable.GetString(183312), num);
-                requestContext = (Core.RequestContext)DecodeValue(account);
+                requestContext = (Core.RequestContext)GetStoredContext(account);
                 // The body holds a single item, with null mapped to an empty string.
-                AddToList(arrayList, argument ?? "");
+                AddToArrayList(arrayList, argument ?? "");
                 amfbody.Content = arrayList;
                 amfmessage.AddBody(amfbody);
                 // The SessionId value and the decoded SessionKey value travel as must-understand headers. A
                 // missing SessionId entry throws before anything is sent.
-                amfheader = new AMFHeader(Resources.StringTable.GetString(183318), true, GetTableValue(Config.ConfigKeys.SessionId, account).ToString());
+                amfheader = new AMFHeader(Resources.StringTable.GetString(183318), true, GetHashtableValue(Config.ConfigKeys.SessionId, account).ToString());
                 amfmessage.AddHeader(amfheader);
                 amfheader2 = new AMFHeader(Resources.StringTable.GetString(183342), true, requestContext.SessionKey);
                 amfmessage.AddHeader(amfheader2);

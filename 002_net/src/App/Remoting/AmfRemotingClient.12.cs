@@ -34,17 +34,17 @@ namespace App.Remoting
 				// The same DefaultCode test picks the primary header table here and also controls
 				// the first address rewrite below. Every session outside that list gets the
 				// secondary table.
-				if (ListContains(ConfigKeys.DefaultCode, session)) header = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, session);
-				else header = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, session);
+				if (ArrayListContains(ConfigKeys.DefaultCode, session)) header = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, session);
+				else header = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, session);
 
 				string url = StringTable.GetString(183364);
 				// These four checks are separate ifs, not an else chain. A session found under
 				// several codes gets each matching rewrite in this order, each applied to the
 				// previous result. A session in none of the lists keeps the base address.
-				if (ListContains(ConfigKeys.DefaultCode, session)) url = (string)ReplaceText(url, StringTable.GetString(183454), StringTable.GetString(183494));
-				if (ListContains(ConfigKeys.RewriteCodesA, session)) url = (string)ReplaceText(url, StringTable.GetString(183546), StringTable.GetString(183576));
-				if (ListContains(ConfigKeys.RewriteCodesB, session)) url = (string)ReplaceText(url, StringTable.GetString(183612), StringTable.GetString(183642));
-				if (ListContains(ConfigKeys.RewriteCodesC, session)) url = (string)ReplaceText(url, StringTable.GetString(183678), StringTable.GetString(183708));
+				if (ArrayListContains(ConfigKeys.DefaultCode, session)) url = (string)ReplaceText(url, StringTable.GetString(183454), StringTable.GetString(183494));
+				if (ArrayListContains(ConfigKeys.RewriteCodesA, session)) url = (string)ReplaceText(url, StringTable.GetString(183546), StringTable.GetString(183576));
+				if (ArrayListContains(ConfigKeys.RewriteCodesB, session)) url = (string)ReplaceText(url, StringTable.GetString(183612), StringTable.GetString(183642));
+				if (ArrayListContains(ConfigKeys.RewriteCodesC, session)) url = (string)ReplaceText(url, StringTable.GetString(183678), StringTable.GetString(183708));
 
 				MemoryStream ms = new MemoryStream();
 				AMFSerializer serializer = new AMFSerializer(ms);
@@ -60,17 +60,17 @@ namespace App.Remoting
 				body.Response = (string)ConcatPair(StringTable.GetString(183812), (object)iChangeValue);
 				// The context is decoded before the headers are built because its SessionKey
 				// becomes the value of the second header.
-				RequestContext context = (RequestContext)DecodeValue(session);
+				RequestContext context = (RequestContext)GetStoredContext(session);
 				// Arguments are positional, with argument first and value second. A null argument
 				// is replaced by an empty string so that slot always holds a string.
-				AddToList(list2, argument ?? "");
-				AddToList(list2, (object)value);
+				AddToArrayList(list2, argument ?? "");
+				AddToArrayList(list2, (object)value);
 				body.Content = list2;
 				sendmessage.AddBody(body);
 
 				// ToString is called on the stored session id, so a missing id throws here and the
 				// method returns null.
-				AMFHeader headerSid = new AMFHeader(StringTable.GetString(183818), true, GetTableValue(ConfigKeys.SessionId, session).ToString());
+				AMFHeader headerSid = new AMFHeader(StringTable.GetString(183818), true, GetHashtableValue(ConfigKeys.SessionId, session).ToString());
 				sendmessage.AddHeader(headerSid);
 				AMFHeader headerChange = new AMFHeader(StringTable.GetString(183842), true, context.SessionKey);
 				sendmessage.AddHeader(headerChange);
@@ -117,16 +117,16 @@ namespace App.Remoting
 			try
 			{
 				Hashtable header = null;
-				if (ListContains(ConfigKeys.DefaultCode, session)) header = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, session);
-				else header = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, session);
+				if (ArrayListContains(ConfigKeys.DefaultCode, session)) header = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, session);
+				else header = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, session);
 
 				string url = StringTable.GetString(183864);
-				if (ListContains(ConfigKeys.DefaultCode, session)) url = (string)ReplaceText(url, StringTable.GetString(183954), StringTable.GetString(183994));
-				if (ListContains(ConfigKeys.RewriteCodesA, session)) url = (string)ReplaceText(url, StringTable.GetString(184046), StringTable.GetString(184076));
-				if (ListContains(ConfigKeys.RewriteCodesB, session)) url = (string)ReplaceText(url, StringTable.GetString(184112), StringTable.GetString(184142));
+				if (ArrayListContains(ConfigKeys.DefaultCode, session)) url = (string)ReplaceText(url, StringTable.GetString(183954), StringTable.GetString(183994));
+				if (ArrayListContains(ConfigKeys.RewriteCodesA, session)) url = (string)ReplaceText(url, StringTable.GetString(184046), StringTable.GetString(184076));
+				if (ArrayListContains(ConfigKeys.RewriteCodesB, session)) url = (string)ReplaceText(url, StringTable.GetString(184112), StringTable.GetString(184142));
 				// The rewrites here also run independently, so overlapping code lists apply
 				// several replacements one after another.
-				if (ListContains(ConfigKeys.RewriteCodesC, session)) url = (string)ReplaceText(url, StringTable.GetString(184178), StringTable.GetString(184208));
+				if (ArrayListContains(ConfigKeys.RewriteCodesC, session)) url = (string)ReplaceText(url, StringTable.GetString(184178), StringTable.GetString(184208));
 
 				MemoryStream ms = new MemoryStream();
 				AMFSerializer serializer = new AMFSerializer(ms);
@@ -139,16 +139,16 @@ namespace App.Remoting
 				// s0 stays 0, so as in the other methods the response identifier never varies
 				// between calls.
 				body.Response = (string)ConcatPair(StringTable.GetString(184302), (object)s0);
-				RequestContext context = (RequestContext)DecodeValue(session);
-				AddToList(list2, argument ?? "");
+				RequestContext context = (RequestContext)GetStoredContext(session);
+				AddToArrayList(list2, argument ?? "");
 				// code sits between argument and value and, unlike argument, is added as given,
 				// even when it is null.
-				AddToList(list2, code);
-				AddToList(list2, (object)value);
+				AddToArrayList(list2, code);
+				AddToArrayList(list2, (object)value);
 				body.Content = list2;
 				sendmessage.AddBody(body);
 
-				AMFHeader headerSid = new AMFHeader(StringTable.GetString(184308), true, GetTableValue(ConfigKeys.SessionId, session).ToString());
+				AMFHeader headerSid = new AMFHeader(StringTable.GetString(184308), true, GetHashtableValue(ConfigKeys.SessionId, session).ToString());
 				sendmessage.AddHeader(headerSid);
 				AMFHeader headerChange = new AMFHeader(StringTable.GetString(184332), true, context.SessionKey);
 				sendmessage.AddHeader(headerChange);
@@ -186,14 +186,14 @@ namespace App.Remoting
 			try
 			{
 				Hashtable header = null;
-				if (ListContains(ConfigKeys.DefaultCode, session)) header = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, session);
-				else header = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, session);
+				if (ArrayListContains(ConfigKeys.DefaultCode, session)) header = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, session);
+				else header = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, session);
 
 				string url = StringTable.GetString(184354);
-				if (ListContains(ConfigKeys.DefaultCode, session)) url = (string)ReplaceText(url, StringTable.GetString(184444), StringTable.GetString(184484));
-				if (ListContains(ConfigKeys.RewriteCodesA, session)) url = (string)ReplaceText(url, StringTable.GetString(184536), StringTable.GetString(184566));
-				if (ListContains(ConfigKeys.RewriteCodesB, session)) url = (string)ReplaceText(url, StringTable.GetString(184602), StringTable.GetString(184632));
-				if (ListContains(ConfigKeys.RewriteCodesC, session)) url = (string)ReplaceText(url, StringTable.GetString(184668), StringTable.GetString(184698));
+				if (ArrayListContains(ConfigKeys.DefaultCode, session)) url = (string)ReplaceText(url, StringTable.GetString(184444), StringTable.GetString(184484));
+				if (ArrayListContains(ConfigKeys.RewriteCodesA, session)) url = (string)ReplaceText(url, StringTable.GetString(184536), StringTable.GetString(184566));
+				if (ArrayListContains(ConfigKeys.RewriteCodesB, session)) url = (string)ReplaceText(url, StringTable.GetString(184602), StringTable.GetString(184632));
+				if (ArrayListContains(ConfigKeys.RewriteCodesC, session)) url = (string)ReplaceText(url, StringTable.GetString(184668), StringTable.GetString(184698));
 
 				MemoryStream ms = new MemoryStream();
 				AMFSerializer serializer = new AMFSerializer(ms);
@@ -206,16 +206,16 @@ namespace App.Remoting
 				body.Response = (string)ConcatPair(StringTable.GetString(184790), (object)s0);
 				// The context must decode successfully for the second header to be built, and a
 				// failure here also yields null.
-				RequestContext context = (RequestContext)DecodeValue(session);
-				AddToList(list2, argument ?? "");
-				AddToList(list2, (object)value);
+				RequestContext context = (RequestContext)GetStoredContext(session);
+				AddToArrayList(list2, argument ?? "");
+				AddToArrayList(list2, (object)value);
 				body.Content = list2;
 				sendmessage.AddBody(body);
 
 				// The two header names come from this method's own string-table entries, so header
 				// naming can differ per call even though the values come from the same session
 				// fields.
-				AMFHeader headerSid = new AMFHeader(StringTable.GetString(184796), true, GetTableValue(ConfigKeys.SessionId, session).ToString());
+				AMFHeader headerSid = new AMFHeader(StringTable.GetString(184796), true, GetHashtableValue(ConfigKeys.SessionId, session).ToString());
 				sendmessage.AddHeader(headerSid);
 				AMFHeader headerChange = new AMFHeader(StringTable.GetString(184820), true, context.SessionKey);
 				sendmessage.AddHeader(headerChange);
@@ -252,14 +252,14 @@ namespace App.Remoting
 			try
 			{
 				Hashtable header = null;
-				if (ListContains(ConfigKeys.DefaultCode, session)) header = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, session);
-				else header = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, session);
+				if (ArrayListContains(ConfigKeys.DefaultCode, session)) header = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, session);
+				else header = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, session);
 
 				string url = StringTable.GetString(184842);
-				if (ListContains(ConfigKeys.DefaultCode, session)) url = (string)ReplaceText(url, StringTable.GetString(184932), StringTable.GetString(184972));
-				if (ListContains(ConfigKeys.RewriteCodesA, session)) url = (string)ReplaceText(url, StringTable.GetString(185024), StringTable.GetString(185054));
-				if (ListContains(ConfigKeys.RewriteCodesB, session)) url = (string)ReplaceText(url, StringTable.GetString(185090), StringTable.GetString(185120));
-				if (ListContains(ConfigKeys.RewriteCodesC, session)) url = (string)ReplaceText(url, StringTable.GetString(185156), StringTable.GetString(185186));
+				if (ArrayListContains(ConfigKeys.DefaultCode, session)) url = (string)ReplaceText(url, StringTable.GetString(184932), StringTable.GetString(184972));
+				if (ArrayListContains(ConfigKeys.RewriteCodesA, session)) url = (string)ReplaceText(url, StringTable.GetString(185024), StringTable.GetString(185054));
+				if (ArrayListContains(ConfigKeys.RewriteCodesB, session)) url = (string)ReplaceText(url, StringTable.GetString(185090), StringTable.GetString(185120));
+				if (ArrayListContains(ConfigKeys.RewriteCodesC, session)) url = (string)ReplaceText(url, StringTable.GetString(185156), StringTable.GetString(185186));
 
 				MemoryStream ms = new MemoryStream();
 				AMFSerializer serializer = new AMFSerializer(ms);
@@ -270,15 +270,15 @@ namespace App.Remoting
 				body.Target = StringTable.GetString(185222);
 				int s0 = 0;
 				body.Response = (string)ConcatPair(StringTable.GetString(185278), (object)s0);
-				RequestContext context = (RequestContext)DecodeValue(session);
+				RequestContext context = (RequestContext)GetStoredContext(session);
 				// The argument order is argument then value, with a null argument replaced by an
 				// empty string.
-				AddToList(list2, argument ?? "");
-				AddToList(list2, (object)value);
+				AddToArrayList(list2, argument ?? "");
+				AddToArrayList(list2, (object)value);
 				body.Content = list2;
 				sendmessage.AddBody(body);
 
-				AMFHeader headerSid = new AMFHeader(StringTable.GetString(185284), true, GetTableValue(ConfigKeys.SessionId, session).ToString());
+				AMFHeader headerSid = new AMFHeader(StringTable.GetString(185284), true, GetHashtableValue(ConfigKeys.SessionId, session).ToString());
 				sendmessage.AddHeader(headerSid);
 				AMFHeader headerChange = new AMFHeader(StringTable.GetString(185308), true, context.SessionKey);
 				sendmessage.AddHeader(headerChange);

@@ -2,7 +2,7 @@
  * Builds one AMF remoting request per call and returns the decoded reply. Each public method reads
  * its settings from the shared state object. A DefaultCode check picks one of two header tables.
  * The same check, plus the RewriteCodesA, RewriteCodesB and RewriteCodesC checks, rewrites a base address from the string table.
- * DecodeValue turns the state into a RequestContext, which supplies body content and a header
+ * GetStoredContext turns the state into a RequestContext, which supplies body content and a header
  * value. The message is serialized to memory and posted with PostAmfRequest. The reply's first
  * body is decoded, passed to ApplyItem with the state, and returned. The four methods differ only
  * in string table entries and body content, and all of them return null on any failure instead of
@@ -55,13 +55,13 @@ namespace App.Remoting
                 // the request headers. A value that is not a Hashtable makes the cast throw,
                 // ending the call with null.
                 Hashtable headers = null;
-                if (!ListContains(Config.ConfigKeys.DefaultCode, state))
+                if (!ArrayListContains(Config.ConfigKeys.DefaultCode, state))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, state);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, state);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, state);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, state);
                 }
 
                 // The base address comes from the string table and is then rewritten by up to four
@@ -72,19 +72,19 @@ namespace App.Remoting
                 url = Resources.StringTable.GetString(185330);
                 // Same DefaultCode check as above, so the address rewrite and the header table
                 // choice always agree.
-                if (ListContains(Config.ConfigKeys.DefaultCode, state))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(185420), Resources.StringTable.GetString(185460));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesA, state))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(185512), Resources.StringTable.GetString(185542));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesB, state))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(185578), Resources.StringTable.GetString(185608));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesC, state))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(185644), Resources.StringTable.GetString(185674));
                 }
@@ -107,14 +107,14 @@ namespace App.Remoting
                 i = 0;
                 body.Response = (string)ConcatPair(Resources.StringTable.GetString(185782), i);
 
-                // DecodeValue must give a RequestContext; any other result makes the cast throw
+                // GetStoredContext must give a RequestContext; any other result makes the cast throw
                 // and the method return null. Its SessionKey field becomes the second header below.
-                context = (Core.RequestContext)DecodeValue(state);
+                context = (Core.RequestContext)GetStoredContext(state);
 
                 // The null check keeps the list at two entries, so code always stays in the second
                 // position of the serialized arguments.
-                AddToList(arrayList, argument ?? "");
-                AddToList(arrayList, code);
+                AddToArrayList(arrayList, argument ?? "");
+                AddToArrayList(arrayList, code);
                 // The ArrayList is serialized as the body's argument array, in insertion order.
                 body.Content = arrayList as object;
 
@@ -124,7 +124,7 @@ namespace App.Remoting
                 // Both headers are created with mustUnderstand set to true. The first value is the
                 // SessionId entry of state as text; if that entry is missing, ToString throws and the
                 // call ends with null.
-                header = new AMFHeader(Resources.StringTable.GetString(185788), true, GetTableValue(Config.ConfigKeys.SessionId, state).ToString());
+                header = new AMFHeader(Resources.StringTable.GetString(185788), true, GetHashtableValue(Config.ConfigKeys.SessionId, state).ToString());
                 message.AddHeader(header);
                 header2 = new AMFHeader(Resources.StringTable.GetString(185812), true, context.SessionKey);
                 message.AddHeader(header2);
@@ -168,7 +168,7 @@ namespace App.Remoting
 
         /// <summary>
         /// Same flow as InvokeAmfCall with its own string table entries, but the body holds a
-        /// single item, ConcatObject applied to context.UserId, so no caller argument or code is sent.
+        /// single item, ConcatObjects applied to context.UserId, so no caller argument or code is sent.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
 
@@ -192,29 +192,29 @@ namespace App.Remoting
             try
             {
                 Hashtable headers = null;
-                if (!ListContains(Config.ConfigKeys.DefaultCode, state))
+                if (!ArrayListContains(Config.ConfigKeys.DefaultCode, state))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, state);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, state);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, state);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, state);
                 }
 
                 url = Resources.StringTable.GetString(185834);
-                if (ListContains(Config.ConfigKeys.DefaultCode, state))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(185924), Resources.StringTable.GetString(185964));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesA, state))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(186016), Resources.StringTable.GetString(186046));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesB, state))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(186082), Resources.StringTable.GetString(186112));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesC, state))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(186148), Resources.StringTable.GetString(186178));
                 }
@@ -234,16 +234,16 @@ namespace App.Remoting
 
                 // The context is decoded before the body content is filled, since the only
                 // argument comes from its UserId field.
-                context = (Core.RequestContext)DecodeValue(state);
+                context = (Core.RequestContext)GetStoredContext(state);
 
                 // A one-item list, so the request carries exactly one argument.
-                AddToList(arrayList, ConcatObject(context.UserId));
+                AddToArrayList(arrayList, ConcatObjects(context.UserId));
                 body.Content = arrayList as object;
 
                 //New body
                 message.AddBody(body);
 
-                header = new AMFHeader(Resources.StringTable.GetString(186294), true, GetTableValue(Config.ConfigKeys.SessionId, state).ToString());
+                header = new AMFHeader(Resources.StringTable.GetString(186294), true, GetHashtableValue(Config.ConfigKeys.SessionId, state).ToString());
                 message.AddHeader(header);
                 header2 = new AMFHeader(Resources.StringTable.GetString(186318), true, context.SessionKey);
                 message.AddHeader(header2);
@@ -298,29 +298,29 @@ namespace App.Remoting
             try
             {
                 Hashtable headers = null;
-                if (!ListContains(Config.ConfigKeys.DefaultCode, state))
+                if (!ArrayListContains(Config.ConfigKeys.DefaultCode, state))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, state);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, state);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, state);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, state);
                 }
 
                 url = Resources.StringTable.GetString(186340);
-                if (ListContains(Config.ConfigKeys.DefaultCode, state))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(186430), Resources.StringTable.GetString(186470));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesA, state))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(186522), Resources.StringTable.GetString(186552));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesB, state))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(186588), Resources.StringTable.GetString(186618));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesC, state))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(186654), Resources.StringTable.GetString(186684));
                 }
@@ -338,15 +338,15 @@ namespace App.Remoting
                 i = 0;
                 body.Response = (string)ConcatPair(Resources.StringTable.GetString(186760), i);
 
-                context = (Core.RequestContext)DecodeValue(state);
+                context = (Core.RequestContext)GetStoredContext(state);
 
-                AddToList(arrayList, ConcatObject(context.UserId));
+                AddToArrayList(arrayList, ConcatObjects(context.UserId));
                 body.Content = arrayList as object;
 
                 //New body
                 message.AddBody(body);
 
-                header = new AMFHeader(Resources.StringTable.GetString(186766), true, GetTableValue(Config.ConfigKeys.SessionId, state).ToString());
+                header = new AMFHeader(Resources.StringTable.GetString(186766), true, GetHashtableValue(Config.ConfigKeys.SessionId, state).ToString());
                 message.AddHeader(header);
                 header2 = new AMFHeader(Resources.StringTable.GetString(186790), true, context.SessionKey);
                 message.AddHeader(header2);
@@ -400,29 +400,29 @@ namespace App.Remoting
             try
             {
                 Hashtable headers = null;
-                if (!ListContains(Config.ConfigKeys.DefaultCode, state))
+                if (!ArrayListContains(Config.ConfigKeys.DefaultCode, state))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, state);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, state);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, state);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, state);
                 }
 
                 url = Resources.StringTable.GetString(186812);
-                if (ListContains(Config.ConfigKeys.DefaultCode, state))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(186902), Resources.StringTable.GetString(186942));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesA, state))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(186994), Resources.StringTable.GetString(187024));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesB, state))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(187060), Resources.StringTable.GetString(187090));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesC, state))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, state))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(187126), Resources.StringTable.GetString(187156));
                 }
@@ -440,15 +440,15 @@ namespace App.Remoting
                 i = 0;
                 body.Response = (string)ConcatPair(Resources.StringTable.GetString(187240), i);
 
-                context = (Core.RequestContext)DecodeValue(state);
+                context = (Core.RequestContext)GetStoredContext(state);
 
-                AddToList(arrayList, ConcatObject(context.UserId));
+                AddToArrayList(arrayList, ConcatObjects(context.UserId));
                 body.Content = arrayList as object;
 
                 //New body
                 message.AddBody(body);
 
-                header = new AMFHeader(Resources.StringTable.GetString(187246), true, GetTableValue(Config.ConfigKeys.SessionId, state).ToString());
+                header = new AMFHeader(Resources.StringTable.GetString(187246), true, GetHashtableValue(Config.ConfigKeys.SessionId, state).ToString());
                 message.AddHeader(header);
                 header2 = new AMFHeader(Resources.StringTable.GetString(187270), true, context.SessionKey);
                 message.AddHeader(header2);

@@ -26,15 +26,15 @@ namespace App.Remoting
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void DispatchItem(object context, object target)
 		{
-			Hashtable headers = (Hashtable)GetTableValue(ListContains(ConfigKeys.DefaultCode, context) ? ConfigKeys.PrimaryHeaders : ConfigKeys.SecondaryHeaders, context);
+			Hashtable headers = (Hashtable)GetHashtableValue(ArrayListContains(ConfigKeys.DefaultCode, context) ? ConfigKeys.PrimaryHeaders : ConfigKeys.SecondaryHeaders, context);
 			string url = StringTable.GetString(157910);
-			if (ListContains(ConfigKeys.DefaultCode, context))
+			if (ArrayListContains(ConfigKeys.DefaultCode, context))
 				url = (string)ReplaceText(url, StringTable.GetString(158000), StringTable.GetString(158040));
-			if (ListContains(ConfigKeys.RewriteCodesA, context))
+			if (ArrayListContains(ConfigKeys.RewriteCodesA, context))
 				url = (string)ReplaceText(url, StringTable.GetString(158092), StringTable.GetString(158122));
-			if (ListContains(ConfigKeys.RewriteCodesB, context))
+			if (ArrayListContains(ConfigKeys.RewriteCodesB, context))
 				url = (string)ReplaceText(url, StringTable.GetString(158158), StringTable.GetString(158188));
-			if (ListContains(ConfigKeys.RewriteCodesC, context))
+			if (ArrayListContains(ConfigKeys.RewriteCodesC, context))
 				url = (string)ReplaceText(url, StringTable.GetString(158224), StringTable.GetString(158254));
 			MemoryStream stream = new MemoryStream();
 			AMFSerializer serializer = new AMFSerializer(stream);
@@ -44,8 +44,8 @@ namespace App.Remoting
 			body.Response = (string)ConcatPair(StringTable.GetString(158336), 0);
 			body.Content = new ArrayList();
 			message.AddBody(body);
-			message.AddHeader(new AMFHeader(StringTable.GetString(158342), true, GetTableValue(ConfigKeys.SessionId, context).ToString()));
-			message.AddHeader(new AMFHeader(StringTable.GetString(158366), true, ((RequestContext)DecodeValue(context)).SessionKey));
+			message.AddHeader(new AMFHeader(StringTable.GetString(158342), true, GetHashtableValue(ConfigKeys.SessionId, context).ToString()));
+			message.AddHeader(new AMFHeader(StringTable.GetString(158366), true, ((RequestContext)GetStoredContext(context)).SessionKey));
 			serializer.WriteMessage(message);
 			FlushWriter(serializer);
 			HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);

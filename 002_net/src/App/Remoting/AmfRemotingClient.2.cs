@@ -35,27 +35,27 @@ namespace App.Remoting
 				// DefaultCode and req equals res, or when blag is true. For example, req=res=5
 				// with obj listed takes this branch, while req=5, res=6 with blag false uses
 				// SecondaryHeaders and leaves the base text unchanged.
-				if ((ListContains(Config.ConfigKeys.DefaultCode, obj) && req == res) || blag)
+				if ((ArrayListContains(Config.ConfigKeys.DefaultCode, obj) && req == res) || blag)
 				{
 					text = (string)ReplaceText(text, Resources.StringTable.GetString(145310), Resources.StringTable.GetString(145350));
-					requestHeaders = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, obj);
+					requestHeaders = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, obj);
 				}
 				else
 				{
-					requestHeaders = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, obj);
+					requestHeaders = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, obj);
 				}
 				// The three replacements run in order A, B, C on text that has already been
 				// chosen, so a later one sees the output of earlier ones. An account that is in
 				// several lists gets all of them.
-				if (ListContains(Config.ConfigKeys.RewriteCodesA, obj))
+				if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, obj))
 				{
 					text = (string)ReplaceText(text, Resources.StringTable.GetString(145402), Resources.StringTable.GetString(145432));
 				}
-				if (ListContains(Config.ConfigKeys.RewriteCodesB, obj))
+				if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, obj))
 				{
 					text = (string)ReplaceText(text, Resources.StringTable.GetString(145468), Resources.StringTable.GetString(145498));
 				}
-				if (ListContains(Config.ConfigKeys.RewriteCodesC, obj))
+				if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, obj))
 				{
 					text = (string)ReplaceText(text, Resources.StringTable.GetString(145534), Resources.StringTable.GetString(145564));
 				}
@@ -69,17 +69,17 @@ namespace App.Remoting
 				amfbody.Target = Resources.StringTable.GetString(145600);
 				// The response string ends with 1 here and with 0 in the other two methods.
 				amfbody.Response = (string)ConcatPair(Resources.StringTable.GetString(145676), 1);
-				AddToList(arrayList, ConcatObject(req));
-				AddToList(arrayList, ConcatObject(res));
+				AddToArrayList(arrayList, ConcatObjects(req));
+				AddToArrayList(arrayList, ConcatObjects(res));
 				// The argument order is req, res, then the ReadSystemValue(obj) value.
-				AddToList(arrayList, ReadSystemValue(obj));
+				AddToArrayList(arrayList, ReadSystemValue(obj));
 				amfbody.Content = arrayList;
 				amfmessage.AddBody(amfbody);
 				// Both headers are marked must-understand. If SessionId has no entry for obj,
 				// ToString throws and the call returns null.
-				FluorineFx.IO.AMFHeader keyHeader = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(145682), true, GetTableValue(Config.ConfigKeys.SessionId, obj).ToString());
+				FluorineFx.IO.AMFHeader keyHeader = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(145682), true, GetHashtableValue(Config.ConfigKeys.SessionId, obj).ToString());
 				amfmessage.AddHeader(keyHeader);
-				Core.RequestContext context = (Core.RequestContext)DecodeValue(obj);
+				Core.RequestContext context = (Core.RequestContext)GetStoredContext(obj);
 				FluorineFx.IO.AMFHeader header = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(145706), true, context.SessionKey);
 				amfmessage.AddHeader(header);
 				amfserializer.WriteMessage(amfmessage);
@@ -104,7 +104,7 @@ namespace App.Remoting
 				{
 					if (TableContainsKey(Config.ConfigKeys.ResponseTokens, obj))
 					{
-						TableRemoveKey(Config.ConfigKeys.ResponseTokens, obj);
+						RemoveHashtableKey(Config.ConfigKeys.ResponseTokens, obj);
 					}
 					TableAddEntry(Config.ConfigKeys.ResponseTokens, obj, asobject[Resources.StringTable.GetString(145750)].ToString());
 				}
@@ -116,7 +116,7 @@ namespace App.Remoting
 			{
 				// The message and stack trace are joined into text, then control falls through to
 				// return null.
-				LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+				LogItem(ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
 			}
 			return null;
 		}
@@ -134,24 +134,24 @@ namespace App.Remoting
 				string text = Resources.StringTable.GetString(145794);
 				// The branch rule is the same as in SendAmfRequest, with through taking the place
 				// of blag.
-				if ((ListContains(Config.ConfigKeys.DefaultCode, obj) && req == res) || through)
+				if ((ArrayListContains(Config.ConfigKeys.DefaultCode, obj) && req == res) || through)
 				{
 					text = (string)ReplaceText(text, Resources.StringTable.GetString(145884), Resources.StringTable.GetString(145924));
-					requestHeaders = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, obj);
+					requestHeaders = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, obj);
 				}
 				else
 				{
-					requestHeaders = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, obj);
+					requestHeaders = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, obj);
 				}
-				if (ListContains(Config.ConfigKeys.RewriteCodesA, obj))
+				if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, obj))
 				{
 					text = (string)ReplaceText(text, Resources.StringTable.GetString(145976), Resources.StringTable.GetString(146006));
 				}
-				if (ListContains(Config.ConfigKeys.RewriteCodesB, obj))
+				if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, obj))
 				{
 					text = (string)ReplaceText(text, Resources.StringTable.GetString(146042), Resources.StringTable.GetString(146072));
 				}
-				if (ListContains(Config.ConfigKeys.RewriteCodesC, obj))
+				if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, obj))
 				{
 					text = (string)ReplaceText(text, Resources.StringTable.GetString(146108), Resources.StringTable.GetString(146138));
 				}
@@ -164,15 +164,15 @@ namespace App.Remoting
 				amfbody.Response = (string)ConcatPair(Resources.StringTable.GetString(146240), 0);
 				// The context is decoded before the arguments are packed, but it is used only for
 				// the session header.
-				Core.RequestContext context = (Core.RequestContext)DecodeValue(obj);
-				AddToList(arrayList, ConcatObject(req));
-				AddToList(arrayList, ConcatObject(res));
+				Core.RequestContext context = (Core.RequestContext)GetStoredContext(obj);
+				AddToArrayList(arrayList, ConcatObjects(req));
+				AddToArrayList(arrayList, ConcatObjects(res));
 				// Unlike the other methods, there is no ReadSystemValue argument; csid is the
 				// third and last argument.
-				AddToList(arrayList, ConcatObject(csid));
+				AddToArrayList(arrayList, ConcatObjects(csid));
 				amfbody.Content = arrayList;
 				amfmessage.AddBody(amfbody);
-				FluorineFx.IO.AMFHeader keyHeader = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146246), true, GetTableValue(Config.ConfigKeys.SessionId, obj).ToString());
+				FluorineFx.IO.AMFHeader keyHeader = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146246), true, GetHashtableValue(Config.ConfigKeys.SessionId, obj).ToString());
 				amfmessage.AddHeader(keyHeader);
 				FluorineFx.IO.AMFHeader header = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146270), true, context.SessionKey);
 				amfmessage.AddHeader(header);
@@ -209,24 +209,24 @@ namespace App.Remoting
 				string text = Resources.StringTable.GetString(146292);
 				// The same branch rule applies: through, or a DefaultCode account with req equal
 				// to res, selects the alternate text and PrimaryHeaders.
-				if ((ListContains(Config.ConfigKeys.DefaultCode, obj) && req == res) || through)
+				if ((ArrayListContains(Config.ConfigKeys.DefaultCode, obj) && req == res) || through)
 				{
 					text = (string)ReplaceText(text, Resources.StringTable.GetString(146382), Resources.StringTable.GetString(146422));
-					requestHeaders = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, obj);
+					requestHeaders = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, obj);
 				}
 				else
 				{
-					requestHeaders = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, obj);
+					requestHeaders = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, obj);
 				}
-				if (ListContains(Config.ConfigKeys.RewriteCodesA, obj))
+				if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, obj))
 				{
 					text = (string)ReplaceText(text, Resources.StringTable.GetString(146474), Resources.StringTable.GetString(146504));
 				}
-				if (ListContains(Config.ConfigKeys.RewriteCodesB, obj))
+				if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, obj))
 				{
 					text = (string)ReplaceText(text, Resources.StringTable.GetString(146540), Resources.StringTable.GetString(146570));
 				}
-				if (ListContains(Config.ConfigKeys.RewriteCodesC, obj))
+				if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, obj))
 				{
 					text = (string)ReplaceText(text, Resources.StringTable.GetString(146606), Resources.StringTable.GetString(146636));
 				}
@@ -237,18 +237,18 @@ namespace App.Remoting
 				ArrayList arrayList = new ArrayList();
 				amfbody.Target = Resources.StringTable.GetString(146672);
 				amfbody.Response = (string)ConcatPair(Resources.StringTable.GetString(146714), 0);
-				Core.RequestContext context = (Core.RequestContext)DecodeValue(obj);
-				AddToList(arrayList, ConcatObject(req));
-				AddToList(arrayList, ConcatObject(res));
+				Core.RequestContext context = (Core.RequestContext)GetStoredContext(obj);
+				AddToArrayList(arrayList, ConcatObjects(req));
+				AddToArrayList(arrayList, ConcatObjects(res));
 				// For csid=7 the content becomes [req, res, [7], system value]. The csid is added
-				// as is, not passed through ConcatObject like req and res.
+				// as is, not passed through ConcatObjects like req and res.
 				ArrayList arrayList2 = new ArrayList();
-				AddToList(arrayList2, csid);
-				AddToList(arrayList, arrayList2);
-				AddToList(arrayList, ReadSystemValue(obj));
+				AddToArrayList(arrayList2, csid);
+				AddToArrayList(arrayList, arrayList2);
+				AddToArrayList(arrayList, ReadSystemValue(obj));
 				amfbody.Content = arrayList;
 				amfmessage.AddBody(amfbody);
-				FluorineFx.IO.AMFHeader keyHeader = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146720), true, GetTableValue(Config.ConfigKeys.SessionId, obj).ToString());
+				FluorineFx.IO.AMFHeader keyHeader = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146720), true, GetHashtableValue(Config.ConfigKeys.SessionId, obj).ToString());
 				amfmessage.AddHeader(keyHeader);
 				FluorineFx.IO.AMFHeader header = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146744), true, context.SessionKey);
 				amfmessage.AddHeader(header);

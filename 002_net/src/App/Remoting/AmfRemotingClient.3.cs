@@ -2,11 +2,11 @@
  * Builds an AMF3 remoting request for one account and posts it to a URL and header set chosen from
  * per-account configuration. It then decodes the reply into a RequestContext. The request carries
  * two index arguments and two headers: one comes from configuration, the other from the context
- * DecodeValue returns for the account. The reply must contain a marker key; without it the method
+ * GetStoredContext returns for the account. The reply must contain a marker key; without it the method
  * throws, and otherwise it fills the profile fields, the entry list, an owner record, a current
  * item, the batch and record lists, and the timer, slot and cost records. Most sections parse
  * inside their own try blocks, so a malformed section leaves the fields it did not reach unchanged
- * while later sections still run. When GetValueAt already holds a context for the key and index,
+ * while later sections still run. When GetStoredContextAt already holds a context for the key and index,
  * that same context is updated, so its lists are cleared and refilled in place.
  */
 using System;
@@ -47,29 +47,29 @@ namespace App.Remoting
             // The alternate endpoint is used when useAlternate is true, or when the key is listed
             // in DefaultCode and both indexes match. For a listed key, requestedIndex 2 with index
             // 2 switches, while requestedIndex 1 with index 2 does not unless useAlternate is set.
-            if ((ListContains(ConfigKeys.DefaultCode, accountKey) && requestedIndex == index) || useAlternate)
+            if ((ArrayListContains(ConfigKeys.DefaultCode, accountKey) && requestedIndex == index) || useAlternate)
             {
                 // The URL rewrite and the PrimaryHeaders header table go together; the other path keeps the
                 // base URL and takes its headers from SecondaryHeaders.
                 url = (string)ReplaceText(url, StringTable.GetString(146856), StringTable.GetString(146896));
-                headers = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, accountKey);
+                headers = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, accountKey);
             }
             else
             {
-                headers = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, accountKey);
+                headers = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, accountKey);
             }
             // These three checks are independent and run in order, so a key listed in several
             // tables gets every matching replacement, each applied to the result of the previous
             // one.
-            if (ListContains(ConfigKeys.RewriteCodesA, accountKey))
+            if (ArrayListContains(ConfigKeys.RewriteCodesA, accountKey))
             {
                 url = (string)ReplaceText(url, StringTable.GetString(146948), StringTable.GetString(146978));
             }
-            if (ListContains(ConfigKeys.RewriteCodesB, accountKey))
+            if (ArrayListContains(ConfigKeys.RewriteCodesB, accountKey))
             {
                 url = (string)ReplaceText(url, StringTable.GetString(147014), StringTable.GetString(147044));
             }
-            if (ListContains(ConfigKeys.RewriteCodesC, accountKey))
+            if (ArrayListContains(ConfigKeys.RewriteCodesC, accountKey))
             {
                 url = (string)ReplaceText(url, StringTable.GetString(147080), StringTable.GetString(147110));
             }
@@ -91,15 +91,15 @@ namespace App.Remoting
             body.Response = (string)ConcatPair(StringTable.GetString(147200), 0);
             // The server reads the arguments by position: requestedIndex, then index, then the
             // literal true. Reordering them changes the call.
-            AddToList(arguments, ConcatObject(requestedIndex));
-            AddToList(arguments, ConcatObject(index));
-            AddToList(arguments, true);
+            AddToArrayList(arguments, ConcatObjects(requestedIndex));
+            AddToArrayList(arguments, ConcatObjects(index));
+            AddToArrayList(arguments, true);
             message.AddBody(body);
             // Both headers are marked must-understand; this one carries the account's SessionId
             // configuration value as text.
-            message.AddHeader(new AMFHeader(StringTable.GetString(147206), true, GetTableValue(ConfigKeys.SessionId, accountKey).ToString()));
-            RequestContext context = (RequestContext)DecodeValue(accountKey);
-            // The second header takes its value from SessionKey of the context DecodeValue yields for the
+            message.AddHeader(new AMFHeader(StringTable.GetString(147206), true, GetHashtableValue(ConfigKeys.SessionId, accountKey).ToString()));
+            RequestContext context = (RequestContext)GetStoredContext(accountKey);
+            // The second header takes its value from SessionKey of the context GetStoredContext yields for the
             // same key.
             message.AddHeader(new AMFHeader(StringTable.GetString(147230), true, context.SessionKey));
             serializer.WriteMessage(message);
@@ -125,7 +125,7 @@ namespace App.Remoting
 
             // The stored context for this key and index is updated in place. A fresh one is
             // created only when none is stored, and this method returns it without storing it.
-            RequestContext result = (RequestContext)GetValueAt(accountKey, index);
+            RequestContext result = (RequestContext)GetStoredContextAt(accountKey, index);
             if (result == null)
             {
                 result = new RequestContext();
@@ -137,7 +137,7 @@ namespace App.Remoting
             if (!response.ContainsKey(StringTable.GetString(147252)))
             {
                 if (response.ContainsKey(StringTable.GetString(147318))
-                    && StringEquals(response[StringTable.GetString(147340)].ToString(), StringTable.GetString(147362)))
+                    && AreStringsEqual(response[StringTable.GetString(147340)].ToString(), StringTable.GetString(147362)))
                 {
                     throw new Exception(StringTable.GetString(147378));
                 }
@@ -157,7 +157,7 @@ namespace App.Remoting
             {
                 if (TableContainsKey(ConfigKeys.ResponseTokens, accountKey))
                 {
-                    TableRemoveKey(ConfigKeys.ResponseTokens, accountKey);
+                    RemoveHashtableKey(ConfigKeys.ResponseTokens, accountKey);
                 }
                 TableAddEntry(ConfigKeys.ResponseTokens, accountKey, response[StringTable.GetString(147512)].ToString());
             }
@@ -229,7 +229,7 @@ namespace App.Remoting
                                 object[] values = (object[])entry[StringTable.GetString(147840)];
                                 for (int v = 0; v < values.Length; v++)
                                 {
-                                    AddToList(mapping.bzf, values[v].ToString());
+                                    AddToArrayList(mapping.bzf, values[v].ToString());
                                 }
                             }
                             valid = true;
@@ -293,14 +293,14 @@ namespace App.Remoting
                     }
                     if (valid)
                     {
-                        AddToList(result.Mappings, mapping);
+                        AddToArrayList(result.Mappings, mapping);
                     }
                 }
                 catch (Exception ex)
                 {
                     // The error text is assembled but not kept, and the loop moves on to the next
                     // entry.
-                    ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                    ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
                 }
             }
 
@@ -323,7 +323,7 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
             }
 
             try
@@ -351,7 +351,7 @@ namespace App.Remoting
                     item.Name = itemData[StringTable.GetString(148462)].ToString();
                     // IsLocked is true when the field, lower-cased, equals a fixed text, which makes
                     // the match case-insensitive.
-                    item.IsLocked = StringEquals(ToLowerText(itemData[StringTable.GetString(148474)].ToString()), StringTable.GetString(148502));
+                    item.IsLocked = AreStringsEqual(ToLowerText(itemData[StringTable.GetString(148474)].ToString()), StringTable.GetString(148502));
                     item.fss = ParseInt(itemData[StringTable.GetString(148514)].ToString());
                     // All four parts are fetched before any field is set. An array with only three
                     // elements throws at parts[3] and leaves all eight fields from Slot1Id to Slot4Level at
@@ -392,7 +392,7 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
             }
 
             try
@@ -430,7 +430,7 @@ namespace App.Remoting
                             item.Rank = ParseInt(itemData[StringTable.GetString(148970)].ToString());
                             item.CreatedTime = (int)(ParseLong(itemData[StringTable.GetString(148986)].ToString()) / 1000L);
                             item.Name = itemData[StringTable.GetString(149020)].ToString();
-                            item.IsLocked = StringEquals(ToLowerText(itemData[StringTable.GetString(149032)].ToString()), StringTable.GetString(149060));
+                            item.IsLocked = AreStringsEqual(ToLowerText(itemData[StringTable.GetString(149032)].ToString()), StringTable.GetString(149060));
                             item.fss = ParseInt(itemData[StringTable.GetString(149072)].ToString());
                             try
                             {
@@ -451,7 +451,7 @@ namespace App.Remoting
                             catch
                             {
                             }
-                            AddToList(result.BatchItems, item);
+                            AddToArrayList(result.BatchItems, item);
                         }
                         try
                         {
@@ -474,18 +474,18 @@ namespace App.Remoting
                             batch.StartTime = (int)(ParseLong(batchData[StringTable.GetString(149280)].ToString()) / 1000L);
                             batch.Count = ParseInt(batchData[StringTable.GetString(149304)].ToString());
                             batch.State = ParseInt(batchData[StringTable.GetString(149322)].ToString());
-                            AddToList(result.Batches, batch);
+                            AddToArrayList(result.Batches, batch);
                         }
                         catch (Exception ex)
                         {
-                            ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                            ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
                         }
                     }
                 }
             }
             catch (Exception ex)
             {
-                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
             }
 
             try
@@ -535,7 +535,7 @@ namespace App.Remoting
                                 // truncated; for example, 1500.7 gives 1.
                                 item.CreatedTime = (int)(ParseDouble(itemData[StringTable.GetString(149676)].ToString()) / 1000d);
                                 item.Name = itemData[StringTable.GetString(149710)].ToString();
-                                item.IsLocked = StringEquals(ToLowerText(itemData[StringTable.GetString(149722)].ToString()), StringTable.GetString(149750));
+                                item.IsLocked = AreStringsEqual(ToLowerText(itemData[StringTable.GetString(149722)].ToString()), StringTable.GetString(149750));
                                 item.fss = ParseInt(itemData[StringTable.GetString(149762)].ToString());
                                 try
                                 {
@@ -560,13 +560,13 @@ namespace App.Remoting
                                 // SetItemCount is called with its Id once for every record that
                                 // has an item.
                                 batch.Item = item;
-                                AddToList(result.PendingItems, item);
+                                AddToArrayList(result.PendingItems, item);
                                 SetItemCount(result, item.Id);
                             }
                         }
                         catch (Exception ex)
                         {
-                            ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                            ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
                         }
                         // These three reads sit outside the inner try. A missing one throws to the
                         // outer catch and ends the whole loop, keeping only the records already
@@ -585,16 +585,16 @@ namespace App.Remoting
                         }
                         catch (Exception ex)
                         {
-                            ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                            ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
                         }
                         // Records go to PendingBatches even when their item or time fields failed.
-                        AddToList(result.PendingBatches, batch);
+                        AddToArrayList(result.PendingBatches, batch);
                     }
                 }
             }
             catch (Exception ex)
             {
-                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
             }
 
             try
@@ -678,7 +678,7 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+                ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
             }
             // The returned context is the reused or newly created one, with every section that
             // parsed applied.

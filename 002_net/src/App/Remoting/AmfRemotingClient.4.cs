@@ -55,27 +55,27 @@ namespace App.Remoting
                 String url = Resources.StringTable.GetString(150858);
                 // The condition groups as (DefaultCode member and first == second) or alternate,
                 // so alternate alone is enough to select this branch.
-                if ((ListContains(Config.ConfigKeys.DefaultCode, session) && first == second) || alternate)
+                if ((ArrayListContains(Config.ConfigKeys.DefaultCode, session) && first == second) || alternate)
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(150948), Resources.StringTable.GetString(150988));
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, session);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, session);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, session);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, session);
                 }
                 // The three rewrites that follow are independent checks applied in this order,
                 // each to the result of the previous one, so a session in several lists gets every
                 // matching replacement.
-                if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(151040), Resources.StringTable.GetString(151070));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(151106), Resources.StringTable.GetString(151136));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(151172), Resources.StringTable.GetString(151202));
                 }
@@ -100,19 +100,19 @@ namespace App.Remoting
 
                 // The request context decoded from the session supplies the SessionKey value used for the
                 // second header.
-                context = (Core.RequestContext)DecodeValue(session);
+                context = (Core.RequestContext)GetStoredContext(session);
                 // The server method named by Target receives the arguments by position: first,
-                // then second, both converted by ConcatObject, then value as a plain int.
-                AddToList(args, ConcatObject(first));
-                AddToList(args, ConcatObject(second));
-                AddToList(args, value);
+                // then second, both converted by ConcatObjects, then value as a plain int.
+                AddToArrayList(args, ConcatObjects(first));
+                AddToArrayList(args, ConcatObjects(second));
+                AddToArrayList(args, value);
                 body.Content = args;
                 message.AddBody(body);
 
-                // Both headers are sent with mustUnderstand set to true. If GetTableValue returns
+                // Both headers are sent with mustUnderstand set to true. If GetHashtableValue returns
                 // null for SessionId, ToString throws here and the method returns null without posting
                 // anything.
-                keyHeader = new AMFHeader(Resources.StringTable.GetString(151298), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
+                keyHeader = new AMFHeader(Resources.StringTable.GetString(151298), true, GetHashtableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(keyHeader);
                 contextHeader = new AMFHeader(Resources.StringTable.GetString(151322), true, context.SessionKey);
                 message.AddHeader(contextHeader);
@@ -181,29 +181,29 @@ namespace App.Remoting
                 Hashtable headers = null;
                 // The header choice here and the first URL rewrite below test the same DefaultCode
                 // condition, so they always agree.
-                if (ListContains(Config.ConfigKeys.DefaultCode, session))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, session))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, session);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, session);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, session);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, session);
                 }
 
                 url = Resources.StringTable.GetString(151344);
-                if (ListContains(Config.ConfigKeys.DefaultCode, session))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(151434), Resources.StringTable.GetString(151474));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(151526), Resources.StringTable.GetString(151556));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(151592), Resources.StringTable.GetString(151622));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(151658), Resources.StringTable.GetString(151688));
                 }
@@ -221,21 +221,21 @@ namespace App.Remoting
                 responseIndex = 0;
                 body.Response = (string)ConcatPair(Resources.StringTable.GetString(151766), responseIndex);
 
-                context = (Core.RequestContext)DecodeValue(session);
+                context = (Core.RequestContext)GetStoredContext(session);
                 // A null text is sent as an empty string, so the argument list always has five
                 // entries in the same positions.
-                AddToList(args, text ?? "");
-                AddToList(args, ConcatObject(id));
+                AddToArrayList(args, text ?? "");
+                AddToArrayList(args, ConcatObjects(id));
                 // mode is used twice: here it chooses one of two fixed strings, with a value equal
                 // to dsu taking the first, and it is also sent again as the last raw argument.
-                AddToList(args, mode == Config.ConfigKeys.dsu ? Resources.StringTable.GetString(151778) : Resources.StringTable.GetString(151772));
+                AddToArrayList(args, mode == Config.ConfigKeys.dsu ? Resources.StringTable.GetString(151778) : Resources.StringTable.GetString(151772));
                 // The literal 2 is sent as its own argument between the selected string and mode.
-                AddToList(args, 2);
-                AddToList(args, mode);
+                AddToArrayList(args, 2);
+                AddToArrayList(args, mode);
                 body.Content = args;
                 message.AddBody(body);
 
-                keyHeader = new AMFHeader(Resources.StringTable.GetString(151784), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
+                keyHeader = new AMFHeader(Resources.StringTable.GetString(151784), true, GetHashtableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(keyHeader);
                 contextHeader = new AMFHeader(Resources.StringTable.GetString(151808), true, context.SessionKey);
                 message.AddHeader(contextHeader);
@@ -291,29 +291,29 @@ namespace App.Remoting
             {
 
                 Hashtable headers = null;
-                if (ListContains(Config.ConfigKeys.DefaultCode, session))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, session))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, session);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, session);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, session);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, session);
                 }
 
                 url = Resources.StringTable.GetString(151830);
-                if (ListContains(Config.ConfigKeys.DefaultCode, session))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(151920), Resources.StringTable.GetString(151960));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(152012), Resources.StringTable.GetString(152042));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(152078), Resources.StringTable.GetString(152108));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(152144), Resources.StringTable.GetString(152174));
                 }
@@ -331,22 +331,22 @@ namespace App.Remoting
                 responseIndex = 0;
                 body.Response = (string)ConcatPair(Resources.StringTable.GetString(152252), responseIndex);
 
-                context = (Core.RequestContext)DecodeValue(session);
+                context = (Core.RequestContext)GetStoredContext(session);
                 // As in InvokeAmfBatch, a null text becomes an empty string so the positions of
                 // the following arguments never shift.
-                AddToList(args, text ?? "");
-                AddToList(args, ConcatObject(id));
+                AddToArrayList(args, text ?? "");
+                AddToArrayList(args, ConcatObjects(id));
                 // data is added as it is, with no null replacement, so a null data is passed on as
                 // null.
-                AddToList(args, data);
+                AddToArrayList(args, data);
                 // The literal 3 takes the same position that the literal 2 takes in
                 // InvokeAmfBatch.
-                AddToList(args, 3);
-                AddToList(args, count);
+                AddToArrayList(args, 3);
+                AddToArrayList(args, count);
                 body.Content = args;
                 message.AddBody(body);
 
-                keyHeader = new AMFHeader(Resources.StringTable.GetString(152258), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
+                keyHeader = new AMFHeader(Resources.StringTable.GetString(152258), true, GetHashtableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(keyHeader);
                 contextHeader = new AMFHeader(Resources.StringTable.GetString(152282), true, context.SessionKey);
                 message.AddHeader(contextHeader);

@@ -52,23 +52,23 @@ namespace App.Remoting
                 // Accounts listed under DefaultCode get the PrimaryHeaders table and every other
                 // account gets SecondaryHeaders, so exactly one of the two tables is always sent with
                 // the post.
-                if (ListContains(ConfigKeys.DefaultCode, account))
-                    hasht = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, account);
+                if (ArrayListContains(ConfigKeys.DefaultCode, account))
+                    hasht = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
                 else
-                    hasht = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, account);
+                    hasht = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, account);
                 // The address starts from a fixed string table entry and is then rewritten by the
                 // checks below.
                 url = StringTable.GetString(156432);
                 // The four checks are independent ifs, not an else chain, so an account listed
                 // under several codes gets each matching replacement applied in turn to the
                 // already rewritten address.
-                if (ListContains(ConfigKeys.DefaultCode, account))
+                if (ArrayListContains(ConfigKeys.DefaultCode, account))
                     url = (string)ReplaceText(url, StringTable.GetString(156522), StringTable.GetString(156562));
-                if (ListContains(ConfigKeys.RewriteCodesA, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesA, account))
                     url = (string)ReplaceText(url, StringTable.GetString(156614), StringTable.GetString(156644));
-                if (ListContains(ConfigKeys.RewriteCodesB, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesB, account))
                     url = (string)ReplaceText(url, StringTable.GetString(156680), StringTable.GetString(156710));
-                if (ListContains(ConfigKeys.RewriteCodesC, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesC, account))
                     url = (string)ReplaceText(url, StringTable.GetString(156746), StringTable.GetString(156776));
                 // The serializer writes into this memory stream, whose bytes later become the post
                 // body.
@@ -87,19 +87,19 @@ namespace App.Remoting
                 body.Response = (string)ConcatPair(StringTable.GetString(156872), _content);
                 // The decoded request context is needed only for the token header below; if this
                 // cast or the later SessionKey read fails, the call returns null.
-                requestContext = (RequestContext)DecodeValue(account);
-                // Arguments are positional: the first passes through ConcatObject and the other
+                requestContext = (RequestContext)GetStoredContext(account);
+                // Arguments are positional: the first passes through ConcatObjects and the other
                 // four are added as plain ints, in this order.
-                AddToList(args, ConcatObject(arg1));
-                AddToList(args, arg2);
-                AddToList(args, arg3);
-                AddToList(args, arg4);
-                AddToList(args, arg5);
+                AddToArrayList(args, ConcatObjects(arg1));
+                AddToArrayList(args, arg2);
+                AddToArrayList(args, arg3);
+                AddToArrayList(args, arg4);
+                AddToArrayList(args, arg5);
                 body.Content = args;
                 msg.AddBody(body);
                 // The true flag marks the header as one the server must understand; a missing
                 // session id makes ToString throw, which ends in the catch.
-                header = new AMFHeader(StringTable.GetString(156878), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
+                header = new AMFHeader(StringTable.GetString(156878), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
                 msg.AddHeader(header);
                 header1 = new AMFHeader(StringTable.GetString(156902), true, requestContext.SessionKey);
                 msg.AddHeader(header1);
@@ -129,7 +129,7 @@ namespace App.Remoting
             catch (Exception e)
             {
                 // Combines the exception's message and stack trace.
-                LogItem(ConcatTexts(GetExceptionMessage(e), GetExceptionStackTrace(e)));
+                LogItem(ConcatStrings(GetExceptionMessage(e), GetExceptionStackTrace(e)));
             }
             // Reached only after an exception, so null always means the call did not complete.
             return null;
@@ -160,20 +160,20 @@ namespace App.Remoting
                 AMFMessage message;
                 AMFBody b;
                 ASObject o;
-                if (ListContains(ConfigKeys.DefaultCode, account))
-                    hasht = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, account);
+                if (ArrayListContains(ConfigKeys.DefaultCode, account))
+                    hasht = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
                 else
-                    hasht = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, account);
+                    hasht = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, account);
                 // The base address and each replacement pair come from this method's own entries,
                 // so changing one method's address leaves the others unchanged.
                 url = StringTable.GetString(156924);
-                if (ListContains(ConfigKeys.DefaultCode, account))
+                if (ArrayListContains(ConfigKeys.DefaultCode, account))
                     url = (string)ReplaceText(url, StringTable.GetString(157014), StringTable.GetString(157054));
-                if (ListContains(ConfigKeys.RewriteCodesA, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesA, account))
                     url = (string)ReplaceText(url, StringTable.GetString(157106), StringTable.GetString(157136));
-                if (ListContains(ConfigKeys.RewriteCodesB, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesB, account))
                     url = (string)ReplaceText(url, StringTable.GetString(157172), StringTable.GetString(157202));
-                if (ListContains(ConfigKeys.RewriteCodesC, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesC, account))
                     url = (string)ReplaceText(url, StringTable.GetString(157238), StringTable.GetString(157268));
                 ms = new MemoryStream();
                 amfs = new AMFSerializer(ms);
@@ -184,14 +184,14 @@ namespace App.Remoting
                 body.Target = StringTable.GetString(157304);
                 _content = 0;
                 body.Response = (string)ConcatPair(StringTable.GetString(157366), _content);
-                requestContext = (RequestContext)DecodeValue(account);
-                // The first argument goes through ConcatObject and the second is added as a plain
+                requestContext = (RequestContext)GetStoredContext(account);
+                // The first argument goes through ConcatObjects and the second is added as a plain
                 // int, in this order.
-                AddToList(args, ConcatObject(arg1));
-                AddToList(args, arg2);
+                AddToArrayList(args, ConcatObjects(arg1));
+                AddToArrayList(args, arg2);
                 body.Content = args;
                 msg.AddBody(body);
-                header = new AMFHeader(StringTable.GetString(157372), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
+                header = new AMFHeader(StringTable.GetString(157372), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
                 msg.AddHeader(header);
                 header1 = new AMFHeader(StringTable.GetString(157396), true, requestContext.SessionKey);
                 msg.AddHeader(header1);
@@ -213,7 +213,7 @@ namespace App.Remoting
             }
             catch (Exception e)
             {
-                LogItem(ConcatTexts(GetExceptionMessage(e), GetExceptionStackTrace(e)));
+                LogItem(ConcatStrings(GetExceptionMessage(e), GetExceptionStackTrace(e)));
             }
             // Any failure while building, posting or reading the call ends here with null.
             return null;
@@ -243,18 +243,18 @@ namespace App.Remoting
                 AMFMessage message;
                 AMFBody b;
                 ASObject o;
-                if (ListContains(ConfigKeys.DefaultCode, account))
-                    hasht = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, account);
+                if (ArrayListContains(ConfigKeys.DefaultCode, account))
+                    hasht = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
                 else
-                    hasht = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, account);
+                    hasht = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, account);
                 url = StringTable.GetString(157418);
-                if (ListContains(ConfigKeys.DefaultCode, account))
+                if (ArrayListContains(ConfigKeys.DefaultCode, account))
                     url = (string)ReplaceText(url, StringTable.GetString(157508), StringTable.GetString(157548));
-                if (ListContains(ConfigKeys.RewriteCodesA, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesA, account))
                     url = (string)ReplaceText(url, StringTable.GetString(157600), StringTable.GetString(157630));
-                if (ListContains(ConfigKeys.RewriteCodesB, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesB, account))
                     url = (string)ReplaceText(url, StringTable.GetString(157666), StringTable.GetString(157696));
-                if (ListContains(ConfigKeys.RewriteCodesC, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesC, account))
                     url = (string)ReplaceText(url, StringTable.GetString(157732), StringTable.GetString(157762));
                 ms = new MemoryStream();
                 amfs = new AMFSerializer(ms);
@@ -265,17 +265,17 @@ namespace App.Remoting
                 body.Target = StringTable.GetString(157798);
                 _content = 0;
                 body.Response = (string)ConcatPair(StringTable.GetString(157858), _content);
-                requestContext = (RequestContext)DecodeValue(account);
-                // Here both int arguments pass through ConcatObject, unlike the other methods,
+                requestContext = (RequestContext)GetStoredContext(account);
+                // Here both int arguments pass through ConcatObjects, unlike the other methods,
                 // where only the first does.
-                AddToList(args, ConcatObject(arg1));
-                AddToList(args, ConcatObject(arg2));
+                AddToArrayList(args, ConcatObjects(arg1));
+                AddToArrayList(args, ConcatObjects(arg2));
                 // A null third argument is sent as an empty string, so the server always gets
                 // three positional values.
-                AddToList(args, arg3 ?? "");
+                AddToArrayList(args, arg3 ?? "");
                 body.Content = args;
                 msg.AddBody(body);
-                header = new AMFHeader(StringTable.GetString(157864), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
+                header = new AMFHeader(StringTable.GetString(157864), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
                 msg.AddHeader(header);
                 header1 = new AMFHeader(StringTable.GetString(157888), true, requestContext.SessionKey);
                 msg.AddHeader(header1);
@@ -297,7 +297,7 @@ namespace App.Remoting
             }
             catch (Exception e)
             {
-                LogItem(ConcatTexts(GetExceptionMessage(e), GetExceptionStackTrace(e)));
+                LogItem(ConcatStrings(GetExceptionMessage(e), GetExceptionStackTrace(e)));
             }
             // Null is the only result after a failure; callers cannot tell from it which step
             // failed.

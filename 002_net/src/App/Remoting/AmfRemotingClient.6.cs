@@ -36,21 +36,21 @@ namespace App.Remoting
         Hashtable hashtable = (Hashtable) null;
         // Contexts in the default-code list use the main header table. Every other context falls
         // back to the alternate table, including one that is in no list at all.
-        if (ListContains(ConfigKeys.DefaultCode, context))
-          hashtable = (Hashtable) GetTableValue(ConfigKeys.PrimaryHeaders, context);
+        if (ArrayListContains(ConfigKeys.DefaultCode, context))
+          hashtable = (Hashtable) GetHashtableValue(ConfigKeys.PrimaryHeaders, context);
         else
-          hashtable = (Hashtable) GetTableValue(ConfigKeys.SecondaryHeaders, context);
+          hashtable = (Hashtable) GetHashtableValue(ConfigKeys.SecondaryHeaders, context);
         // The endpoint starts as a template and is rewritten by independent checks. A context
         // listed in several variants gets every matching replacement, in this order, and a context
         // in none keeps the template unchanged.
         string index = StringTable.GetString(157910);
-        if (ListContains(ConfigKeys.DefaultCode, context))
+        if (ArrayListContains(ConfigKeys.DefaultCode, context))
           index = (string) ReplaceText(index, StringTable.GetString(158000), StringTable.GetString(158040));
-        if (ListContains(ConfigKeys.RewriteCodesA, context))
+        if (ArrayListContains(ConfigKeys.RewriteCodesA, context))
           index = (string) ReplaceText(index, StringTable.GetString(158092), StringTable.GetString(158122));
-        if (ListContains(ConfigKeys.RewriteCodesB, context))
+        if (ArrayListContains(ConfigKeys.RewriteCodesB, context))
           index = (string) ReplaceText(index, StringTable.GetString(158158), StringTable.GetString(158188));
-        if (ListContains(ConfigKeys.RewriteCodesC, context))
+        if (ArrayListContains(ConfigKeys.RewriteCodesC, context))
           index = (string) ReplaceText(index, StringTable.GetString(158224), StringTable.GetString(158254));
 
         MemoryStream memoryStream = new MemoryStream();
@@ -68,16 +68,16 @@ namespace App.Remoting
         body.Response = (string) ConcatPair(StringTable.GetString(158336), (object) num);
         // The context is decoded here to supply the session key header. If the context decodes to
         // the wrong type, the cast throws and control moves to the catch.
-        RequestContext userInfo = (RequestContext) DecodeValue(context);
-        AddToList(arrayList, ConcatObject((object) command));
-        AddToList(arrayList, (object) value);
-        AddToList(arrayList, extra ?? "");
-        AddToList(arrayList, (object) (count == 0 ? 1 : count));
+        RequestContext userInfo = (RequestContext) GetStoredContext(context);
+        AddToArrayList(arrayList, ConcatObjects((object) command));
+        AddToArrayList(arrayList, (object) value);
+        AddToArrayList(arrayList, extra ?? "");
+        AddToArrayList(arrayList, (object) (count == 0 ? 1 : count));
         body.Content = (object) arrayList;
         amfMessage.AddBody(body);
         // Both headers are marked as required. The session id entry is turned into text, so a null
         // entry throws before anything is sent.
-        AMFHeader ampfHeader1 = new AMFHeader(StringTable.GetString(158342), true, (object) GetTableValue(ConfigKeys.SessionId, context).ToString());
+        AMFHeader ampfHeader1 = new AMFHeader(StringTable.GetString(158342), true, (object) GetHashtableValue(ConfigKeys.SessionId, context).ToString());
         amfMessage.AddHeader(ampfHeader1);
         AMFHeader ampfHeader2 = new AMFHeader(StringTable.GetString(158366), true, userInfo.SessionKey);
         amfMessage.AddHeader(ampfHeader2);
@@ -104,7 +104,7 @@ namespace App.Remoting
         ApplyItem(context, response);
         // A fixed follow-up action is dispatched only when the result field equals the expected
         // text. If the field is missing, ToString throws after state has already been applied.
-        if (StringEquals(response[StringTable.GetString(158388)].ToString(), StringTable.GetString(158404)))
+        if (AreStringsEqual(response[StringTable.GetString(158388)].ToString(), StringTable.GetString(158404)))
           DispatchItem(context, StringTable.GetString(158410));
         return response;
       }
@@ -112,7 +112,7 @@ namespace App.Remoting
       {
         // The exception message and stack trace are combined here, and the method then falls
         // through to return null.
-        LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+        LogItem(ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
       }
       return (ASObject) null;
     }
@@ -130,20 +130,20 @@ namespace App.Remoting
         try
         {
           Hashtable hashtable = (Hashtable) null;
-          if (ListContains(ConfigKeys.DefaultCode, context))
-            hashtable = (Hashtable) GetTableValue(ConfigKeys.PrimaryHeaders, context);
+          if (ArrayListContains(ConfigKeys.DefaultCode, context))
+            hashtable = (Hashtable) GetHashtableValue(ConfigKeys.PrimaryHeaders, context);
           else
-            hashtable = (Hashtable) GetTableValue(ConfigKeys.SecondaryHeaders, context);
+            hashtable = (Hashtable) GetHashtableValue(ConfigKeys.SecondaryHeaders, context);
           // Uses its own endpoint template, replacement pairs and body target, but applies the
           // same variant rules as InvokeAmfCall.
           string index = StringTable.GetString(158426);
-          if (ListContains(ConfigKeys.DefaultCode, context))
+          if (ArrayListContains(ConfigKeys.DefaultCode, context))
             index = (string) ReplaceText(index, StringTable.GetString(158516), StringTable.GetString(158556));
-          if (ListContains(ConfigKeys.RewriteCodesA, context))
+          if (ArrayListContains(ConfigKeys.RewriteCodesA, context))
             index = (string) ReplaceText(index, StringTable.GetString(158608), StringTable.GetString(158638));
-          if (ListContains(ConfigKeys.RewriteCodesB, context))
+          if (ArrayListContains(ConfigKeys.RewriteCodesB, context))
             index = (string) ReplaceText(index, StringTable.GetString(158674), StringTable.GetString(158704));
-          if (ListContains(ConfigKeys.RewriteCodesC, context))
+          if (ArrayListContains(ConfigKeys.RewriteCodesC, context))
             index = (string) ReplaceText(index, StringTable.GetString(158740), StringTable.GetString(158770));
 
           MemoryStream memoryStream = new MemoryStream();
@@ -155,11 +155,11 @@ namespace App.Remoting
           body.Target = StringTable.GetString(158806);
           int num3 = 0;
           body.Response = (string) ConcatPair(StringTable.GetString(158864), (object) num3);
-          RequestContext userInfo = (RequestContext) DecodeValue(context);
-          AddToList(arrayList, ConcatObject((object) command));
+          RequestContext userInfo = (RequestContext) GetStoredContext(context);
+          AddToArrayList(arrayList, ConcatObjects((object) command));
           body.Content = (object) arrayList;
           amfMessage.AddBody(body);
-          AMFHeader ampfHeader1 = new AMFHeader(StringTable.GetString(158870), true, (object) GetTableValue(ConfigKeys.SessionId, context).ToString());
+          AMFHeader ampfHeader1 = new AMFHeader(StringTable.GetString(158870), true, (object) GetHashtableValue(ConfigKeys.SessionId, context).ToString());
           amfMessage.AddHeader(ampfHeader1);
           AMFHeader ampfHeader2 = new AMFHeader(StringTable.GetString(158894), true, userInfo.SessionKey);
           amfMessage.AddHeader(ampfHeader2);
@@ -178,12 +178,12 @@ namespace App.Remoting
           ApplyItem(context, fk);
           // After ApplyItem, the context is decoded again and the reply's status field is parsed
           // as an integer into it.
-          RequestContext userInfo1 = (RequestContext) DecodeValue(context);
+          RequestContext userInfo1 = (RequestContext) GetStoredContext(context);
           userInfo1.Status = ParseInt(fk[StringTable.GetString(158916)].ToString());
           // The reply variable is replaced here by a nested object, so the two counters below are
           // read from that inner object, not from the top level.
           fk = (ASObject) fk[StringTable.GetString(158962)];
-          ConnectionInfo fe = (ConnectionInfo) GetTableValue(ServiceKeys.LocatorKey, context);
+          ConnectionInfo fe = (ConnectionInfo) GetHashtableValue(ServiceKeys.LocatorKey, context);
           // If either counter fails to parse, Status has already been written while the counters
           // are left as they were, and the loop sends the whole request again.
           fe.Current = ParseInt(fk[StringTable.GetString(158984)].ToString());
@@ -192,7 +192,7 @@ namespace App.Remoting
         }
         catch (Exception ex)
         {
-          LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+          LogItem(ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
         }
         // The attempt counter only advances after a failure, because a successful pass has already
         // returned.
@@ -209,18 +209,18 @@ namespace App.Remoting
       try
       {
         Hashtable hashtable = (Hashtable) null;
-        if (ListContains(ConfigKeys.DefaultCode, context))
-          hashtable = (Hashtable) GetTableValue(ConfigKeys.PrimaryHeaders, context);
+        if (ArrayListContains(ConfigKeys.DefaultCode, context))
+          hashtable = (Hashtable) GetHashtableValue(ConfigKeys.PrimaryHeaders, context);
         else
-          hashtable = (Hashtable) GetTableValue(ConfigKeys.SecondaryHeaders, context);
+          hashtable = (Hashtable) GetHashtableValue(ConfigKeys.SecondaryHeaders, context);
         string index = StringTable.GetString(159026);
-        if (ListContains(ConfigKeys.DefaultCode, context))
+        if (ArrayListContains(ConfigKeys.DefaultCode, context))
           index = (string) ReplaceText(index, StringTable.GetString(159116), StringTable.GetString(159156));
-        if (ListContains(ConfigKeys.RewriteCodesA, context))
+        if (ArrayListContains(ConfigKeys.RewriteCodesA, context))
           index = (string) ReplaceText(index, StringTable.GetString(159208), StringTable.GetString(159238));
-        if (ListContains(ConfigKeys.RewriteCodesB, context))
+        if (ArrayListContains(ConfigKeys.RewriteCodesB, context))
           index = (string) ReplaceText(index, StringTable.GetString(159274), StringTable.GetString(159304));
-        if (ListContains(ConfigKeys.RewriteCodesC, context))
+        if (ArrayListContains(ConfigKeys.RewriteCodesC, context))
           index = (string) ReplaceText(index, StringTable.GetString(159340), StringTable.GetString(159370));
 
         MemoryStream memoryStream = new MemoryStream();
@@ -232,11 +232,11 @@ namespace App.Remoting
         body.Target = StringTable.GetString(159406);
         int num = 0;
         body.Response = (string) ConcatPair(StringTable.GetString(159480), (object) num);
-        RequestContext userInfo = (RequestContext) DecodeValue(context);
-        AddToList(arrayList, ConcatObject((object) command));
+        RequestContext userInfo = (RequestContext) GetStoredContext(context);
+        AddToArrayList(arrayList, ConcatObjects((object) command));
         body.Content = (object) arrayList;
         amfMessage.AddBody(body);
-        AMFHeader ampfHeader1 = new AMFHeader(StringTable.GetString(159486), true, (object) GetTableValue(ConfigKeys.SessionId, context).ToString());
+        AMFHeader ampfHeader1 = new AMFHeader(StringTable.GetString(159486), true, (object) GetHashtableValue(ConfigKeys.SessionId, context).ToString());
         amfMessage.AddHeader(ampfHeader1);
         AMFHeader ampfHeader2 = new AMFHeader(StringTable.GetString(159510), true, userInfo.SessionKey);
         amfMessage.AddHeader(ampfHeader2);
@@ -256,7 +256,7 @@ namespace App.Remoting
         // When the result matches, a numeric key is parsed from the reply and placed between two
         // fixed texts to name the dispatched action. For example, key 12 yields the prefix, then
         // 12 as FormatSystemValue renders it, then the suffix.
-        if (StringEquals(response[StringTable.GetString(159532)].ToString(), StringTable.GetString(159548)))
+        if (AreStringsEqual(response[StringTable.GetString(159532)].ToString(), StringTable.GetString(159548)))
         {
           int key = ParseInt(response[StringTable.GetString(159554)].ToString());
           DispatchItem(context, ConcatThree(StringTable.GetString(159568), FormatSystemValue(key), StringTable.GetString(159596)));
@@ -266,7 +266,7 @@ namespace App.Remoting
       {
         // Exception text and stack trace are combined here, and the call ends without reporting
         // the failure to its caller.
-        LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+        LogItem(ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
       }
     }
   }

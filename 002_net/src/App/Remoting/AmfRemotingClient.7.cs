@@ -33,13 +33,13 @@ namespace App.Remoting
                 Hashtable headers;
                 // Membership of the session in the DefaultCode list picks which stored table, PrimaryHeaders
                 // or SecondaryHeaders, supplies the HTTP headers; the same test is repeated below for the URL.
-                if (ListContains(Config.ConfigKeys.DefaultCode, session))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, session))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, session);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, session);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, session);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, session);
                 }
 
                 // The URL starts from one fixed string-table entry and each later test may replace
@@ -47,19 +47,19 @@ namespace App.Remoting
                 // matching replacement, applied in this order, each on the result of the previous
                 // one.
                 string url = Resources.StringTable.GetString(159602);
-                if (ListContains(Config.ConfigKeys.DefaultCode, session))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(159692), Resources.StringTable.GetString(159732));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(159784), Resources.StringTable.GetString(159814));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(159850), Resources.StringTable.GetString(159880));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(159916), Resources.StringTable.GetString(159946));
                 }
@@ -70,7 +70,7 @@ namespace App.Remoting
                 AMFMessage message = new AMFMessage(3);
                 AMFBody body = new AMFBody();
                 ArrayList parameters = new ArrayList();
-                // body.Content now refers to the same list that the AddToList calls fill, so it
+                // body.Content now refers to the same list that the AddToArrayList calls fill, so it
                 // already sees every parameter added below.
                 body.Content = parameters;
                 body.Target = Resources.StringTable.GetString(159982);
@@ -81,21 +81,21 @@ namespace App.Remoting
 
                 // The session is decoded into a RequestContext only to supply SessionKey for the second
                 // header; a failed cast throws and the method returns null.
-                Core.RequestContext context = (Core.RequestContext)DecodeValue(session);
-                // The command goes through ConcatObject rather than being added as a plain int,
+                Core.RequestContext context = (Core.RequestContext)GetStoredContext(session);
+                // The command goes through ConcatObjects rather than being added as a plain int,
                 // while arg1 and arg2 are added boxed as ints.
-                AddToList(parameters, ConcatObject(command));
-                AddToList(parameters, arg3);
-                AddToList(parameters, arg1);
-                AddToList(parameters, arg2);
-                AddToList(parameters, arg4);
+                AddToArrayList(parameters, ConcatObjects(command));
+                AddToArrayList(parameters, arg3);
+                AddToArrayList(parameters, arg1);
+                AddToArrayList(parameters, arg2);
+                AddToArrayList(parameters, arg4);
                 body.Content = parameters;
                 message.AddBody(body);
 
                 // Both headers are sent with mustUnderstand set to true. The first carries the
                 // session's SessionId table entry as text; if that entry is missing, ToString throws and
                 // the call yields null.
-                AMFHeader idHeader = new AMFHeader(Resources.StringTable.GetString(160028), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
+                AMFHeader idHeader = new AMFHeader(Resources.StringTable.GetString(160028), true, GetHashtableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(idHeader);
                 AMFHeader contextHeader = new AMFHeader(Resources.StringTable.GetString(160052), true, context.SessionKey);
                 message.AddHeader(contextHeader);
@@ -127,7 +127,7 @@ namespace App.Remoting
             {
                 // The message and stack trace are joined and logged; the caller learns of the
                 // failure only through null.
-                LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+                LogItem(ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }
@@ -143,31 +143,31 @@ namespace App.Remoting
             try
             {
                 Hashtable headers;
-                if (ListContains(Config.ConfigKeys.DefaultCode, session))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, session))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, session);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, session);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, session);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, session);
                 }
 
                 // Same conditional replacement chain as in SendAmfRequest, starting from a
                 // different base entry with different search and replacement pairs.
                 string url = Resources.StringTable.GetString(160074);
-                if (ListContains(Config.ConfigKeys.DefaultCode, session))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(160164), Resources.StringTable.GetString(160204));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(160256), Resources.StringTable.GetString(160286));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(160322), Resources.StringTable.GetString(160352));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(160388), Resources.StringTable.GetString(160418));
                 }
@@ -182,13 +182,13 @@ namespace App.Remoting
                 int responseIndex = 0;
                 body.Response = (string)ConcatPair(Resources.StringTable.GetString(160518), responseIndex);
 
-                Core.RequestContext context = (Core.RequestContext)DecodeValue(session);
+                Core.RequestContext context = (Core.RequestContext)GetStoredContext(session);
                 // The command is the only parameter, so the server receives a one-element list.
-                AddToList(parameters, ConcatObject(command));
+                AddToArrayList(parameters, ConcatObjects(command));
                 body.Content = parameters;
                 message.AddBody(body);
 
-                AMFHeader idHeader = new AMFHeader(Resources.StringTable.GetString(160524), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
+                AMFHeader idHeader = new AMFHeader(Resources.StringTable.GetString(160524), true, GetHashtableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(idHeader);
                 AMFHeader contextHeader = new AMFHeader(Resources.StringTable.GetString(160548), true, context.SessionKey);
                 message.AddHeader(contextHeader);
@@ -214,7 +214,7 @@ namespace App.Remoting
             {
                 // As elsewhere, the joined error text is logged and the method falls through to
                 // return null.
-                LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+                LogItem(ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }
@@ -229,31 +229,31 @@ namespace App.Remoting
             try
             {
                 Hashtable headers;
-                if (ListContains(Config.ConfigKeys.DefaultCode, session))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, session))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, session);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, session);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, session);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, session);
                 }
 
                 // URL derivation runs the same four ordered tests, each replacing text only when
                 // the session is in the matching list.
                 string url = Resources.StringTable.GetString(160570);
-                if (ListContains(Config.ConfigKeys.DefaultCode, session))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(160660), Resources.StringTable.GetString(160700));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(160752), Resources.StringTable.GetString(160782));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(160818), Resources.StringTable.GetString(160848));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(160884), Resources.StringTable.GetString(160914));
                 }
@@ -268,16 +268,16 @@ namespace App.Remoting
                 int responseIndex = 0;
                 body.Response = (string)ConcatPair(Resources.StringTable.GetString(161018), responseIndex);
 
-                Core.RequestContext context = (Core.RequestContext)DecodeValue(session);
-                // Two parameters go out: the command converted by ConcatObject, then arg1 boxed as
+                Core.RequestContext context = (Core.RequestContext)GetStoredContext(session);
+                // Two parameters go out: the command converted by ConcatObjects, then arg1 boxed as
                 // an int. For example, command 5 and arg1 7 give a list holding the converted 5
                 // and the int 7.
-                AddToList(parameters, ConcatObject(command));
-                AddToList(parameters, arg1);
+                AddToArrayList(parameters, ConcatObjects(command));
+                AddToArrayList(parameters, arg1);
                 body.Content = parameters;
                 message.AddBody(body);
 
-                AMFHeader idHeader = new AMFHeader(Resources.StringTable.GetString(161024), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
+                AMFHeader idHeader = new AMFHeader(Resources.StringTable.GetString(161024), true, GetHashtableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(idHeader);
                 AMFHeader contextHeader = new AMFHeader(Resources.StringTable.GetString(161048), true, context.SessionKey);
                 message.AddHeader(contextHeader);
@@ -301,13 +301,13 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+                LogItem(ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }
 
         /// <summary>
-        /// Sends four parameters: the command and arg1, both passed through ConcatObject, then a
+        /// Sends four parameters: the command and arg1, both passed through ConcatObjects, then a
         /// string chosen by flag, then arg2 boxed as an int. Follows the same path as
         /// SendAmfRequest.
         /// </summary>
@@ -317,31 +317,31 @@ namespace App.Remoting
             try
             {
                 Hashtable headers;
-                if (ListContains(Config.ConfigKeys.DefaultCode, session))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, session))
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.PrimaryHeaders, session);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, session);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(Config.ConfigKeys.SecondaryHeaders, session);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, session);
                 }
 
                 // Same conditional replacement chain, with this method's own base URL and
                 // replacement pairs.
                 string url = Resources.StringTable.GetString(161070);
-                if (ListContains(Config.ConfigKeys.DefaultCode, session))
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(161160), Resources.StringTable.GetString(161200));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesA, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(161252), Resources.StringTable.GetString(161282));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesB, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(161318), Resources.StringTable.GetString(161348));
                 }
-                if (ListContains(Config.ConfigKeys.RewriteCodesC, session))
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, session))
                 {
                     url = (string)ReplaceText(url, Resources.StringTable.GetString(161384), Resources.StringTable.GetString(161414));
                 }
@@ -356,18 +356,18 @@ namespace App.Remoting
                 int responseIndex = 0;
                 body.Response = (string)ConcatPair(Resources.StringTable.GetString(161514), responseIndex);
 
-                Core.RequestContext context = (Core.RequestContext)DecodeValue(session);
-                AddToList(parameters, ConcatObject(command));
-                // Unlike the other methods, arg1 also goes through ConcatObject here.
-                AddToList(parameters, ConcatObject(arg1));
+                Core.RequestContext context = (Core.RequestContext)GetStoredContext(session);
+                AddToArrayList(parameters, ConcatObjects(command));
+                // Unlike the other methods, arg1 also goes through ConcatObjects here.
+                AddToArrayList(parameters, ConcatObjects(arg1));
                 // The bool is not sent as an AMF boolean; flag selects one of two string-table
                 // entries, with true picking the first and false the second.
-                AddToList(parameters, flag ? Resources.StringTable.GetString(161526) : Resources.StringTable.GetString(161520));
-                AddToList(parameters, arg2);
+                AddToArrayList(parameters, flag ? Resources.StringTable.GetString(161526) : Resources.StringTable.GetString(161520));
+                AddToArrayList(parameters, arg2);
                 body.Content = parameters;
                 message.AddBody(body);
 
-                AMFHeader idHeader = new AMFHeader(Resources.StringTable.GetString(161532), true, GetTableValue(Config.ConfigKeys.SessionId, session).ToString());
+                AMFHeader idHeader = new AMFHeader(Resources.StringTable.GetString(161532), true, GetHashtableValue(Config.ConfigKeys.SessionId, session).ToString());
                 message.AddHeader(idHeader);
                 AMFHeader contextHeader = new AMFHeader(Resources.StringTable.GetString(161556), true, context.SessionKey);
                 message.AddHeader(contextHeader);
@@ -392,7 +392,7 @@ namespace App.Remoting
             {
                 // The null return sits inside the catch block, which gives the same result as the
                 // other methods' return after the catch.
-                LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+                LogItem(ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
                 return null;
             }
         }

@@ -35,29 +35,29 @@ namespace App.Remoting
             try
             {
                 Hashtable headers = null;
-                if (ListContains(ConfigKeys.DefaultCode, account))
+                if (ArrayListContains(ConfigKeys.DefaultCode, account))
                 {
-                    headers = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, account);
+                    headers = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, account);
+                    headers = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, account);
                 }
 
                 url = StringTable.GetString(163580);
-                if (ListContains(ConfigKeys.DefaultCode, account))
+                if (ArrayListContains(ConfigKeys.DefaultCode, account))
                 {
                     url = (string)ReplaceText(url, StringTable.GetString(163670), StringTable.GetString(163710));
                 }
-                if (ListContains(ConfigKeys.RewriteCodesA, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesA, account))
                 {
                     url = (string)ReplaceText(url, StringTable.GetString(163762), StringTable.GetString(163792));
                 }
-                if (ListContains(ConfigKeys.RewriteCodesB, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesB, account))
                 {
                     url = (string)ReplaceText(url, StringTable.GetString(163828), StringTable.GetString(163858));
                 }
-                if (ListContains(ConfigKeys.RewriteCodesC, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesC, account))
                 {
                     url = (string)ReplaceText(url, StringTable.GetString(163894), StringTable.GetString(163924));
                 }
@@ -71,13 +71,13 @@ namespace App.Remoting
                 body.Target = StringTable.GetString(163960);
                 responseIndex = 0;
                 body.Response = (string)ConcatPair(StringTable.GetString(164018), responseIndex);
-                context = (RequestContext)DecodeValue(account);
-                AddToList(content, ConcatObject(param1));
-                AddToList(content, ConcatObject(param2));
-                AddToList(content, param3);
+                context = (RequestContext)GetStoredContext(account);
+                AddToArrayList(content, ConcatObjects(param1));
+                AddToArrayList(content, ConcatObjects(param2));
+                AddToArrayList(content, param3);
                 body.Content = content;
                 message.AddBody(body);
-                sessionHeader = new AMFHeader(StringTable.GetString(164024), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
+                sessionHeader = new AMFHeader(StringTable.GetString(164024), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
                 message.AddHeader(sessionHeader);
                 contextHeader = new AMFHeader(StringTable.GetString(164048), true, context.SessionKey);
                 message.AddHeader(contextHeader);
@@ -97,7 +97,7 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+                LogItem(ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }
@@ -123,23 +123,23 @@ namespace App.Remoting
             try
             {
                 Hashtable headers = null;
-                if (ListContains(ConfigKeys.DefaultCode, account)) { headers = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, account); }
-                else { headers = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, account); }
+                if (ArrayListContains(ConfigKeys.DefaultCode, account)) { headers = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, account); }
+                else { headers = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, account); }
 
                 url = StringTable.GetString(164070);
-                if (ListContains(ConfigKeys.DefaultCode, account))
+                if (ArrayListContains(ConfigKeys.DefaultCode, account))
                 {
                     url = (string)ReplaceText(url, StringTable.GetString(164160), StringTable.GetString(164200));
                 }
-                if (ListContains(ConfigKeys.RewriteCodesA, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesA, account))
                 {
                     url = (string)ReplaceText(url, StringTable.GetString(164252), StringTable.GetString(164282));
                 }
-                if (ListContains(ConfigKeys.RewriteCodesB, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesB, account))
                 {
                     url = (string)ReplaceText(url, StringTable.GetString(164318), StringTable.GetString(164348));
                 }
-                if (ListContains(ConfigKeys.RewriteCodesC, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesC, account))
                 {
                     url = (string)ReplaceText(url, StringTable.GetString(164384), StringTable.GetString(164414));
                 }
@@ -153,14 +153,14 @@ namespace App.Remoting
                 body.Target = StringTable.GetString(164450);
                 responseIndex = 0;
                 body.Response = (string)ConcatPair(StringTable.GetString(164532), responseIndex);
-                context = (RequestContext)DecodeValue(account);
+                context = (RequestContext)GetStoredContext(account);
 
-                AddToList(content, ConcatObject(param1));
-                AddToList(content, param2);
-                AddToList(content, param3);
+                AddToArrayList(content, ConcatObjects(param1));
+                AddToArrayList(content, param2);
+                AddToArrayList(content, param3);
                 body.Content = content;
                 message.AddBody(body);
-                sessionHeader = new AMFHeader(StringTable.GetString(164538), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
+                sessionHeader = new AMFHeader(StringTable.GetString(164538), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
                 message.AddHeader(sessionHeader);
                 contextHeader = new AMFHeader(StringTable.GetString(164562), true, context.SessionKey);
                 message.AddHeader(contextHeader);
@@ -181,7 +181,7 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+                LogItem(ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }
@@ -207,29 +207,29 @@ namespace App.Remoting
             try
             {
                 Hashtable headers = null;
-                if (ListContains(ConfigKeys.DefaultCode, account))
+                if (ArrayListContains(ConfigKeys.DefaultCode, account))
                 {
-                    headers = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, account);
+                    headers = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, account);
+                    headers = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, account);
                 }
 
                 url = StringTable.GetString(164584);
-                if (ListContains(ConfigKeys.DefaultCode, account))
+                if (ArrayListContains(ConfigKeys.DefaultCode, account))
                 {
                     url = (string)ReplaceText(url, StringTable.GetString(164674), StringTable.GetString(164714));
                 }
-                if (ListContains(ConfigKeys.RewriteCodesA, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesA, account))
                 {
                     url = (string)ReplaceText(url, StringTable.GetString(164766), StringTable.GetString(164796));
                 }
-                if (ListContains(ConfigKeys.RewriteCodesB, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesB, account))
                 {
                     url = (string)ReplaceText(url, StringTable.GetString(164832), StringTable.GetString(164862));
                 }
-                if (ListContains(ConfigKeys.RewriteCodesC, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesC, account))
                 {
                     url = (string)ReplaceText(url, StringTable.GetString(164898), StringTable.GetString(164928));
                 }
@@ -243,12 +243,12 @@ namespace App.Remoting
                 body.Target = StringTable.GetString(164964);
                 responseIndex = 0;
                 body.Response = (string)ConcatPair(StringTable.GetString(165008), responseIndex);
-                context = (RequestContext)DecodeValue(account);
-                AddToList(content, ConcatObject(param1));
-                AddToList(content, param2);
+                context = (RequestContext)GetStoredContext(account);
+                AddToArrayList(content, ConcatObjects(param1));
+                AddToArrayList(content, param2);
                 body.Content = content;
                 message.AddBody(body);
-                sessionHeader = new AMFHeader(StringTable.GetString(165014), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
+                sessionHeader = new AMFHeader(StringTable.GetString(165014), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
                 message.AddHeader(sessionHeader);
                 contextHeader = new AMFHeader(StringTable.GetString(165038), true, context.SessionKey);
                 message.AddHeader(contextHeader);
@@ -269,7 +269,7 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+                LogItem(ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }
@@ -294,29 +294,29 @@ namespace App.Remoting
             try
             {
                 Hashtable headers = null;
-                if (ListContains(ConfigKeys.DefaultCode, account))
+                if (ArrayListContains(ConfigKeys.DefaultCode, account))
                 {
-                    headers = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, account);
+                    headers = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
                 }
                 else
                 {
-                    headers = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, account);
+                    headers = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, account);
                 }
 
                 url = StringTable.GetString(165060);
-                if (ListContains(ConfigKeys.DefaultCode, account))
+                if (ArrayListContains(ConfigKeys.DefaultCode, account))
                 {
                     url = (string)ReplaceText(url, StringTable.GetString(165150), StringTable.GetString(165190));
                 }
-                if (ListContains(ConfigKeys.RewriteCodesA, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesA, account))
                 {
                     url = (string)ReplaceText(url, StringTable.GetString(165242), StringTable.GetString(165272));
                 }
-                if (ListContains(ConfigKeys.RewriteCodesB, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesB, account))
                 {
                     url = (string)ReplaceText(url, StringTable.GetString(165308), StringTable.GetString(165338));
                 }
-                if (ListContains(ConfigKeys.RewriteCodesC, account))
+                if (ArrayListContains(ConfigKeys.RewriteCodesC, account))
                 {
                     url = (string)ReplaceText(url, StringTable.GetString(165374), StringTable.GetString(165404));
                 }
@@ -330,13 +330,13 @@ namespace App.Remoting
                 body.Target = StringTable.GetString(165440);
                 responseIndex = 0;
                 body.Response = (string)ConcatPair(StringTable.GetString(165488), responseIndex);
-                context = (RequestContext)DecodeValue(account);
-                AddToList(content, ConcatObject(param1));
-                AddToList(content, param2);
-                AddToList(content, param3);
+                context = (RequestContext)GetStoredContext(account);
+                AddToArrayList(content, ConcatObjects(param1));
+                AddToArrayList(content, param2);
+                AddToArrayList(content, param3);
                 body.Content = content;
                 message.AddBody(body);
-                sessionHeader = new AMFHeader(StringTable.GetString(165494), true, GetTableValue(ConfigKeys.SessionId, account).ToString());
+                sessionHeader = new AMFHeader(StringTable.GetString(165494), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
                 message.AddHeader(sessionHeader);
                 contextHeader = new AMFHeader(StringTable.GetString(165518), true, context.SessionKey);
                 message.AddHeader(contextHeader);
@@ -356,7 +356,7 @@ namespace App.Remoting
             }
             catch (Exception ex)
             {
-                LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+                LogItem(ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
             }
             return null;
         }

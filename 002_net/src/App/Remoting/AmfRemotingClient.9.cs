@@ -30,26 +30,26 @@ namespace App.Remoting
                 // The header table comes from PrimaryHeaders when a's list contains DefaultCode, otherwise
                 // from SecondaryHeaders, and it is passed unchanged as the last argument of PostAmfRequest.
                 Hashtable hashtable = null;
-                if (ListContains(ConfigKeys.DefaultCode, a)) {
-                    hashtable = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, a);
+                if (ArrayListContains(ConfigKeys.DefaultCode, a)) {
+                    hashtable = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, a);
                 }
                 else {
-                    hashtable = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, a);
+                    hashtable = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, a);
                 }
                 // The address starts as a fixed string, and each flag found in a rewrites it in
                 // turn. Each ReplaceText works on the output of the one before, so when several
                 // flags are set their replacements stack in this order.
                 string text = StringTable.GetString(165540);
-                if (ListContains(ConfigKeys.DefaultCode, a)) {
+                if (ArrayListContains(ConfigKeys.DefaultCode, a)) {
                     text = (string)ReplaceText(text, StringTable.GetString(165630), StringTable.GetString(165670));
                 }
-                if (ListContains(ConfigKeys.RewriteCodesA, a)) {
+                if (ArrayListContains(ConfigKeys.RewriteCodesA, a)) {
                     text = (string)ReplaceText(text, StringTable.GetString(165722), StringTable.GetString(165752));
                 }
-                if (ListContains(ConfigKeys.RewriteCodesB, a)) {
+                if (ArrayListContains(ConfigKeys.RewriteCodesB, a)) {
                     text = (string)ReplaceText(text, StringTable.GetString(165788), StringTable.GetString(165818));
                 }
-                if (ListContains(ConfigKeys.RewriteCodesC, a)) {
+                if (ArrayListContains(ConfigKeys.RewriteCodesC, a)) {
                     text = (string)ReplaceText(text, StringTable.GetString(165854), StringTable.GetString(165884));
                 }
                 MemoryStream memoryStream = new MemoryStream();
@@ -66,12 +66,12 @@ namespace App.Remoting
                 aMFBody.Response = (string)ConcatPair(StringTable.GetString(165980), num);
                 // a must decode to a RequestContext, whose SessionKey value becomes the second header; a
                 // failed cast goes to the catch.
-                RequestContext aMFParam = (RequestContext)DecodeValue(a);
-                AddToList(arrayList, ConcatObject(b));
+                RequestContext aMFParam = (RequestContext)GetStoredContext(a);
+                AddToArrayList(arrayList, ConcatObjects(b));
                 aMFMessage.AddBody(aMFBody);
                 // The first header carries the SessionId setting as text; if that setting comes back
                 // null, ToString throws and the call also ends in the catch.
-                AMFHeader aMFHeader = new AMFHeader(StringTable.GetString(165986), true, GetTableValue(ConfigKeys.SessionId, a).ToString());
+                AMFHeader aMFHeader = new AMFHeader(StringTable.GetString(165986), true, GetHashtableValue(ConfigKeys.SessionId, a).ToString());
                 aMFMessage.AddHeader(aMFHeader);
                 AMFHeader aMFHeader2 = new AMFHeader(StringTable.GetString(166010), true, aMFParam.SessionKey);
                 aMFMessage.AddHeader(aMFHeader2);
@@ -98,7 +98,7 @@ namespace App.Remoting
 			{
 				// The exception message and stack trace are joined here, and the method then goes
 				// on to return null.
-				LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+				LogItem(ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
 			}
 			return null;
 		}
@@ -109,25 +109,25 @@ namespace App.Remoting
         public static ASObject SendAmfRetryRequest(object a, int b, int o) {
 			try {
 				Hashtable hashtable = null;
-				if (ListContains(ConfigKeys.DefaultCode, a)) {
-					hashtable = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, a);
+				if (ArrayListContains(ConfigKeys.DefaultCode, a)) {
+					hashtable = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, a);
 				}
                 else {
-					hashtable = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, a);
+					hashtable = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, a);
 				}
 				// The endpoint is rewritten by the same flag checks as in SendAmfRequest2, but
 				// from this method's own base string and replacement pairs.
 				string text = StringTable.GetString(166032);
-				if (ListContains(ConfigKeys.DefaultCode, a)) {
+				if (ArrayListContains(ConfigKeys.DefaultCode, a)) {
 					text = (string)ReplaceText(text, StringTable.GetString(166122), StringTable.GetString(166162));
 				}
-				if (ListContains(ConfigKeys.RewriteCodesA, a)) {
+				if (ArrayListContains(ConfigKeys.RewriteCodesA, a)) {
 					text = (string)ReplaceText(text, StringTable.GetString(166214), StringTable.GetString(166244));
 				}
-				if (ListContains(ConfigKeys.RewriteCodesB, a)) {
+				if (ArrayListContains(ConfigKeys.RewriteCodesB, a)) {
 					text = (string)ReplaceText(text, StringTable.GetString(166280), StringTable.GetString(166310));
 				}
-				if (ListContains(ConfigKeys.RewriteCodesC, a)) {
+				if (ArrayListContains(ConfigKeys.RewriteCodesC, a)) {
 					text = (string)ReplaceText(text, StringTable.GetString(166346), StringTable.GetString(166376));
 				}
 				MemoryStream memoryStream = new MemoryStream();
@@ -139,13 +139,13 @@ namespace App.Remoting
 				aMFBody.Target = StringTable.GetString(166412);
 				int num = 0;
 				aMFBody.Response = (string)ConcatPair(StringTable.GetString(166474), num);
-				RequestContext aMFParam = (RequestContext)DecodeValue(a);
+				RequestContext aMFParam = (RequestContext)GetStoredContext(a);
 				// Arguments enter the list in call order, b then o, and both pass through
-				// ConcatObject.
-				AddToList(arrayList, ConcatObject(b));
-				AddToList(arrayList, ConcatObject(o));
+				// ConcatObjects.
+				AddToArrayList(arrayList, ConcatObjects(b));
+				AddToArrayList(arrayList, ConcatObjects(o));
 				aMFMessage.AddBody(aMFBody);
-				AMFHeader aMFHeader = new AMFHeader(StringTable.GetString(166480), true, GetTableValue(ConfigKeys.SessionId, a).ToString());
+				AMFHeader aMFHeader = new AMFHeader(StringTable.GetString(166480), true, GetHashtableValue(ConfigKeys.SessionId, a).ToString());
 				aMFMessage.AddHeader(aMFHeader);
 				AMFHeader aMFHeader2 = new AMFHeader(StringTable.GetString(166504), true, aMFParam.SessionKey);
 				aMFMessage.AddHeader(aMFHeader2);
@@ -167,7 +167,7 @@ namespace App.Remoting
 			catch (Exception ex)
 			{
 				// As in SendAmfRequest2, the error text is joined and the method returns null.
-				LogItem(ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
+				LogItem(ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
 			}
 			return null;
 		}
@@ -178,23 +178,23 @@ namespace App.Remoting
         public static ASObject SendAmfBatchRequest(object a, int b, int o) {
 			try {
 				Hashtable hashtable = null;
-				if (ListContains(ConfigKeys.DefaultCode, a)) {
-					hashtable = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, a);
+				if (ArrayListContains(ConfigKeys.DefaultCode, a)) {
+					hashtable = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, a);
 				}
 				else {
-					hashtable = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, a);
+					hashtable = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, a);
 				}
 				string text = StringTable.GetString(166526);
-				if (ListContains(ConfigKeys.DefaultCode, a)) {
+				if (ArrayListContains(ConfigKeys.DefaultCode, a)) {
 					text = (string)ReplaceText(text, StringTable.GetString(166616), StringTable.GetString(166656));
 				}
-				if (ListContains(ConfigKeys.RewriteCodesA, a)) {
+				if (ArrayListContains(ConfigKeys.RewriteCodesA, a)) {
 					text = (string)ReplaceText(text, StringTable.GetString(166708), StringTable.GetString(166738));
 				}
-				if (ListContains(ConfigKeys.RewriteCodesB, a)) {
+				if (ArrayListContains(ConfigKeys.RewriteCodesB, a)) {
 					text = (string)ReplaceText(text, StringTable.GetString(166774), StringTable.GetString(166804));
 				}
-				if (ListContains(ConfigKeys.RewriteCodesC, a)) {
+				if (ArrayListContains(ConfigKeys.RewriteCodesC, a)) {
 					text = (string)ReplaceText(text, StringTable.GetString(166840), StringTable.GetString(166870));
 				}
 				MemoryStream memoryStream = new MemoryStream();
@@ -206,16 +206,16 @@ namespace App.Remoting
 				aMFBody.Target = StringTable.GetString(166906);
 				int num = 0;
 				aMFBody.Response = (string)ConcatPair(StringTable.GetString(166970), num);
-				// Unlike SendAmfRetryRequest, only b goes through ConcatObject here, while o is
+				// Unlike SendAmfRetryRequest, only b goes through ConcatObjects here, while o is
 				// added as a plain boxed int.
-				AddToList(arrayList, ConcatObject(b));
-				AddToList(arrayList, o);
+				AddToArrayList(arrayList, ConcatObjects(b));
+				AddToArrayList(arrayList, o);
 				aMFMessage.AddBody(aMFBody);
-				AMFHeader aMFHeader = new AMFHeader(StringTable.GetString(166976), true, GetTableValue(ConfigKeys.SessionId, a).ToString());
+				AMFHeader aMFHeader = new AMFHeader(StringTable.GetString(166976), true, GetHashtableValue(ConfigKeys.SessionId, a).ToString());
 				aMFMessage.AddHeader(aMFHeader);
 				// The context is decoded after the first header here, yet the two headers are
 				// still added in the same order as in the other methods.
-				RequestContext aMFParam = (RequestContext)DecodeValue(a);
+				RequestContext aMFParam = (RequestContext)GetStoredContext(a);
 				AMFHeader aMFHeader2 = new AMFHeader(StringTable.GetString(167000), true, aMFParam.SessionKey);
 				aMFMessage.AddHeader(aMFHeader2);
 				aMFSerializer.WriteMessage(aMFMessage);
@@ -245,23 +245,23 @@ namespace App.Remoting
         public static ASObject SendAmfPlainRequest(object a) {
 			try {
 				Hashtable hashtable = null;
-				if (ListContains(ConfigKeys.DefaultCode, a)) {
-					hashtable = (Hashtable)GetTableValue(ConfigKeys.PrimaryHeaders, a);
+				if (ArrayListContains(ConfigKeys.DefaultCode, a)) {
+					hashtable = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, a);
 				}
 				else {
-					hashtable = (Hashtable)GetTableValue(ConfigKeys.SecondaryHeaders, a);
+					hashtable = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, a);
 				}
 				string text = StringTable.GetString(167022);
-				if (ListContains(ConfigKeys.DefaultCode, a)) {
+				if (ArrayListContains(ConfigKeys.DefaultCode, a)) {
 					text = (string)ReplaceText(text, StringTable.GetString(167112), StringTable.GetString(167152));
 				}
-				if (ListContains(ConfigKeys.RewriteCodesA, a)) {
+				if (ArrayListContains(ConfigKeys.RewriteCodesA, a)) {
 					text = (string)ReplaceText(text, StringTable.GetString(167204), StringTable.GetString(167234));
 				}
-				if (ListContains(ConfigKeys.RewriteCodesB, a)) {
+				if (ArrayListContains(ConfigKeys.RewriteCodesB, a)) {
 					text = (string)ReplaceText(text, StringTable.GetString(167270), StringTable.GetString(167300));
 				}
-				if (ListContains(ConfigKeys.RewriteCodesC, a)) {
+				if (ArrayListContains(ConfigKeys.RewriteCodesC, a)) {
 					text = (string)ReplaceText(text, StringTable.GetString(167336), StringTable.GetString(167366));
 				}
 				MemoryStream memoryStream = new MemoryStream();
@@ -273,26 +273,26 @@ namespace App.Remoting
 				aMFBody.Target = StringTable.GetString(167402);
 				int num = 0;
 				aMFBody.Response = (string)ConcatPair(StringTable.GetString(167458), num);
-				RequestContext aMFParam = (RequestContext)DecodeValue(a);
+				RequestContext aMFParam = (RequestContext)GetStoredContext(a);
 				// The first argument comes from the decoded context's UserId, not from a parameter,
 				// so a must decode even before any header is built.
-				AddToList(arrayList, ConcatObject(aMFParam.UserId));
+				AddToArrayList(arrayList, ConcatObjects(aMFParam.UserId));
 				// The second argument depends on INI values checked in order. If the first trimmed
 				// value matches its constant, the argument is 1. Otherwise, if the second matches
 				// its constant, it is 3.
-				if (StringEquals(TrimText(GetIniValue(StringTable.GetString(167464), StringTable.GetString(167478))), StringTable.GetString(167496))) {
-					AddToList(arrayList, 1);
+				if (AreStringsEqual(TrimString(ReadIniValue(StringTable.GetString(167464), StringTable.GetString(167478))), StringTable.GetString(167496))) {
+					AddToArrayList(arrayList, 1);
 				}
-				else if (StringEquals(TrimText(GetIniValue(StringTable.GetString(167502), StringTable.GetString(167516))), StringTable.GetString(167534))) {
-					AddToList(arrayList, 3);
+				else if (AreStringsEqual(TrimString(ReadIniValue(StringTable.GetString(167502), StringTable.GetString(167516))), StringTable.GetString(167534))) {
+					AddToArrayList(arrayList, 3);
 				}
 				else {
 					// The fallback is 2 whenever neither INI value matches, including when both
 					// are absent or differ only in ways the trim does not remove.
-					AddToList(arrayList, 2);
+					AddToArrayList(arrayList, 2);
 				}
 				aMFMessage.AddBody(aMFBody);
-				AMFHeader aMFHeader = new AMFHeader(StringTable.GetString(167540), true, GetTableValue(ConfigKeys.SessionId, a).ToString());
+				AMFHeader aMFHeader = new AMFHeader(StringTable.GetString(167540), true, GetHashtableValue(ConfigKeys.SessionId, a).ToString());
 				aMFMessage.AddHeader(aMFHeader);
 				AMFHeader aMFHeader2 = new AMFHeader(StringTable.GetString(167564), true, aMFParam.SessionKey);
 				aMFMessage.AddHeader(aMFHeader2);

@@ -58,13 +58,13 @@ namespace App.Remoting
 			// no entry.
 			if (TableContainsKey(Config.ConfigKeys.ResponseTokens, key))
 			{
-				TableRemoveKey(Config.ConfigKeys.ResponseTokens, key);
+				RemoveHashtableKey(Config.ConfigKeys.ResponseTokens, key);
 			}
 			if (data.ContainsKey(Resources.StringTable.GetString(136084)))
 			{
 				if (TableContainsKey(Config.ConfigKeys.ResponseTokens, key))
 				{
-					TableRemoveKey(Config.ConfigKeys.ResponseTokens, key);
+					RemoveHashtableKey(Config.ConfigKeys.ResponseTokens, key);
 				}
 				TableAddEntry(Config.ConfigKeys.ResponseTokens, key, data[Resources.StringTable.GetString(136106)].ToString());
 			}
@@ -98,9 +98,9 @@ namespace App.Remoting
 			}
 			try
 			{
-				// The reply value is lowercased before StringEquals compares it. On failure
+				// The reply value is lowercased before AreStringsEqual compares it. On failure
 				// IsEnabled keeps its previous value.
-				context.IsEnabled = StringEquals(ToLowerText(data[Resources.StringTable.GetString(136262)].ToString()), Resources.StringTable.GetString(136292));
+				context.IsEnabled = AreStringsEqual(ToLowerText(data[Resources.StringTable.GetString(136262)].ToString()), Resources.StringTable.GetString(136292));
 			}
 			catch
 			{
@@ -111,8 +111,8 @@ namespace App.Remoting
 				// field is missing, it keeps whatever value the context already had.
 				ASObject verification = (ASObject)data[Resources.StringTable.GetString(136304)];
 				verification = (ASObject)verification[Resources.StringTable.GetString(136328)];
-				if (StringEquals(ToLowerText(verification[Resources.StringTable.GetString(136338)].ToString()), Resources.StringTable.GetString(136358))
-					&& StringEquals(ToLowerText(verification[Resources.StringTable.GetString(136370)].ToString()), Resources.StringTable.GetString(136400)))
+				if (AreStringsEqual(ToLowerText(verification[Resources.StringTable.GetString(136338)].ToString()), Resources.StringTable.GetString(136358))
+					&& AreStringsEqual(ToLowerText(verification[Resources.StringTable.GetString(136370)].ToString()), Resources.StringTable.GetString(136400)))
 				{
 					context.IsVerified = true;
 				}
@@ -143,7 +143,7 @@ namespace App.Remoting
 							entry.IsChecked = true;
 						}
 					}
-					AddToList(context.Entries, entry);
+					AddToArrayList(context.Entries, entry);
 				}
 			}
 			catch
@@ -159,9 +159,9 @@ namespace App.Remoting
 					Core.RecordItem achievement = new Core.RecordItem();
 					achievement.Id = ParseInt(achievementData[Resources.StringTable.GetString(136528)].ToString());
 					// An achievement counts as checked when two of its fields have equal string
-					// forms under StringEquals, for example "10" and "10".
-					achievement.IsChecked = StringEquals(achievementData[Resources.StringTable.GetString(136542)].ToString(), achievementData[Resources.StringTable.GetString(136574)].ToString());
-					AddToList(context.Achievements, achievement);
+					// forms under AreStringsEqual, for example "10" and "10".
+					achievement.IsChecked = AreStringsEqual(achievementData[Resources.StringTable.GetString(136542)].ToString(), achievementData[Resources.StringTable.GetString(136574)].ToString());
+					AddToArrayList(context.Achievements, achievement);
 				}
 			}
 			catch
@@ -172,15 +172,15 @@ namespace App.Remoting
 				ASObject options = (ASObject)data[Resources.StringTable.GetString(136610)];
 				// The three option flags are only raised here, never cleared, so a true value from
 				// an earlier call survives a reply that no longer matches.
-				if (StringEquals(ToLowerText(options[Resources.StringTable.GetString(136638)].ToString()), Resources.StringTable.GetString(136674)))
+				if (AreStringsEqual(ToLowerText(options[Resources.StringTable.GetString(136638)].ToString()), Resources.StringTable.GetString(136674)))
 				{
 					context.IsOptionOne = true;
 				}
-				if (StringEquals(ToLowerText(options[Resources.StringTable.GetString(136686)].ToString()), Resources.StringTable.GetString(136722)))
+				if (AreStringsEqual(ToLowerText(options[Resources.StringTable.GetString(136686)].ToString()), Resources.StringTable.GetString(136722)))
 				{
 					context.IsOptionTwo = true;
 				}
-				if (StringEquals(ToLowerText(options[Resources.StringTable.GetString(136734)].ToString()), Resources.StringTable.GetString(136770)))
+				if (AreStringsEqual(ToLowerText(options[Resources.StringTable.GetString(136734)].ToString()), Resources.StringTable.GetString(136770)))
 				{
 					context.IsOptionThree = true;
 				}
@@ -196,14 +196,14 @@ namespace App.Remoting
 				ClearList(context.OptionNames);
 				for (int i = 0; i < optionNames.Length; i++)
 				{
-					AddToList(context.OptionNames, optionNames[i].ToString());
+					AddToArrayList(context.OptionNames, optionNames[i].ToString());
 				}
 			}
 			catch (Exception ex)
 			{
-				// The message and stack trace are joined with ConcatTexts and the method moves on
+				// The message and stack trace are joined with ConcatStrings and the method moves on
 				// to the next section.
-				ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+				ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
 			}
 			try
 			{
@@ -220,7 +220,7 @@ namespace App.Remoting
 					record.Id = ParseInt(recordData[Resources.StringTable.GetString(136924)].ToString());
 					record.Level = ParseInt(recordData[Resources.StringTable.GetString(136942)].ToString());
 					record.State = ParseInt(recordData[Resources.StringTable.GetString(136962)].ToString());
-					AddToList(context.Records, record);
+					AddToArrayList(context.Records, record);
 				}
 			}
 			catch
@@ -271,7 +271,7 @@ namespace App.Remoting
 						object[] tags = (object[])itemData[Resources.StringTable.GetString(137166)];
 						for (int i = 0; i < tags.Length; i++)
 						{
-							AddToList(item.Tags, (object)ParseInt(tags[i].ToString()));
+							AddToArrayList(item.Tags, (object)ParseInt(tags[i].ToString()));
 						}
 					}
 					catch
@@ -340,12 +340,12 @@ namespace App.Remoting
 					item.Bonus = ParseDouble(bonus[Resources.StringTable.GetString(137774)].ToString());
 					// The item is appended only after all of its required fields parse, so this
 					// loop never adds a half-read item.
-					AddToList(context.Items, item);
+					AddToArrayList(context.Items, item);
 				}
 			}
 			catch (Exception ex)
 			{
-				ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+				ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
 			}
 			// These profile and stats reads are required. A failure here escapes after all earlier
 			// sections have already written into the context.
@@ -429,11 +429,11 @@ namespace App.Remoting
 					}
 					// UpdatedTime is stamped for each mapping just before it is appended.
 					mapping.UpdatedTime = GetCurrentTime();
-					AddToList(context.Mappings, mapping);
+					AddToArrayList(context.Mappings, mapping);
 				}
 				catch (Exception ex)
 				{
-					ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+					ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
 				}
 			}
 
@@ -460,19 +460,19 @@ namespace App.Remoting
 					if (task.ContainsKey(Resources.StringTable.GetString(138462)))
 					{
 						string taskType = task[Resources.StringTable.GetString(138488)].ToString();
-						if (StringEquals(taskType, Resources.StringTable.GetString(138514)))
+						if (AreStringsEqual(taskType, Resources.StringTable.GetString(138514)))
 						{
 							context.TaskBActive = true;
 						}
-						if (StringEquals(taskType, Resources.StringTable.GetString(138528)))
+						if (AreStringsEqual(taskType, Resources.StringTable.GetString(138528)))
 						{
 							context.TaskAActive = true;
 						}
-						if (StringEquals(taskType, Resources.StringTable.GetString(138546)))
+						if (AreStringsEqual(taskType, Resources.StringTable.GetString(138546)))
 						{
 							context.TaskCActive = true;
 						}
-						if (StringEquals(taskType, Resources.StringTable.GetString(138562)))
+						if (AreStringsEqual(taskType, Resources.StringTable.GetString(138562)))
 						{
 							context.TaskDActive = true;
 						}
@@ -507,7 +507,7 @@ namespace App.Remoting
 			}
 			catch (Exception ex)
 			{
-				ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+				ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
 			}
 
 			// Leader is cleared before parsing, so a failed read leaves null rather than a leader
@@ -528,8 +528,8 @@ namespace App.Remoting
 			try
 			{
 				// The member list is shared per key through MemberLists and is never cleared here.
-				// Ids accumulate across calls, and ListContains keeps repeats out.
-				ArrayList members = (ArrayList)GetTableValue(Core.ServiceKeys.MemberLists, key);
+				// Ids accumulate across calls, and ArrayListContains keeps repeats out.
+				ArrayList members = (ArrayList)GetHashtableValue(Core.ServiceKeys.MemberLists, key);
 				// A null result also covers a key stored with a null value, which is why any
 				// existing entry is removed before the new list is added.
 				if (members == null)
@@ -537,27 +537,27 @@ namespace App.Remoting
 					members = new ArrayList();
 					if (TableContainsKey(Core.ServiceKeys.MemberLists, key))
 					{
-						TableRemoveKey(Core.ServiceKeys.MemberLists, key);
+						RemoveHashtableKey(Core.ServiceKeys.MemberLists, key);
 					}
 					TableAddEntry(Core.ServiceKeys.MemberLists, key, members);
 				}
 				// New members carry only UserId and IsDefault. Whether an id already counts as
-				// present depends on how ListContains compares RequestContext objects.
+				// present depends on how ArrayListContains compares RequestContext objects.
 				object[] memberIds = (object[])data[Resources.StringTable.GetString(138966)];
 				for (int i = 0; i < memberIds.Length; i++)
 				{
 					Core.RequestContext member = new Core.RequestContext();
 					member.UserId = ParseInt(memberIds[i].ToString());
 					member.IsDefault = true;
-					if (!ListContains(members, member))
+					if (!ArrayListContains(members, member))
 					{
-						AddToList(members, member);
+						AddToArrayList(members, member);
 					}
 				}
 			}
 			catch (Exception ex)
 			{
-				ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+				ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
 			}
 			try
 			{
@@ -587,7 +587,7 @@ namespace App.Remoting
 					item.Name = itemData[Resources.StringTable.GetString(139294)].ToString();
 					// IsLocked is a lowercase text comparison, so a missing field throws and
 					// leaves CurrentItem null.
-					item.IsLocked = StringEquals(ToLowerText(itemData[Resources.StringTable.GetString(139306)].ToString()), Resources.StringTable.GetString(139334));
+					item.IsLocked = AreStringsEqual(ToLowerText(itemData[Resources.StringTable.GetString(139306)].ToString()), Resources.StringTable.GetString(139334));
 					item.Grade = ParseInt(itemData[Resources.StringTable.GetString(139346)].ToString());
 					context.CurrentItem = item;
 					// SetItemCount and SetItemIndex receive only the item id.
@@ -608,7 +608,7 @@ namespace App.Remoting
 			}
 			catch (Exception ex)
 			{
-				ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+				ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
 			}
 			try
 			{
@@ -644,10 +644,10 @@ namespace App.Remoting
 							item.Rank = ParseInt(itemData[Resources.StringTable.GetString(139686)].ToString());
 							item.CreatedTime = (int)(ParseLong(itemData[Resources.StringTable.GetString(139702)].ToString()) / 1000L);
 							item.Name = itemData[Resources.StringTable.GetString(139736)].ToString();
-							item.IsLocked = StringEquals(ToLowerText(itemData[Resources.StringTable.GetString(139748)].ToString()), Resources.StringTable.GetString(139776));
+							item.IsLocked = AreStringsEqual(ToLowerText(itemData[Resources.StringTable.GetString(139748)].ToString()), Resources.StringTable.GetString(139776));
 							item.Grade = ParseInt(itemData[Resources.StringTable.GetString(139788)].ToString());
 							batch.Item = item;
-							AddToList(context.BatchItems, item);
+							AddToArrayList(context.BatchItems, item);
 							// Batch items call SetItemCount but not SetItemIndex.
 							SetItemCount(context, item.Id);
 						}
@@ -673,13 +673,13 @@ namespace App.Remoting
 						{
 							batch.State = -100;
 						}
-						AddToList(context.Batches, batch);
+						AddToArrayList(context.Batches, batch);
 					}
 				}
 			}
 			catch (Exception ex)
 			{
-				ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+				ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
 			}
 			try
 			{
@@ -713,10 +713,10 @@ namespace App.Remoting
 							item.Rank = ParseInt(itemData[Resources.StringTable.GetString(140260)].ToString());
 							item.CreatedTime = (int)(ParseLong(itemData[Resources.StringTable.GetString(140276)].ToString()) / 1000L);
 							item.Name = itemData[Resources.StringTable.GetString(140310)].ToString();
-							item.IsLocked = StringEquals(ToLowerText(itemData[Resources.StringTable.GetString(140322)].ToString()), Resources.StringTable.GetString(140350));
+							item.IsLocked = AreStringsEqual(ToLowerText(itemData[Resources.StringTable.GetString(140322)].ToString()), Resources.StringTable.GetString(140350));
 							item.Grade = ParseInt(itemData[Resources.StringTable.GetString(140362)].ToString());
 							batch.Item = item;
-							AddToList(context.PendingItems, item);
+							AddToArrayList(context.PendingItems, item);
 							SetItemCount(context, item.Id);
 							SetItemIndex(context, item.Id);
 						}
@@ -738,13 +738,13 @@ namespace App.Remoting
 						batch.EndTime = (int)(ParseLong(batchData[Resources.StringTable.GetString(140472)].ToString()) / 1000L) - 21600;
 						batch.Stage = ParseInt(batchData[Resources.StringTable.GetString(140512)].ToString());
 						batch.Target = ParseInt(batchData[Resources.StringTable.GetString(140546)].ToString());
-						AddToList(context.PendingBatches, batch);
+						AddToArrayList(context.PendingBatches, batch);
 					}
 				}
 			}
 			catch (Exception ex)
 			{
-				ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+				ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
 			}
 			try
 			{
@@ -763,7 +763,7 @@ namespace App.Remoting
 			}
 			catch (Exception ex)
 			{
-				ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+				ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
 			}
 			try
 			{
@@ -840,7 +840,7 @@ namespace App.Remoting
 			}
 			catch (Exception ex)
 			{
-				ConcatTexts(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
+				ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
 			}
 			// Status is required, and its failure escapes before the tables below and StoreValue
 			// are updated.
@@ -852,7 +852,7 @@ namespace App.Remoting
 				TableAddEntry(Core.ServiceKeys.UserIds, key, (object)context.UserId);
 			}
 			// IsDefault is recomputed on every call from whether key is in DefaultCode.
-			if (ListContains(Config.ConfigKeys.DefaultCode, key))
+			if (ArrayListContains(Config.ConfigKeys.DefaultCode, key))
 			{
 				context.IsDefault = true;
 			}

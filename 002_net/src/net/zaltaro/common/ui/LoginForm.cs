@@ -55,9 +55,9 @@ namespace net.zaltaro.common.ui
 			ConfigKeys.SessionId[key] = sessionId;
 			ServiceKeys.LocatorKey[key] = new Progress.ConnectionInfo();
 			ServiceKeys.Cookies[key] = new Hashtable();
-			if (!ListContains(ServiceKeys.AccountKeys, key))
+			if (!ArrayListContains(ServiceKeys.AccountKeys, key))
 			{
-				AddToList(ServiceKeys.AccountKeys, key);
+				AddToArrayList(ServiceKeys.AccountKeys, key);
 			}
 		}
 
