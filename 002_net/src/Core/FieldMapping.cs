@@ -7,7 +7,7 @@ namespace Core
 		public int FieldId, Column, Time, Min, Max, Index, Value, UpdatedTime;
 		public bool HasOption, IsBound;
 		// The ItemRecord the entry refers to, and the entry's text values.
-		public object bzd;
-		public ArrayList bzf = new ArrayList();
+		public object Item;
+		public ArrayList TextValues = new ArrayList();
 	}
 }

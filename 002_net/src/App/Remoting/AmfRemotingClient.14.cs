@@ -16,7 +16,7 @@ namespace App.Remoting
 	internal partial class AmfRemotingClient
 	{
 		// The last whole reply of SendAmfRequest (.2), of SendAmfRequestOnce (.2), and of ReadAmfResponse.
-		internal static ASObject lastResponse, lastResult, gai;
+		internal static ASObject lastResponse, lastResult, lastStateResponse;
 
 		/// <summary>
 		/// Makes the follow-up call named by target for the account, with no arguments, along the

@@ -147,9 +147,9 @@ namespace App.Remoting
             ASObject player = (ASObject)response[StringTable.GetString(147430)];
             ASObject details = (ASObject)player[StringTable.GetString(147442)];
             ASObject state = (ASObject)response[StringTable.GetString(147470)];
-            // The whole response object is kept in gai before its fields are read, so gai is set
-            // even if parsing throws later.
-            gai = response;
+            // The whole response object is kept in lastStateResponse before its fields are read, so
+            // lastStateResponse is set even if parsing throws later.
+            lastStateResponse = response;
 
             // Removing any existing entry first keeps a single ResponseTokens value per account, so the add
             // never meets a key that is already there.
@@ -212,8 +212,8 @@ namespace App.Remoting
                     bool valid = false;
                     try
                     {
-                        // The item section is optional. When present it fills bzd and the optional
-                        // text list bzf, and marks the entry as usable.
+                        // The item section is optional. When present it fills Item and the optional
+                        // text list TextValues, and marks the entry as usable.
                         if (entry.ContainsKey(StringTable.GetString(147688)))
                         {
                             ASObject itemData = (ASObject)entry[StringTable.GetString(147706)];
@@ -223,13 +223,13 @@ namespace App.Remoting
                             item.Level = ParseInt(itemData[StringTable.GetString(147744)].ToString());
                             item.ftn = ParseInt(itemData[StringTable.GetString(147758)].ToString());
                             item.fto = ParseInt(itemData[StringTable.GetString(147774)].ToString());
-                            mapping.bzd = item;
+                            mapping.Item = item;
                             if (entry.ContainsKey(StringTable.GetString(147806)))
                             {
                                 object[] values = (object[])entry[StringTable.GetString(147840)];
                                 for (int v = 0; v < values.Length; v++)
                                 {
-                                    AddToArrayList(mapping.bzf, values[v].ToString());
+                                    AddToArrayList(mapping.TextValues, values[v].ToString());
                                 }
                             }
                             valid = true;
@@ -239,7 +239,7 @@ namespace App.Remoting
                             mapping.HasOption = true;
                             // HasOption records that the key exists and IsBound that its value is also
                             // non-null; only then is SetItemRange called with the count and the
-                            // entry's FieldId and Column. Without item data bzd is null, so marking ftp
+                            // entry's FieldId and Column. Without item data Item is null, so marking ftp
                             // throws and the empty catch ends this block.
                             if (entry[StringTable.GetString(147902)] != null)
                             {
@@ -247,7 +247,7 @@ namespace App.Remoting
                                 int count = ParseInt(entry[StringTable.GetString(147920)].ToString());
                                 mapping.Column = ParseInt(entry[StringTable.GetString(147942)].ToString());
                                 SetItemRange(result, count, mapping.FieldId, mapping.Column);
-                                ((ItemRecord)mapping.bzd).ftp = true;
+                                ((ItemRecord)mapping.Item).ftp = true;
                             }
                         }
                     }
@@ -260,11 +260,11 @@ namespace App.Remoting
                         // data can still become valid here. A missing key stops the block at that
                         // point and leaves the later fields at their defaults.
                         mapping.Column = ParseInt(entry[StringTable.GetString(147942)].ToString());
-                        // Column overrides the fto value read from the item data. When bzd is null,
+                        // Column overrides the fto value read from the item data. When Item is null,
                         // the assignment throws and the empty catch ignores it.
                         try
                         {
-                            ((ItemRecord)mapping.bzd).fto = mapping.Column;
+                            ((ItemRecord)mapping.Item).fto = mapping.Column;
                         }
                         catch
                         {
