@@ -19,98 +19,98 @@ namespace App.Remoting
 	internal partial class AmfRemotingClient
 	{
 		/// <summary>
-		/// Sends req, res and the ReadSystemValue(obj) value. On success it stores any returned
-		/// token and keeps the reply in lastResponse.
+		/// Sends first, second and the ReadSystemValue(account) value. On success it stores any
+		/// returned token and keeps the reply in lastResponse.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static FluorineFx.ASObject SendAmfRequest(object obj, int req, int res, bool blag)
+		public static FluorineFx.ASObject SendAmfRequest(object account, int first, int second, bool alternate)
 		{
 			// Any exception from a config lookup, cast, post or decode ends here, and the method
 			// returns null instead of throwing.
 			try
 			{
 				Hashtable requestHeaders = null;
-				string text = Resources.StringTable.GetString(145220);
-				// The alternate endpoint text and PrimaryHeaders are chosen when obj is in
-				// DefaultCode and req equals res, or when blag is true. For example, req=res=5
-				// with obj listed takes this branch, while req=5, res=6 with blag false uses
-				// SecondaryHeaders and leaves the base text unchanged.
-				if ((ArrayListContains(Config.ConfigKeys.DefaultCode, obj) && req == res) || blag)
+				string url = Resources.StringTable.GetString(145220);
+				// The alternate endpoint url and PrimaryHeaders are chosen when account is in
+				// DefaultCode and first equals second, or when alternate is true. For example,
+				// first=second=5 with account listed takes this branch, while first=5, second=6
+				// with alternate false uses SecondaryHeaders and leaves the base url unchanged.
+				if ((ArrayListContains(Config.ConfigKeys.DefaultCode, account) && first == second) || alternate)
 				{
-					text = (string)ReplaceText(text, Resources.StringTable.GetString(145310), Resources.StringTable.GetString(145350));
-					requestHeaders = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, obj);
+					url = (string)ReplaceText(url, Resources.StringTable.GetString(145310), Resources.StringTable.GetString(145350));
+					requestHeaders = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, account);
 				}
 				else
 				{
-					requestHeaders = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, obj);
+					requestHeaders = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, account);
 				}
-				// The three replacements run in order A, B, C on text that has already been
+				// The three replacements run in order A, B, C on a url that has already been
 				// chosen, so a later one sees the output of earlier ones. An account that is in
 				// several lists gets all of them.
-				if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, obj))
+				if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, account))
 				{
-					text = (string)ReplaceText(text, Resources.StringTable.GetString(145402), Resources.StringTable.GetString(145432));
+					url = (string)ReplaceText(url, Resources.StringTable.GetString(145402), Resources.StringTable.GetString(145432));
 				}
-				if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, obj))
+				if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, account))
 				{
-					text = (string)ReplaceText(text, Resources.StringTable.GetString(145468), Resources.StringTable.GetString(145498));
+					url = (string)ReplaceText(url, Resources.StringTable.GetString(145468), Resources.StringTable.GetString(145498));
 				}
-				if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, obj))
+				if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, account))
 				{
-					text = (string)ReplaceText(text, Resources.StringTable.GetString(145534), Resources.StringTable.GetString(145564));
+					url = (string)ReplaceText(url, Resources.StringTable.GetString(145534), Resources.StringTable.GetString(145564));
 				}
-				MemoryStream memoryStream = new MemoryStream();
-				FluorineFx.IO.AMFSerializer amfserializer = new FluorineFx.IO.AMFSerializer(memoryStream);
+				MemoryStream stream = new MemoryStream();
+				FluorineFx.IO.AMFSerializer serializer = new FluorineFx.IO.AMFSerializer(stream);
 				// One message with a single body. Its arguments go in as an ArrayList that the
 				// server reads by position.
-				FluorineFx.IO.AMFMessage amfmessage = new FluorineFx.IO.AMFMessage(3);
-				FluorineFx.IO.AMFBody amfbody = new FluorineFx.IO.AMFBody();
-				ArrayList arrayList = new ArrayList();
-				amfbody.Target = Resources.StringTable.GetString(145600);
+				FluorineFx.IO.AMFMessage message = new FluorineFx.IO.AMFMessage(3);
+				FluorineFx.IO.AMFBody body = new FluorineFx.IO.AMFBody();
+				ArrayList arguments = new ArrayList();
+				body.Target = Resources.StringTable.GetString(145600);
 				// The response string ends with 1 here and with 0 in the other two methods.
-				amfbody.Response = (string)ConcatPair(Resources.StringTable.GetString(145676), 1);
-				AddToArrayList(arrayList, ConcatObjects(req));
-				AddToArrayList(arrayList, ConcatObjects(res));
-				// The argument order is req, res, then the ReadSystemValue(obj) value.
-				AddToArrayList(arrayList, ReadSystemValue(obj));
-				amfbody.Content = arrayList;
-				amfmessage.AddBody(amfbody);
-				// Both headers are marked must-understand. If SessionId has no entry for obj,
+				body.Response = (string)ConcatPair(Resources.StringTable.GetString(145676), 1);
+				AddToArrayList(arguments, ConcatObjects(first));
+				AddToArrayList(arguments, ConcatObjects(second));
+				// The argument order is first, second, then the ReadSystemValue(account) value.
+				AddToArrayList(arguments, ReadSystemValue(account));
+				body.Content = arguments;
+				message.AddBody(body);
+				// Both headers are marked must-understand. If SessionId has no entry for account,
 				// ToString throws and the call returns null.
-				FluorineFx.IO.AMFHeader keyHeader = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(145682), true, GetHashtableValue(Config.ConfigKeys.SessionId, obj).ToString());
-				amfmessage.AddHeader(keyHeader);
-				Core.RequestContext context = (Core.RequestContext)GetStoredContext(obj);
+				FluorineFx.IO.AMFHeader keyHeader = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(145682), true, GetHashtableValue(Config.ConfigKeys.SessionId, account).ToString());
+				message.AddHeader(keyHeader);
+				Core.RequestContext context = (Core.RequestContext)GetStoredContext(account);
 				FluorineFx.IO.AMFHeader header = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(145706), true, context.SessionKey);
-				amfmessage.AddHeader(header);
-				amfserializer.WriteMessage(amfmessage);
+				message.AddHeader(header);
+				serializer.WriteMessage(message);
 				// The serializer is flushed before ToByteArray so that any buffered bytes end up
 				// in the posted body.
-				FlushWriter(amfserializer);
-				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, requestHeaders);
-				CloseWriter(amfserializer);
-				CloseStream(memoryStream);
+				FlushWriter(serializer);
+				HTTPResult httpResult = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, requestHeaders);
+				CloseWriter(serializer);
+				CloseStream(stream);
 				// The reply bytes are read back as an AMF message. If there are no bodies or the
 				// first body is not an ASObject, an exception is thrown and the result is null.
-				memoryStream = new MemoryStream(httpResult.b);
-				FluorineFx.IO.AMFDeserializer amfdeserializer = new FluorineFx.IO.AMFDeserializer(memoryStream);
-				FluorineFx.IO.AMFMessage amfmessage2 = amfdeserializer.ReadAMFMessage();
-				FluorineFx.IO.AMFBody amfbody2 = amfmessage2.Bodies[0];
-				FluorineFx.ASObject asobject = (FluorineFx.ASObject)amfbody2.Content;
+				stream = new MemoryStream(httpResult.b);
+				FluorineFx.IO.AMFDeserializer deserializer = new FluorineFx.IO.AMFDeserializer(stream);
+				FluorineFx.IO.AMFMessage responseMessage = deserializer.ReadAMFMessage();
+				FluorineFx.IO.AMFBody responseBody = responseMessage.Bodies[0];
+				FluorineFx.ASObject response = (FluorineFx.ASObject)responseBody.Content;
 				// ApplyItem sees the reply before the token table or lastResponse change.
-				ApplyItem(obj, asobject);
+				ApplyItem(account, response);
 				// Removing the key before adding it keeps a single token per account. When the
 				// reply lacks the key, the previous token stays.
-				if (asobject.ContainsKey(Resources.StringTable.GetString(145728)))
+				if (response.ContainsKey(Resources.StringTable.GetString(145728)))
 				{
-					if (TableContainsKey(Config.ConfigKeys.ResponseTokens, obj))
+					if (TableContainsKey(Config.ConfigKeys.ResponseTokens, account))
 					{
-						RemoveHashtableKey(Config.ConfigKeys.ResponseTokens, obj);
+						RemoveHashtableKey(Config.ConfigKeys.ResponseTokens, account);
 					}
-					TableAddEntry(Config.ConfigKeys.ResponseTokens, obj, asobject[Resources.StringTable.GetString(145750)].ToString());
+					TableAddEntry(Config.ConfigKeys.ResponseTokens, account, response[Resources.StringTable.GetString(145750)].ToString());
 				}
 				// lastResponse is overwritten only when the whole call succeeds.
-				lastResponse = asobject;
-				return asobject;
+				lastResponse = response;
+				return response;
 			}
 			catch (Exception ex)
 			{
@@ -122,73 +122,72 @@ namespace App.Remoting
 		}
 
 		/// <summary>
-		/// Uses the same path with the plain arguments req, res and csid and response number 0. It
-		/// updates no shared state, and any exception is swallowed silently, giving null.
+		/// Uses the same path with the plain arguments first, second and value and response number
+		/// 0. It updates no shared state, and any exception is swallowed silently, giving null.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static FluorineFx.ASObject TrySendAmfRequest(object obj, int req, int res, int csid, bool through)
+		public static FluorineFx.ASObject TrySendAmfRequest(object account, int first, int second, int value, bool alternate)
 		{
 			try
 			{
 				Hashtable requestHeaders = null;
-				string text = Resources.StringTable.GetString(145794);
-				// The branch rule is the same as in SendAmfRequest, with through taking the place
-				// of blag.
-				if ((ArrayListContains(Config.ConfigKeys.DefaultCode, obj) && req == res) || through)
+				string url = Resources.StringTable.GetString(145794);
+				// The branch rule is the same as in SendAmfRequest.
+				if ((ArrayListContains(Config.ConfigKeys.DefaultCode, account) && first == second) || alternate)
 				{
-					text = (string)ReplaceText(text, Resources.StringTable.GetString(145884), Resources.StringTable.GetString(145924));
-					requestHeaders = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, obj);
+					url = (string)ReplaceText(url, Resources.StringTable.GetString(145884), Resources.StringTable.GetString(145924));
+					requestHeaders = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, account);
 				}
 				else
 				{
-					requestHeaders = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, obj);
+					requestHeaders = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, account);
 				}
-				if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, obj))
+				if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, account))
 				{
-					text = (string)ReplaceText(text, Resources.StringTable.GetString(145976), Resources.StringTable.GetString(146006));
+					url = (string)ReplaceText(url, Resources.StringTable.GetString(145976), Resources.StringTable.GetString(146006));
 				}
-				if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, obj))
+				if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, account))
 				{
-					text = (string)ReplaceText(text, Resources.StringTable.GetString(146042), Resources.StringTable.GetString(146072));
+					url = (string)ReplaceText(url, Resources.StringTable.GetString(146042), Resources.StringTable.GetString(146072));
 				}
-				if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, obj))
+				if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, account))
 				{
-					text = (string)ReplaceText(text, Resources.StringTable.GetString(146108), Resources.StringTable.GetString(146138));
+					url = (string)ReplaceText(url, Resources.StringTable.GetString(146108), Resources.StringTable.GetString(146138));
 				}
-				MemoryStream memoryStream = new MemoryStream();
-				FluorineFx.IO.AMFSerializer amfserializer = new FluorineFx.IO.AMFSerializer(memoryStream);
-				FluorineFx.IO.AMFMessage amfmessage = new FluorineFx.IO.AMFMessage(3);
-				FluorineFx.IO.AMFBody amfbody = new FluorineFx.IO.AMFBody();
-				ArrayList arrayList = new ArrayList();
-				amfbody.Target = Resources.StringTable.GetString(146174);
-				amfbody.Response = (string)ConcatPair(Resources.StringTable.GetString(146240), 0);
+				MemoryStream stream = new MemoryStream();
+				FluorineFx.IO.AMFSerializer serializer = new FluorineFx.IO.AMFSerializer(stream);
+				FluorineFx.IO.AMFMessage message = new FluorineFx.IO.AMFMessage(3);
+				FluorineFx.IO.AMFBody body = new FluorineFx.IO.AMFBody();
+				ArrayList arguments = new ArrayList();
+				body.Target = Resources.StringTable.GetString(146174);
+				body.Response = (string)ConcatPair(Resources.StringTable.GetString(146240), 0);
 				// The context is decoded before the arguments are packed, but it is used only for
 				// the session header.
-				Core.RequestContext context = (Core.RequestContext)GetStoredContext(obj);
-				AddToArrayList(arrayList, ConcatObjects(req));
-				AddToArrayList(arrayList, ConcatObjects(res));
-				// Unlike the other methods, there is no ReadSystemValue argument; csid is the
+				Core.RequestContext context = (Core.RequestContext)GetStoredContext(account);
+				AddToArrayList(arguments, ConcatObjects(first));
+				AddToArrayList(arguments, ConcatObjects(second));
+				// Unlike the other methods, there is no ReadSystemValue argument; value is the
 				// third and last argument.
-				AddToArrayList(arrayList, ConcatObjects(csid));
-				amfbody.Content = arrayList;
-				amfmessage.AddBody(amfbody);
-				FluorineFx.IO.AMFHeader keyHeader = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146246), true, GetHashtableValue(Config.ConfigKeys.SessionId, obj).ToString());
-				amfmessage.AddHeader(keyHeader);
+				AddToArrayList(arguments, ConcatObjects(value));
+				body.Content = arguments;
+				message.AddBody(body);
+				FluorineFx.IO.AMFHeader keyHeader = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146246), true, GetHashtableValue(Config.ConfigKeys.SessionId, account).ToString());
+				message.AddHeader(keyHeader);
 				FluorineFx.IO.AMFHeader header = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146270), true, context.SessionKey);
-				amfmessage.AddHeader(header);
-				amfserializer.WriteMessage(amfmessage);
-				FlushWriter(amfserializer);
-				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, requestHeaders);
-				CloseWriter(amfserializer);
-				CloseStream(memoryStream);
-				memoryStream = new MemoryStream(httpResult.b);
-				FluorineFx.IO.AMFDeserializer amfdeserializer = new FluorineFx.IO.AMFDeserializer(memoryStream);
-				FluorineFx.IO.AMFMessage amfmessage2 = amfdeserializer.ReadAMFMessage();
-				amfbody = amfmessage2.Bodies[0];
-				FluorineFx.ASObject asobject = (FluorineFx.ASObject)amfbody.Content;
-				ApplyItem(obj, asobject);
+				message.AddHeader(header);
+				serializer.WriteMessage(message);
+				FlushWriter(serializer);
+				HTTPResult httpResult = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, requestHeaders);
+				CloseWriter(serializer);
+				CloseStream(stream);
+				stream = new MemoryStream(httpResult.b);
+				FluorineFx.IO.AMFDeserializer deserializer = new FluorineFx.IO.AMFDeserializer(stream);
+				FluorineFx.IO.AMFMessage responseMessage = deserializer.ReadAMFMessage();
+				body = responseMessage.Bodies[0];
+				FluorineFx.ASObject response = (FluorineFx.ASObject)body.Content;
+				ApplyItem(account, response);
 				// Neither lastResponse nor the token table is touched here.
-				return asobject;
+				return response;
 			}
 			catch
 			{
@@ -197,77 +196,77 @@ namespace App.Remoting
 		}
 
 		/// <summary>
-		/// Sends four arguments, with csid wrapped in its own one-element list. The reply is kept
+		/// Sends four arguments, with value wrapped in its own one-element list. The reply is kept
 		/// in lastResult, and failures return null silently.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static FluorineFx.ASObject SendAmfRequestOnce(object obj, int req, int res, int csid, bool through)
+		public static FluorineFx.ASObject SendAmfRequestOnce(object account, int first, int second, int value, bool alternate)
 		{
 			try
 			{
 				Hashtable requestHeaders = null;
-				string text = Resources.StringTable.GetString(146292);
-				// The same branch rule applies: through, or a DefaultCode account with req equal
-				// to res, selects the alternate text and PrimaryHeaders.
-				if ((ArrayListContains(Config.ConfigKeys.DefaultCode, obj) && req == res) || through)
+				string url = Resources.StringTable.GetString(146292);
+				// The same branch rule applies: alternate, or a DefaultCode account with first equal
+				// to second, selects the alternate url and PrimaryHeaders.
+				if ((ArrayListContains(Config.ConfigKeys.DefaultCode, account) && first == second) || alternate)
 				{
-					text = (string)ReplaceText(text, Resources.StringTable.GetString(146382), Resources.StringTable.GetString(146422));
-					requestHeaders = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, obj);
+					url = (string)ReplaceText(url, Resources.StringTable.GetString(146382), Resources.StringTable.GetString(146422));
+					requestHeaders = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, account);
 				}
 				else
 				{
-					requestHeaders = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, obj);
+					requestHeaders = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, account);
 				}
-				if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, obj))
+				if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, account))
 				{
-					text = (string)ReplaceText(text, Resources.StringTable.GetString(146474), Resources.StringTable.GetString(146504));
+					url = (string)ReplaceText(url, Resources.StringTable.GetString(146474), Resources.StringTable.GetString(146504));
 				}
-				if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, obj))
+				if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, account))
 				{
-					text = (string)ReplaceText(text, Resources.StringTable.GetString(146540), Resources.StringTable.GetString(146570));
+					url = (string)ReplaceText(url, Resources.StringTable.GetString(146540), Resources.StringTable.GetString(146570));
 				}
-				if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, obj))
+				if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, account))
 				{
-					text = (string)ReplaceText(text, Resources.StringTable.GetString(146606), Resources.StringTable.GetString(146636));
+					url = (string)ReplaceText(url, Resources.StringTable.GetString(146606), Resources.StringTable.GetString(146636));
 				}
-				MemoryStream memoryStream = new MemoryStream();
-				FluorineFx.IO.AMFSerializer amfserializer = new FluorineFx.IO.AMFSerializer(memoryStream);
-				FluorineFx.IO.AMFMessage amfmessage = new FluorineFx.IO.AMFMessage(3);
-				FluorineFx.IO.AMFBody amfbody = new FluorineFx.IO.AMFBody();
-				ArrayList arrayList = new ArrayList();
-				amfbody.Target = Resources.StringTable.GetString(146672);
-				amfbody.Response = (string)ConcatPair(Resources.StringTable.GetString(146714), 0);
-				Core.RequestContext context = (Core.RequestContext)GetStoredContext(obj);
-				AddToArrayList(arrayList, ConcatObjects(req));
-				AddToArrayList(arrayList, ConcatObjects(res));
-				// For csid=7 the content becomes [req, res, [7], system value]. The csid is added
-				// as is, not passed through ConcatObjects like req and res.
-				ArrayList arrayList2 = new ArrayList();
-				AddToArrayList(arrayList2, csid);
-				AddToArrayList(arrayList, arrayList2);
-				AddToArrayList(arrayList, ReadSystemValue(obj));
-				amfbody.Content = arrayList;
-				amfmessage.AddBody(amfbody);
-				FluorineFx.IO.AMFHeader keyHeader = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146720), true, GetHashtableValue(Config.ConfigKeys.SessionId, obj).ToString());
-				amfmessage.AddHeader(keyHeader);
+				MemoryStream stream = new MemoryStream();
+				FluorineFx.IO.AMFSerializer serializer = new FluorineFx.IO.AMFSerializer(stream);
+				FluorineFx.IO.AMFMessage message = new FluorineFx.IO.AMFMessage(3);
+				FluorineFx.IO.AMFBody body = new FluorineFx.IO.AMFBody();
+				ArrayList arguments = new ArrayList();
+				body.Target = Resources.StringTable.GetString(146672);
+				body.Response = (string)ConcatPair(Resources.StringTable.GetString(146714), 0);
+				Core.RequestContext context = (Core.RequestContext)GetStoredContext(account);
+				AddToArrayList(arguments, ConcatObjects(first));
+				AddToArrayList(arguments, ConcatObjects(second));
+				// For value=7 the content becomes [first, second, [7], system value]. The value is
+				// added as is, not passed through ConcatObjects like first and second.
+				ArrayList valueList = new ArrayList();
+				AddToArrayList(valueList, value);
+				AddToArrayList(arguments, valueList);
+				AddToArrayList(arguments, ReadSystemValue(account));
+				body.Content = arguments;
+				message.AddBody(body);
+				FluorineFx.IO.AMFHeader keyHeader = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146720), true, GetHashtableValue(Config.ConfigKeys.SessionId, account).ToString());
+				message.AddHeader(keyHeader);
 				FluorineFx.IO.AMFHeader header = new FluorineFx.IO.AMFHeader(Resources.StringTable.GetString(146744), true, context.SessionKey);
-				amfmessage.AddHeader(header);
-				amfserializer.WriteMessage(amfmessage);
-				FlushWriter(amfserializer);
-				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, requestHeaders);
-				CloseWriter(amfserializer);
-				CloseStream(memoryStream);
+				message.AddHeader(header);
+				serializer.WriteMessage(message);
+				FlushWriter(serializer);
+				HTTPResult httpResult = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, requestHeaders);
+				CloseWriter(serializer);
+				CloseStream(stream);
 				// Only the first body of the reply is read; any further bodies are ignored.
-				memoryStream = new MemoryStream(httpResult.b);
-				FluorineFx.IO.AMFDeserializer amfdeserializer = new FluorineFx.IO.AMFDeserializer(memoryStream);
-				FluorineFx.IO.AMFMessage amfmessage2 = amfdeserializer.ReadAMFMessage();
-				amfbody = amfmessage2.Bodies[0];
-				FluorineFx.ASObject asobject = (FluorineFx.ASObject)amfbody.Content;
-				ApplyItem(obj, asobject);
+				stream = new MemoryStream(httpResult.b);
+				FluorineFx.IO.AMFDeserializer deserializer = new FluorineFx.IO.AMFDeserializer(stream);
+				FluorineFx.IO.AMFMessage responseMessage = deserializer.ReadAMFMessage();
+				body = responseMessage.Bodies[0];
+				FluorineFx.ASObject response = (FluorineFx.ASObject)body.Content;
+				ApplyItem(account, response);
 				// This is stored in lastResult, separate from the lastResponse set by
 				// SendAmfRequest.
-				lastResult = asobject;
-				return asobject;
+				lastResult = response;
+				return response;
 			}
 			catch
 			{
