@@ -34,28 +34,28 @@ namespace App.Remoting
             // method returns null.
             try
             {
-                Hashtable hasht = null;
+                Hashtable headers = null;
                 string url;
-                MemoryStream ms;
-                AMFSerializer amfs;
-                AMFMessage msg;
+                MemoryStream stream;
+                AMFSerializer serializer;
+                AMFMessage message;
                 AMFBody body;
                 ArrayList args;
-                int _content;
+                int responseIndex;
                 RequestContext requestContext;
-                AMFHeader header, header1;
-                HTTPResult rs;
-                AMFDeserializer adclose1;
-                AMFMessage message;
-                AMFBody b;
-                ASObject o;
+                AMFHeader keyHeader, contextHeader;
+                HTTPResult result;
+                AMFDeserializer deserializer;
+                AMFMessage responseMessage;
+                AMFBody responseBody;
+                ASObject content;
                 // Accounts listed under DefaultCode get the PrimaryHeaders table and every other
                 // account gets SecondaryHeaders, so exactly one of the two tables is always sent with
                 // the post.
                 if (ArrayListContains(ConfigKeys.DefaultCode, account))
-                    hasht = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
+                    headers = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
                 else
-                    hasht = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, account);
+                    headers = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, account);
                 // The address starts from a fixed string table entry and is then rewritten by the
                 // checks below.
                 url = StringTable.GetString(156432);
@@ -72,19 +72,19 @@ namespace App.Remoting
                     url = (string)ReplaceText(url, StringTable.GetString(156746), StringTable.GetString(156776));
                 // The serializer writes into this memory stream, whose bytes later become the post
                 // body.
-                ms = new MemoryStream();
-                amfs = new AMFSerializer(ms);
+                stream = new MemoryStream();
+                serializer = new AMFSerializer(stream);
                 // Version 3 makes FluorineFx encode the message in AMF3.
-                msg = new AMFMessage(3);
+                message = new AMFMessage(3);
                 body = new AMFBody();
                 args = new ArrayList();
                 body.Content = args;
                 // The body is sent to this target name with the argument list as its content.
                 body.Target = StringTable.GetString(156812);
-                _content = 0;
-                // _content is always 0 here, so every request from this method carries the same
+                responseIndex = 0;
+                // responseIndex is always 0 here, so every request from this method carries the same
                 // response suffix.
-                body.Response = (string)ConcatPair(StringTable.GetString(156872), _content);
+                body.Response = (string)ConcatPair(StringTable.GetString(156872), responseIndex);
                 // The decoded request context is needed only for the token header below; if this
                 // cast or the later SessionKey read fails, the call returns null.
                 requestContext = (RequestContext)GetStoredContext(account);
@@ -96,35 +96,35 @@ namespace App.Remoting
                 AddToArrayList(args, arg4);
                 AddToArrayList(args, arg5);
                 body.Content = args;
-                msg.AddBody(body);
+                message.AddBody(body);
                 // The true flag marks the header as one the server must understand; a missing
                 // session id makes ToString throw, which ends in the catch.
-                header = new AMFHeader(StringTable.GetString(156878), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
-                msg.AddHeader(header);
-                header1 = new AMFHeader(StringTable.GetString(156902), true, requestContext.SessionKey);
-                msg.AddHeader(header1);
+                keyHeader = new AMFHeader(StringTable.GetString(156878), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
+                message.AddHeader(keyHeader);
+                contextHeader = new AMFHeader(StringTable.GetString(156902), true, requestContext.SessionKey);
+                message.AddHeader(contextHeader);
                 // The message is written and the writer flushed before ToByteArray reads the
                 // stream, so the posted bytes hold the whole message.
-                amfs.WriteMessage(msg);
-                FlushWriter(amfs);
+                serializer.WriteMessage(message);
+                FlushWriter(serializer);
                 // The request goes out with the header table chosen at the top and the default
                 // timeout; the writer and stream are closed only after the post returns.
-                rs = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.DefaultTimeout, null, hasht);
-                CloseWriter(amfs);
-                CloseStream(ms);
-                // The reply bytes in rs.b are wrapped in a new stream for the deserializer; a null
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
+                CloseWriter(serializer);
+                CloseStream(stream);
+                // The reply bytes in result.b are wrapped in a new stream for the deserializer; a null
                 // result throws here and the call returns null.
-                ms = new MemoryStream(rs.b);
-                adclose1 = new AMFDeserializer(ms);
-                message = adclose1.ReadAMFMessage();
+                stream = new MemoryStream(result.b);
+                deserializer = new AMFDeserializer(stream);
+                responseMessage = deserializer.ReadAMFMessage();
                 // Only the first reply body is used; a reply with no bodies, or one whose content
                 // is not an ASObject, throws and the call returns null.
-                b = message.Bodies[0];
-                o = (ASObject)b.Content;
+                responseBody = responseMessage.Bodies[0];
+                content = (ASObject)responseBody.Content;
                 // The reply is passed to ApplyItem for the account before the same object is
                 // returned to the caller.
-                ApplyItem(account, o);
-                return o;
+                ApplyItem(account, content);
+                return content;
             }
             catch (Exception e)
             {
@@ -145,25 +145,25 @@ namespace App.Remoting
         {
             try
             {
-                Hashtable hasht = null;
+                Hashtable headers = null;
                 string url;
-                MemoryStream ms;
-                AMFSerializer amfs;
-                AMFMessage msg;
+                MemoryStream stream;
+                AMFSerializer serializer;
+                AMFMessage message;
                 AMFBody body;
                 ArrayList args;
-                int _content;
+                int responseIndex;
                 RequestContext requestContext;
-                AMFHeader header, header1;
-                HTTPResult rs;
-                AMFDeserializer adclose1;
-                AMFMessage message;
-                AMFBody b;
-                ASObject o;
+                AMFHeader keyHeader, contextHeader;
+                HTTPResult result;
+                AMFDeserializer deserializer;
+                AMFMessage responseMessage;
+                AMFBody responseBody;
+                ASObject content;
                 if (ArrayListContains(ConfigKeys.DefaultCode, account))
-                    hasht = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
+                    headers = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
                 else
-                    hasht = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, account);
+                    headers = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, account);
                 // The base address and each replacement pair come from this method's own entries,
                 // so changing one method's address leaves the others unchanged.
                 url = StringTable.GetString(156924);
@@ -175,41 +175,41 @@ namespace App.Remoting
                     url = (string)ReplaceText(url, StringTable.GetString(157172), StringTable.GetString(157202));
                 if (ArrayListContains(ConfigKeys.RewriteCodesC, account))
                     url = (string)ReplaceText(url, StringTable.GetString(157238), StringTable.GetString(157268));
-                ms = new MemoryStream();
-                amfs = new AMFSerializer(ms);
-                msg = new AMFMessage(3);
+                stream = new MemoryStream();
+                serializer = new AMFSerializer(stream);
+                message = new AMFMessage(3);
                 body = new AMFBody();
                 args = new ArrayList();
                 body.Content = args;
                 body.Target = StringTable.GetString(157304);
-                _content = 0;
-                body.Response = (string)ConcatPair(StringTable.GetString(157366), _content);
+                responseIndex = 0;
+                body.Response = (string)ConcatPair(StringTable.GetString(157366), responseIndex);
                 requestContext = (RequestContext)GetStoredContext(account);
                 // The first argument goes through ConcatObjects and the second is added as a plain
                 // int, in this order.
                 AddToArrayList(args, ConcatObjects(arg1));
                 AddToArrayList(args, arg2);
                 body.Content = args;
-                msg.AddBody(body);
-                header = new AMFHeader(StringTable.GetString(157372), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
-                msg.AddHeader(header);
-                header1 = new AMFHeader(StringTable.GetString(157396), true, requestContext.SessionKey);
-                msg.AddHeader(header1);
-                amfs.WriteMessage(msg);
-                FlushWriter(amfs);
+                message.AddBody(body);
+                keyHeader = new AMFHeader(StringTable.GetString(157372), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
+                message.AddHeader(keyHeader);
+                contextHeader = new AMFHeader(StringTable.GetString(157396), true, requestContext.SessionKey);
+                message.AddHeader(contextHeader);
+                serializer.WriteMessage(message);
+                FlushWriter(serializer);
                 // The post uses the same options as the other methods, so only the address and the
                 // message bytes differ.
-                rs = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.DefaultTimeout, null, hasht);
-                CloseWriter(amfs);
-                CloseStream(ms);
-                ms = new MemoryStream(rs.b);
-                adclose1 = new AMFDeserializer(ms);
-                message = adclose1.ReadAMFMessage();
-                b = message.Bodies[0];
-                o = (ASObject)b.Content;
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
+                CloseWriter(serializer);
+                CloseStream(stream);
+                stream = new MemoryStream(result.b);
+                deserializer = new AMFDeserializer(stream);
+                responseMessage = deserializer.ReadAMFMessage();
+                responseBody = responseMessage.Bodies[0];
+                content = (ASObject)responseBody.Content;
                 // As in the other methods, ApplyItem sees the reply before the caller does.
-                ApplyItem(account, o);
-                return o;
+                ApplyItem(account, content);
+                return content;
             }
             catch (Exception e)
             {
@@ -228,25 +228,25 @@ namespace App.Remoting
         {
             try
             {
-                Hashtable hasht = null;
+                Hashtable headers = null;
                 string url;
-                MemoryStream ms;
-                AMFSerializer amfs;
-                AMFMessage msg;
+                MemoryStream stream;
+                AMFSerializer serializer;
+                AMFMessage message;
                 AMFBody body;
                 ArrayList args;
-                int _content;
+                int responseIndex;
                 RequestContext requestContext;
-                AMFHeader header, header1;
-                HTTPResult rs;
-                AMFDeserializer adclose1;
-                AMFMessage message;
-                AMFBody b;
-                ASObject o;
+                AMFHeader keyHeader, contextHeader;
+                HTTPResult result;
+                AMFDeserializer deserializer;
+                AMFMessage responseMessage;
+                AMFBody responseBody;
+                ASObject content;
                 if (ArrayListContains(ConfigKeys.DefaultCode, account))
-                    hasht = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
+                    headers = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
                 else
-                    hasht = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, account);
+                    headers = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, account);
                 url = StringTable.GetString(157418);
                 if (ArrayListContains(ConfigKeys.DefaultCode, account))
                     url = (string)ReplaceText(url, StringTable.GetString(157508), StringTable.GetString(157548));
@@ -256,15 +256,15 @@ namespace App.Remoting
                     url = (string)ReplaceText(url, StringTable.GetString(157666), StringTable.GetString(157696));
                 if (ArrayListContains(ConfigKeys.RewriteCodesC, account))
                     url = (string)ReplaceText(url, StringTable.GetString(157732), StringTable.GetString(157762));
-                ms = new MemoryStream();
-                amfs = new AMFSerializer(ms);
-                msg = new AMFMessage(3);
+                stream = new MemoryStream();
+                serializer = new AMFSerializer(stream);
+                message = new AMFMessage(3);
                 body = new AMFBody();
                 args = new ArrayList();
                 body.Content = args;
                 body.Target = StringTable.GetString(157798);
-                _content = 0;
-                body.Response = (string)ConcatPair(StringTable.GetString(157858), _content);
+                responseIndex = 0;
+                body.Response = (string)ConcatPair(StringTable.GetString(157858), responseIndex);
                 requestContext = (RequestContext)GetStoredContext(account);
                 // Here both int arguments pass through ConcatObjects, unlike the other methods,
                 // where only the first does.
@@ -274,26 +274,26 @@ namespace App.Remoting
                 // three positional values.
                 AddToArrayList(args, arg3 ?? "");
                 body.Content = args;
-                msg.AddBody(body);
-                header = new AMFHeader(StringTable.GetString(157864), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
-                msg.AddHeader(header);
-                header1 = new AMFHeader(StringTable.GetString(157888), true, requestContext.SessionKey);
-                msg.AddHeader(header1);
-                amfs.WriteMessage(msg);
-                FlushWriter(amfs);
+                message.AddBody(body);
+                keyHeader = new AMFHeader(StringTable.GetString(157864), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
+                message.AddHeader(keyHeader);
+                contextHeader = new AMFHeader(StringTable.GetString(157888), true, requestContext.SessionKey);
+                message.AddHeader(contextHeader);
+                serializer.WriteMessage(message);
+                FlushWriter(serializer);
                 // The same header table chosen at the top of this method goes with the post.
-                rs = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.DefaultTimeout, null, hasht);
-                CloseWriter(amfs);
-                CloseStream(ms);
-                ms = new MemoryStream(rs.b);
-                adclose1 = new AMFDeserializer(ms);
-                message = adclose1.ReadAMFMessage();
-                b = message.Bodies[0];
+                result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
+                CloseWriter(serializer);
+                CloseStream(stream);
+                stream = new MemoryStream(result.b);
+                deserializer = new AMFDeserializer(stream);
+                responseMessage = deserializer.ReadAMFMessage();
+                responseBody = responseMessage.Bodies[0];
                 // A reply whose first body is not an ASObject throws here and the call returns
                 // null.
-                o = (ASObject)b.Content;
-                ApplyItem(account, o);
-                return o;
+                content = (ASObject)responseBody.Content;
+                ApplyItem(account, content);
+                return content;
             }
             catch (Exception e)
             {
