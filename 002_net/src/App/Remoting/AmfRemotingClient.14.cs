@@ -24,17 +24,17 @@ namespace App.Remoting
 		/// The reply goes to ApplyItem; a failure throws to the caller.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void DispatchItem(object context, object target)
+		internal static void DispatchItem(object account, object target)
 		{
-			Hashtable headers = (Hashtable)GetHashtableValue(ArrayListContains(ConfigKeys.DefaultCode, context) ? ConfigKeys.PrimaryHeaders : ConfigKeys.SecondaryHeaders, context);
+			Hashtable headers = (Hashtable)GetHashtableValue(ArrayListContains(ConfigKeys.DefaultCode, account) ? ConfigKeys.PrimaryHeaders : ConfigKeys.SecondaryHeaders, account);
 			string url = StringTable.GetString(157910);
-			if (ArrayListContains(ConfigKeys.DefaultCode, context))
+			if (ArrayListContains(ConfigKeys.DefaultCode, account))
 				url = (string)ReplaceText(url, StringTable.GetString(158000), StringTable.GetString(158040));
-			if (ArrayListContains(ConfigKeys.RewriteCodesA, context))
+			if (ArrayListContains(ConfigKeys.RewriteCodesA, account))
 				url = (string)ReplaceText(url, StringTable.GetString(158092), StringTable.GetString(158122));
-			if (ArrayListContains(ConfigKeys.RewriteCodesB, context))
+			if (ArrayListContains(ConfigKeys.RewriteCodesB, account))
 				url = (string)ReplaceText(url, StringTable.GetString(158158), StringTable.GetString(158188));
-			if (ArrayListContains(ConfigKeys.RewriteCodesC, context))
+			if (ArrayListContains(ConfigKeys.RewriteCodesC, account))
 				url = (string)ReplaceText(url, StringTable.GetString(158224), StringTable.GetString(158254));
 			MemoryStream stream = new MemoryStream();
 			AMFSerializer serializer = new AMFSerializer(stream);
@@ -44,13 +44,13 @@ namespace App.Remoting
 			body.Response = (string)ConcatPair(StringTable.GetString(158336), 0);
 			body.Content = new ArrayList();
 			message.AddBody(body);
-			message.AddHeader(new AMFHeader(StringTable.GetString(158342), true, GetHashtableValue(ConfigKeys.SessionId, context).ToString()));
-			message.AddHeader(new AMFHeader(StringTable.GetString(158366), true, ((RequestContext)GetStoredContext(context)).SessionKey));
+			message.AddHeader(new AMFHeader(StringTable.GetString(158342), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString()));
+			message.AddHeader(new AMFHeader(StringTable.GetString(158366), true, ((RequestContext)GetStoredContext(account)).SessionKey));
 			serializer.WriteMessage(message);
 			FlushWriter(serializer);
 			HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
 			CloseWriter(serializer);
-			ApplyItem(context, new AMFDeserializer(new MemoryStream(result.b)).ReadAMFMessage().Bodies[0].Content);
+			ApplyItem(account, new AMFDeserializer(new MemoryStream(result.b)).ReadAMFMessage().Bodies[0].Content);
 		}
 	}
 }

@@ -1,12 +1,12 @@
 /*
  * Sends remoting calls to the game server in three forms, each building an AMF message by hand,
  * posting it over HTTP and reading back the first body of the reply. All three follow the same
- * steps: pick an HTTP header table based on whether the context is in the default-code list, then
- * rewrite an endpoint template for each server-variant list that contains the context. Next they
+ * steps: pick an HTTP header table based on whether the account is in the default-code list, then
+ * rewrite an endpoint template for each server-variant list that contains the account. Next they
  * attach the session id and session key as AMF headers, and finally pass the decoded reply to
  * ApplyItem before reading any fields. InvokeAmfCall sends four arguments and returns the reply.
- * SendAmfRequest retries up to three times and copies status and progress counters into context
- * state. SendAmfPacket dispatches a follow-up action built from a number in the reply.
+ * SendAmfRequest retries up to three times and copies status and progress counters into the
+ * account's state. SendAmfPacket dispatches a follow-up action built from a number in the reply.
  */
 using System;
 using System.Collections;
@@ -29,83 +29,83 @@ namespace App.Remoting
     /// null. The arguments sent are the command as text, the value, extra (an empty string when
     /// extra is null) and count. A count of 0 is sent as 1, while a count of 5 is sent as 5.
     /// </summary>
-    public static ASObject InvokeAmfCall(object context, int command, int value, object extra, int count)
+    public static ASObject InvokeAmfCall(object account, int command, int value, object extra, int count)
     {
       try
       {
-        Hashtable hashtable = (Hashtable) null;
-        // Contexts in the default-code list use the main header table. Every other context falls
+        Hashtable headers = (Hashtable) null;
+        // Accounts in the default-code list use the main header table. Every other account falls
         // back to the alternate table, including one that is in no list at all.
-        if (ArrayListContains(ConfigKeys.DefaultCode, context))
-          hashtable = (Hashtable) GetHashtableValue(ConfigKeys.PrimaryHeaders, context);
+        if (ArrayListContains(ConfigKeys.DefaultCode, account))
+          headers = (Hashtable) GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
         else
-          hashtable = (Hashtable) GetHashtableValue(ConfigKeys.SecondaryHeaders, context);
-        // The endpoint starts as a template and is rewritten by independent checks. A context
-        // listed in several variants gets every matching replacement, in this order, and a context
+          headers = (Hashtable) GetHashtableValue(ConfigKeys.SecondaryHeaders, account);
+        // The endpoint starts as a template and is rewritten by independent checks. An account
+        // listed in several variants gets every matching replacement, in this order, and an account
         // in none keeps the template unchanged.
-        string index = StringTable.GetString(157910);
-        if (ArrayListContains(ConfigKeys.DefaultCode, context))
-          index = (string) ReplaceText(index, StringTable.GetString(158000), StringTable.GetString(158040));
-        if (ArrayListContains(ConfigKeys.RewriteCodesA, context))
-          index = (string) ReplaceText(index, StringTable.GetString(158092), StringTable.GetString(158122));
-        if (ArrayListContains(ConfigKeys.RewriteCodesB, context))
-          index = (string) ReplaceText(index, StringTable.GetString(158158), StringTable.GetString(158188));
-        if (ArrayListContains(ConfigKeys.RewriteCodesC, context))
-          index = (string) ReplaceText(index, StringTable.GetString(158224), StringTable.GetString(158254));
+        string url = StringTable.GetString(157910);
+        if (ArrayListContains(ConfigKeys.DefaultCode, account))
+          url = (string) ReplaceText(url, StringTable.GetString(158000), StringTable.GetString(158040));
+        if (ArrayListContains(ConfigKeys.RewriteCodesA, account))
+          url = (string) ReplaceText(url, StringTable.GetString(158092), StringTable.GetString(158122));
+        if (ArrayListContains(ConfigKeys.RewriteCodesB, account))
+          url = (string) ReplaceText(url, StringTable.GetString(158158), StringTable.GetString(158188));
+        if (ArrayListContains(ConfigKeys.RewriteCodesC, account))
+          url = (string) ReplaceText(url, StringTable.GetString(158224), StringTable.GetString(158254));
 
-        MemoryStream memoryStream = new MemoryStream();
-        AMFSerializer amfSerializer = new AMFSerializer((Stream) memoryStream);
+        MemoryStream stream = new MemoryStream();
+        AMFSerializer serializer = new AMFSerializer((Stream) stream);
         // A new stream, serializer and version 3 message are created on every call, so no message
         // state carries over between calls.
-        AMFMessage amfMessage = new AMFMessage((ushort) 3);
+        AMFMessage message = new AMFMessage((ushort) 3);
         AMFBody body = new AMFBody();
-        ArrayList arrayList = new ArrayList();
-        body.Content = (object) arrayList;
+        ArrayList arguments = new ArrayList();
+        body.Content = (object) arguments;
         body.Target = StringTable.GetString(158290);
-        int num = 0;
+        int responseIndex = 0;
         // The response id is the fixed prefix joined with 0, because the message carries exactly
         // one body.
-        body.Response = (string) ConcatPair(StringTable.GetString(158336), (object) num);
-        // The context is decoded here to supply the session key header. If the context decodes to
+        body.Response = (string) ConcatPair(StringTable.GetString(158336), (object) responseIndex);
+        // The account's context is decoded here to supply the session key header. If it decodes to
         // the wrong type, the cast throws and control moves to the catch.
-        RequestContext userInfo = (RequestContext) GetStoredContext(context);
-        AddToArrayList(arrayList, ConcatObjects((object) command));
-        AddToArrayList(arrayList, (object) value);
-        AddToArrayList(arrayList, extra ?? "");
-        AddToArrayList(arrayList, (object) (count == 0 ? 1 : count));
-        body.Content = (object) arrayList;
-        amfMessage.AddBody(body);
+        RequestContext requestContext = (RequestContext) GetStoredContext(account);
+        AddToArrayList(arguments, ConcatObjects((object) command));
+        AddToArrayList(arguments, (object) value);
+        AddToArrayList(arguments, extra ?? "");
+        AddToArrayList(arguments, (object) (count == 0 ? 1 : count));
+        body.Content = (object) arguments;
+        message.AddBody(body);
         // Both headers are marked as required. The session id entry is turned into text, so a null
         // entry throws before anything is sent.
-        AMFHeader ampfHeader1 = new AMFHeader(StringTable.GetString(158342), true, (object) GetHashtableValue(ConfigKeys.SessionId, context).ToString());
-        amfMessage.AddHeader(ampfHeader1);
-        AMFHeader ampfHeader2 = new AMFHeader(StringTable.GetString(158366), true, userInfo.SessionKey);
-        amfMessage.AddHeader(ampfHeader2);
-        amfSerializer.WriteMessage(amfMessage);
+        AMFHeader keyHeader = new AMFHeader(StringTable.GetString(158342), true, (object) GetHashtableValue(ConfigKeys.SessionId, account).ToString());
+        message.AddHeader(keyHeader);
+        AMFHeader contextHeader = new AMFHeader(StringTable.GetString(158366), true, requestContext.SessionKey);
+        message.AddHeader(contextHeader);
+        serializer.WriteMessage(message);
         // Flushing before ToByteArray ensures every serialized byte is in the stream when the
         // request body is copied out of it.
-        FlushWriter(amfSerializer);
+        FlushWriter(serializer);
 
         // The post uses the default timeout and the header table chosen above. The writer and
         // stream are closed only after the body bytes have been copied.
-        HTTPResult httpResult = (HTTPResult) PostAmfRequest(index, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, hashtable);
-        CloseWriter(amfSerializer);
-        CloseStream(memoryStream);
+        HTTPResult httpResult = (HTTPResult) PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
+        CloseWriter(serializer);
+        CloseStream(stream);
 
         // The reply bytes are read as one whole message and only the first body is used. An empty
         // body list throws, which leads to the catch and a null return.
-        memoryStream = new MemoryStream(httpResult.b);
-        AMFDeserializer amfDeserializer = new AMFDeserializer((Stream) memoryStream);
-        AMFMessage amfMessage1 = amfDeserializer.ReadAMFMessage();
-        AMFBody amfBody = amfMessage1.Bodies[0];
-        ASObject response = (ASObject) amfBody.Content;
+        stream = new MemoryStream(httpResult.b);
+        AMFDeserializer deserializer = new AMFDeserializer((Stream) stream);
+        AMFMessage responseMessage = deserializer.ReadAMFMessage();
+        AMFBody responseBody = responseMessage.Bodies[0];
+        ASObject response = (ASObject) responseBody.Content;
         // ApplyItem runs before any field is checked, so local state is updated even if the result
         // field is missing or does not match.
-        ApplyItem(context, response);
+        ApplyItem(account, response);
         // A fixed follow-up action is dispatched only when the result field equals the expected
         // text. If the field is missing, ToString throws after state has already been applied.
         if (AreStringsEqual(response[StringTable.GetString(158388)].ToString(), StringTable.GetString(158404)))
-          DispatchItem(context, StringTable.GetString(158410));
+          DispatchItem(account, StringTable.GetString(158410));
         return response;
       }
       catch (Exception ex)
@@ -122,72 +122,72 @@ namespace App.Remoting
     /// once, while any exception moves on to the next attempt. After three failures the method
     /// returns without signalling the caller.
     /// </summary>
-    public static void SendAmfRequest(object context, int command)
+    public static void SendAmfRequest(object account, int command)
     {
-      int num1 = 0;
-      while (num1 < 3)
+      int attempt = 0;
+      while (attempt < 3)
       {
         try
         {
-          Hashtable hashtable = (Hashtable) null;
-          if (ArrayListContains(ConfigKeys.DefaultCode, context))
-            hashtable = (Hashtable) GetHashtableValue(ConfigKeys.PrimaryHeaders, context);
+          Hashtable headers = (Hashtable) null;
+          if (ArrayListContains(ConfigKeys.DefaultCode, account))
+            headers = (Hashtable) GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
           else
-            hashtable = (Hashtable) GetHashtableValue(ConfigKeys.SecondaryHeaders, context);
+            headers = (Hashtable) GetHashtableValue(ConfigKeys.SecondaryHeaders, account);
           // Uses its own endpoint template, replacement pairs and body target, but applies the
           // same variant rules as InvokeAmfCall.
-          string index = StringTable.GetString(158426);
-          if (ArrayListContains(ConfigKeys.DefaultCode, context))
-            index = (string) ReplaceText(index, StringTable.GetString(158516), StringTable.GetString(158556));
-          if (ArrayListContains(ConfigKeys.RewriteCodesA, context))
-            index = (string) ReplaceText(index, StringTable.GetString(158608), StringTable.GetString(158638));
-          if (ArrayListContains(ConfigKeys.RewriteCodesB, context))
-            index = (string) ReplaceText(index, StringTable.GetString(158674), StringTable.GetString(158704));
-          if (ArrayListContains(ConfigKeys.RewriteCodesC, context))
-            index = (string) ReplaceText(index, StringTable.GetString(158740), StringTable.GetString(158770));
+          string url = StringTable.GetString(158426);
+          if (ArrayListContains(ConfigKeys.DefaultCode, account))
+            url = (string) ReplaceText(url, StringTable.GetString(158516), StringTable.GetString(158556));
+          if (ArrayListContains(ConfigKeys.RewriteCodesA, account))
+            url = (string) ReplaceText(url, StringTable.GetString(158608), StringTable.GetString(158638));
+          if (ArrayListContains(ConfigKeys.RewriteCodesB, account))
+            url = (string) ReplaceText(url, StringTable.GetString(158674), StringTable.GetString(158704));
+          if (ArrayListContains(ConfigKeys.RewriteCodesC, account))
+            url = (string) ReplaceText(url, StringTable.GetString(158740), StringTable.GetString(158770));
 
-          MemoryStream memoryStream = new MemoryStream();
-          AMFSerializer amfSerializer = new AMFSerializer((Stream) memoryStream);
-          AMFMessage amfMessage = new AMFMessage((ushort) 3);
+          MemoryStream stream = new MemoryStream();
+          AMFSerializer serializer = new AMFSerializer((Stream) stream);
+          AMFMessage message = new AMFMessage((ushort) 3);
           AMFBody body = new AMFBody();
-          ArrayList arrayList = new ArrayList();
-          body.Content = (object) arrayList;
+          ArrayList arguments = new ArrayList();
+          body.Content = (object) arguments;
           body.Target = StringTable.GetString(158806);
-          int num3 = 0;
-          body.Response = (string) ConcatPair(StringTable.GetString(158864), (object) num3);
-          RequestContext userInfo = (RequestContext) GetStoredContext(context);
-          AddToArrayList(arrayList, ConcatObjects((object) command));
-          body.Content = (object) arrayList;
-          amfMessage.AddBody(body);
-          AMFHeader ampfHeader1 = new AMFHeader(StringTable.GetString(158870), true, (object) GetHashtableValue(ConfigKeys.SessionId, context).ToString());
-          amfMessage.AddHeader(ampfHeader1);
-          AMFHeader ampfHeader2 = new AMFHeader(StringTable.GetString(158894), true, userInfo.SessionKey);
-          amfMessage.AddHeader(ampfHeader2);
-          amfSerializer.WriteMessage(amfMessage);
-          FlushWriter(amfSerializer);
+          int responseIndex = 0;
+          body.Response = (string) ConcatPair(StringTable.GetString(158864), (object) responseIndex);
+          RequestContext requestContext = (RequestContext) GetStoredContext(account);
+          AddToArrayList(arguments, ConcatObjects((object) command));
+          body.Content = (object) arguments;
+          message.AddBody(body);
+          AMFHeader keyHeader = new AMFHeader(StringTable.GetString(158870), true, (object) GetHashtableValue(ConfigKeys.SessionId, account).ToString());
+          message.AddHeader(keyHeader);
+          AMFHeader contextHeader = new AMFHeader(StringTable.GetString(158894), true, requestContext.SessionKey);
+          message.AddHeader(contextHeader);
+          serializer.WriteMessage(message);
+          FlushWriter(serializer);
 
-          HTTPResult httpResult = (HTTPResult) PostAmfRequest(index, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, hashtable);
-          CloseWriter(amfSerializer);
-          CloseStream(memoryStream);
+          HTTPResult httpResult = (HTTPResult) PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
+          CloseWriter(serializer);
+          CloseStream(stream);
 
-          memoryStream = new MemoryStream(httpResult.b);
-          AMFDeserializer amfDeserializer = new AMFDeserializer((Stream) memoryStream);
-          AMFMessage amfMessage1 = amfDeserializer.ReadAMFMessage();
-          AMFBody amfBody = amfMessage1.Bodies[0];
-          ASObject fk = (ASObject) amfBody.Content;
-          ApplyItem(context, fk);
+          stream = new MemoryStream(httpResult.b);
+          AMFDeserializer deserializer = new AMFDeserializer((Stream) stream);
+          AMFMessage responseMessage = deserializer.ReadAMFMessage();
+          AMFBody responseBody = responseMessage.Bodies[0];
+          ASObject response = (ASObject) responseBody.Content;
+          ApplyItem(account, response);
           // After ApplyItem, the context is decoded again and the reply's status field is parsed
           // as an integer into it.
-          RequestContext userInfo1 = (RequestContext) GetStoredContext(context);
-          userInfo1.Status = ParseInt(fk[StringTable.GetString(158916)].ToString());
+          RequestContext storedContext = (RequestContext) GetStoredContext(account);
+          storedContext.Status = ParseInt(response[StringTable.GetString(158916)].ToString());
           // The reply variable is replaced here by a nested object, so the two counters below are
           // read from that inner object, not from the top level.
-          fk = (ASObject) fk[StringTable.GetString(158962)];
-          ConnectionInfo fe = (ConnectionInfo) GetHashtableValue(ServiceKeys.LocatorKey, context);
+          response = (ASObject) response[StringTable.GetString(158962)];
+          ConnectionInfo connection = (ConnectionInfo) GetHashtableValue(ServiceKeys.LocatorKey, account);
           // If either counter fails to parse, Status has already been written while the counters
           // are left as they were, and the loop sends the whole request again.
-          fe.Current = ParseInt(fk[StringTable.GetString(158984)].ToString());
-          fe.Total = ParseInt(fk[StringTable.GetString(159004)].ToString());
+          connection.Current = ParseInt(response[StringTable.GetString(158984)].ToString());
+          connection.Total = ParseInt(response[StringTable.GetString(159004)].ToString());
           return;
         }
         catch (Exception ex)
@@ -196,7 +196,7 @@ namespace App.Remoting
         }
         // The attempt counter only advances after a failure, because a successful pass has already
         // returned.
-        ++num1;
+        ++attempt;
       }
     }
 
@@ -204,62 +204,62 @@ namespace App.Remoting
     /// Sends a single command argument exactly once, with no retry and no return value. Any
     /// exception ends the call inside the catch.
     /// </summary>
-    public static void SendAmfPacket(object context, int command)
+    public static void SendAmfPacket(object account, int command)
     {
       try
       {
-        Hashtable hashtable = (Hashtable) null;
-        if (ArrayListContains(ConfigKeys.DefaultCode, context))
-          hashtable = (Hashtable) GetHashtableValue(ConfigKeys.PrimaryHeaders, context);
+        Hashtable headers = (Hashtable) null;
+        if (ArrayListContains(ConfigKeys.DefaultCode, account))
+          headers = (Hashtable) GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
         else
-          hashtable = (Hashtable) GetHashtableValue(ConfigKeys.SecondaryHeaders, context);
-        string index = StringTable.GetString(159026);
-        if (ArrayListContains(ConfigKeys.DefaultCode, context))
-          index = (string) ReplaceText(index, StringTable.GetString(159116), StringTable.GetString(159156));
-        if (ArrayListContains(ConfigKeys.RewriteCodesA, context))
-          index = (string) ReplaceText(index, StringTable.GetString(159208), StringTable.GetString(159238));
-        if (ArrayListContains(ConfigKeys.RewriteCodesB, context))
-          index = (string) ReplaceText(index, StringTable.GetString(159274), StringTable.GetString(159304));
-        if (ArrayListContains(ConfigKeys.RewriteCodesC, context))
-          index = (string) ReplaceText(index, StringTable.GetString(159340), StringTable.GetString(159370));
+          headers = (Hashtable) GetHashtableValue(ConfigKeys.SecondaryHeaders, account);
+        string url = StringTable.GetString(159026);
+        if (ArrayListContains(ConfigKeys.DefaultCode, account))
+          url = (string) ReplaceText(url, StringTable.GetString(159116), StringTable.GetString(159156));
+        if (ArrayListContains(ConfigKeys.RewriteCodesA, account))
+          url = (string) ReplaceText(url, StringTable.GetString(159208), StringTable.GetString(159238));
+        if (ArrayListContains(ConfigKeys.RewriteCodesB, account))
+          url = (string) ReplaceText(url, StringTable.GetString(159274), StringTable.GetString(159304));
+        if (ArrayListContains(ConfigKeys.RewriteCodesC, account))
+          url = (string) ReplaceText(url, StringTable.GetString(159340), StringTable.GetString(159370));
 
-        MemoryStream memoryStream = new MemoryStream();
-        AMFSerializer amfSerializer = new AMFSerializer((Stream) memoryStream);
-        AMFMessage amfMessage = new AMFMessage((ushort) 3);
+        MemoryStream stream = new MemoryStream();
+        AMFSerializer serializer = new AMFSerializer((Stream) stream);
+        AMFMessage message = new AMFMessage((ushort) 3);
         AMFBody body = new AMFBody();
-        ArrayList arrayList = new ArrayList();
-        body.Content = (object) arrayList;
+        ArrayList arguments = new ArrayList();
+        body.Content = (object) arguments;
         body.Target = StringTable.GetString(159406);
-        int num = 0;
-        body.Response = (string) ConcatPair(StringTable.GetString(159480), (object) num);
-        RequestContext userInfo = (RequestContext) GetStoredContext(context);
-        AddToArrayList(arrayList, ConcatObjects((object) command));
-        body.Content = (object) arrayList;
-        amfMessage.AddBody(body);
-        AMFHeader ampfHeader1 = new AMFHeader(StringTable.GetString(159486), true, (object) GetHashtableValue(ConfigKeys.SessionId, context).ToString());
-        amfMessage.AddHeader(ampfHeader1);
-        AMFHeader ampfHeader2 = new AMFHeader(StringTable.GetString(159510), true, userInfo.SessionKey);
-        amfMessage.AddHeader(ampfHeader2);
-        amfSerializer.WriteMessage(amfMessage);
-        FlushWriter(amfSerializer);
+        int responseIndex = 0;
+        body.Response = (string) ConcatPair(StringTable.GetString(159480), (object) responseIndex);
+        RequestContext requestContext = (RequestContext) GetStoredContext(account);
+        AddToArrayList(arguments, ConcatObjects((object) command));
+        body.Content = (object) arguments;
+        message.AddBody(body);
+        AMFHeader keyHeader = new AMFHeader(StringTable.GetString(159486), true, (object) GetHashtableValue(ConfigKeys.SessionId, account).ToString());
+        message.AddHeader(keyHeader);
+        AMFHeader contextHeader = new AMFHeader(StringTable.GetString(159510), true, requestContext.SessionKey);
+        message.AddHeader(contextHeader);
+        serializer.WriteMessage(message);
+        FlushWriter(serializer);
 
-        HTTPResult httpResult = (HTTPResult) PostAmfRequest(index, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, hashtable);
-        CloseWriter(amfSerializer);
-        CloseStream(memoryStream);
+        HTTPResult httpResult = (HTTPResult) PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
+        CloseWriter(serializer);
+        CloseStream(stream);
 
-        memoryStream = new MemoryStream(httpResult.b);
-        AMFDeserializer amfDeserializer = new AMFDeserializer((Stream) memoryStream);
-        AMFMessage amfMessage1 = amfDeserializer.ReadAMFMessage();
-        AMFBody amfBody = amfMessage1.Bodies[0];
-        ASObject response = (ASObject) amfBody.Content;
-        ApplyItem(context, response);
+        stream = new MemoryStream(httpResult.b);
+        AMFDeserializer deserializer = new AMFDeserializer((Stream) stream);
+        AMFMessage responseMessage = deserializer.ReadAMFMessage();
+        AMFBody responseBody = responseMessage.Bodies[0];
+        ASObject response = (ASObject) responseBody.Content;
+        ApplyItem(account, response);
         // When the result matches, a numeric key is parsed from the reply and placed between two
         // fixed texts to name the dispatched action. For example, key 12 yields the prefix, then
         // 12 as FormatSystemValue renders it, then the suffix.
         if (AreStringsEqual(response[StringTable.GetString(159532)].ToString(), StringTable.GetString(159548)))
         {
           int key = ParseInt(response[StringTable.GetString(159554)].ToString());
-          DispatchItem(context, ConcatThree(StringTable.GetString(159568), FormatSystemValue(key), StringTable.GetString(159596)));
+          DispatchItem(account, ConcatThree(StringTable.GetString(159568), FormatSystemValue(key), StringTable.GetString(159596)));
         }
       }
       catch (Exception ex)
