@@ -18,7 +18,7 @@ namespace App.Remoting
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void FillLoginReply(object key)
 		{
-			FillRecord(key, (object)SendAmfRequest(key, 0, 0, false) ?? new ASObject(), GetStoredContext(key));
+			FillRecord(key, SendAmfRequest(key, 0, 0, false) ?? new ASObject(), GetStoredContext(key));
 		}
 	}
 }

@@ -33,7 +33,7 @@ namespace App.Remoting
     {
       try
       {
-        Hashtable headers = (Hashtable) null;
+        Hashtable headers = null;
         // Accounts in the default-code list use the main header table. Every other account falls
         // back to the alternate table, including one that is in no list at all.
         if (ArrayListContains(ConfigKeys.DefaultCode, account))
@@ -54,30 +54,30 @@ namespace App.Remoting
           url = (string) ReplaceText(url, StringTable.GetString(158224), StringTable.GetString(158254));
 
         MemoryStream stream = new MemoryStream();
-        AMFSerializer serializer = new AMFSerializer((Stream) stream);
+        AMFSerializer serializer = new AMFSerializer(stream);
         // A new stream, serializer and version 3 message are created on every call, so no message
         // state carries over between calls.
-        AMFMessage message = new AMFMessage((ushort) 3);
+        AMFMessage message = new AMFMessage(3);
         AMFBody body = new AMFBody();
         ArrayList arguments = new ArrayList();
-        body.Content = (object) arguments;
+        body.Content = arguments;
         body.Target = StringTable.GetString(158290);
         int responseIndex = 0;
         // The response id is the fixed prefix joined with 0, because the message carries exactly
         // one body.
-        body.Response = (string) ConcatPair(StringTable.GetString(158336), (object) responseIndex);
+        body.Response = (string) ConcatPair(StringTable.GetString(158336), responseIndex);
         // The account's context is decoded here to supply the session key header. If it decodes to
         // the wrong type, the cast throws and control moves to the catch.
         RequestContext requestContext = (RequestContext) GetStoredContext(account);
-        AddToArrayList(arguments, ConcatObjects((object) command));
-        AddToArrayList(arguments, (object) value);
+        AddToArrayList(arguments, ConcatObjects(command));
+        AddToArrayList(arguments, value);
         AddToArrayList(arguments, extra ?? "");
-        AddToArrayList(arguments, (object) (count == 0 ? 1 : count));
-        body.Content = (object) arguments;
+        AddToArrayList(arguments, count == 0 ? 1 : count);
+        body.Content = arguments;
         message.AddBody(body);
         // Both headers are marked as required. The session id entry is turned into text, so a null
         // entry throws before anything is sent.
-        AMFHeader keyHeader = new AMFHeader(StringTable.GetString(158342), true, (object) GetHashtableValue(ConfigKeys.SessionId, account).ToString());
+        AMFHeader keyHeader = new AMFHeader(StringTable.GetString(158342), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
         message.AddHeader(keyHeader);
         AMFHeader contextHeader = new AMFHeader(StringTable.GetString(158366), true, requestContext.SessionKey);
         message.AddHeader(contextHeader);
@@ -95,7 +95,7 @@ namespace App.Remoting
         // The reply bytes are read as one whole message and only the first body is used. An empty
         // body list throws, which leads to the catch and a null return.
         stream = new MemoryStream(httpResult.b);
-        AMFDeserializer deserializer = new AMFDeserializer((Stream) stream);
+        AMFDeserializer deserializer = new AMFDeserializer(stream);
         AMFMessage responseMessage = deserializer.ReadAMFMessage();
         AMFBody responseBody = responseMessage.Bodies[0];
         ASObject response = (ASObject) responseBody.Content;
@@ -114,7 +114,7 @@ namespace App.Remoting
         // through to return null.
         LogItem(ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex)));
       }
-      return (ASObject) null;
+      return null;
     }
 
     /// <summary>
@@ -129,7 +129,7 @@ namespace App.Remoting
       {
         try
         {
-          Hashtable headers = (Hashtable) null;
+          Hashtable headers = null;
           if (ArrayListContains(ConfigKeys.DefaultCode, account))
             headers = (Hashtable) GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
           else
@@ -147,19 +147,19 @@ namespace App.Remoting
             url = (string) ReplaceText(url, StringTable.GetString(158740), StringTable.GetString(158770));
 
           MemoryStream stream = new MemoryStream();
-          AMFSerializer serializer = new AMFSerializer((Stream) stream);
-          AMFMessage message = new AMFMessage((ushort) 3);
+          AMFSerializer serializer = new AMFSerializer(stream);
+          AMFMessage message = new AMFMessage(3);
           AMFBody body = new AMFBody();
           ArrayList arguments = new ArrayList();
-          body.Content = (object) arguments;
+          body.Content = arguments;
           body.Target = StringTable.GetString(158806);
           int responseIndex = 0;
-          body.Response = (string) ConcatPair(StringTable.GetString(158864), (object) responseIndex);
+          body.Response = (string) ConcatPair(StringTable.GetString(158864), responseIndex);
           RequestContext requestContext = (RequestContext) GetStoredContext(account);
-          AddToArrayList(arguments, ConcatObjects((object) command));
-          body.Content = (object) arguments;
+          AddToArrayList(arguments, ConcatObjects(command));
+          body.Content = arguments;
           message.AddBody(body);
-          AMFHeader keyHeader = new AMFHeader(StringTable.GetString(158870), true, (object) GetHashtableValue(ConfigKeys.SessionId, account).ToString());
+          AMFHeader keyHeader = new AMFHeader(StringTable.GetString(158870), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
           message.AddHeader(keyHeader);
           AMFHeader contextHeader = new AMFHeader(StringTable.GetString(158894), true, requestContext.SessionKey);
           message.AddHeader(contextHeader);
@@ -171,7 +171,7 @@ namespace App.Remoting
           CloseStream(stream);
 
           stream = new MemoryStream(httpResult.b);
-          AMFDeserializer deserializer = new AMFDeserializer((Stream) stream);
+          AMFDeserializer deserializer = new AMFDeserializer(stream);
           AMFMessage responseMessage = deserializer.ReadAMFMessage();
           AMFBody responseBody = responseMessage.Bodies[0];
           ASObject response = (ASObject) responseBody.Content;
@@ -208,7 +208,7 @@ namespace App.Remoting
     {
       try
       {
-        Hashtable headers = (Hashtable) null;
+        Hashtable headers = null;
         if (ArrayListContains(ConfigKeys.DefaultCode, account))
           headers = (Hashtable) GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
         else
@@ -224,19 +224,19 @@ namespace App.Remoting
           url = (string) ReplaceText(url, StringTable.GetString(159340), StringTable.GetString(159370));
 
         MemoryStream stream = new MemoryStream();
-        AMFSerializer serializer = new AMFSerializer((Stream) stream);
-        AMFMessage message = new AMFMessage((ushort) 3);
+        AMFSerializer serializer = new AMFSerializer(stream);
+        AMFMessage message = new AMFMessage(3);
         AMFBody body = new AMFBody();
         ArrayList arguments = new ArrayList();
-        body.Content = (object) arguments;
+        body.Content = arguments;
         body.Target = StringTable.GetString(159406);
         int responseIndex = 0;
-        body.Response = (string) ConcatPair(StringTable.GetString(159480), (object) responseIndex);
+        body.Response = (string) ConcatPair(StringTable.GetString(159480), responseIndex);
         RequestContext requestContext = (RequestContext) GetStoredContext(account);
-        AddToArrayList(arguments, ConcatObjects((object) command));
-        body.Content = (object) arguments;
+        AddToArrayList(arguments, ConcatObjects(command));
+        body.Content = arguments;
         message.AddBody(body);
-        AMFHeader keyHeader = new AMFHeader(StringTable.GetString(159486), true, (object) GetHashtableValue(ConfigKeys.SessionId, account).ToString());
+        AMFHeader keyHeader = new AMFHeader(StringTable.GetString(159486), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
         message.AddHeader(keyHeader);
         AMFHeader contextHeader = new AMFHeader(StringTable.GetString(159510), true, requestContext.SessionKey);
         message.AddHeader(contextHeader);
@@ -248,7 +248,7 @@ namespace App.Remoting
         CloseStream(stream);
 
         stream = new MemoryStream(httpResult.b);
-        AMFDeserializer deserializer = new AMFDeserializer((Stream) stream);
+        AMFDeserializer deserializer = new AMFDeserializer(stream);
         AMFMessage responseMessage = deserializer.ReadAMFMessage();
         AMFBody responseBody = responseMessage.Bodies[0];
         ASObject response = (ASObject) responseBody.Content;

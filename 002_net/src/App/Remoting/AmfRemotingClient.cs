@@ -137,8 +137,7 @@ namespace App.Remoting
 					// ids [5, 5] leave 3 unchecked and mark 5 checked.
 					for (int j = 0; j < checkedIds.Length; j++)
 					{
-						int checkedId = ParseInt(checkedIds[j].ToString());
-						if (checkedId == entry.Id)
+						if (ParseInt(checkedIds[j].ToString()) == entry.Id)
 						{
 							entry.IsChecked = true;
 						}
@@ -271,7 +270,7 @@ namespace App.Remoting
 						object[] tags = (object[])itemData[Resources.StringTable.GetString(137166)];
 						for (int i = 0; i < tags.Length; i++)
 						{
-							AddToArrayList(item.Tags, (object)ParseInt(tags[i].ToString()));
+							AddToArrayList(item.Tags, ParseInt(tags[i].ToString()));
 						}
 					}
 					catch
@@ -388,8 +387,7 @@ namespace App.Remoting
 						try
 						{
 							ASObject position = (ASObject)mappingData[Resources.StringTable.GetString(138110)];
-							int index = ParseInt(position[Resources.StringTable.GetString(138126)].ToString());
-							mapping.Index = index;
+							mapping.Index = ParseInt(position[Resources.StringTable.GetString(138126)].ToString());
 						}
 						catch
 						{
@@ -757,7 +755,7 @@ namespace App.Remoting
 					for (int i = 0; i < counters.Length; i++)
 					{
 						ASObject counter = (ASObject)counters[i];
-						TableAddEntry(context.Counters, (object)ParseInt(counter[Resources.StringTable.GetString(140594)].ToString()), (object)ParseInt(counter[Resources.StringTable.GetString(140616)].ToString()));
+						TableAddEntry(context.Counters, ParseInt(counter[Resources.StringTable.GetString(140594)].ToString()), ParseInt(counter[Resources.StringTable.GetString(140616)].ToString()));
 					}
 				}
 			}
@@ -771,7 +769,7 @@ namespace App.Remoting
 				// Each timer, slot and cost object is assigned to the context as soon as it is
 				// built. A failure partway leaves the earlier ones new and the later ones from the
 				// previous state.
-				if ((object)timers != null)
+				if (timers != null)
 				{
 					ASObject timerData = (ASObject)timers[Resources.StringTable.GetString(140650)];
 					Core.ActionTimer timer = new Core.ActionTimer();
@@ -849,7 +847,7 @@ namespace App.Remoting
 			// different UserId does not overwrite it.
 			if (!TableContainsKey(Core.ServiceKeys.UserIds, key))
 			{
-				TableAddEntry(Core.ServiceKeys.UserIds, key, (object)context.UserId);
+				TableAddEntry(Core.ServiceKeys.UserIds, key, context.UserId);
 			}
 			// IsDefault is recomputed on every call from whether key is in DefaultCode.
 			if (ArrayListContains(Config.ConfigKeys.DefaultCode, key))
