@@ -33,7 +33,6 @@ namespace App.Remoting
             AMFMessage message;
             AMFBody body;
             ArrayList args;
-            int responseIndex;
             Core.RequestContext context;
             AMFHeader keyHeader, contextHeader;
             HTTPResult result;
@@ -92,11 +91,10 @@ namespace App.Remoting
                 args = new ArrayList();
                 body.Content = args;
                 body.Target = Resources.StringTable.GetString(151238);
-                responseIndex = 0;
                 // The reply is matched to this body through a response name built from a fixed
                 // prefix and the index 0; only one body is sent, so the reply is read back from
                 // Bodies[0] below.
-                body.Response = (string)ConcatPair(Resources.StringTable.GetString(151292), responseIndex);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(151292), 0);
 
                 // The request context decoded from the session supplies the SessionKey value used for the
                 // second header.
@@ -163,7 +161,6 @@ namespace App.Remoting
             AMFMessage message;
             AMFBody body;
             ArrayList args;
-            int responseIndex;
             Core.RequestContext context;
             AMFHeader keyHeader, contextHeader;
             HTTPResult result;
@@ -218,8 +215,7 @@ namespace App.Remoting
                 args = new ArrayList();
                 body.Content = args;
                 body.Target = Resources.StringTable.GetString(151724);
-                responseIndex = 0;
-                body.Response = (string)ConcatPair(Resources.StringTable.GetString(151766), responseIndex);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(151766), 0);
 
                 context = (Core.RequestContext)GetStoredContext(session);
                 // A null text is sent as an empty string, so the argument list always has five
@@ -275,7 +271,6 @@ namespace App.Remoting
             AMFMessage message;
             AMFBody body;
             ArrayList args;
-            int responseIndex;
             Core.RequestContext context;
             AMFHeader keyHeader, contextHeader;
             HTTPResult result;
@@ -328,8 +323,7 @@ namespace App.Remoting
                 args = new ArrayList();
                 body.Content = args;
                 body.Target = Resources.StringTable.GetString(152210);
-                responseIndex = 0;
-                body.Response = (string)ConcatPair(Resources.StringTable.GetString(152252), responseIndex);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(152252), 0);
 
                 context = (Core.RequestContext)GetStoredContext(session);
                 // As in InvokeAmfBatch, a null text becomes an empty string so the positions of

@@ -41,7 +41,6 @@ namespace App.Remoting
                 AMFMessage message;
                 AMFBody body;
                 ArrayList args;
-                int responseIndex;
                 RequestContext requestContext;
                 AMFHeader keyHeader, contextHeader;
                 HTTPResult result;
@@ -81,10 +80,9 @@ namespace App.Remoting
                 body.Content = args;
                 // The body is sent to this target name with the argument list as its content.
                 body.Target = StringTable.GetString(156812);
-                responseIndex = 0;
-                // responseIndex is always 0 here, so every request from this method carries the same
-                // response suffix.
-                body.Response = (string)ConcatPair(StringTable.GetString(156872), responseIndex);
+                // The index joined to the prefix is always 0, so every request from this method
+                // carries the same response suffix.
+                body.Response = (string)ConcatPair(StringTable.GetString(156872), 0);
                 // The decoded request context is needed only for the token header below; if this
                 // cast or the later SessionKey read fails, the call returns null.
                 requestContext = (RequestContext)GetStoredContext(account);
@@ -152,7 +150,6 @@ namespace App.Remoting
                 AMFMessage message;
                 AMFBody body;
                 ArrayList args;
-                int responseIndex;
                 RequestContext requestContext;
                 AMFHeader keyHeader, contextHeader;
                 HTTPResult result;
@@ -182,8 +179,7 @@ namespace App.Remoting
                 args = new ArrayList();
                 body.Content = args;
                 body.Target = StringTable.GetString(157304);
-                responseIndex = 0;
-                body.Response = (string)ConcatPair(StringTable.GetString(157366), responseIndex);
+                body.Response = (string)ConcatPair(StringTable.GetString(157366), 0);
                 requestContext = (RequestContext)GetStoredContext(account);
                 // The first argument goes through ConcatObjects and the second is added as a plain
                 // int, in this order.
@@ -235,7 +231,6 @@ namespace App.Remoting
                 AMFMessage message;
                 AMFBody body;
                 ArrayList args;
-                int responseIndex;
                 RequestContext requestContext;
                 AMFHeader keyHeader, contextHeader;
                 HTTPResult result;
@@ -263,8 +258,7 @@ namespace App.Remoting
                 args = new ArrayList();
                 body.Content = args;
                 body.Target = StringTable.GetString(157798);
-                responseIndex = 0;
-                body.Response = (string)ConcatPair(StringTable.GetString(157858), responseIndex);
+                body.Response = (string)ConcatPair(StringTable.GetString(157858), 0);
                 requestContext = (RequestContext)GetStoredContext(account);
                 // Here both int arguments pass through ConcatObjects, unlike the other methods,
                 // where only the first does.

@@ -62,10 +62,9 @@ namespace App.Remoting
         ArrayList arguments = new ArrayList();
         body.Content = arguments;
         body.Target = StringTable.GetString(158290);
-        int responseIndex = 0;
         // The response id is the fixed prefix joined with 0, because the message carries exactly
         // one body.
-        body.Response = (string) ConcatPair(StringTable.GetString(158336), responseIndex);
+        body.Response = (string) ConcatPair(StringTable.GetString(158336), 0);
         // The account's context is decoded here to supply the session key header. If it decodes to
         // the wrong type, the cast throws and control moves to the catch.
         RequestContext requestContext = (RequestContext) GetStoredContext(account);
@@ -153,8 +152,7 @@ namespace App.Remoting
           ArrayList arguments = new ArrayList();
           body.Content = arguments;
           body.Target = StringTable.GetString(158806);
-          int responseIndex = 0;
-          body.Response = (string) ConcatPair(StringTable.GetString(158864), responseIndex);
+          body.Response = (string) ConcatPair(StringTable.GetString(158864), 0);
           RequestContext requestContext = (RequestContext) GetStoredContext(account);
           AddToArrayList(arguments, ConcatObjects(command));
           body.Content = arguments;
@@ -230,8 +228,7 @@ namespace App.Remoting
         ArrayList arguments = new ArrayList();
         body.Content = arguments;
         body.Target = StringTable.GetString(159406);
-        int responseIndex = 0;
-        body.Response = (string) ConcatPair(StringTable.GetString(159480), responseIndex);
+        body.Response = (string) ConcatPair(StringTable.GetString(159480), 0);
         RequestContext requestContext = (RequestContext) GetStoredContext(account);
         AddToArrayList(arguments, ConcatObjects(command));
         body.Content = arguments;

@@ -74,10 +74,9 @@ namespace App.Remoting
                 // already sees every parameter added below.
                 body.Content = parameters;
                 body.Target = Resources.StringTable.GetString(159982);
-                int responseIndex = 0;
                 // The response name is a fixed prefix joined with index 0; only one body is sent,
                 // so 0 is the only index used.
-                body.Response = (string)ConcatPair(Resources.StringTable.GetString(160022), responseIndex);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(160022), 0);
 
                 // The session is decoded into a RequestContext only to supply SessionKey for the second
                 // header; a failed cast throws and the method returns null.
@@ -179,8 +178,7 @@ namespace App.Remoting
                 ArrayList parameters = new ArrayList();
                 body.Content = parameters;
                 body.Target = Resources.StringTable.GetString(160454);
-                int responseIndex = 0;
-                body.Response = (string)ConcatPair(Resources.StringTable.GetString(160518), responseIndex);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(160518), 0);
 
                 Core.RequestContext context = (Core.RequestContext)GetStoredContext(session);
                 // The command is the only parameter, so the server receives a one-element list.
@@ -265,8 +263,7 @@ namespace App.Remoting
                 ArrayList parameters = new ArrayList();
                 body.Content = parameters;
                 body.Target = Resources.StringTable.GetString(160950);
-                int responseIndex = 0;
-                body.Response = (string)ConcatPair(Resources.StringTable.GetString(161018), responseIndex);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(161018), 0);
 
                 Core.RequestContext context = (Core.RequestContext)GetStoredContext(session);
                 // Two parameters go out: the command converted by ConcatObjects, then arg1 boxed as
@@ -353,8 +350,7 @@ namespace App.Remoting
                 ArrayList parameters = new ArrayList();
                 body.Content = parameters;
                 body.Target = Resources.StringTable.GetString(161450);
-                int responseIndex = 0;
-                body.Response = (string)ConcatPair(Resources.StringTable.GetString(161514), responseIndex);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(161514), 0);
 
                 Core.RequestContext context = (Core.RequestContext)GetStoredContext(session);
                 AddToArrayList(parameters, ConcatObjects(command));
