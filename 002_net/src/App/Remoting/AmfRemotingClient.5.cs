@@ -139,7 +139,7 @@ namespace App.Remoting
         /// names.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ASObject ExecuteAmfCallSimple(object account, int arg1, int arg2)
+        public static ASObject ExecuteAmfCallSimple(object account, int userId, int recordId)
         {
             try
             {
@@ -183,8 +183,8 @@ namespace App.Remoting
                 requestContext = (RequestContext)GetStoredContext(account);
                 // The first argument goes through ConcatObjects and the second is added as a plain
                 // int, in this order.
-                AddToArrayList(args, ConcatObjects(arg1));
-                AddToArrayList(args, arg2);
+                AddToArrayList(args, ConcatObjects(userId));
+                AddToArrayList(args, recordId);
                 body.Content = args;
                 message.AddBody(body);
                 keyHeader = new AMFHeader(StringTable.GetString(157372), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());

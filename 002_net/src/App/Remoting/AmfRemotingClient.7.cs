@@ -2,7 +2,7 @@
  * Builds and posts AMF remoting calls for one session, then decodes the server's reply and hands
  * it to ApplyItem before returning it. All four public methods follow the same path. Each picks an
  * HTTP header table by session membership and derives the endpoint URL through conditional text
- * replacements. It packs a command code plus arguments into one AMF3 body with two required
+ * replacements. It packs a leading number plus arguments into one AMF3 body with two required
  * headers, posts the serialized bytes, and reads the first reply body as an ASObject. The methods
  * differ only in their string-table entries and in which arguments go into the parameter list, and
  * none lets an exception escape, so any failure ends in null.
@@ -20,13 +20,13 @@ namespace App.Remoting
     internal partial class AmfRemotingClient
     {
         /// <summary>
-        /// Sends a call whose parameter list is the converted command followed by arg3, arg1, arg2
-        /// and arg4, in that order, so list positions do not follow argument positions. Returns the
-        /// decoded reply content, or null when any step throws: a missing table entry, a failed
-        /// post, an empty reply or a reply body that is not an ASObject.
+        /// Sends a call whose parameter list is the converted userId followed by text, key,
+        /// recordId and distribution, in that order, so list positions do not follow argument
+        /// positions. Returns the decoded reply content, or null when any step throws: a missing
+        /// table entry, a failed post, an empty reply or a reply body that is not an ASObject.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ASObject SendAmfRequest(object session, int command, int arg1, int arg2, object arg3, object arg4)
+        public static ASObject SendAmfRequest(object session, int userId, int key, int recordId, object text, object distribution)
         {
             try
             {
@@ -81,13 +81,13 @@ namespace App.Remoting
                 // The session is decoded into a RequestContext only to supply SessionKey for the second
                 // header; a failed cast throws and the method returns null.
                 Core.RequestContext context = (Core.RequestContext)GetStoredContext(session);
-                // The command goes through ConcatObjects rather than being added as a plain int,
-                // while arg1 and arg2 are added boxed as ints.
-                AddToArrayList(parameters, ConcatObjects(command));
-                AddToArrayList(parameters, arg3);
-                AddToArrayList(parameters, arg1);
-                AddToArrayList(parameters, arg2);
-                AddToArrayList(parameters, arg4);
+                // The user id goes through ConcatObjects rather than being added as a plain int,
+                // while key and recordId are added boxed as ints.
+                AddToArrayList(parameters, ConcatObjects(userId));
+                AddToArrayList(parameters, text);
+                AddToArrayList(parameters, key);
+                AddToArrayList(parameters, recordId);
+                AddToArrayList(parameters, distribution);
                 body.Content = parameters;
                 message.AddBody(body);
 
