@@ -1,5 +1,5 @@
 /*
- * The client's shared statics and the follow-up dispatch of the .6 calls.
+ * The client's shared statics and the follow-up dispatch of InvokeAmfCall and SendAmfPacket.
  */
 using System.Collections;
 using System.IO;
@@ -15,12 +15,14 @@ namespace App.Remoting
 {
 	internal partial class AmfRemotingClient
 	{
-		// The last whole reply of SendAmfRequest (.2), of SendAmfRequestOnce (.2), and of ReadAmfResponse.
+		// The last whole reply of the login call SendAmfRequest, of SendAmfRequestOnce, and of
+		// ReadAmfResponse.
 		internal static ASObject lastResponse, lastResult, lastStateResponse;
 
 		/// <summary>
 		/// Makes the follow-up call named by target for the account, with no arguments, along the
-		/// path of the .6 calls: the same endpoint and rewrites, header tables and session headers.
+		/// path of the five-argument InvokeAmfCall: the same endpoint and rewrites, header tables
+		/// and session headers.
 		/// The reply goes to ApplyItem; a failure throws to the caller.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
