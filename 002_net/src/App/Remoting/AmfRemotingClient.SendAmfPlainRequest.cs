@@ -1,10 +1,10 @@
 /*
  * Sends AMF remoting calls. Each method takes extra HTTP headers and the endpoint address from the
- * settings object a and builds a version 3 AMF message with one body whose argument list holds the
+ * account key and builds a version 3 AMF message with one body whose argument list holds the
  * call's values. It adds two must-understand headers, one from a setting and one from the decoded
  * request context, then posts the serialized bytes and reads the first reply body as an ASObject.
  * All four methods run the same fixed sequence: build, serialize, flush, copy the bytes, post,
- * close, deserialize, then hand the result to ApplyItem. They share no state beyond a, and any
+ * close, deserialize, then hand the result to ApplyItem. They share no state beyond account, and any
  * failure inside the try makes the method return null.
  */
 using Core;
@@ -23,76 +23,76 @@ namespace App.Remoting
     internal partial class AmfRemotingClient
     {
 		/// <summary>
-		/// 按a对象的配置确定地址和请求头，发送带一个参数的AMF请求，返回结果ASObject
+		/// 按account对象的配置确定地址和请求头，发送带一个参数的AMF请求，返回结果ASObject
 		/// </summary>
-        public static ASObject SendAmfRequest2(object a, int b) {
+        public static ASObject SendAmfRequest2(object account, int argument) {
             try {
-                // The header table comes from PrimaryHeaders when a's list contains DefaultCode, otherwise
+                // The header table comes from PrimaryHeaders when account is in the DefaultCode list, otherwise
                 // from SecondaryHeaders, and it is passed unchanged as the last argument of PostAmfRequest.
-                Hashtable hashtable = null;
-                if (ArrayListContains(ConfigKeys.DefaultCode, a)) {
-                    hashtable = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, a);
+                Hashtable headers = null;
+                if (ArrayListContains(ConfigKeys.DefaultCode, account)) {
+                    headers = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
                 }
                 else {
-                    hashtable = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, a);
+                    headers = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, account);
                 }
-                // The address starts as a fixed string, and each flag found in a rewrites it in
+                // The address starts as a fixed string, and each flag found for account rewrites it in
                 // turn. Each ReplaceText works on the output of the one before, so when several
                 // flags are set their replacements stack in this order.
-                string text = StringTable.GetString(165540);
-                if (ArrayListContains(ConfigKeys.DefaultCode, a)) {
-                    text = (string)ReplaceText(text, StringTable.GetString(165630), StringTable.GetString(165670));
+                string url = StringTable.GetString(165540);
+                if (ArrayListContains(ConfigKeys.DefaultCode, account)) {
+                    url = (string)ReplaceText(url, StringTable.GetString(165630), StringTable.GetString(165670));
                 }
-                if (ArrayListContains(ConfigKeys.RewriteCodesA, a)) {
-                    text = (string)ReplaceText(text, StringTable.GetString(165722), StringTable.GetString(165752));
+                if (ArrayListContains(ConfigKeys.RewriteCodesA, account)) {
+                    url = (string)ReplaceText(url, StringTable.GetString(165722), StringTable.GetString(165752));
                 }
-                if (ArrayListContains(ConfigKeys.RewriteCodesB, a)) {
-                    text = (string)ReplaceText(text, StringTable.GetString(165788), StringTable.GetString(165818));
+                if (ArrayListContains(ConfigKeys.RewriteCodesB, account)) {
+                    url = (string)ReplaceText(url, StringTable.GetString(165788), StringTable.GetString(165818));
                 }
-                if (ArrayListContains(ConfigKeys.RewriteCodesC, a)) {
-                    text = (string)ReplaceText(text, StringTable.GetString(165854), StringTable.GetString(165884));
+                if (ArrayListContains(ConfigKeys.RewriteCodesC, account)) {
+                    url = (string)ReplaceText(url, StringTable.GetString(165854), StringTable.GetString(165884));
                 }
                 MemoryStream memoryStream = new MemoryStream();
-                AMFSerializer aMFSerializer = new AMFSerializer(memoryStream);
+                AMFSerializer serializer = new AMFSerializer(memoryStream);
                 // The argument 3 selects AMF version 3 for the serialized message.
-                AMFMessage aMFMessage = new AMFMessage(3);
-                AMFBody aMFBody = new AMFBody();
+                AMFMessage message = new AMFMessage(3);
+                AMFBody body = new AMFBody();
                 ArrayList arrayList = new ArrayList();
-                aMFBody.Content = arrayList;
-                aMFBody.Target = StringTable.GetString(165920);
-                int num = 0;
-                // num is always 0, so every call uses the same response id: the fixed text joined
+                body.Content = arrayList;
+                body.Target = StringTable.GetString(165920);
+                int responseIndex = 0;
+                // responseIndex is always 0, so every call uses the same response id: the fixed text joined
                 // with 0.
-                aMFBody.Response = (string)ConcatPair(StringTable.GetString(165980), num);
-                // a must decode to a RequestContext, whose SessionKey value becomes the second header; a
+                body.Response = (string)ConcatPair(StringTable.GetString(165980), responseIndex);
+                // account must decode to a RequestContext, whose SessionKey value becomes the second header; a
                 // failed cast goes to the catch.
-                RequestContext aMFParam = (RequestContext)GetStoredContext(a);
-                AddToArrayList(arrayList, ConcatObjects(b));
-                aMFMessage.AddBody(aMFBody);
+                RequestContext context = (RequestContext)GetStoredContext(account);
+                AddToArrayList(arrayList, ConcatObjects(argument));
+                message.AddBody(body);
                 // The first header carries the SessionId setting as text; if that setting comes back
                 // null, ToString throws and the call also ends in the catch.
-                AMFHeader aMFHeader = new AMFHeader(StringTable.GetString(165986), true, GetHashtableValue(ConfigKeys.SessionId, a).ToString());
-                aMFMessage.AddHeader(aMFHeader);
-                AMFHeader aMFHeader2 = new AMFHeader(StringTable.GetString(166010), true, aMFParam.SessionKey);
-                aMFMessage.AddHeader(aMFHeader2);
-                aMFSerializer.WriteMessage(aMFMessage);
+                AMFHeader sessionHeader = new AMFHeader(StringTable.GetString(165986), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
+                message.AddHeader(sessionHeader);
+                AMFHeader contextHeader = new AMFHeader(StringTable.GetString(166010), true, context.SessionKey);
+                message.AddHeader(contextHeader);
+                serializer.WriteMessage(message);
                 // Flushing before ToByteArray ensures that bytes the serializer still holds reach
                 // the stream before it is copied for posting.
-                FlushWriter(aMFSerializer);
-                HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, hashtable);
-                CloseWriter(aMFSerializer);
+                FlushWriter(serializer);
+                HTTPResult httpResult = (HTTPResult)PostAmfRequest(url, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, headers);
+                CloseWriter(serializer);
                 CloseStream(memoryStream);
                 // The reply bytes get a fresh stream, and only the first body is read; a reply
                 // with no bodies, or a first body that is not an ASObject, throws into the catch.
                 memoryStream = new MemoryStream(httpResult.b);
-                AMFDeserializer amfDeserializer = new AMFDeserializer(memoryStream);
-                AMFMessage aMFMessage2 = amfDeserializer.ReadAMFMessage();
-                AMFBody aMFBody2 = aMFMessage2.Bodies[0];
-                ASObject aSObject = (ASObject)aMFBody2.Content;
+                AMFDeserializer deserializer = new AMFDeserializer(memoryStream);
+                AMFMessage responseMessage = deserializer.ReadAMFMessage();
+                AMFBody responseBody = responseMessage.Bodies[0];
+                ASObject response = (ASObject)responseBody.Content;
                 // ApplyItem receives the result before it is returned, so the settings object and
                 // the caller both see the same ASObject.
-                ApplyItem(a, aSObject);
-                return aSObject;
+                ApplyItem(account, response);
+                return response;
 			}
 			catch (Exception ex)
 			{
@@ -104,65 +104,65 @@ namespace App.Remoting
 		}
 
 		/// <summary>
-		/// 按a对象的配置发送带两个参数的AMF请求，出错时记录异常，返回结果ASObject
+		/// 按account对象的配置发送带两个参数的AMF请求，出错时记录异常，返回结果ASObject
 		/// </summary>
-        public static ASObject SendAmfRetryRequest(object a, int b, int o) {
+        public static ASObject SendAmfRetryRequest(object account, int first, int second) {
 			try {
-				Hashtable hashtable = null;
-				if (ArrayListContains(ConfigKeys.DefaultCode, a)) {
-					hashtable = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, a);
+				Hashtable headers = null;
+				if (ArrayListContains(ConfigKeys.DefaultCode, account)) {
+					headers = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
 				}
                 else {
-					hashtable = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, a);
+					headers = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, account);
 				}
 				// The endpoint is rewritten by the same flag checks as in SendAmfRequest2, but
 				// from this method's own base string and replacement pairs.
-				string text = StringTable.GetString(166032);
-				if (ArrayListContains(ConfigKeys.DefaultCode, a)) {
-					text = (string)ReplaceText(text, StringTable.GetString(166122), StringTable.GetString(166162));
+				string url = StringTable.GetString(166032);
+				if (ArrayListContains(ConfigKeys.DefaultCode, account)) {
+					url = (string)ReplaceText(url, StringTable.GetString(166122), StringTable.GetString(166162));
 				}
-				if (ArrayListContains(ConfigKeys.RewriteCodesA, a)) {
-					text = (string)ReplaceText(text, StringTable.GetString(166214), StringTable.GetString(166244));
+				if (ArrayListContains(ConfigKeys.RewriteCodesA, account)) {
+					url = (string)ReplaceText(url, StringTable.GetString(166214), StringTable.GetString(166244));
 				}
-				if (ArrayListContains(ConfigKeys.RewriteCodesB, a)) {
-					text = (string)ReplaceText(text, StringTable.GetString(166280), StringTable.GetString(166310));
+				if (ArrayListContains(ConfigKeys.RewriteCodesB, account)) {
+					url = (string)ReplaceText(url, StringTable.GetString(166280), StringTable.GetString(166310));
 				}
-				if (ArrayListContains(ConfigKeys.RewriteCodesC, a)) {
-					text = (string)ReplaceText(text, StringTable.GetString(166346), StringTable.GetString(166376));
+				if (ArrayListContains(ConfigKeys.RewriteCodesC, account)) {
+					url = (string)ReplaceText(url, StringTable.GetString(166346), StringTable.GetString(166376));
 				}
 				MemoryStream memoryStream = new MemoryStream();
-				AMFSerializer aMFSerializer = new AMFSerializer(memoryStream);
-				AMFMessage aMFMessage = new AMFMessage(3);
-				AMFBody aMFBody = new AMFBody();
+				AMFSerializer serializer = new AMFSerializer(memoryStream);
+				AMFMessage message = new AMFMessage(3);
+				AMFBody body = new AMFBody();
 				ArrayList arrayList = new ArrayList();
-				aMFBody.Content = arrayList;
-				aMFBody.Target = StringTable.GetString(166412);
-				int num = 0;
-				aMFBody.Response = (string)ConcatPair(StringTable.GetString(166474), num);
-				RequestContext aMFParam = (RequestContext)GetStoredContext(a);
-				// Arguments enter the list in call order, b then o, and both pass through
+				body.Content = arrayList;
+				body.Target = StringTable.GetString(166412);
+				int responseIndex = 0;
+				body.Response = (string)ConcatPair(StringTable.GetString(166474), responseIndex);
+				RequestContext context = (RequestContext)GetStoredContext(account);
+				// Arguments enter the list in call order, first then second, and both pass through
 				// ConcatObjects.
-				AddToArrayList(arrayList, ConcatObjects(b));
-				AddToArrayList(arrayList, ConcatObjects(o));
-				aMFMessage.AddBody(aMFBody);
-				AMFHeader aMFHeader = new AMFHeader(StringTable.GetString(166480), true, GetHashtableValue(ConfigKeys.SessionId, a).ToString());
-				aMFMessage.AddHeader(aMFHeader);
-				AMFHeader aMFHeader2 = new AMFHeader(StringTable.GetString(166504), true, aMFParam.SessionKey);
-				aMFMessage.AddHeader(aMFHeader2);
-				aMFSerializer.WriteMessage(aMFMessage);
-				FlushWriter(aMFSerializer);
+				AddToArrayList(arrayList, ConcatObjects(first));
+				AddToArrayList(arrayList, ConcatObjects(second));
+				message.AddBody(body);
+				AMFHeader sessionHeader = new AMFHeader(StringTable.GetString(166480), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
+				message.AddHeader(sessionHeader);
+				AMFHeader contextHeader = new AMFHeader(StringTable.GetString(166504), true, context.SessionKey);
+				message.AddHeader(contextHeader);
+				serializer.WriteMessage(message);
+				FlushWriter(serializer);
 				// The options and header table are the same as in the other methods; only the
 				// address and body differ.
-				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, hashtable);
-				CloseWriter(aMFSerializer);
+				HTTPResult httpResult = (HTTPResult)PostAmfRequest(url, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, headers);
+				CloseWriter(serializer);
 				CloseStream(memoryStream);
 				memoryStream = new MemoryStream(httpResult.b);
-				AMFDeserializer amfDeserializer = new AMFDeserializer(memoryStream);
-				AMFMessage aMFMessage2 = amfDeserializer.ReadAMFMessage();
-				AMFBody aMFBody2 = aMFMessage2.Bodies[0];
-				ASObject aSObject = (ASObject)aMFBody2.Content;
-				ApplyItem(a, aSObject);
-				return aSObject;
+				AMFDeserializer deserializer = new AMFDeserializer(memoryStream);
+				AMFMessage responseMessage = deserializer.ReadAMFMessage();
+				AMFBody responseBody = responseMessage.Bodies[0];
+				ASObject response = (ASObject)responseBody.Content;
+				ApplyItem(account, response);
+				return response;
 			}
 			catch (Exception ex)
 			{
@@ -173,63 +173,63 @@ namespace App.Remoting
 		}
 
 		/// <summary>
-		/// 按a对象的配置发送带两个参数的AMF请求，出错时返回null
+		/// 按account对象的配置发送带两个参数的AMF请求，出错时返回null
 		/// </summary>
-        public static ASObject SendAmfBatchRequest(object a, int b, int o) {
+        public static ASObject SendAmfBatchRequest(object account, int first, int second) {
 			try {
-				Hashtable hashtable = null;
-				if (ArrayListContains(ConfigKeys.DefaultCode, a)) {
-					hashtable = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, a);
+				Hashtable headers = null;
+				if (ArrayListContains(ConfigKeys.DefaultCode, account)) {
+					headers = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
 				}
 				else {
-					hashtable = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, a);
+					headers = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, account);
 				}
-				string text = StringTable.GetString(166526);
-				if (ArrayListContains(ConfigKeys.DefaultCode, a)) {
-					text = (string)ReplaceText(text, StringTable.GetString(166616), StringTable.GetString(166656));
+				string url = StringTable.GetString(166526);
+				if (ArrayListContains(ConfigKeys.DefaultCode, account)) {
+					url = (string)ReplaceText(url, StringTable.GetString(166616), StringTable.GetString(166656));
 				}
-				if (ArrayListContains(ConfigKeys.RewriteCodesA, a)) {
-					text = (string)ReplaceText(text, StringTable.GetString(166708), StringTable.GetString(166738));
+				if (ArrayListContains(ConfigKeys.RewriteCodesA, account)) {
+					url = (string)ReplaceText(url, StringTable.GetString(166708), StringTable.GetString(166738));
 				}
-				if (ArrayListContains(ConfigKeys.RewriteCodesB, a)) {
-					text = (string)ReplaceText(text, StringTable.GetString(166774), StringTable.GetString(166804));
+				if (ArrayListContains(ConfigKeys.RewriteCodesB, account)) {
+					url = (string)ReplaceText(url, StringTable.GetString(166774), StringTable.GetString(166804));
 				}
-				if (ArrayListContains(ConfigKeys.RewriteCodesC, a)) {
-					text = (string)ReplaceText(text, StringTable.GetString(166840), StringTable.GetString(166870));
+				if (ArrayListContains(ConfigKeys.RewriteCodesC, account)) {
+					url = (string)ReplaceText(url, StringTable.GetString(166840), StringTable.GetString(166870));
 				}
 				MemoryStream memoryStream = new MemoryStream();
-				AMFSerializer aMFSerializer = new AMFSerializer(memoryStream);
-				AMFMessage aMFMessage = new AMFMessage(3);
-				AMFBody aMFBody = new AMFBody();
+				AMFSerializer serializer = new AMFSerializer(memoryStream);
+				AMFMessage message = new AMFMessage(3);
+				AMFBody body = new AMFBody();
 				ArrayList arrayList = new ArrayList();
-				aMFBody.Content = arrayList;
-				aMFBody.Target = StringTable.GetString(166906);
-				int num = 0;
-				aMFBody.Response = (string)ConcatPair(StringTable.GetString(166970), num);
-				// Unlike SendAmfRetryRequest, only b goes through ConcatObjects here, while o is
+				body.Content = arrayList;
+				body.Target = StringTable.GetString(166906);
+				int responseIndex = 0;
+				body.Response = (string)ConcatPair(StringTable.GetString(166970), responseIndex);
+				// Unlike SendAmfRetryRequest, only first goes through ConcatObjects here, while second is
 				// added as a plain boxed int.
-				AddToArrayList(arrayList, ConcatObjects(b));
-				AddToArrayList(arrayList, o);
-				aMFMessage.AddBody(aMFBody);
-				AMFHeader aMFHeader = new AMFHeader(StringTable.GetString(166976), true, GetHashtableValue(ConfigKeys.SessionId, a).ToString());
-				aMFMessage.AddHeader(aMFHeader);
+				AddToArrayList(arrayList, ConcatObjects(first));
+				AddToArrayList(arrayList, second);
+				message.AddBody(body);
+				AMFHeader sessionHeader = new AMFHeader(StringTable.GetString(166976), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
+				message.AddHeader(sessionHeader);
 				// The context is decoded after the first header here, yet the two headers are
 				// still added in the same order as in the other methods.
-				RequestContext aMFParam = (RequestContext)GetStoredContext(a);
-				AMFHeader aMFHeader2 = new AMFHeader(StringTable.GetString(167000), true, aMFParam.SessionKey);
-				aMFMessage.AddHeader(aMFHeader2);
-				aMFSerializer.WriteMessage(aMFMessage);
-				FlushWriter(aMFSerializer);
-				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, hashtable);
-				CloseWriter(aMFSerializer);
+				RequestContext context = (RequestContext)GetStoredContext(account);
+				AMFHeader contextHeader = new AMFHeader(StringTable.GetString(167000), true, context.SessionKey);
+				message.AddHeader(contextHeader);
+				serializer.WriteMessage(message);
+				FlushWriter(serializer);
+				HTTPResult httpResult = (HTTPResult)PostAmfRequest(url, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, headers);
+				CloseWriter(serializer);
 				CloseStream(memoryStream);
 				memoryStream = new MemoryStream(httpResult.b);
-				AMFDeserializer amfDeserializer = new AMFDeserializer(memoryStream);
-				AMFMessage aMFMessage2 = amfDeserializer.ReadAMFMessage();
-				AMFBody aMFBody2 = aMFMessage2.Bodies[0];
-				ASObject aSObject = (ASObject)aMFBody2.Content;
-				ApplyItem(a, aSObject);
-				return aSObject;
+				AMFDeserializer deserializer = new AMFDeserializer(memoryStream);
+				AMFMessage responseMessage = deserializer.ReadAMFMessage();
+				AMFBody responseBody = responseMessage.Bodies[0];
+				ASObject response = (ASObject)responseBody.Content;
+				ApplyItem(account, response);
+				return response;
 			}
 			catch
 			{
@@ -240,43 +240,43 @@ namespace App.Remoting
 		}
 
 		/// <summary>
-		/// 按a对象的配置发送AMF请求，参数取自请求上下文和本地配置，出错时返回null
+		/// 按account对象的配置发送AMF请求，参数取自请求上下文和本地配置，出错时返回null
 		/// </summary>
-        public static ASObject SendAmfPlainRequest(object a) {
+        public static ASObject SendAmfPlainRequest(object account) {
 			try {
-				Hashtable hashtable = null;
-				if (ArrayListContains(ConfigKeys.DefaultCode, a)) {
-					hashtable = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, a);
+				Hashtable headers = null;
+				if (ArrayListContains(ConfigKeys.DefaultCode, account)) {
+					headers = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, account);
 				}
 				else {
-					hashtable = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, a);
+					headers = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, account);
 				}
-				string text = StringTable.GetString(167022);
-				if (ArrayListContains(ConfigKeys.DefaultCode, a)) {
-					text = (string)ReplaceText(text, StringTable.GetString(167112), StringTable.GetString(167152));
+				string url = StringTable.GetString(167022);
+				if (ArrayListContains(ConfigKeys.DefaultCode, account)) {
+					url = (string)ReplaceText(url, StringTable.GetString(167112), StringTable.GetString(167152));
 				}
-				if (ArrayListContains(ConfigKeys.RewriteCodesA, a)) {
-					text = (string)ReplaceText(text, StringTable.GetString(167204), StringTable.GetString(167234));
+				if (ArrayListContains(ConfigKeys.RewriteCodesA, account)) {
+					url = (string)ReplaceText(url, StringTable.GetString(167204), StringTable.GetString(167234));
 				}
-				if (ArrayListContains(ConfigKeys.RewriteCodesB, a)) {
-					text = (string)ReplaceText(text, StringTable.GetString(167270), StringTable.GetString(167300));
+				if (ArrayListContains(ConfigKeys.RewriteCodesB, account)) {
+					url = (string)ReplaceText(url, StringTable.GetString(167270), StringTable.GetString(167300));
 				}
-				if (ArrayListContains(ConfigKeys.RewriteCodesC, a)) {
-					text = (string)ReplaceText(text, StringTable.GetString(167336), StringTable.GetString(167366));
+				if (ArrayListContains(ConfigKeys.RewriteCodesC, account)) {
+					url = (string)ReplaceText(url, StringTable.GetString(167336), StringTable.GetString(167366));
 				}
 				MemoryStream memoryStream = new MemoryStream();
-				AMFSerializer aMFSerializer = new AMFSerializer(memoryStream);
-				AMFMessage aMFMessage = new AMFMessage(3);
-				AMFBody aMFBody = new AMFBody();
+				AMFSerializer serializer = new AMFSerializer(memoryStream);
+				AMFMessage message = new AMFMessage(3);
+				AMFBody body = new AMFBody();
 				ArrayList arrayList = new ArrayList();
-				aMFBody.Content = arrayList;
-				aMFBody.Target = StringTable.GetString(167402);
-				int num = 0;
-				aMFBody.Response = (string)ConcatPair(StringTable.GetString(167458), num);
-				RequestContext aMFParam = (RequestContext)GetStoredContext(a);
+				body.Content = arrayList;
+				body.Target = StringTable.GetString(167402);
+				int responseIndex = 0;
+				body.Response = (string)ConcatPair(StringTable.GetString(167458), responseIndex);
+				RequestContext context = (RequestContext)GetStoredContext(account);
 				// The first argument comes from the decoded context's UserId, not from a parameter,
-				// so a must decode even before any header is built.
-				AddToArrayList(arrayList, ConcatObjects(aMFParam.UserId));
+				// so account must decode even before any header is built.
+				AddToArrayList(arrayList, ConcatObjects(context.UserId));
 				// The second argument depends on INI values checked in order. If the first trimmed
 				// value matches its constant, the argument is 1. Otherwise, if the second matches
 				// its constant, it is 3.
@@ -291,26 +291,26 @@ namespace App.Remoting
 					// are absent or differ only in ways the trim does not remove.
 					AddToArrayList(arrayList, 2);
 				}
-				aMFMessage.AddBody(aMFBody);
-				AMFHeader aMFHeader = new AMFHeader(StringTable.GetString(167540), true, GetHashtableValue(ConfigKeys.SessionId, a).ToString());
-				aMFMessage.AddHeader(aMFHeader);
-				AMFHeader aMFHeader2 = new AMFHeader(StringTable.GetString(167564), true, aMFParam.SessionKey);
-				aMFMessage.AddHeader(aMFHeader2);
-				aMFSerializer.WriteMessage(aMFMessage);
-				FlushWriter(aMFSerializer);
+				message.AddBody(body);
+				AMFHeader sessionHeader = new AMFHeader(StringTable.GetString(167540), true, GetHashtableValue(ConfigKeys.SessionId, account).ToString());
+				message.AddHeader(sessionHeader);
+				AMFHeader contextHeader = new AMFHeader(StringTable.GetString(167564), true, context.SessionKey);
+				message.AddHeader(contextHeader);
+				serializer.WriteMessage(message);
+				FlushWriter(serializer);
 				// The post is made with the same options as the other methods; only the address
 				// and the two-item body differ.
-				HTTPResult httpResult = (HTTPResult)PostAmfRequest(text, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, hashtable);
-				CloseWriter(aMFSerializer);
+				HTTPResult httpResult = (HTTPResult)PostAmfRequest(url, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, headers);
+				CloseWriter(serializer);
 				CloseStream(memoryStream);
 				memoryStream = new MemoryStream(httpResult.b);
-				AMFDeserializer amfDeserializer = new AMFDeserializer(memoryStream);
-				AMFMessage aMFMessage2 = amfDeserializer.ReadAMFMessage();
-				AMFBody aMFBody2 = aMFMessage2.Bodies[0];
-				ASObject aSObject = (ASObject)aMFBody2.Content;
-				ApplyItem(a, aSObject);
+				AMFDeserializer deserializer = new AMFDeserializer(memoryStream);
+				AMFMessage responseMessage = deserializer.ReadAMFMessage();
+				AMFBody responseBody = responseMessage.Bodies[0];
+				ASObject response = (ASObject)responseBody.Content;
+				ApplyItem(account, response);
 				// As elsewhere, ApplyItem sees the reply before it is returned to the caller.
-				return aSObject;
+				return response;
 			}
 			catch
 			{
