@@ -1,7 +1,7 @@
 /*
  * Three static methods each send one AMF3 remoting call and differ only in the arguments they pack
  * and what they return from the reply. Each picks a settings table and a service address from
- * lists in Config.ConfigKeys keyed by a. It then serializes a one-body message with two required
+ * lists in Config.ConfigKeys keyed by account. It then serializes a one-body message with two required
  * headers and posts it through PostAmfRequest. The first reply body is decoded as an ASObject and
  * handed to ApplyItem before the method returns. Every exception inside a method is caught, so
  * callers get null, or nothing, instead of an exception.
@@ -21,92 +21,92 @@ namespace App.Remoting
     {
         #region PostAmfMessageList() PostAmfMessage() PostAmfMessageResult()
         /// <summary>
-        /// Sends b as the single call argument and returns the integers read from each entry of one
+        /// Sends argument as the call's only item and returns the integers read from each entry of one
         /// array field in the reply. On any failure, including a missing field or an entry that
         /// does not parse, it returns null rather than a partial list.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ArrayList PostAmfMessageList(object a, object b)
+        public static ArrayList PostAmfMessageList(object account, object argument)
         {
             try
             {
-                Hashtable g = null;
-                // Membership of a in DefaultCode picks table PrimaryHeaders, otherwise SecondaryHeaders; the chosen table
+                Hashtable headers = null;
+                // Membership of account in DefaultCode picks table PrimaryHeaders, otherwise SecondaryHeaders; the chosen table
                 // is used only as the last argument of PostAmfRequest.
-                if (ArrayListContains(Config.ConfigKeys.DefaultCode, a))
-                    g = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, a);
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, account))
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, account);
                 else 
-                    g = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, a);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, account);
 
-                string c = Resources.StringTable.GetString(171024);
+                string url = Resources.StringTable.GetString(171024);
                 // The replacements run in this order, and each works on the result of the one
-                // before. When a is in several lists, every matching substitution applies; when it
+                // before. When account is in several lists, every matching substitution applies; when it
                 // is in none, the base address is used unchanged.
-                if (ArrayListContains(Config.ConfigKeys.DefaultCode, a))
-                    c = (string)ReplaceText(c, Resources.StringTable.GetString(171114), Resources.StringTable.GetString(171154));
-                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, a))
-                    c = (string)ReplaceText(c, Resources.StringTable.GetString(171206), Resources.StringTable.GetString(171236));
-                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, a))
-                    c = (string)ReplaceText(c, Resources.StringTable.GetString(171272), Resources.StringTable.GetString(171302));
-                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, a))
-                    c = (string)ReplaceText(c, Resources.StringTable.GetString(171338), Resources.StringTable.GetString(171368));
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, account))
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(171114), Resources.StringTable.GetString(171154));
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, account))
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(171206), Resources.StringTable.GetString(171236));
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, account))
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(171272), Resources.StringTable.GetString(171302));
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, account))
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(171338), Resources.StringTable.GetString(171368));
 
-                var g1 = new MemoryStream();
-                var g2 = new AMFSerializer(g1);
+                var stream = new MemoryStream();
+                var serializer = new AMFSerializer(stream);
                 // Version 3 makes the serializer write the message in AMF3.
-                var g3 = new AMFMessage(3);
-                var g4 = new AMFBody();
-                var g5 = new ArrayList();
-                int e = 0;
+                var message = new AMFMessage(3);
+                var body = new AMFBody();
+                var content = new ArrayList();
+                int responseIndex = 0;
 
-                g4.Target = Resources.StringTable.GetString(171404);
-                // e stays 0, so every call carries the same response id, and the reply is read
+                body.Target = Resources.StringTable.GetString(171404);
+                // responseIndex stays 0, so every call carries the same response id, and the reply is read
                 // from Bodies[0] rather than matched by that id.
-                g4.Response = (string)ConcatPair(Resources.StringTable.GetString(171462), e);
-                Core.RequestContext context = (Core.RequestContext)GetStoredContext(a);
-                // A null b becomes an empty string, so the argument list always holds exactly one
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(171462), responseIndex);
+                Core.RequestContext context = (Core.RequestContext)GetStoredContext(account);
+                // A null argument becomes an empty string, so the argument list always holds exactly one
                 // item.
-                AddToArrayList(g5, b ?? "");
-                g4.Content = g5;
-                g3.AddBody(g4);
-                // Both headers are marked must-understand. The first carries the SessionId value for a
-                // as text, and the second carries the SessionKey field of the context decoded from a.
+                AddToArrayList(content, argument ?? "");
+                body.Content = content;
+                message.AddBody(body);
+                // Both headers are marked must-understand. The first carries the SessionId value for account
+                // as text, and the second carries the SessionKey field of the context decoded from account.
                 // ToString throws when SessionId has no value, which ends the call with null.
-                var g6 = new AMFHeader(Resources.StringTable.GetString(171468), true, GetHashtableValue(Config.ConfigKeys.SessionId, a).ToString());
-                g3.AddHeader(g6);
-                var g7 = new AMFHeader(Resources.StringTable.GetString(171492), true, context.SessionKey);
-                g3.AddHeader(g7);
-                // The writer is flushed before ToByteArray reads g1, so the whole serialized
+                var sessionHeader = new AMFHeader(Resources.StringTable.GetString(171468), true, GetHashtableValue(Config.ConfigKeys.SessionId, account).ToString());
+                message.AddHeader(sessionHeader);
+                var contextHeader = new AMFHeader(Resources.StringTable.GetString(171492), true, context.SessionKey);
+                message.AddHeader(contextHeader);
+                // The writer is flushed before ToByteArray reads stream, so the whole serialized
                 // message is in the stream when it is posted.
-                g2.WriteMessage(g3);
-                FlushWriter(g2);
+                serializer.WriteMessage(message);
+                FlushWriter(serializer);
 
-                HTTPResult result = (HTTPResult)PostAmfRequest(c, ToByteArray(g1), false, true, HttpOptions.DefaultTimeout, null, g);
+                HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
                 // Writer and stream are closed only after the post returns; if the post throws,
                 // they are never closed here.
-                CloseWriter(g2);
-                CloseStream(g1);
-                MemoryStream RemS = new MemoryStream(result.b);
+                CloseWriter(serializer);
+                CloseStream(stream);
+                MemoryStream responseStream = new MemoryStream(result.b);
 
-                AMFDeserializer i = new AMFDeserializer(RemS);
-                AMFMessage h2 = i.ReadAMFMessage();
+                AMFDeserializer deserializer = new AMFDeserializer(responseStream);
+                AMFMessage responseMessage = deserializer.ReadAMFMessage();
 
-                AMFBody qi = h2.Bodies[0];
-                ASObject n2 = (ASObject)qi.Content;
+                AMFBody responseBody = responseMessage.Bodies[0];
+                ASObject response = (ASObject)responseBody.Content;
                 // ApplyItem sees the reply before the ids are read, so its effect happens even
                 // when the extraction below then fails and null is returned.
-                ApplyItem(a, n2);
-                ArrayList m3 = new ArrayList();
-                object[] o2 = (object[])n2[Resources.StringTable.GetString(171514)];
+                ApplyItem(account, response);
+                ArrayList ids = new ArrayList();
+                object[] entries = (object[])response[Resources.StringTable.GetString(171514)];
                 // Example: a reply array of three objects whose named field holds "4", "9" and
                 // "12" yields the list 4, 9, 12 in that order; an empty array yields an empty
                 // list, not null.
-                for (int n = 0; n < o2.Length; n++)
+                for (int n = 0; n < entries.Length; n++)
                 {
-                    ASObject o3 = (ASObject)o2[n];
-                    AddToArrayList(m3, ParseInt(o3[Resources.StringTable.GetString(171538)].ToString()));
+                    ASObject entry = (ASObject)entries[n];
+                    AddToArrayList(ids, ParseInt(entry[Resources.StringTable.GetString(171538)].ToString()));
                 }
-                return m3;
+                return ids;
             }
             catch
             {
@@ -115,68 +115,68 @@ namespace App.Remoting
         }
 
         /// <summary>
-        /// Sends b, passed through ConcatObjects, and o as a two-item argument list, and gives the
+        /// Sends first, passed through ConcatObjects, and second as a two-item argument list, and gives the
         /// reply to ApplyItem without returning it. Any exception is caught and the method simply
         /// returns.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void PostAmfMessage(object a, int b, int o)
+        public static void PostAmfMessage(object account, int first, int second)
         {
             try
             {
-                Hashtable przs = null;
-                if (ArrayListContains(Config.ConfigKeys.DefaultCode, a))
-                    przs = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, a);
+                Hashtable headers = null;
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, account))
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, account);
                 else
-                    przs = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, a);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, account);
 
                 // Same address selection as PostAmfMessageList, but with its own base and
                 // replacement strings.
-                string GameService = Resources.StringTable.GetString(171554);
-                if (ArrayListContains(Config.ConfigKeys.DefaultCode, a))
-                    GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(171644), Resources.StringTable.GetString(171684));
-                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, a))
-                    GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(171736), Resources.StringTable.GetString(171766));
-                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, a))
-                    GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(171802), Resources.StringTable.GetString(171832));
-                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, a))
-                    GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(171868), Resources.StringTable.GetString(171898));
+                string url = Resources.StringTable.GetString(171554);
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, account))
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(171644), Resources.StringTable.GetString(171684));
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, account))
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(171736), Resources.StringTable.GetString(171766));
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, account))
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(171802), Resources.StringTable.GetString(171832));
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, account))
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(171868), Resources.StringTable.GetString(171898));
 
-                var g1 = new MemoryStream();
-                var g2 = new AMFSerializer(g1);
-                var g3 = new AMFMessage(3);
-                var g4 = new AMFBody();
-                var g5 = new ArrayList();
-                int e = 0;
+                var stream = new MemoryStream();
+                var serializer = new AMFSerializer(stream);
+                var message = new AMFMessage(3);
+                var body = new AMFBody();
+                var content = new ArrayList();
+                int responseIndex = 0;
 
-                g4.Target = Resources.StringTable.GetString(171934);
-                g4.Response = (string)ConcatPair(Resources.StringTable.GetString(171994), e);
-                Core.RequestContext context = (Core.RequestContext)GetStoredContext(a);
-                // Only b goes through ConcatObjects, and o is added as it is; the order b then o is
+                body.Target = Resources.StringTable.GetString(171934);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(171994), responseIndex);
+                Core.RequestContext context = (Core.RequestContext)GetStoredContext(account);
+                // Only first goes through ConcatObjects, and second is added as it is; the order first then second is
                 // the order of the call's arguments.
-                AddToArrayList(g5, ConcatObjects(b));
-                AddToArrayList(g5, o);
-                g4.Content = g5;
-                g3.AddBody(g4);
-                var g6 = new AMFHeader(Resources.StringTable.GetString(172000), true, GetHashtableValue(Config.ConfigKeys.SessionId, a).ToString());
-                g3.AddHeader(g6);
-                var g7 = new AMFHeader(Resources.StringTable.GetString(172024), true, context.SessionKey);
-                g3.AddHeader(g7);
-                g2.WriteMessage(g3);
-                FlushWriter(g2);
+                AddToArrayList(content, ConcatObjects(first));
+                AddToArrayList(content, second);
+                body.Content = content;
+                message.AddBody(body);
+                var sessionHeader = new AMFHeader(Resources.StringTable.GetString(172000), true, GetHashtableValue(Config.ConfigKeys.SessionId, account).ToString());
+                message.AddHeader(sessionHeader);
+                var contextHeader = new AMFHeader(Resources.StringTable.GetString(172024), true, context.SessionKey);
+                message.AddHeader(contextHeader);
+                serializer.WriteMessage(message);
+                FlushWriter(serializer);
 
-                HTTPResult result = (HTTPResult)PostAmfRequest(GameService, ToByteArray(g1), false, true, HttpOptions.DefaultTimeout, null, przs);
-                CloseWriter(g2);
-                CloseStream(g1);
-                MemoryStream RemS = new MemoryStream(result.b);
+                HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
+                CloseWriter(serializer);
+                CloseStream(stream);
+                MemoryStream responseStream = new MemoryStream(result.b);
 
-                AMFDeserializer i = new AMFDeserializer(RemS);
-                AMFMessage h2 = i.ReadAMFMessage();
-                AMFBody qi = h2.Bodies[0];
-                ASObject n2 = (ASObject)qi.Content;
+                AMFDeserializer deserializer = new AMFDeserializer(responseStream);
+                AMFMessage responseMessage = deserializer.ReadAMFMessage();
+                AMFBody responseBody = responseMessage.Bodies[0];
+                ASObject response = (ASObject)responseBody.Content;
                 // ApplyItem is the only use of the reply here, so the caller cannot tell a
                 // completed call from one that threw.
-                ApplyItem(a, n2);
+                ApplyItem(account, response);
             }
             catch
             {
@@ -190,62 +190,62 @@ namespace App.Remoting
         /// decoded reply after ApplyItem has seen it, or null if any step throws.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ASObject PostAmfMessageResult(object a, int b, int o)
+        public static ASObject PostAmfMessageResult(object account, int first, int second)
         {
             try
             {
-                Hashtable przs = null;
-                if (ArrayListContains(Config.ConfigKeys.DefaultCode, a))
-                    przs = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, a);
+                Hashtable headers = null;
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, account))
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.PrimaryHeaders, account);
                 else
-                    przs = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, a);
+                    headers = (Hashtable)GetHashtableValue(Config.ConfigKeys.SecondaryHeaders, account);
 
-                string GameService = Resources.StringTable.GetString(172086);
-                if (ArrayListContains(Config.ConfigKeys.DefaultCode, a))
-                    GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(172176), Resources.StringTable.GetString(172216));
-                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, a))
-                    GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(172268), Resources.StringTable.GetString(172298));
-                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, a))
-                    GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(172334), Resources.StringTable.GetString(172364));
-                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, a))
-                    GameService = (string)ReplaceText(GameService, Resources.StringTable.GetString(172400), Resources.StringTable.GetString(172430));
+                string url = Resources.StringTable.GetString(172086);
+                if (ArrayListContains(Config.ConfigKeys.DefaultCode, account))
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(172176), Resources.StringTable.GetString(172216));
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesA, account))
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(172268), Resources.StringTable.GetString(172298));
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesB, account))
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(172334), Resources.StringTable.GetString(172364));
+                if (ArrayListContains(Config.ConfigKeys.RewriteCodesC, account))
+                    url = (string)ReplaceText(url, Resources.StringTable.GetString(172400), Resources.StringTable.GetString(172430));
 
-                var g1 = new MemoryStream();
-                var g2 = new AMFSerializer(g1);
-                var g3 = new AMFMessage(3);
-                var g4 = new AMFBody();
-                var g5 = new ArrayList();
-                int e = 0;
+                var stream = new MemoryStream();
+                var serializer = new AMFSerializer(stream);
+                var message = new AMFMessage(3);
+                var body = new AMFBody();
+                var content = new ArrayList();
+                int responseIndex = 0;
 
                 // Target and response prefix come from strings of their own, separate from those
                 // used by PostAmfMessage.
-                g4.Target = Resources.StringTable.GetString(172466);
-                g4.Response = (string)ConcatPair(Resources.StringTable.GetString(172530), e);
-                Core.RequestContext context = (Core.RequestContext)GetStoredContext(a);
-                AddToArrayList(g5, ConcatObjects(b));
-                AddToArrayList(g5, o);
-                g4.Content = g5;
-                g3.AddBody(g4);
-                var g6 = new AMFHeader(Resources.StringTable.GetString(172536), true, GetHashtableValue(Config.ConfigKeys.SessionId, a).ToString());
-                g3.AddHeader(g6);
-                var g7 = new AMFHeader(Resources.StringTable.GetString(172560), true, context.SessionKey);
-                g3.AddHeader(g7);
-                g2.WriteMessage(g3);
-                FlushWriter(g2);
+                body.Target = Resources.StringTable.GetString(172466);
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(172530), responseIndex);
+                Core.RequestContext context = (Core.RequestContext)GetStoredContext(account);
+                AddToArrayList(content, ConcatObjects(first));
+                AddToArrayList(content, second);
+                body.Content = content;
+                message.AddBody(body);
+                var sessionHeader = new AMFHeader(Resources.StringTable.GetString(172536), true, GetHashtableValue(Config.ConfigKeys.SessionId, account).ToString());
+                message.AddHeader(sessionHeader);
+                var contextHeader = new AMFHeader(Resources.StringTable.GetString(172560), true, context.SessionKey);
+                message.AddHeader(contextHeader);
+                serializer.WriteMessage(message);
+                FlushWriter(serializer);
 
-                HTTPResult result = (HTTPResult)PostAmfRequest(GameService, ToByteArray(g1), false, true, HttpOptions.DefaultTimeout, null, przs);
-                CloseWriter(g2);
-                CloseStream(g1);
-                MemoryStream RemS = new MemoryStream(result.b);
+                HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
+                CloseWriter(serializer);
+                CloseStream(stream);
+                MemoryStream responseStream = new MemoryStream(result.b);
 
-                AMFDeserializer i = new AMFDeserializer(RemS);
-                AMFMessage h2 = i.ReadAMFMessage();
-                AMFBody qi = h2.Bodies[0];
-                ASObject n2 = (ASObject)qi.Content;
-                ApplyItem(a, n2);
+                AMFDeserializer deserializer = new AMFDeserializer(responseStream);
+                AMFMessage responseMessage = deserializer.ReadAMFMessage();
+                AMFBody responseBody = responseMessage.Bodies[0];
+                ASObject response = (ASObject)responseBody.Content;
+                ApplyItem(account, response);
                 // The returned ASObject is the same instance passed to ApplyItem, so any change
                 // ApplyItem makes to it is visible to the caller.
-                return n2;
+                return response;
             }
             catch
             {
