@@ -30,12 +30,12 @@ namespace App.Remoting
 			// body.
 			try
 			{
-				Hashtable header = null;
+				Hashtable headers = null;
 				// The same DefaultCode test picks the primary header table here and also controls
 				// the first address rewrite below. Every session outside that list gets the
 				// secondary table.
-				if (ArrayListContains(ConfigKeys.DefaultCode, session)) header = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, session);
-				else header = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, session);
+				if (ArrayListContains(ConfigKeys.DefaultCode, session)) headers = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, session);
+				else headers = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, session);
 
 				string url = StringTable.GetString(183364);
 				// These four checks are separate ifs, not an else chain. A session found under
@@ -49,31 +49,31 @@ namespace App.Remoting
 				MemoryStream ms = new MemoryStream();
 				AMFSerializer serializer = new AMFSerializer(ms);
 				// Version 3 selects the AMF3 encoding for the whole message.
-				AMFMessage sendmessage = new AMFMessage((ushort)3);
+				AMFMessage sendmessage = new AMFMessage(3);
 				AMFBody body = new AMFBody();
-				ArrayList list2 = new ArrayList();
-				body.Content = list2;
+				ArrayList content = new ArrayList();
+				body.Content = content;
 				body.Target = StringTable.GetString(183744);
-				int iChangeValue = 0;
-				// iChangeValue is never changed, so every call sends the same response identifier,
+				int responseIndex = 0;
+				// responseIndex is never changed, so every call sends the same response identifier,
 				// and the reply is read from the first body regardless.
-				body.Response = (string)ConcatPair(StringTable.GetString(183812), (object)iChangeValue);
+				body.Response = (string)ConcatPair(StringTable.GetString(183812), responseIndex);
 				// The context is decoded before the headers are built because its SessionKey
 				// becomes the value of the second header.
 				RequestContext context = (RequestContext)GetStoredContext(session);
 				// Arguments are positional, with argument first and value second. A null argument
 				// is replaced by an empty string so that slot always holds a string.
-				AddToArrayList(list2, argument ?? "");
-				AddToArrayList(list2, (object)value);
-				body.Content = list2;
+				AddToArrayList(content, argument ?? "");
+				AddToArrayList(content, value);
+				body.Content = content;
 				sendmessage.AddBody(body);
 
 				// ToString is called on the stored session id, so a missing id throws here and the
 				// method returns null.
 				AMFHeader headerSid = new AMFHeader(StringTable.GetString(183818), true, GetHashtableValue(ConfigKeys.SessionId, session).ToString());
 				sendmessage.AddHeader(headerSid);
-				AMFHeader headerChange = new AMFHeader(StringTable.GetString(183842), true, context.SessionKey);
-				sendmessage.AddHeader(headerChange);
+				AMFHeader headerSessionKey = new AMFHeader(StringTable.GetString(183842), true, context.SessionKey);
+				sendmessage.AddHeader(headerSessionKey);
 				serializer.WriteMessage(sendmessage);
 				// The flush comes before the bytes are taken so that everything written by the
 				// serializer is in the stream that gets posted.
@@ -81,24 +81,23 @@ namespace App.Remoting
 
 				// The header table chosen at the top is sent with the request, and the body is the
 				// complete serialized message.
-				var WHResult = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.DefaultTimeout, null, header);
+				var result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.DefaultTimeout, null, headers);
 				CloseWriter(serializer);
 				CloseStream(ms);
 
 				// The stream variable is reused for the reply bytes. If the post produced no byte
 				// array, this line or the read below throws.
-				ms = new MemoryStream(WHResult.b);
+				ms = new MemoryStream(result.b);
 				AMFDeserializer deserializer = new AMFDeserializer(ms);
 				AMFMessage receivedMessage = deserializer.ReadAMFMessage();
 				// Only the first body is read. An empty body list, or content that is not an
 				// ASObject, throws here or at the cast.
-				AMFBody body2 = receivedMessage.Bodies[0];
-				ASObject receivedObj = (ASObject)body2.Content;
+				AMFBody receivedBody = receivedMessage.Bodies[0];
+				ASObject receivedObj = (ASObject)receivedBody.Content;
 				// The session is updated before the object is returned, so callers get a reply
 				// that is already applied to the account.
 				ApplyItem(session, receivedObj);
-				ASObject returnObj = receivedObj;
-				return returnObj;
+				return receivedObj;
 			}
 			catch
 			{
@@ -116,9 +115,9 @@ namespace App.Remoting
 		{
 			try
 			{
-				Hashtable header = null;
-				if (ArrayListContains(ConfigKeys.DefaultCode, session)) header = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, session);
-				else header = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, session);
+				Hashtable headers = null;
+				if (ArrayListContains(ConfigKeys.DefaultCode, session)) headers = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, session);
+				else headers = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, session);
 
 				string url = StringTable.GetString(183864);
 				if (ArrayListContains(ConfigKeys.DefaultCode, session)) url = (string)ReplaceText(url, StringTable.GetString(183954), StringTable.GetString(183994));
@@ -130,45 +129,44 @@ namespace App.Remoting
 
 				MemoryStream ms = new MemoryStream();
 				AMFSerializer serializer = new AMFSerializer(ms);
-				AMFMessage sendmessage = new AMFMessage((ushort)3);
+				AMFMessage sendmessage = new AMFMessage(3);
 				AMFBody body = new AMFBody();
-				ArrayList list2 = new ArrayList();
-				body.Content = list2;
+				ArrayList content = new ArrayList();
+				body.Content = content;
 				body.Target = StringTable.GetString(184244);
-				int s0 = 0;
-				// s0 stays 0, so as in the other methods the response identifier never varies
+				int responseIndex = 0;
+				// responseIndex stays 0, so as in the other methods the response identifier never varies
 				// between calls.
-				body.Response = (string)ConcatPair(StringTable.GetString(184302), (object)s0);
+				body.Response = (string)ConcatPair(StringTable.GetString(184302), responseIndex);
 				RequestContext context = (RequestContext)GetStoredContext(session);
-				AddToArrayList(list2, argument ?? "");
+				AddToArrayList(content, argument ?? "");
 				// code sits between argument and value and, unlike argument, is added as given,
 				// even when it is null.
-				AddToArrayList(list2, code);
-				AddToArrayList(list2, (object)value);
-				body.Content = list2;
+				AddToArrayList(content, code);
+				AddToArrayList(content, value);
+				body.Content = content;
 				sendmessage.AddBody(body);
 
 				AMFHeader headerSid = new AMFHeader(StringTable.GetString(184308), true, GetHashtableValue(ConfigKeys.SessionId, session).ToString());
 				sendmessage.AddHeader(headerSid);
-				AMFHeader headerChange = new AMFHeader(StringTable.GetString(184332), true, context.SessionKey);
-				sendmessage.AddHeader(headerChange);
+				AMFHeader headerSessionKey = new AMFHeader(StringTable.GetString(184332), true, context.SessionKey);
+				sendmessage.AddHeader(headerSessionKey);
 				serializer.WriteMessage(sendmessage);
 				FlushWriter(serializer);
 
-				var WHResult = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.DefaultTimeout, null, header);
+				var result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.DefaultTimeout, null, headers);
 				CloseWriter(serializer);
 				CloseStream(ms);
 
-				ms = new MemoryStream(WHResult.b);
+				ms = new MemoryStream(result.b);
 				AMFDeserializer deserializer = new AMFDeserializer(ms);
 				AMFMessage receivedMessage = deserializer.ReadAMFMessage();
 				// As in the other methods, only the first body counts, and any decoding failure
 				// turns into null.
-				AMFBody body2 = receivedMessage.Bodies[0];
-				ASObject receivedObj = (ASObject)body2.Content;
+				AMFBody receivedBody = receivedMessage.Bodies[0];
+				ASObject receivedObj = (ASObject)receivedBody.Content;
 				ApplyItem(session, receivedObj);
-				ASObject returnObj = receivedObj;
-				return returnObj;
+				return receivedObj;
 			}
 			catch
 			{
@@ -185,9 +183,9 @@ namespace App.Remoting
 			// string-table entries differ.
 			try
 			{
-				Hashtable header = null;
-				if (ArrayListContains(ConfigKeys.DefaultCode, session)) header = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, session);
-				else header = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, session);
+				Hashtable headers = null;
+				if (ArrayListContains(ConfigKeys.DefaultCode, session)) headers = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, session);
+				else headers = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, session);
 
 				string url = StringTable.GetString(184354);
 				if (ArrayListContains(ConfigKeys.DefaultCode, session)) url = (string)ReplaceText(url, StringTable.GetString(184444), StringTable.GetString(184484));
@@ -197,19 +195,19 @@ namespace App.Remoting
 
 				MemoryStream ms = new MemoryStream();
 				AMFSerializer serializer = new AMFSerializer(ms);
-				AMFMessage sendmessage = new AMFMessage((ushort)3);
+				AMFMessage sendmessage = new AMFMessage(3);
 				AMFBody body = new AMFBody();
-				ArrayList list2 = new ArrayList();
-				body.Content = list2;
+				ArrayList content = new ArrayList();
+				body.Content = content;
 				body.Target = StringTable.GetString(184734);
-				int s0 = 0;
-				body.Response = (string)ConcatPair(StringTable.GetString(184790), (object)s0);
+				int responseIndex = 0;
+				body.Response = (string)ConcatPair(StringTable.GetString(184790), responseIndex);
 				// The context must decode successfully for the second header to be built, and a
 				// failure here also yields null.
 				RequestContext context = (RequestContext)GetStoredContext(session);
-				AddToArrayList(list2, argument ?? "");
-				AddToArrayList(list2, (object)value);
-				body.Content = list2;
+				AddToArrayList(content, argument ?? "");
+				AddToArrayList(content, value);
+				body.Content = content;
 				sendmessage.AddBody(body);
 
 				// The two header names come from this method's own string-table entries, so header
@@ -217,25 +215,24 @@ namespace App.Remoting
 				// fields.
 				AMFHeader headerSid = new AMFHeader(StringTable.GetString(184796), true, GetHashtableValue(ConfigKeys.SessionId, session).ToString());
 				sendmessage.AddHeader(headerSid);
-				AMFHeader headerChange = new AMFHeader(StringTable.GetString(184820), true, context.SessionKey);
-				sendmessage.AddHeader(headerChange);
+				AMFHeader headerSessionKey = new AMFHeader(StringTable.GetString(184820), true, context.SessionKey);
+				sendmessage.AddHeader(headerSessionKey);
 				serializer.WriteMessage(sendmessage);
 				FlushWriter(serializer);
 
-				var WHResult = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.DefaultTimeout, null, header);
+				var result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.DefaultTimeout, null, headers);
 				CloseWriter(serializer);
 				CloseStream(ms);
 
-				ms = new MemoryStream(WHResult.b);
+				ms = new MemoryStream(result.b);
 				AMFDeserializer deserializer = new AMFDeserializer(ms);
 				AMFMessage receivedMessage = deserializer.ReadAMFMessage();
-				AMFBody body2 = receivedMessage.Bodies[0];
-				ASObject receivedObj = (ASObject)body2.Content;
+				AMFBody receivedBody = receivedMessage.Bodies[0];
+				ASObject receivedObj = (ASObject)receivedBody.Content;
 				// The reply is applied to the session before it is returned, exactly as in the
 				// other three methods.
 				ApplyItem(session, receivedObj);
-				ASObject returnObj = receivedObj;
-				return returnObj;
+				return receivedObj;
 			}
 			catch
 			{
@@ -251,9 +248,9 @@ namespace App.Remoting
 			// InvokeAmfServiceWithHeaders only in the string-table entries it reads.
 			try
 			{
-				Hashtable header = null;
-				if (ArrayListContains(ConfigKeys.DefaultCode, session)) header = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, session);
-				else header = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, session);
+				Hashtable headers = null;
+				if (ArrayListContains(ConfigKeys.DefaultCode, session)) headers = (Hashtable)GetHashtableValue(ConfigKeys.PrimaryHeaders, session);
+				else headers = (Hashtable)GetHashtableValue(ConfigKeys.SecondaryHeaders, session);
 
 				string url = StringTable.GetString(184842);
 				if (ArrayListContains(ConfigKeys.DefaultCode, session)) url = (string)ReplaceText(url, StringTable.GetString(184932), StringTable.GetString(184972));
@@ -263,44 +260,43 @@ namespace App.Remoting
 
 				MemoryStream ms = new MemoryStream();
 				AMFSerializer serializer = new AMFSerializer(ms);
-				AMFMessage sendmessage = new AMFMessage((ushort)3);
+				AMFMessage sendmessage = new AMFMessage(3);
 				AMFBody body = new AMFBody();
-				ArrayList list2 = new ArrayList();
-				body.Content = list2;
+				ArrayList content = new ArrayList();
+				body.Content = content;
 				body.Target = StringTable.GetString(185222);
-				int s0 = 0;
-				body.Response = (string)ConcatPair(StringTable.GetString(185278), (object)s0);
+				int responseIndex = 0;
+				body.Response = (string)ConcatPair(StringTable.GetString(185278), responseIndex);
 				RequestContext context = (RequestContext)GetStoredContext(session);
 				// The argument order is argument then value, with a null argument replaced by an
 				// empty string.
-				AddToArrayList(list2, argument ?? "");
-				AddToArrayList(list2, (object)value);
-				body.Content = list2;
+				AddToArrayList(content, argument ?? "");
+				AddToArrayList(content, value);
+				body.Content = content;
 				sendmessage.AddBody(body);
 
 				AMFHeader headerSid = new AMFHeader(StringTable.GetString(185284), true, GetHashtableValue(ConfigKeys.SessionId, session).ToString());
 				sendmessage.AddHeader(headerSid);
-				AMFHeader headerChange = new AMFHeader(StringTable.GetString(185308), true, context.SessionKey);
-				sendmessage.AddHeader(headerChange);
+				AMFHeader headerSessionKey = new AMFHeader(StringTable.GetString(185308), true, context.SessionKey);
+				sendmessage.AddHeader(headerSessionKey);
 				serializer.WriteMessage(sendmessage);
 				FlushWriter(serializer);
 
 				// The serializer and stream are closed only after the post returns, because
 				// ToByteArray reads the stream first.
-				var WHResult = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.DefaultTimeout, null, header);
+				var result = (HTTPResult)PostAmfRequest(url, ToByteArray(ms), false, true, HttpOptions.DefaultTimeout, null, headers);
 				CloseWriter(serializer);
 				CloseStream(ms);
 
-				ms = new MemoryStream(WHResult.b);
+				ms = new MemoryStream(result.b);
 				AMFDeserializer deserializer = new AMFDeserializer(ms);
 				AMFMessage receivedMessage = deserializer.ReadAMFMessage();
-				AMFBody body2 = receivedMessage.Bodies[0];
-				ASObject receivedObj = (ASObject)body2.Content;
+				AMFBody receivedBody = receivedMessage.Bodies[0];
+				ASObject receivedObj = (ASObject)receivedBody.Content;
 				// A successful decode updates the session before returning, and any exception
 				// earlier skips this update.
 				ApplyItem(session, receivedObj);
-				ASObject returnObj = receivedObj;
-				return returnObj;
+				return receivedObj;
 			}
 			catch
 			{
