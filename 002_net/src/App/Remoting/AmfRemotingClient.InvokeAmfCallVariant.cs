@@ -39,15 +39,15 @@ namespace App.Remoting
             AMFMessage message = null;
             AMFBody body = null;
             ArrayList arrayList = null;
-            int i = 0;
+            int responseIndex = 0;
             Core.RequestContext context = null;
-            AMFHeader header = null;
-            AMFHeader header2 = null;
+            AMFHeader sessionHeader = null;
+            AMFHeader contextHeader = null;
             HTTPResult result = null;
             AMFDeserializer deserializer = null;
             AMFMessage responseMessage = null;
             AMFBody responseBody = null;
-            ASObject ob = null;
+            ASObject response = null;
             try
             {
                 // Exactly one of two tables is used: PrimaryHeaders when the DefaultCode check on state
@@ -102,10 +102,10 @@ namespace App.Remoting
 
                 //Create Body
                 body.Target = Resources.StringTable.GetString(185710);
-                // The response string is the string table entry joined with 0 by ConcatPair; i
-                // never changes, so every call from this method uses the same suffix.
-                i = 0;
-                body.Response = (string)ConcatPair(Resources.StringTable.GetString(185782), i);
+                // The response string is the string table entry joined with 0 by ConcatPair;
+                // responseIndex never changes, so every call from this method uses the same suffix.
+                responseIndex = 0;
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(185782), responseIndex);
 
                 // GetStoredContext must give a RequestContext; any other result makes the cast throw
                 // and the method return null. Its SessionKey field becomes the second header below.
@@ -116,7 +116,7 @@ namespace App.Remoting
                 AddToArrayList(arrayList, argument ?? "");
                 AddToArrayList(arrayList, code);
                 // The ArrayList is serialized as the body's argument array, in insertion order.
-                body.Content = arrayList as object;
+                body.Content = arrayList;
 
                 //New body
                 message.AddBody(body);
@@ -124,10 +124,10 @@ namespace App.Remoting
                 // Both headers are created with mustUnderstand set to true. The first value is the
                 // SessionId entry of state as text; if that entry is missing, ToString throws and the
                 // call ends with null.
-                header = new AMFHeader(Resources.StringTable.GetString(185788), true, GetHashtableValue(Config.ConfigKeys.SessionId, state).ToString());
-                message.AddHeader(header);
-                header2 = new AMFHeader(Resources.StringTable.GetString(185812), true, context.SessionKey);
-                message.AddHeader(header2);
+                sessionHeader = new AMFHeader(Resources.StringTable.GetString(185788), true, GetHashtableValue(Config.ConfigKeys.SessionId, state).ToString());
+                message.AddHeader(sessionHeader);
+                contextHeader = new AMFHeader(Resources.StringTable.GetString(185812), true, context.SessionKey);
+                message.AddHeader(contextHeader);
 
                 // FlushWriter runs before ToByteArray so that anything the serializer still
                 // buffers reaches ms before the request bytes are taken from it.
@@ -149,11 +149,11 @@ namespace App.Remoting
                 // Only the first body is read. A reply with no bodies throws on the index, and a
                 // body whose content is not an ASObject throws on the cast; both end in null.
                 responseBody = responseMessage.Bodies[0];
-                ob = (ASObject)responseBody.Content;
+                response = (ASObject)responseBody.Content;
                 // The reply is recorded in state before it is returned, so callers can read it
                 // either way. If ApplyItem throws, the method returns null even though the reply
                 // was decoded.
-                ApplyItem(state, ob);
+                ApplyItem(state, response);
             }
             catch
             {
@@ -161,8 +161,8 @@ namespace App.Remoting
                 // errors, so callers only see null and cannot tell the causes apart.
                 return null;
             }
-            // Reached only when every step succeeded, so ob is the same object ApplyItem received.
-            return ob;
+            // Reached only when every step succeeded, so response is the same object ApplyItem received.
+            return response;
 
         }
 
@@ -180,15 +180,15 @@ namespace App.Remoting
             AMFMessage message = null;
             AMFBody body = null;
             ArrayList arrayList = null;
-            int i = 0;
+            int responseIndex = 0;
             Core.RequestContext context = null;
-            AMFHeader header = null;
-            AMFHeader header2 = null;
+            AMFHeader sessionHeader = null;
+            AMFHeader contextHeader = null;
             HTTPResult result = null;
             AMFDeserializer deserializer = null;
             AMFMessage responseMessage = null;
             AMFBody responseBody = null;
-            ASObject ob = null;
+            ASObject response = null;
             try
             {
                 Hashtable headers = null;
@@ -229,8 +229,8 @@ namespace App.Remoting
 
                 //Create Body
                 body.Target = Resources.StringTable.GetString(186214);
-                i = 0;
-                body.Response = (string)ConcatPair(Resources.StringTable.GetString(186288), i);
+                responseIndex = 0;
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(186288), responseIndex);
 
                 // The context is decoded before the body content is filled, since the only
                 // argument comes from its UserId field.
@@ -238,15 +238,15 @@ namespace App.Remoting
 
                 // A one-item list, so the request carries exactly one argument.
                 AddToArrayList(arrayList, ConcatObjects(context.UserId));
-                body.Content = arrayList as object;
+                body.Content = arrayList;
 
                 //New body
                 message.AddBody(body);
 
-                header = new AMFHeader(Resources.StringTable.GetString(186294), true, GetHashtableValue(Config.ConfigKeys.SessionId, state).ToString());
-                message.AddHeader(header);
-                header2 = new AMFHeader(Resources.StringTable.GetString(186318), true, context.SessionKey);
-                message.AddHeader(header2);
+                sessionHeader = new AMFHeader(Resources.StringTable.GetString(186294), true, GetHashtableValue(Config.ConfigKeys.SessionId, state).ToString());
+                message.AddHeader(sessionHeader);
+                contextHeader = new AMFHeader(Resources.StringTable.GetString(186318), true, context.SessionKey);
+                message.AddHeader(contextHeader);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
@@ -260,16 +260,16 @@ namespace App.Remoting
                 //Read message from stream
                 responseMessage = deserializer.ReadAMFMessage();
                 responseBody = responseMessage.Bodies[0];
-                ob = (ASObject)responseBody.Content;
+                response = (ASObject)responseBody.Content;
                 // As in InvokeAmfCall, the decoded reply is stored in state first; a failure there
                 // still turns the whole call into null.
-                ApplyItem(state, ob);
+                ApplyItem(state, response);
             }
             catch
             {
                 return null;
             }
-            return ob;
+            return response;
         }
 
         /// <summary>
@@ -286,15 +286,15 @@ namespace App.Remoting
             AMFMessage message = null;
             AMFBody body = null;
             ArrayList arrayList = null;
-            int i = 0;
+            int responseIndex = 0;
             Core.RequestContext context = null;
-            AMFHeader header = null;
-            AMFHeader header2 = null;
+            AMFHeader sessionHeader = null;
+            AMFHeader contextHeader = null;
             HTTPResult result = null;
             AMFDeserializer deserializer = null;
             AMFMessage responseMessage = null;
             AMFBody responseBody = null;
-            ASObject ob = null;
+            ASObject response = null;
             try
             {
                 Hashtable headers = null;
@@ -335,21 +335,21 @@ namespace App.Remoting
 
                 //Create Body
                 body.Target = Resources.StringTable.GetString(186720);
-                i = 0;
-                body.Response = (string)ConcatPair(Resources.StringTable.GetString(186760), i);
+                responseIndex = 0;
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(186760), responseIndex);
 
                 context = (Core.RequestContext)GetStoredContext(state);
 
                 AddToArrayList(arrayList, ConcatObjects(context.UserId));
-                body.Content = arrayList as object;
+                body.Content = arrayList;
 
                 //New body
                 message.AddBody(body);
 
-                header = new AMFHeader(Resources.StringTable.GetString(186766), true, GetHashtableValue(Config.ConfigKeys.SessionId, state).ToString());
-                message.AddHeader(header);
-                header2 = new AMFHeader(Resources.StringTable.GetString(186790), true, context.SessionKey);
-                message.AddHeader(header2);
+                sessionHeader = new AMFHeader(Resources.StringTable.GetString(186766), true, GetHashtableValue(Config.ConfigKeys.SessionId, state).ToString());
+                message.AddHeader(sessionHeader);
+                contextHeader = new AMFHeader(Resources.StringTable.GetString(186790), true, context.SessionKey);
+                message.AddHeader(contextHeader);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
@@ -364,14 +364,14 @@ namespace App.Remoting
                 responseMessage = deserializer.ReadAMFMessage();
                 // Only the first reply body counts here too; any further bodies are ignored.
                 responseBody = responseMessage.Bodies[0];
-                ob = (ASObject)responseBody.Content;
-                ApplyItem(state, ob);
+                response = (ASObject)responseBody.Content;
+                ApplyItem(state, response);
             }
             catch
             {
                 return null;
             }
-            return ob;
+            return response;
         }
 
         /// <summary>
@@ -388,15 +388,15 @@ namespace App.Remoting
             AMFMessage message = null;
             AMFBody body = null;
             ArrayList arrayList = null;
-            int i = 0;
+            int responseIndex = 0;
             Core.RequestContext context = null;
-            AMFHeader header = null;
-            AMFHeader header2 = null;
+            AMFHeader sessionHeader = null;
+            AMFHeader contextHeader = null;
             HTTPResult result = null;
             AMFDeserializer deserializer = null;
             AMFMessage responseMessage = null;
             AMFBody responseBody = null;
-            ASObject ob = null;
+            ASObject response = null;
             try
             {
                 Hashtable headers = null;
@@ -437,21 +437,21 @@ namespace App.Remoting
 
                 //Create Body
                 body.Target = Resources.StringTable.GetString(187192);
-                i = 0;
-                body.Response = (string)ConcatPair(Resources.StringTable.GetString(187240), i);
+                responseIndex = 0;
+                body.Response = (string)ConcatPair(Resources.StringTable.GetString(187240), responseIndex);
 
                 context = (Core.RequestContext)GetStoredContext(state);
 
                 AddToArrayList(arrayList, ConcatObjects(context.UserId));
-                body.Content = arrayList as object;
+                body.Content = arrayList;
 
                 //New body
                 message.AddBody(body);
 
-                header = new AMFHeader(Resources.StringTable.GetString(187246), true, GetHashtableValue(Config.ConfigKeys.SessionId, state).ToString());
-                message.AddHeader(header);
-                header2 = new AMFHeader(Resources.StringTable.GetString(187270), true, context.SessionKey);
-                message.AddHeader(header2);
+                sessionHeader = new AMFHeader(Resources.StringTable.GetString(187246), true, GetHashtableValue(Config.ConfigKeys.SessionId, state).ToString());
+                message.AddHeader(sessionHeader);
+                contextHeader = new AMFHeader(Resources.StringTable.GetString(187270), true, context.SessionKey);
+                message.AddHeader(contextHeader);
 
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
@@ -465,15 +465,15 @@ namespace App.Remoting
                 //Read message from stream
                 responseMessage = deserializer.ReadAMFMessage();
                 responseBody = responseMessage.Bodies[0];
-                ob = (ASObject)responseBody.Content;
-                ApplyItem(state, ob);
+                response = (ASObject)responseBody.Content;
+                ApplyItem(state, response);
             }
             catch
             {
                 return null;
             }
             // Returns the same object that was just stored in state by ApplyItem.
-            return ob;
+            return response;
         }
     }
 }
