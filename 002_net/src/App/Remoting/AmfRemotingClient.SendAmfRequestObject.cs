@@ -103,7 +103,7 @@ namespace App.Remoting
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static ASObject SendAmfRequestWithCount2(object account, int param1, int param2, int param3)
+        public static ASObject SendAmfRequestWithCount2(object account, int userId, int recordId, int param3)
         {
             string url;
             MemoryStream stream;
@@ -155,8 +155,8 @@ namespace App.Remoting
                 body.Response = (string)ConcatPair(StringTable.GetString(164532), responseIndex);
                 context = (RequestContext)GetStoredContext(account);
 
-                AddToArrayList(content, ConcatObjects(param1));
-                AddToArrayList(content, param2);
+                AddToArrayList(content, ConcatObjects(userId));
+                AddToArrayList(content, recordId);
                 AddToArrayList(content, param3);
                 body.Content = content;
                 message.AddBody(body);
