@@ -37,16 +37,16 @@ namespace net.zaltaro.game.logic.msg
         {
             Digits = new System.Collections.ArrayList();
             Initialize(this);
-            Digits.Add((Object)(0));
-            Digits.Add((Object)(0));
-            Digits.Add((Object)(0));
-            Digits.Add((Object)(0));
-            Digits.Add((Object)(0));
-            Digits.Add((Object)(0));
-            Digits.Add((Object)(0));
-            Digits.Add((Object)(0));
-            Digits.Add((Object)(0));
-            Digits.Add((Object)(0));
+            Digits.Add(0);
+            Digits.Add(0);
+            Digits.Add(0);
+            Digits.Add(0);
+            Digits.Add(0);
+            Digits.Add(0);
+            Digits.Add(0);
+            Digits.Add(0);
+            Digits.Add(0);
+            Digits.Add(0);
         }
 
         /// <summary>
@@ -65,186 +65,181 @@ namespace net.zaltaro.game.logic.msg
         }
 
         /// <summary>
-        /// Treats all bytes from the stream's current position to its end as one unsigned
-        /// big-endian number.
+        /// Treats all the bytes as one unsigned big-endian number.
         /// </summary>
-        public BigInteger(byte[] hValue)
+        public BigInteger(byte[] bytes)
         {
             Digits = new System.Collections.ArrayList();
             Initialize(this);
-            for (int n = 0; n * DigitBits < hValue.Length * 8; n++)
+            for (int n = 0; n * DigitBits < bytes.Length * 8; n++)
                 Digits.Add(0);
-            System.IO.MemoryStream memStream = new System.IO.MemoryStream(hValue);
-            int hexValue = (int)(memStream.Length - memStream.Position);
-            fromArray(memStream, hexValue);
+            System.IO.MemoryStream memStream = new System.IO.MemoryStream(bytes);
+            fromArray(memStream, (int)(memStream.Length - memStream.Position));
         }
 
         /// <summary>
-        /// Walks the bytes from last to first, so the final byte lands in the lowest digit, and v
-        /// counts the bits already filled in the current top digit. With DigitBits of 28, three
-        /// bytes bring v to 24. The fourth byte then puts its low 4 bits into bits 24–27 and starts
-        /// a new digit with its high 4 bits, leaving v at 4.
+        /// Walks the bytes from last to first, so the final byte lands in the lowest digit, and
+        /// filledBits counts the bits already filled in the current top digit. With DigitBits of
+        /// 28, three bytes bring filledBits to 24. The fourth byte then puts its low 4 bits into
+        /// bits 24–27 and starts a new digit with its high 4 bits, leaving filledBits at 4.
         /// </summary>
-        public void fromArray(MemoryStream Hex, int HexValue)
+        public void fromArray(MemoryStream stream, int length)
         {
-            int start = (int)(Hex.Position);
-            int i = start + HexValue;
-            int v = 0;
+            int start = (int)stream.Position;
+            int i = start + length;
+            int filledBits = 0;
             int bitsPerByte = 8;
             DigitCount = 0;
             Sign = 0;
             while (--i >= start)
             {
                 // Positions past the stream's length read as zero.
-                int by = i < Hex.Length ? (Hex.ToArray())[i] : 0;
-                if (v == 0)
+                int byteValue = i < stream.Length ? stream.ToArray()[i] : 0;
+                if (filledBits == 0)
                 {
-                    Digits[DigitCount++] = by;
+                    Digits[DigitCount++] = byteValue;
                 }
-                else if (v + bitsPerByte > DigitBits)
+                else if (filledBits + bitsPerByte > DigitBits)
                 {
-                    Digits[DigitCount - 1] = (int)(Digits[DigitCount - 1]) | (by & ((1 << (DigitBits - v)) - 1)) << v;
-                    Digits[DigitCount++] = by >> (DigitBits - v);
+                    Digits[DigitCount - 1] = (int)(Digits[DigitCount - 1]) | (byteValue & ((1 << (DigitBits - filledBits)) - 1)) << filledBits;
+                    Digits[DigitCount++] = byteValue >> (DigitBits - filledBits);
                 }
                 else
                 {
-                    Digits[DigitCount - 1] = (int)(Digits[DigitCount - 1]) | by << v;
+                    Digits[DigitCount - 1] = (int)(Digits[DigitCount - 1]) | byteValue << filledBits;
                 }
-                v += bitsPerByte;
-                if (v >= DigitBits)
+                filledBits += bitsPerByte;
+                if (filledBits >= DigitBits)
                 {
-                    v -= DigitBits;
+                    filledBits -= DigitBits;
                 }
             }
             clamp();
             // Leaves the stream just after the consumed bytes, capped at its length.
-            Hex.Position = Math.Min(start + HexValue, Hex.Length);
+            stream.Position = Math.Min(start + length, stream.Length);
         }
 
         public void clamp()
         {
             // The fill is 0 for a non-negative value and DigitMask for a negative one, so
             // redundant top digits are dropped in both cases.
-            int v = Sign & DigitMask;
-            for (; DigitCount > 0 && (int)(Digits[DigitCount - 1]) == v; )
+            int fill = Sign & DigitMask;
+            for (; DigitCount > 0 && (int)(Digits[DigitCount - 1]) == fill; )
                 DigitCount--;
         }
-        /// <summary>
-        /// The argument becomes the numeric value, not a digit count.
-        /// </summary>
-        public static BigInteger CreateOfLength(int length)
+        public static BigInteger CreateFromInt(int value)
         {
             BigInteger b = new BigInteger();
-            b.fromInt(length);
+            b.fromInt(value);
             return b;
         }
 
         /// <summary>
         /// Zero and -1 end with DigitCount 0, so Sign alone carries them. Other negatives are
-        /// stored as Hex + DigitRadix, the two's-complement form in one digit.
+        /// stored as value + DigitRadix, the two's-complement form in one digit.
         /// </summary>
-        public void fromInt(int Hex)
+        public void fromInt(int value)
         {
             DigitCount = 1;
-            Sign = Hex < 0 ? -1 : 0;
-            if (Hex > 0)
-                Digits[0]= Hex;
-            else if (Hex < -1)
-                Digits[0] =  Hex + DigitRadix;
+            Sign = value < 0 ? -1 : 0;
+            if (value > 0)
+                Digits[0]= value;
+            else if (value < -1)
+                Digits[0] =  value + DigitRadix;
             else
                 DigitCount = 0;
         }
 
-        public BigInteger shiftLeft(int length)
+        public BigInteger shiftLeft(int bits)
         {
             BigInteger r;
             r = new BigInteger();
-            if (length < 0) rShiftTo(-length, r); else lShiftTo(length, r);
+            if (bits < 0) rShiftTo(-bits, r); else lShiftTo(bits, r);
             return r;
         }
 
         /// <summary>
-        /// Drops b whole digits, then moves each remaining digit down o bits. The low o bits of
-        /// each source digit go into the top of the previous result digit.
+        /// Drops digitShift whole digits, then moves each remaining digit down bitShift bits. The
+        /// low bitShift bits of each source digit go into the top of the previous result digit.
         /// </summary>
-        public void rShiftTo(int HexValue, BigInteger Hex)
+        public void rShiftTo(int bits, BigInteger result)
         {
-            int b, v, by;
-            int o;
-            Hex.Sign = Sign;
-            b = HexValue / DigitBits;
-            if (b >= DigitCount)
+            int digitShift, carryShift, lowMask;
+            int bitShift;
+            result.Sign = Sign;
+            digitShift = bits / DigitBits;
+            if (digitShift >= DigitCount)
             {
-                Hex.DigitCount = 0;
+                result.DigitCount = 0;
                 return;
             }
-            o = HexValue % DigitBits;
-            v = DigitBits - o;
-            by = (1 << o) - 1;
-            while (Hex.Digits.Count < DigitCount - b) Hex.Digits.Add(0);
-            Hex.Digits[0]= (int)(Digits[b]) >> o;
-            for (int i = b + 1; i < DigitCount; ++i)
+            bitShift = bits % DigitBits;
+            carryShift = DigitBits - bitShift;
+            lowMask = (1 << bitShift) - 1;
+            while (result.Digits.Count < DigitCount - digitShift) result.Digits.Add(0);
+            result.Digits[0]= (int)(Digits[digitShift]) >> bitShift;
+            for (int i = digitShift + 1; i < DigitCount; ++i)
             {
-                Hex.Digits[i - b - 1]= (int)(Hex.Digits[i - b - 1]) | ((int)(Digits[i]) & by) << v;
-                Hex.Digits[i - b]= (int)(Digits[i]) >> o;
+                result.Digits[i - digitShift - 1]= (int)(result.Digits[i - digitShift - 1]) | ((int)(Digits[i]) & lowMask) << carryShift;
+                result.Digits[i - digitShift]= (int)(Digits[i]) >> bitShift;
             }
-            if (o > 0)
-                Hex.Digits[DigitCount - b - 1]= (int)(Hex.Digits[DigitCount - b - 1]) | (Sign & by) << v;
-            Hex.DigitCount = DigitCount - b;
-            Hex.clamp();
+            if (bitShift > 0)
+                result.Digits[DigitCount - digitShift - 1]= (int)(result.Digits[DigitCount - digitShift - 1]) | (Sign & lowMask) << carryShift;
+            result.DigitCount = DigitCount - digitShift;
+            result.clamp();
         }
         /// <summary>
-        /// Goes from the top digit down. Output digit i+do_+1 takes the high hex1 bits of source
-        /// digit i, ORed with the low bits of the digit above, which arrive through carry. The last
-        /// carry becomes digit do_, and the do_ digits below it are zero, so the count can run one
-        /// high until clamp trims it.
+        /// Goes from the top digit down. Output digit i+digitShift+1 takes the high bitShift bits of
+        /// source digit i, ORed with the low bits of the digit above, which arrive through carry.
+        /// The last carry becomes digit digitShift, and the digitShift digits below it are zero, so
+        /// the count can run one high until clamp trims it.
         /// </summary>
-        public void lShiftTo(int HexValue, BigInteger Hex)
+        public void lShiftTo(int bits, BigInteger result)
         {
-            int v, by, do_, carry;
-            int hex1;
-            hex1 = HexValue % DigitBits;
-            v = DigitBits - hex1;
-            by = (1 << v) - 1;
-            do_ = HexValue / DigitBits;
-            carry = Sign << hex1 & DigitMask;
-            while (Hex.Digits.Count <= DigitCount + do_) Hex.Digits.Add(0);
+            int carryShift, lowMask, digitShift, carry;
+            int bitShift;
+            bitShift = bits % DigitBits;
+            carryShift = DigitBits - bitShift;
+            lowMask = (1 << carryShift) - 1;
+            digitShift = bits / DigitBits;
+            carry = Sign << bitShift & DigitMask;
+            while (result.Digits.Count <= DigitCount + digitShift) result.Digits.Add(0);
             for (int i = DigitCount - 1; i >= 0; --i)
             {
-                Hex.Digits[i + do_ + 1]= (int)(Digits[i]) >> v | carry;
-                carry = ((int)(Digits[i]) & by) << hex1;
+                result.Digits[i + digitShift + 1]= (int)(Digits[i]) >> carryShift | carry;
+                carry = ((int)(Digits[i]) & lowMask) << bitShift;
             }
-            for (int i = do_ -1; i >= 0; --i)
+            for (int i = digitShift -1; i >= 0; --i)
             {
-                Hex.Digits[i]= 0;
+                result.Digits[i]= 0;
             }
-            Hex.Digits[do_] = carry;
-            Hex.DigitCount = DigitCount + do_ + 1;
-            Hex.Sign = Sign;
-            Hex.clamp();
+            result.Digits[digitShift] = carry;
+            result.DigitCount = DigitCount + digitShift + 1;
+            result.Sign = Sign;
+            result.clamp();
         }
 
-        public BigInteger Or(BigInteger length)
+        public BigInteger Or(BigInteger other)
         {
             BigInteger result =null;
             result = new BigInteger();
-            bitwiseTo(length, (x, y) => x | y, result);
+            bitwiseTo(other, (x, y) => x | y, result);
             return result;
         }
         
         /// <summary>
-        /// Applies op digit by digit into Hex2; past the shorter operand's top digit its sign fill
-        /// stands in for its digits, and the signs combine by the same op.
+        /// Applies op digit by digit into result; past the shorter operand's top digit its sign
+        /// fill stands in for its digits, and the signs combine by the same op.
         /// </summary>
-        protected void bitwiseTo(BigInteger Hex1, Func<int, int, int> op, BigInteger Hex2)
+        protected void bitwiseTo(BigInteger other, Func<int, int, int> op, BigInteger result)
         {
-            int t = Math.Max(DigitCount, Hex1.DigitCount);
-            while (Hex2.Digits.Count < t) Hex2.Digits.Add(0);
-            for (int i = 0; i < t; ++i)
-                Hex2.Digits[i] = op(i < DigitCount ? (int)(Digits[i]) : Sign & DigitMask, i < Hex1.DigitCount ? (int)(Hex1.Digits[i]) : Hex1.Sign & DigitMask);
-            Hex2.DigitCount = t;
-            Hex2.Sign = op(Sign, Hex1.Sign);
-            Hex2.clamp();
+            int count = Math.Max(DigitCount, other.DigitCount);
+            while (result.Digits.Count < count) result.Digits.Add(0);
+            for (int i = 0; i < count; ++i)
+                result.Digits[i] = op(i < DigitCount ? (int)(Digits[i]) : Sign & DigitMask, i < other.DigitCount ? (int)(other.Digits[i]) : other.Sign & DigitMask);
+            result.DigitCount = count;
+            result.Sign = op(Sign, other.Sign);
+            result.clamp();
         }
     }
 }
