@@ -44,25 +44,24 @@ namespace net.zaltaro.game.logic.msg
 			}
 		}
 
-		public void registerField(string fieldName, string param2, int param3, int param4, int fieldNumber)
+		public void registerField(string fieldName, string messageClass, int type, int label, int fieldNumber)
 		{
 			if (!fieldDescriptors.Contains(fieldName))
 			{
-				var descriptor = new Descriptor(fieldName, param2, param3, param4, fieldNumber);
+				var descriptor = new Descriptor(fieldName, messageClass, type, label, fieldNumber);
 				fieldDescriptors.Add(fieldName, descriptor);
 			}
 		}
 
-		public void writeToDataOutput(MemoryStream param1)
+		public void writeToDataOutput(MemoryStream output)
 		{
-			var outputStream = CodedOutputStream.newInstance(param1);
-			writeToCodedStream(outputStream);
+			writeToCodedStream(CodedOutputStream.newInstance(output));
 		}
 
         // Writes every registered field to the coded stream
         public void writeToCodedStream(CodedOutputStream outputStream)
         {
-            var enumerator = (IEnumerator)fieldDescriptors.Keys.GetEnumerator();
+            var enumerator = fieldDescriptors.Keys.GetEnumerator();
             while (enumerator.MoveNext())
             {
                 var fieldName = (string)enumerator.Current;
@@ -108,10 +107,10 @@ namespace net.zaltaro.game.logic.msg
             }
         }
 
-        // Gets the descriptor that corresponds to field number
+        // Gets the descriptor registered under a field number
         public Descriptor getDescriptorByFieldNumber(int fieldNumber)
         {
-            var enumerator = (IEnumerator)fieldDescriptors.Keys.GetEnumerator();
+            var enumerator = fieldDescriptors.Keys.GetEnumerator();
             while (enumerator.MoveNext())
             {
                 var fieldName = (string)enumerator.Current;
@@ -124,7 +123,7 @@ namespace net.zaltaro.game.logic.msg
             return null;
         }
 
-        // Populates message's fields
+        // Populates the message's fields from the coded stream
         public void readFromCodedStream(CodedInputStream inputStream)
         {
             int fieldNumber = 0;
@@ -148,31 +147,26 @@ namespace net.zaltaro.game.logic.msg
                 if (descriptor.isMessage())
                 {
                     var prefix = "net.zaltaro.game.logic.msg.";
-                    var messageClass = (string)descriptor.messageClass;
-                    var className = prefix + messageClass;
-                    var classType = Type.GetType(className);
+                    var classType = Type.GetType(prefix + descriptor.messageClass);
 
-                    value = (Message)Activator.CreateInstance(classType);
+                    value = Activator.CreateInstance(classType);
                     
-                    var message = ((Message)value);
+                    var message = (Message)value;
                     
                     int length = inputStream.readRawVarint32();
                     bytes = inputStream.readRawBytes(length);
 
-                    var memory = new MemoryStream(bytes);
-                    message.readFromDataOutput(memory);
+                    message.readFromDataInput(new MemoryStream(bytes));
                 }
                 else
                 {
-                    var type = descriptor.type;
-                    value = inputStream.readPrimitiveField(type);
+                    value = inputStream.readPrimitiveField(descriptor.type);
                 }
 
                 var current = getObjectByName(descriptor.fieldName);
                 if (descriptor.isRepeated() && current is ArrayList)
                 {
-                    var list = ((ArrayList)current);
-                    list.Add(value);
+                    ((ArrayList)current).Add(value);
                 }
                 else
                 {
@@ -183,11 +177,10 @@ namespace net.zaltaro.game.logic.msg
             }
         }
 
-        // The method is called by ByteArray.readObject() method to populate new object with data in ByteArray format
-        public void readFromDataOutput(MemoryStream memory)
+        // Populates the message's fields from the bytes left in the stream
+        public void readFromDataInput(MemoryStream input)
         {
-            var inputStream = CodedInputStream.newInstance(memory);
-            readFromCodedStream(inputStream);
+            readFromCodedStream(CodedInputStream.newInstance(input));
         }
 	}
 
