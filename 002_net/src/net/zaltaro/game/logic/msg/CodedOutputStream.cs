@@ -68,7 +68,7 @@ namespace net.zaltaro.game.logic.msg
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public CodedOutputStream(System.IO.MemoryStream output)
         {
-            InvokeGpg();
+            EnsureInitialized();
             this.output = new System.IO.MemoryStream();
             InitializeOutput(this);
             this.output = output;
@@ -130,19 +130,19 @@ namespace net.zaltaro.game.logic.msg
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void writeRawLittleEndian32(int value)
         {
-            writeRawByte((value));
-            writeRawByte((value >> 8));
-            writeRawByte((value >> 16));
-            writeRawByte((value >> 24));
+            writeRawByte(value);
+            writeRawByte(value >> 8);
+            writeRawByte(value >> 16);
+            writeRawByte(value >> 24);
         }
 
         /// <summary>
         /// The tag itself is a varint, so small field numbers cost a single byte.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void writeTag(int fieldNumber, int formatType)
+        public void writeTag(int fieldNumber, int wireType)
         {
-            writeRawVarint32(WireFormat.makeTag(fieldNumber, formatType));
+            writeRawVarint32(WireFormat.makeTag(fieldNumber, wireType));
         }
 
         /// <summary>
@@ -204,13 +204,13 @@ namespace net.zaltaro.game.logic.msg
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void writeMessage(int fieldNumber, Message value)
         {
-            System.IO.MemoryStream rawBytes = null;
+            System.IO.MemoryStream messageStream = null;
 
             writeTag(fieldNumber, WireFormat.WIRETYPE_LENGTH_DELIMITED);
-            rawBytes = new System.IO.MemoryStream();
-            value.writeToDataOutput(rawBytes);
-            writeRawVarint32((int)GetStreamLength(rawBytes));
-            byte[] bytes = (byte[])ToByteArray(rawBytes);
+            messageStream = new System.IO.MemoryStream();
+            value.writeToDataOutput(messageStream);
+            writeRawVarint32((int)GetStreamLength(messageStream));
+            byte[] bytes = (byte[])ToByteArray(messageStream);
             WriteStreamBytes(output, bytes, 0, bytes.Length);
         }
 
@@ -222,9 +222,9 @@ namespace net.zaltaro.game.logic.msg
         public void writeBytes(int fieldNumber, System.IO.MemoryStream value)
         {
             writeTag(fieldNumber, WireFormat.WIRETYPE_LENGTH_DELIMITED);
-            byte[] r = (byte[])ToByteArray(value);
+            byte[] bytes = (byte[])ToByteArray(value);
             writeRawVarint32((int)GetStreamLength(value));
-            writeRawBytes(r);
+            writeRawBytes(bytes);
         }
 
         /// <summary>
@@ -288,14 +288,14 @@ namespace net.zaltaro.game.logic.msg
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         static CodedOutputStream()
         {
-            InvokeGpg();
+            EnsureInitialized();
             DEFAULT_BUFFER_SIZE = 4096;
             LITTLE_ENDIAN_32_SIZE = 4;
             LITTLE_ENDIAN_64_SIZE = 8;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static void InvokeGpg()
+        internal static void EnsureInitialized()
         {
             Bootstrapper.EnsureStarted();
         }
@@ -367,7 +367,7 @@ namespace net.zaltaro.game.logic.msg
         public int cityId;
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static void InvokeGpgStub()
+        internal static void EnsureInitialized()
         {
             Bootstrapper.EnsureStarted();
         }
