@@ -16,7 +16,7 @@ namespace net.zaltaro.game.logic.msg
 			initMessage();
 		}
 
-		// The tree holds no field numbers: each class's public fields are numbered in declaration
+		// The message classes declare no field numbers: each class's public fields are numbered in declaration
 		// order (1, 2, 3...) and registered as optional fields of their declared types (int as INT32,
 		// long as INT64). A list's element class is the one its Dummy field names, and the list is
 		// created here so that reading can append to it. A list with no Dummy field has no known
