@@ -86,7 +86,7 @@ public class AttackTaskFormTests
         try
         {
             // Each list's row texts start at its own string id: name, id, then the three states.
-            foreach (var (list, ids, t) in new[] { (form.IndexList, info.fpw, 61236), (form.ExtraList, info.fpy, 61316), (form.GridList, info.fqf, 61610) })
+            foreach (var (list, ids, t) in new[] { (form.OfficerList1, info.OfficerIds1, 61236), (form.OfficerList2, info.OfficerIds2, 61316), (form.OfficerList3, info.OfficerIds3, 61610) })
             {
                 foreach (var row in new[] { 0, 1, 2, 0, -1 }) Pick(list, row);
                 Assert.Equal(new object[] { 11, 12, 13 }, ids.ToArray());
@@ -114,17 +114,17 @@ public class AttackTaskFormTests
     {
         var infos = new[] { Login("atf2"), Login("atf3") };
         var form = Open("atf2,atf3");
-        var lists = new[] { form.TargetListView, form.GridList, form.IndexList, form.ExtraList, form.FooterBox };
+        var lists = new[] { form.TargetListView, form.OfficerList3, form.OfficerList1, form.OfficerList2, form.FooterBox };
         try
         {
-            foreach (var info in infos) { info.fmv.Add(1); info.fqf.Add(2); info.fpw.Add(3); info.fpy.Add(4); info.fpt["x"] = 5; }
+            foreach (var info in infos) { info.fmv.Add(1); info.OfficerIds3.Add(2); info.OfficerIds1.Add(3); info.OfficerIds2.Add(4); info.fpt["x"] = 5; }
             foreach (var list in lists) list.Items.Add("x");
             Click(form.TargetListView, 0);
-            Click(form.GridList, 1);
-            Click(form.IndexList, 1);
-            Click(form.ExtraList, 1);
+            Click(form.OfficerList3, 1);
+            Click(form.OfficerList1, 1);
+            Click(form.OfficerList2, 1);
             Click(form.FooterBox, 0);
-            Assert.All(infos, i => { Assert.Empty(i.fmv); Assert.Empty(i.fqf); Assert.Empty(i.fpw); Assert.Empty(i.fpy); Assert.Empty(i.fpt); });
+            Assert.All(infos, i => { Assert.Empty(i.fmv); Assert.Empty(i.OfficerIds3); Assert.Empty(i.OfficerIds1); Assert.Empty(i.OfficerIds2); Assert.Empty(i.fpt); });
             Assert.All(lists, l => Assert.Empty(l.Items));
         }
         finally { form.Close(); Logout("atf2", "atf3"); }
@@ -137,12 +137,12 @@ public class AttackTaskFormTests
         var form = Open("atf4,atf5");
         try
         {
-            Assert.Equal(T(61196), Message(() => Click(form.IndexList, 0)));
-            Assert.Equal(T(61276), Message(() => Click(form.ExtraList, 0)));
-            Assert.Equal(T(61570), Message(() => Click(form.GridList, 0)));
+            Assert.Equal(T(61196), Message(() => Click(form.OfficerList1, 0)));
+            Assert.Equal(T(61276), Message(() => Click(form.OfficerList2, 0)));
+            Assert.Equal(T(61570), Message(() => Click(form.OfficerList3, 0)));
             Assert.Equal(T(61356), Message(() => ((ToolStripMenuItem)form.MainMenuStrip.Items[0]).PerformClick()));
-            Assert.All(infos, i => Assert.Empty(i.fpw.Cast<object>().Concat(i.fpy.Cast<object>()).Concat(i.fqf.Cast<object>())));
-            Assert.Empty(form.IndexList.Items.Cast<object>().Concat(form.ExtraList.Items.Cast<object>()).Concat(form.GridList.Items.Cast<object>()));
+            Assert.All(infos, i => Assert.Empty(i.OfficerIds1.Cast<object>().Concat(i.OfficerIds2.Cast<object>()).Concat(i.OfficerIds3.Cast<object>())));
+            Assert.Empty(form.OfficerList1.Items.Cast<object>().Concat(form.OfficerList2.Items.Cast<object>()).Concat(form.OfficerList3.Items.Cast<object>()));
         }
         finally { form.Close(); Logout("atf4", "atf5"); }
     }
@@ -151,8 +151,8 @@ public class AttackTaskFormTests
     public void AttackListShowsTheAccountsTasksAndResetEmptiesIt()
     {
         var info = Login("atf6");
-        info.fkh.Add(new AttackTaskInfo { myfficerId = 12, toUserId = 7, toUserCityId = 8, myFootmanNum = 1, myRidermanNum = 2, myArchermanNum = 3, mySpecialmanNum = 4, startHour = 5, endHour = 6 });
-        info.fkh.Add(new AttackTaskInfo { myfficerId = 13, needchangeOfficer = true });
+        info.AttackTasks.Add(new AttackTaskInfo { myfficerId = 12, toUserId = 7, toUserCityId = 8, myFootmanNum = 1, myRidermanNum = 2, myArchermanNum = 3, mySpecialmanNum = 4, startHour = 5, endHour = 6 });
+        info.AttackTasks.Add(new AttackTaskInfo { myfficerId = 13, needchangeOfficer = true });
         var form = Open("atf6");
         try
         {
@@ -165,7 +165,7 @@ public class AttackTaskFormTests
                     T(61430) + "0" + T(61438) + "0" + T(61448) + "0" + T(61458) + "0" + T(61468), "0" + T(61474) + "0" + T(61482), T(61488) },
             }, Rows(form.attackListView));
             Assert.Equal(T(61552), Message(() => Click(form.attackListView, 1)));
-            Assert.Empty(info.fkh);
+            Assert.Empty(info.AttackTasks);
             Assert.Empty(form.attackListView.Items);
         }
         finally { form.Close(); Logout("atf6"); }

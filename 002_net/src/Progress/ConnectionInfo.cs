@@ -9,8 +9,8 @@ namespace Progress
 	{
 		public int Current, Total;
 		public bool flx;
-		// Officer id lists of the attack-task window, and its AttackTaskInfo entries (fkh).
-		public ArrayList fpw = new ArrayList(), fpy = new ArrayList(), fqf = new ArrayList(), fmv = new ArrayList(), fkh = new ArrayList();
+		// For the attack-task window: the officer ids of its OfficerList1-3, and the AttackTaskInfo entries of its attack list (AttackTasks).
+		public ArrayList OfficerIds1 = new ArrayList(), OfficerIds2 = new ArrayList(), OfficerIds3 = new ArrayList(), fmv = new ArrayList(), AttackTasks = new ArrayList();
 		public Hashtable fpt = new Hashtable();
 
 		/// <summary>

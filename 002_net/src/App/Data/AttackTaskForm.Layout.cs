@@ -17,7 +17,7 @@ namespace App.Data
     public partial class AttackTaskForm : Form
     {
         private string ProfileNames;
-        internal ListView IndexList, ExtraList, GridList, FooterBox, TargetListView, attackListView;
+        internal ListView OfficerList1, OfficerList2, OfficerList3, FooterBox, TargetListView, attackListView;
         // The designer's component container; this layout makes no components, so it stays null.
         private IContainer cachedHandle;
 
@@ -36,9 +36,9 @@ namespace App.Data
             grid.RowStyles.Add(new RowStyle(SizeType.Percent, 50));
             SetControlDock(grid, DockStyle.Fill);
             string[] officer = { "", "Officer", "Level", "State" };
-            IndexList = AddList(grid, "Officers 1", officer, "Add officer", new EventHandler(RefreshTaskList), "Clear", new EventHandler(ClearSummaryView));
-            ExtraList = AddList(grid, "Officers 2", officer, "Add officer", new EventHandler(RefreshOfficerList), "Clear", new EventHandler(ClearReportView));
-            GridList = AddList(grid, "Officers 3", officer, "Add officer", new EventHandler(RefreshAttackInfo), "Clear", new EventHandler(LoadTroopItems));
+            OfficerList1 = AddList(grid, "Officers 1", officer, "Add officer", new EventHandler(AddToOfficerList1), "Clear", new EventHandler(ClearOfficerList1));
+            OfficerList2 = AddList(grid, "Officers 2", officer, "Add officer", new EventHandler(AddToOfficerList2), "Clear", new EventHandler(ClearOfficerList2));
+            OfficerList3 = AddList(grid, "Officers 3", officer, "Add officer", new EventHandler(AddToOfficerList3), "Clear", new EventHandler(ClearOfficerList3));
             // Nothing in the tree fills these two, so they have no columns.
             FooterBox = AddList(grid, "Details", new string[0], "Clear", new EventHandler(UpdateDetailView));
             TargetListView = AddList(grid, "Targets", new string[0], "Clear", new EventHandler(ParseTaskItems));

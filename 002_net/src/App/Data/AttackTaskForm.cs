@@ -11,7 +11,7 @@ namespace App.Data
     public partial class AttackTaskForm : Form
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void RefreshTaskList(object a, EventArgs b)
+        private void AddToOfficerList1(object a, EventArgs b)
         {
             try
             {
@@ -30,14 +30,14 @@ namespace App.Data
                 {
                     return;
                 }
-                if (ArrayListContains(fe.fpw, key))
+                if (ArrayListContains(fe.OfficerIds1, key))
                 {
                     return;
                 }
 
                 RequestContext ai = (RequestContext)GetStoredContext(ProfileNames);
                 Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(ai, key);
-                ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(IndexList), "");
+                ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(OfficerList1), "");
                 AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61236), j.Id, StringTable.GetString(61242) }));
                 AddSubItem(GetListViewSubItems(lv), ConcatObjects(j.Level));
                 if (j.ftp)
@@ -52,7 +52,7 @@ namespace App.Data
                 {
                     AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61268));
                 }
-                AddToArrayList(fe.fpw, key);
+                AddToArrayList(fe.OfficerIds1, key);
             }
             catch
             {
@@ -60,7 +60,7 @@ namespace App.Data
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void RefreshOfficerList(object a, EventArgs b)
+        private void AddToOfficerList2(object a, EventArgs b)
         {
             try
             {
@@ -79,14 +79,14 @@ namespace App.Data
                 {
                     return;
                 }
-                if (ArrayListContains(fe.fpy, key))
+                if (ArrayListContains(fe.OfficerIds2, key))
                 {
                     return;
                 }
 
                 RequestContext ai = (RequestContext)GetStoredContext(ProfileNames);
                 Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(ai, key);
-                ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(ExtraList), "");
+                ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(OfficerList2), "");
                 AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61316), j.Id, StringTable.GetString(61322) }));
                 AddSubItem(GetListViewSubItems(lv), ConcatObjects(j.Level));
                 if (j.ftp)
@@ -101,7 +101,7 @@ namespace App.Data
                 {
                     AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61348));
                 }
-                AddToArrayList(fe.fpy, key);
+                AddToArrayList(fe.OfficerIds2, key);
             }
             catch
             {
@@ -120,25 +120,25 @@ namespace App.Data
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ClearSummaryView(object a, EventArgs b)
+        private void ClearOfficerList1(object a, EventArgs b)
         {
             foreach (string key in (string[])SplitString(ProfileNames, new char[] { ',' }))
             {
                 ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
-                ClearList(fe.fpw);
+                ClearList(fe.OfficerIds1);
             }
-            ClearListViewItems(GetListViewItems(IndexList));
+            ClearListViewItems(GetListViewItems(OfficerList1));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ClearReportView(object a, EventArgs b)
+        private void ClearOfficerList2(object a, EventArgs b)
         {
             foreach (string key in (string[])SplitString(ProfileNames, new char[] { ',' }))
             {
                 ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
-                ClearList(fe.fpy);
+                ClearList(fe.OfficerIds2);
             }
-            ClearListViewItems(GetListViewItems(ExtraList));
+            ClearListViewItems(GetListViewItems(OfficerList2));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -170,7 +170,7 @@ namespace App.Data
             {
                 ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
                 RequestContext i = (RequestContext)GetStoredContext(ProfileNames);
-                ArrayList al = (ArrayList)fe.fkh;
+                ArrayList al = (ArrayList)fe.AttackTasks;
                 ClearListViewItems(GetListViewItems(attackListView));
                 for (int aat = 0; aat < GetArrayListCount(al); aat++)
                 {
@@ -204,7 +204,7 @@ namespace App.Data
             {
                 ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
                 GetStoredContext(ProfileNames);
-                ClearList(fe.fkh);
+                ClearList(fe.AttackTasks);
                 ClearListViewItems(GetListViewItems(attackListView));
                 ShowMessage(StringTable.GetString(61552));
             }
@@ -228,7 +228,7 @@ namespace App.Data
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void RefreshAttackInfo(object a, EventArgs b)
+        private void AddToOfficerList3(object a, EventArgs b)
         {
             try
             {
@@ -247,14 +247,14 @@ namespace App.Data
                 {
                     return;
                 }
-                if (ArrayListContains(fe.fqf, key))
+                if (ArrayListContains(fe.OfficerIds3, key))
                 {
                     return;
                 }
 
                 RequestContext ai = (RequestContext)GetStoredContext(ProfileNames);
                 Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(ai, key);
-                ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(GridList), "");
+                ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(OfficerList3), "");
                 AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61610), j.Id, StringTable.GetString(61616) }));
                 AddSubItem(GetListViewSubItems(lv), ConcatObjects(j.Level));
                 if (j.ftp)
@@ -269,7 +269,7 @@ namespace App.Data
                 {
                     AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61642));
                 }
-                AddToArrayList(fe.fqf, key);
+                AddToArrayList(fe.OfficerIds3, key);
             }
             catch
             {
@@ -301,7 +301,7 @@ namespace App.Data
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void LoadTroopItems(object a, EventArgs b)
+        private void ClearOfficerList3(object a, EventArgs b)
         {
             try
             {
@@ -315,8 +315,8 @@ namespace App.Data
                         ShowMessage(StringTable.GetString(61666));
                         return;
                     }
-                    ClearList(fe.fqf);
-                    ClearListViewItems(GetListViewItems(GridList));
+                    ClearList(fe.OfficerIds3);
+                    ClearListViewItems(GetListViewItems(OfficerList3));
                 }
             }
             catch
