@@ -1,7 +1,7 @@
 /*
  * Constructor, layout and fields of the attack-task window, and the helpers its handlers call that
  * no MainForm wrapper has under their names (those with a same-job wrapper forward to it). The
- * window is opened for the selected accounts, ProfileNames being their keys joined by commas. Six
+ * window is opened for the selected accounts, Accounts being their keys joined by commas. Six
  * lists stand in a 3 x 2 grid, each with the buttons of its handlers under it; the handlers that
  * belong to no list are in the menu.
  */
@@ -16,15 +16,15 @@ namespace App.Data
 {
     public partial class AttackTaskForm : Form
     {
-        private string ProfileNames;
+        private string Accounts;
         internal ListView OfficerList1, OfficerList2, OfficerList3, FooterBox, TargetListView, attackListView;
         // The designer's component container; this layout makes no components, so it stays null.
-        private IContainer cachedHandle;
+        private IContainer components;
 
-        public AttackTaskForm(string profileNames)
+        public AttackTaskForm(string accounts)
         {
             InitializeGlobalState();
-            ProfileNames = profileNames;
+            Accounts = accounts;
             TableLayoutPanel grid = new TableLayoutPanel();
             grid.ColumnCount = 3;
             grid.RowCount = 2;
@@ -40,18 +40,18 @@ namespace App.Data
             OfficerList2 = AddList(grid, "Officers 2", officer, "Add officer", new EventHandler(AddToOfficerList2), "Clear", new EventHandler(ClearOfficerList2));
             OfficerList3 = AddList(grid, "Officers 3", officer, "Add officer", new EventHandler(AddToOfficerList3), "Clear", new EventHandler(ClearOfficerList3));
             // Nothing in the tree fills these two, so they have no columns.
-            FooterBox = AddList(grid, "Details", new string[0], "Clear", new EventHandler(UpdateDetailView));
-            TargetListView = AddList(grid, "Targets", new string[0], "Clear", new EventHandler(ParseTaskItems));
+            FooterBox = AddList(grid, "Details", new string[0], "Clear", new EventHandler(ClearFooterBox));
+            TargetListView = AddList(grid, "Targets", new string[0], "Clear", new EventHandler(ClearTargetList));
             attackListView = AddList(grid, "Attack tasks", new string[] { "Officer", "Level", "Target", "Troops", "Hours", "Flag" }, "Show", new EventHandler(ShowAttackTasks), "Reset", new EventHandler(ResetAttackList));
             MenuStrip menu = new MenuStrip();
-            menu.Items.Add("Pick officer", null, LoadTaskDetails);
-            menu.Items.Add("Export record", null, ExportRecord);
+            menu.Items.Add("Pick officer", null, OpenOfficerPicker);
+            menu.Items.Add("Export record", null, OpenRecordWindow);
             menu.Items.Add("Open window", null, OpenMainWindow);
             AddChildControl(GetChildControls(this), grid);
             AddChildControl(GetChildControls(this), menu);
             SetFormMainMenuStrip(this, menu);
             SetFormClientSize(this, new Size(1100, 560));
-            Text = profileNames;
+            Text = accounts;
         }
 
         // A group box holding the list (details view) and, under it, one button per caption and handler pair.
@@ -96,7 +96,7 @@ namespace App.Data
         /// picked the picker's bsm is set and the value means nothing.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetTrackerValue(object loader)
+        internal static int PickOfficerId(object loader)
         {
             ShowFormDialog(loader);
             DisposeComponent(loader);
@@ -108,7 +108,7 @@ namespace App.Data
         /// The officer of the context with the id, or null.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetItemViaProvider(object context, int id)
+        internal static object FindOfficer(object context, int id)
         {
             foreach (Pages.ItemRecord item in ((RequestContext)context).Items)
             {

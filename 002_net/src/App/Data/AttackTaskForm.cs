@@ -16,16 +16,16 @@ namespace App.Data
             try
             {
                 char[] csv = new char[] { ',' };
-                string[] aik = (string[])SplitString(ProfileNames, csv);
+                string[] aik = (string[])SplitString(Accounts, csv);
                 if (aik.Length > 1)
                 {
                     ShowMessage(StringTable.GetString(61196));
                     return;
                 }
 
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
-                ProfileLoader i = new ProfileLoader((string)ProfileNames, false);
-                int key = GetTrackerValue(i);
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
+                ProfileLoader i = new ProfileLoader((string)Accounts, false);
+                int key = PickOfficerId(i);
                 if (i.bsm)
                 {
                     return;
@@ -35,8 +35,8 @@ namespace App.Data
                     return;
                 }
 
-                RequestContext ai = (RequestContext)GetStoredContext(ProfileNames);
-                Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(ai, key);
+                RequestContext ai = (RequestContext)GetStoredContext(Accounts);
+                Pages.ItemRecord j = (Pages.ItemRecord)FindOfficer(ai, key);
                 ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(OfficerList1), "");
                 AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61236), j.Id, StringTable.GetString(61242) }));
                 AddSubItem(GetListViewSubItems(lv), ConcatObjects(j.Level));
@@ -65,16 +65,16 @@ namespace App.Data
             try
             {
                 char[] csv = new char[] { ',' };
-                string[] aik = (string[])SplitString(ProfileNames, csv);
+                string[] aik = (string[])SplitString(Accounts, csv);
                 if (aik.Length > 1)
                 {
                     ShowMessage(StringTable.GetString(61276));
                     return;
                 }
 
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
-                ProfileLoader i = new ProfileLoader((string)ProfileNames, false);
-                int key = GetTrackerValue(i);
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
+                ProfileLoader i = new ProfileLoader((string)Accounts, false);
+                int key = PickOfficerId(i);
                 if (i.bsm)
                 {
                     return;
@@ -84,8 +84,8 @@ namespace App.Data
                     return;
                 }
 
-                RequestContext ai = (RequestContext)GetStoredContext(ProfileNames);
-                Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(ai, key);
+                RequestContext ai = (RequestContext)GetStoredContext(Accounts);
+                Pages.ItemRecord j = (Pages.ItemRecord)FindOfficer(ai, key);
                 ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(OfficerList2), "");
                 AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61316), j.Id, StringTable.GetString(61322) }));
                 AddSubItem(GetListViewSubItems(lv), ConcatObjects(j.Level));
@@ -109,9 +109,9 @@ namespace App.Data
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void UpdateDetailView(object a, EventArgs b)
+        private void ClearFooterBox(object a, EventArgs b)
         {
-            foreach (string key in (string[])SplitString(ProfileNames, new char[] { ',' }))
+            foreach (string key in (string[])SplitString(Accounts, new char[] { ',' }))
             {
                 ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
                 ClearTable(fe.fpt);
@@ -122,7 +122,7 @@ namespace App.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearOfficerList1(object a, EventArgs b)
         {
-            foreach (string key in (string[])SplitString(ProfileNames, new char[] { ',' }))
+            foreach (string key in (string[])SplitString(Accounts, new char[] { ',' }))
             {
                 ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
                 ClearList(fe.OfficerIds1);
@@ -133,7 +133,7 @@ namespace App.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearOfficerList2(object a, EventArgs b)
         {
-            foreach (string key in (string[])SplitString(ProfileNames, new char[] { ',' }))
+            foreach (string key in (string[])SplitString(Accounts, new char[] { ',' }))
             {
                 ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
                 ClearList(fe.OfficerIds2);
@@ -142,21 +142,21 @@ namespace App.Data
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void LoadTaskDetails(object a, EventArgs b)
+        private void OpenOfficerPicker(object a, EventArgs b)
         {
             try
             {
                 char[] c_point = new char[] { ',' };
-                string[] locations = (string[])SplitString(ProfileNames, c_point);
+                string[] locations = (string[])SplitString(Accounts, c_point);
                 if (locations.Length > 1)
                 {
                     ShowMessage(StringTable.GetString(61356));
                     return;
                 }
 
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
-                ProfileLoader im = new ProfileLoader((string)ProfileNames, false);
-                GetTrackerValue(im);
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
+                ProfileLoader im = new ProfileLoader((string)Accounts, false);
+                PickOfficerId(im);
             }
             catch
             {
@@ -168,14 +168,14 @@ namespace App.Data
         {
             try
             {
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
-                RequestContext i = (RequestContext)GetStoredContext(ProfileNames);
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
+                RequestContext i = (RequestContext)GetStoredContext(Accounts);
                 ArrayList al = (ArrayList)fe.AttackTasks;
                 ClearListViewItems(GetListViewItems(attackListView));
                 for (int aat = 0; aat < GetArrayListCount(al); aat++)
                 {
                     net.zaltaro.game.logic.AttackTaskInfo ai = (net.zaltaro.game.logic.AttackTaskInfo)GetListItemAt(al, aat);
-                    Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(i, ai.myfficerId);
+                    Pages.ItemRecord j = (Pages.ItemRecord)FindOfficer(i, ai.myfficerId);
 
                     ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(attackListView), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61396), j.Id, StringTable.GetString(61402) }));
                     AddSubItem(GetListViewSubItems(lv), ConcatPair(j.Level, StringTable.GetString(61408)));
@@ -202,8 +202,8 @@ namespace App.Data
         {
             try
             {
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
-                GetStoredContext(ProfileNames);
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
+                GetStoredContext(Accounts);
                 ClearList(fe.AttackTasks);
                 ClearListViewItems(GetListViewItems(attackListView));
                 ShowMessage(StringTable.GetString(61552));
@@ -214,11 +214,11 @@ namespace App.Data
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ExportRecord(object a, EventArgs b)
+        private void OpenRecordWindow(object a, EventArgs b)
         {
             try
             {
-                RecordWindow form = new RecordWindow((string)ProfileNames);
+                RecordWindow form = new RecordWindow((string)Accounts);
                 SetFormTopMost(form, true);
                 ShowControl(form);
             }
@@ -233,16 +233,16 @@ namespace App.Data
             try
             {
                 char[] csv = new char[] { ',' };
-                string[] aik = (string[])SplitString(ProfileNames, csv);
+                string[] aik = (string[])SplitString(Accounts, csv);
                 if (aik.Length > 1)
                 {
                     ShowMessage(StringTable.GetString(61570));
                     return;
                 }
 
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
-                ProfileLoader i = new ProfileLoader((string)ProfileNames, false);
-                int key = GetTrackerValue(i);
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
+                ProfileLoader i = new ProfileLoader((string)Accounts, false);
+                int key = PickOfficerId(i);
                 if (i.bsm)
                 {
                     return;
@@ -252,8 +252,8 @@ namespace App.Data
                     return;
                 }
 
-                RequestContext ai = (RequestContext)GetStoredContext(ProfileNames);
-                Pages.ItemRecord j = (Pages.ItemRecord)GetItemViaProvider(ai, key);
+                RequestContext ai = (RequestContext)GetStoredContext(Accounts);
+                Pages.ItemRecord j = (Pages.ItemRecord)FindOfficer(ai, key);
                 ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(OfficerList3), "");
                 AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61610), j.Id, StringTable.GetString(61616) }));
                 AddSubItem(GetListViewSubItems(lv), ConcatObjects(j.Level));
@@ -277,12 +277,12 @@ namespace App.Data
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ParseTaskItems(object a, EventArgs b)
+        private void ClearTargetList(object a, EventArgs b)
         {
             try
             {
                 char[] lin_douhao = new char[] { ',' };
-                string[] csi = (string[])SplitString(ProfileNames, lin_douhao);
+                string[] csi = (string[])SplitString(Accounts, lin_douhao);
                 for (int bpl = 0; bpl < csi.Length; bpl++)
                 {
                     ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, csi[bpl]);
@@ -306,7 +306,7 @@ namespace App.Data
             try
             {
                 char[] csv = new char[] { ',' };
-                string[] aik = (string[])SplitString(ProfileNames, csv);
+                string[] aik = (string[])SplitString(Accounts, csv);
                 for (int aat = 0; aat < aik.Length; aat++)
                 {
                     ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, aik[aat]);
@@ -335,9 +335,9 @@ namespace App.Data
         {
             if (disposing)
             {
-                if (cachedHandle != null)
+                if (components != null)
                 {
-                    DisposeComponent(cachedHandle);
+                    DisposeComponent(components);
                 }
             }
             DisposeForm(this, disposing);

@@ -1,6 +1,6 @@
 /*
  * The officer picker of the attack-task window. The window constructs it with the account key (and
- * false) and hands it to GetTrackerValue, which shows it modally and returns OfficerId; the window
+ * false) and hands it to PickOfficerId, which shows it modally and returns OfficerId; the window
  * then reads bsm and stops when it is set. So it lists the account's officers (the Items of its
  * stored RequestContext), OK keeps the id of the selected one, and bsm stays set when the dialog
  * closes with none picked (Cancel, the close box, or OK with no row selected).
