@@ -16,11 +16,11 @@ public class AttackTaskFormTests
     static string T(int id) => StringTable.GetString(id);
 
     // Logs the account in where the window reads it: its ConnectionInfo and a stored context with
-    // three officers (ftp set, ftq set, neither).
+    // three officers (IsBound set, ftq set, neither).
     static ConnectionInfo Login(string key)
     {
         var ctx = new RequestContext();
-        ctx.Items.Add(new ItemRecord { Id = 11, Name = "a", Level = 3, ftp = true });
+        ctx.Items.Add(new ItemRecord { Id = 11, Name = "a", Level = 3, IsBound = true });
         ctx.Items.Add(new ItemRecord { Id = 12, Name = "b", Level = 4, ftq = true });
         ctx.Items.Add(new ItemRecord { Id = 13, Name = "c", Level = 5 });
         App.MainForm.StoreValue(key, ctx);

@@ -11,7 +11,7 @@ namespace Pages
 		public int Slot1Id, Slot2Id, Slot3Id, Slot4Id, Slot1Level, Slot2Level, Slot3Level, Slot4Level, fss, ftn, fto;
 		public double Experience, Power, Bonus;
 		public string Name;
-		public bool IsMaxed, IsLocked, ftp, ftq;
+		public bool IsMaxed, IsLocked, IsBound, ftq;
 		public ArrayList Tags = new ArrayList();
 	}
 }

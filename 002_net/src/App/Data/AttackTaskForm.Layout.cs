@@ -93,7 +93,7 @@ namespace App.Data
 
         /// <summary>
         /// Shows the officer picker modally and returns the id of the officer picked; when none was
-        /// picked the picker's bsm is set and the value means nothing.
+        /// picked the picker's NonePicked is set and the value means nothing.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int PickOfficerId(object loader)

@@ -26,7 +26,7 @@ namespace App.Data
                 ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
                 ProfileLoader i = new ProfileLoader((string)Accounts, false);
                 int key = PickOfficerId(i);
-                if (i.bsm)
+                if (i.NonePicked)
                 {
                     return;
                 }
@@ -40,7 +40,7 @@ namespace App.Data
                 ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(OfficerList1), "");
                 AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61236), j.Id, StringTable.GetString(61242) }));
                 AddSubItem(GetListViewSubItems(lv), ConcatObjects(j.Level));
-                if (j.ftp)
+                if (j.IsBound)
                 {
                     AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61248));
                 }
@@ -75,7 +75,7 @@ namespace App.Data
                 ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
                 ProfileLoader i = new ProfileLoader((string)Accounts, false);
                 int key = PickOfficerId(i);
-                if (i.bsm)
+                if (i.NonePicked)
                 {
                     return;
                 }
@@ -89,7 +89,7 @@ namespace App.Data
                 ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(OfficerList2), "");
                 AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61316), j.Id, StringTable.GetString(61322) }));
                 AddSubItem(GetListViewSubItems(lv), ConcatObjects(j.Level));
-                if (j.ftp)
+                if (j.IsBound)
                 {
                     AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61328));
                 }
@@ -243,7 +243,7 @@ namespace App.Data
                 ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
                 ProfileLoader i = new ProfileLoader((string)Accounts, false);
                 int key = PickOfficerId(i);
-                if (i.bsm)
+                if (i.NonePicked)
                 {
                     return;
                 }
@@ -257,7 +257,7 @@ namespace App.Data
                 ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(OfficerList3), "");
                 AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61610), j.Id, StringTable.GetString(61616) }));
                 AddSubItem(GetListViewSubItems(lv), ConcatObjects(j.Level));
-                if (j.ftp)
+                if (j.IsBound)
                 {
                     AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61622));
                 }

@@ -1,8 +1,8 @@
 /*
  * The officer picker of the attack-task window. The window constructs it with the account key (and
  * false) and hands it to PickOfficerId, which shows it modally and returns OfficerId; the window
- * then reads bsm and stops when it is set. So it lists the account's officers (the Items of its
- * stored RequestContext), OK keeps the id of the selected one, and bsm stays set when the dialog
+ * then reads NonePicked and stops when it is set. So it lists the account's officers (the Items of its
+ * stored RequestContext), OK keeps the id of the selected one, and NonePicked stays set when the dialog
  * closes with none picked (Cancel, the close box, or OK with no row selected).
  */
 using System.Windows.Forms;
@@ -11,7 +11,7 @@ namespace App.Data
 {
 	public class ProfileLoader : Form
 	{
-		public bool bsm = true;
+		public bool NonePicked = true;
 		public int OfficerId;
 		internal ListView Officers = new ListView();
 		internal Button Ok = new Button(), Cancel = new Button();
@@ -48,7 +48,7 @@ namespace App.Data
 			if (Officers.SelectedItems.Count > 0)
 			{
 				OfficerId = (int)Officers.SelectedItems[0].Tag;
-				bsm = false;
+				NonePicked = false;
 			}
 			Close();
 		}

@@ -239,7 +239,7 @@ namespace App.Remoting
                             mapping.HasOption = true;
                             // HasOption records that the key exists and IsBound that its value is also
                             // non-null; only then is SetItemRange called with the count and the
-                            // entry's FieldId and Column. Without item data bzd is null, so marking ftp
+                            // entry's FieldId and Column. Without item data bzd is null, so setting bzd.IsBound
                             // throws and the empty catch ends this block.
                             if (entry[StringTable.GetString(147902)] != null)
                             {
@@ -247,7 +247,7 @@ namespace App.Remoting
                                 int count = ParseInt(entry[StringTable.GetString(147920)].ToString());
                                 mapping.Column = ParseInt(entry[StringTable.GetString(147942)].ToString());
                                 SetItemRange(result, count, mapping.FieldId, mapping.Column);
-                                ((ItemRecord)mapping.bzd).ftp = true;
+                                ((ItemRecord)mapping.bzd).IsBound = true;
                             }
                         }
                     }
