@@ -11,48 +11,47 @@ namespace App.Data
     public partial class AttackTaskForm : Form
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AddToOfficerList1(object a, EventArgs b)
+        private void AddToOfficerList1(object sender, EventArgs e)
         {
             try
             {
-                char[] csv = new char[] { ',' };
-                string[] aik = (string[])SplitString(Accounts, csv);
-                if (aik.Length > 1)
+                string[] keys = (string[])SplitString(Accounts, new char[] { ',' });
+                if (keys.Length > 1)
                 {
                     ShowMessage(StringTable.GetString(61196));
                     return;
                 }
 
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
-                ProfileLoader i = new ProfileLoader((string)Accounts, false);
-                int key = PickOfficerId(i);
-                if (i.NonePicked)
+                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
+                ProfileLoader picker = new ProfileLoader(Accounts, false);
+                int officerId = PickOfficerId(picker);
+                if (picker.NonePicked)
                 {
                     return;
                 }
-                if (ArrayListContains(fe.OfficerIds1, key))
+                if (ArrayListContains(info.OfficerIds1, officerId))
                 {
                     return;
                 }
 
-                RequestContext ai = (RequestContext)GetStoredContext(Accounts);
-                Pages.ItemRecord j = (Pages.ItemRecord)FindOfficer(ai, key);
-                ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(OfficerList1), "");
-                AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61236), j.Id, StringTable.GetString(61242) }));
-                AddSubItem(GetListViewSubItems(lv), ConcatObjects(j.Level));
-                if (j.IsBound)
+                RequestContext context = (RequestContext)GetStoredContext(Accounts);
+                Pages.ItemRecord officer = (Pages.ItemRecord)FindOfficer(context, officerId);
+                ListViewItem row = (ListViewItem)AddListViewItem(GetListViewItems(OfficerList1), "");
+                AddSubItem(GetListViewSubItems(row), ConcatObjectArray(new object[] { officer.Name, StringTable.GetString(61236), officer.Id, StringTable.GetString(61242) }));
+                AddSubItem(GetListViewSubItems(row), ConcatObjects(officer.Level));
+                if (officer.IsBound)
                 {
-                    AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61248));
+                    AddSubItem(GetListViewSubItems(row), StringTable.GetString(61248));
                 }
-                else if (j.ftq)
+                else if (officer.ftq)
                 {
-                    AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61258));
+                    AddSubItem(GetListViewSubItems(row), StringTable.GetString(61258));
                 }
                 else
                 {
-                    AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61268));
+                    AddSubItem(GetListViewSubItems(row), StringTable.GetString(61268));
                 }
-                AddToArrayList(fe.OfficerIds1, key);
+                AddToArrayList(info.OfficerIds1, officerId);
             }
             catch
             {
@@ -60,48 +59,47 @@ namespace App.Data
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AddToOfficerList2(object a, EventArgs b)
+        private void AddToOfficerList2(object sender, EventArgs e)
         {
             try
             {
-                char[] csv = new char[] { ',' };
-                string[] aik = (string[])SplitString(Accounts, csv);
-                if (aik.Length > 1)
+                string[] keys = (string[])SplitString(Accounts, new char[] { ',' });
+                if (keys.Length > 1)
                 {
                     ShowMessage(StringTable.GetString(61276));
                     return;
                 }
 
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
-                ProfileLoader i = new ProfileLoader((string)Accounts, false);
-                int key = PickOfficerId(i);
-                if (i.NonePicked)
+                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
+                ProfileLoader picker = new ProfileLoader(Accounts, false);
+                int officerId = PickOfficerId(picker);
+                if (picker.NonePicked)
                 {
                     return;
                 }
-                if (ArrayListContains(fe.OfficerIds2, key))
+                if (ArrayListContains(info.OfficerIds2, officerId))
                 {
                     return;
                 }
 
-                RequestContext ai = (RequestContext)GetStoredContext(Accounts);
-                Pages.ItemRecord j = (Pages.ItemRecord)FindOfficer(ai, key);
-                ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(OfficerList2), "");
-                AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61316), j.Id, StringTable.GetString(61322) }));
-                AddSubItem(GetListViewSubItems(lv), ConcatObjects(j.Level));
-                if (j.IsBound)
+                RequestContext context = (RequestContext)GetStoredContext(Accounts);
+                Pages.ItemRecord officer = (Pages.ItemRecord)FindOfficer(context, officerId);
+                ListViewItem row = (ListViewItem)AddListViewItem(GetListViewItems(OfficerList2), "");
+                AddSubItem(GetListViewSubItems(row), ConcatObjectArray(new object[] { officer.Name, StringTable.GetString(61316), officer.Id, StringTable.GetString(61322) }));
+                AddSubItem(GetListViewSubItems(row), ConcatObjects(officer.Level));
+                if (officer.IsBound)
                 {
-                    AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61328));
+                    AddSubItem(GetListViewSubItems(row), StringTable.GetString(61328));
                 }
-                else if (j.ftq)
+                else if (officer.ftq)
                 {
-                    AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61338));
+                    AddSubItem(GetListViewSubItems(row), StringTable.GetString(61338));
                 }
                 else
                 {
-                    AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61348));
+                    AddSubItem(GetListViewSubItems(row), StringTable.GetString(61348));
                 }
-                AddToArrayList(fe.OfficerIds2, key);
+                AddToArrayList(info.OfficerIds2, officerId);
             }
             catch
             {
@@ -109,54 +107,53 @@ namespace App.Data
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ClearFooterBox(object a, EventArgs b)
+        private void ClearFooterBox(object sender, EventArgs e)
         {
             foreach (string key in (string[])SplitString(Accounts, new char[] { ',' }))
             {
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
-                ClearTable(fe.fpt);
+                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
+                ClearTable(info.fpt);
             }
             ClearListViewItems(GetListViewItems(FooterBox));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ClearOfficerList1(object a, EventArgs b)
+        private void ClearOfficerList1(object sender, EventArgs e)
         {
             foreach (string key in (string[])SplitString(Accounts, new char[] { ',' }))
             {
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
-                ClearList(fe.OfficerIds1);
+                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
+                ClearList(info.OfficerIds1);
             }
             ClearListViewItems(GetListViewItems(OfficerList1));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ClearOfficerList2(object a, EventArgs b)
+        private void ClearOfficerList2(object sender, EventArgs e)
         {
             foreach (string key in (string[])SplitString(Accounts, new char[] { ',' }))
             {
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
-                ClearList(fe.OfficerIds2);
+                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
+                ClearList(info.OfficerIds2);
             }
             ClearListViewItems(GetListViewItems(OfficerList2));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OpenOfficerPicker(object a, EventArgs b)
+        private void OpenOfficerPicker(object sender, EventArgs e)
         {
             try
             {
-                char[] c_point = new char[] { ',' };
-                string[] locations = (string[])SplitString(Accounts, c_point);
-                if (locations.Length > 1)
+                string[] keys = (string[])SplitString(Accounts, new char[] { ',' });
+                if (keys.Length > 1)
                 {
                     ShowMessage(StringTable.GetString(61356));
                     return;
                 }
 
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
-                ProfileLoader im = new ProfileLoader((string)Accounts, false);
-                PickOfficerId(im);
+                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
+                ProfileLoader picker = new ProfileLoader(Accounts, false);
+                PickOfficerId(picker);
             }
             catch
             {
@@ -164,31 +161,31 @@ namespace App.Data
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ShowAttackTasks(object a, EventArgs b)
+        private void ShowAttackTasks(object sender, EventArgs e)
         {
             try
             {
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
-                RequestContext i = (RequestContext)GetStoredContext(Accounts);
-                ArrayList al = (ArrayList)fe.AttackTasks;
+                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
+                RequestContext context = (RequestContext)GetStoredContext(Accounts);
+                ArrayList tasks = info.AttackTasks;
                 ClearListViewItems(GetListViewItems(attackListView));
-                for (int aat = 0; aat < GetArrayListCount(al); aat++)
+                for (int i = 0; i < GetArrayListCount(tasks); i++)
                 {
-                    net.zaltaro.game.logic.AttackTaskInfo ai = (net.zaltaro.game.logic.AttackTaskInfo)GetListItemAt(al, aat);
-                    Pages.ItemRecord j = (Pages.ItemRecord)FindOfficer(i, ai.myfficerId);
+                    net.zaltaro.game.logic.AttackTaskInfo task = (net.zaltaro.game.logic.AttackTaskInfo)GetListItemAt(tasks, i);
+                    Pages.ItemRecord officer = (Pages.ItemRecord)FindOfficer(context, task.myfficerId);
 
-                    ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(attackListView), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61396), j.Id, StringTable.GetString(61402) }));
-                    AddSubItem(GetListViewSubItems(lv), ConcatPair(j.Level, StringTable.GetString(61408)));
-                    AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { ai.toUserId, StringTable.GetString(61414), ai.toUserCityId, StringTable.GetString(61424) }));
-                    AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { StringTable.GetString(61430), ai.myFootmanNum, StringTable.GetString(61438), ai.myRidermanNum, StringTable.GetString(61448), ai.myArchermanNum, StringTable.GetString(61458), ai.mySpecialmanNum, StringTable.GetString(61468) }));
-                    AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { ai.startHour, StringTable.GetString(61474), ai.endHour, StringTable.GetString(61482) }));
-                    if (ai.needchangeOfficer)
+                    ListViewItem row = (ListViewItem)AddListViewItem(GetListViewItems(attackListView), ConcatObjectArray(new object[] { officer.Name, StringTable.GetString(61396), officer.Id, StringTable.GetString(61402) }));
+                    AddSubItem(GetListViewSubItems(row), ConcatPair(officer.Level, StringTable.GetString(61408)));
+                    AddSubItem(GetListViewSubItems(row), ConcatObjectArray(new object[] { task.toUserId, StringTable.GetString(61414), task.toUserCityId, StringTable.GetString(61424) }));
+                    AddSubItem(GetListViewSubItems(row), ConcatObjectArray(new object[] { StringTable.GetString(61430), task.myFootmanNum, StringTable.GetString(61438), task.myRidermanNum, StringTable.GetString(61448), task.myArchermanNum, StringTable.GetString(61458), task.mySpecialmanNum, StringTable.GetString(61468) }));
+                    AddSubItem(GetListViewSubItems(row), ConcatObjectArray(new object[] { task.startHour, StringTable.GetString(61474), task.endHour, StringTable.GetString(61482) }));
+                    if (task.needchangeOfficer)
                     {
-                        AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61488));
+                        AddSubItem(GetListViewSubItems(row), StringTable.GetString(61488));
                     }
-                    else if (ai.needWithdraw)
+                    else if (task.needWithdraw)
                     {
-                        AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61524));
+                        AddSubItem(GetListViewSubItems(row), StringTable.GetString(61524));
                     }
                 }
             }
@@ -198,13 +195,13 @@ namespace App.Data
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ResetAttackList(object a, EventArgs b)
+        private void ResetAttackList(object sender, EventArgs e)
         {
             try
             {
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
+                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
                 GetStoredContext(Accounts);
-                ClearList(fe.AttackTasks);
+                ClearList(info.AttackTasks);
                 ClearListViewItems(GetListViewItems(attackListView));
                 ShowMessage(StringTable.GetString(61552));
             }
@@ -214,11 +211,11 @@ namespace App.Data
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OpenRecordWindow(object a, EventArgs b)
+        private void OpenRecordWindow(object sender, EventArgs e)
         {
             try
             {
-                RecordWindow form = new RecordWindow((string)Accounts);
+                RecordWindow form = new RecordWindow(Accounts);
                 SetFormTopMost(form, true);
                 ShowControl(form);
             }
@@ -228,48 +225,47 @@ namespace App.Data
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AddToOfficerList3(object a, EventArgs b)
+        private void AddToOfficerList3(object sender, EventArgs e)
         {
             try
             {
-                char[] csv = new char[] { ',' };
-                string[] aik = (string[])SplitString(Accounts, csv);
-                if (aik.Length > 1)
+                string[] keys = (string[])SplitString(Accounts, new char[] { ',' });
+                if (keys.Length > 1)
                 {
                     ShowMessage(StringTable.GetString(61570));
                     return;
                 }
 
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
-                ProfileLoader i = new ProfileLoader((string)Accounts, false);
-                int key = PickOfficerId(i);
-                if (i.NonePicked)
+                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
+                ProfileLoader picker = new ProfileLoader(Accounts, false);
+                int officerId = PickOfficerId(picker);
+                if (picker.NonePicked)
                 {
                     return;
                 }
-                if (ArrayListContains(fe.OfficerIds3, key))
+                if (ArrayListContains(info.OfficerIds3, officerId))
                 {
                     return;
                 }
 
-                RequestContext ai = (RequestContext)GetStoredContext(Accounts);
-                Pages.ItemRecord j = (Pages.ItemRecord)FindOfficer(ai, key);
-                ListViewItem lv = (ListViewItem)AddListViewItem(GetListViewItems(OfficerList3), "");
-                AddSubItem(GetListViewSubItems(lv), ConcatObjectArray(new object[] { j.Name, StringTable.GetString(61610), j.Id, StringTable.GetString(61616) }));
-                AddSubItem(GetListViewSubItems(lv), ConcatObjects(j.Level));
-                if (j.IsBound)
+                RequestContext context = (RequestContext)GetStoredContext(Accounts);
+                Pages.ItemRecord officer = (Pages.ItemRecord)FindOfficer(context, officerId);
+                ListViewItem row = (ListViewItem)AddListViewItem(GetListViewItems(OfficerList3), "");
+                AddSubItem(GetListViewSubItems(row), ConcatObjectArray(new object[] { officer.Name, StringTable.GetString(61610), officer.Id, StringTable.GetString(61616) }));
+                AddSubItem(GetListViewSubItems(row), ConcatObjects(officer.Level));
+                if (officer.IsBound)
                 {
-                    AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61622));
+                    AddSubItem(GetListViewSubItems(row), StringTable.GetString(61622));
                 }
-                else if (j.ftq)
+                else if (officer.ftq)
                 {
-                    AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61632));
+                    AddSubItem(GetListViewSubItems(row), StringTable.GetString(61632));
                 }
                 else
                 {
-                    AddSubItem(GetListViewSubItems(lv), StringTable.GetString(61642));
+                    AddSubItem(GetListViewSubItems(row), StringTable.GetString(61642));
                 }
-                AddToArrayList(fe.OfficerIds3, key);
+                AddToArrayList(info.OfficerIds3, officerId);
             }
             catch
             {
@@ -277,21 +273,20 @@ namespace App.Data
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ClearTargetList(object a, EventArgs b)
+        private void ClearTargetList(object sender, EventArgs e)
         {
             try
             {
-                char[] lin_douhao = new char[] { ',' };
-                string[] csi = (string[])SplitString(Accounts, lin_douhao);
-                for (int bpl = 0; bpl < csi.Length; bpl++)
+                string[] keys = (string[])SplitString(Accounts, new char[] { ',' });
+                for (int i = 0; i < keys.Length; i++)
                 {
-                    ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, csi[bpl]);
-                    if (fe == null)
+                    ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, keys[i]);
+                    if (info == null)
                     {
                         ShowMessage(StringTable.GetString(61650));
                         return;
                     }
-                    ClearList(fe.fmv);
+                    ClearList(info.fmv);
                     ClearListViewItems(GetListViewItems(TargetListView));
                 }
             }
@@ -301,21 +296,20 @@ namespace App.Data
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ClearOfficerList3(object a, EventArgs b)
+        private void ClearOfficerList3(object sender, EventArgs e)
         {
             try
             {
-                char[] csv = new char[] { ',' };
-                string[] aik = (string[])SplitString(Accounts, csv);
-                for (int aat = 0; aat < aik.Length; aat++)
+                string[] keys = (string[])SplitString(Accounts, new char[] { ',' });
+                for (int i = 0; i < keys.Length; i++)
                 {
-                    ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, aik[aat]);
-                    if (fe == null)
+                    ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, keys[i]);
+                    if (info == null)
                     {
                         ShowMessage(StringTable.GetString(61666));
                         return;
                     }
-                    ClearList(fe.OfficerIds3);
+                    ClearList(info.OfficerIds3);
                     ClearListViewItems(GetListViewItems(OfficerList3));
                 }
             }
@@ -325,7 +319,7 @@ namespace App.Data
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OpenMainWindow(object a, EventArgs b)
+        private void OpenMainWindow(object sender, EventArgs e)
         {
             ShowFormDialog(new MainWindowDialog());
         }
