@@ -1,9 +1,8 @@
 /*
  * Constructor, layout and fields of the attack-task window, and the helpers its handlers call that
- * no MainForm wrapper has under their names (those with a same-job wrapper forward to it). The
- * window is opened for the selected accounts, Accounts being their keys joined by commas. Six
- * lists stand in a 3 x 2 grid, each with the buttons of its handlers under it; the handlers that
- * belong to no list are in the menu.
+ * MainForm's wrappers do not have. The window is opened for the selected accounts, Accounts being
+ * their keys joined by commas. Six lists stand in a 3 x 2 grid, each with the buttons of its
+ * handlers under it; the handlers that belong to no list are in the menu.
  */
 using System;
 using System.ComponentModel;
@@ -39,7 +38,7 @@ namespace App.Data
             OfficerList1 = AddList(grid, "Officers 1", officer, "Add officer", new EventHandler(AddToOfficerList1), "Clear", new EventHandler(ClearOfficerList1));
             OfficerList2 = AddList(grid, "Officers 2", officer, "Add officer", new EventHandler(AddToOfficerList2), "Clear", new EventHandler(ClearOfficerList2));
             OfficerList3 = AddList(grid, "Officers 3", officer, "Add officer", new EventHandler(AddToOfficerList3), "Clear", new EventHandler(ClearOfficerList3));
-            // Nothing in the tree fills these two, so they have no columns.
+            // Nothing adds rows to these two, so they have no columns.
             FooterBox = AddList(grid, "Details", new string[0], "Clear", new EventHandler(ClearFooterBox));
             TargetListView = AddList(grid, "Targets", new string[0], "Clear", new EventHandler(ClearTargetList));
             attackListView = AddList(grid, "Attack tasks", new string[] { "Officer", "Level", "Target", "Troops", "Hours", "Flag" }, "Show", new EventHandler(ShowAttackTasks), "Reset", new EventHandler(ResetAttackList));
@@ -96,11 +95,11 @@ namespace App.Data
         /// picked the picker's NonePicked is set and the value means nothing.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int PickOfficerId(object loader)
+        internal static int PickOfficerId(object picker)
         {
-            ShowFormDialog(loader);
-            DisposeComponent(loader);
-            return ((ProfileLoader)loader).OfficerId;
+            ShowFormDialog(picker);
+            DisposeComponent(picker);
+            return ((ProfileLoader)picker).OfficerId;
         }
 
 

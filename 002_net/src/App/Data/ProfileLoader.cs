@@ -1,9 +1,9 @@
 /*
  * The officer picker of the attack-task window. The window constructs it with the account key (and
  * false) and hands it to PickOfficerId, which shows it modally and returns OfficerId; the window
- * then reads NonePicked and stops when it is set. So it lists the account's officers (the Items of its
- * stored RequestContext), OK keeps the id of the selected one, and NonePicked stays set when the dialog
- * closes with none picked (Cancel, the close box, or OK with no row selected).
+ * then reads NonePicked and stops when it is set. It lists the account's officers (the Items of
+ * its stored RequestContext), OK keeps the id of the selected one, and NonePicked stays set when
+ * the dialog closes with none picked (Cancel, the close box, or OK with no row selected).
  */
 using System.Windows.Forms;
 
@@ -16,7 +16,7 @@ namespace App.Data
 		internal ListView Officers = new ListView();
 		internal Button Ok = new Button(), Cancel = new Button();
 
-		// No caller passes anything but false and nothing shows what the flag selects, so it is not used.
+		// Every caller passes false for flag, which is not used.
 		public ProfileLoader(string account, bool flag)
 		{
 			Text = account;

@@ -1,7 +1,6 @@
 /*
- * A window of the account that the attack-task window's OpenRecordWindow opens top-most and modeless,
- * constructed with the account key. Nothing in the tree shows its contents, so it is a plain
- * window titled with the account key.
+ * A plain window titled with the account key, which the attack-task window's OpenRecordWindow
+ * opens top-most and modeless.
  */
 namespace App.Data
 {
