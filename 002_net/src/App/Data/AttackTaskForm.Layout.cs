@@ -1,9 +1,8 @@
 /*
  * Constructor, layout and fields of the attack-task window, and the helpers its handlers call that
- * no MainForm wrapper has under their names (those with a same-job wrapper forward to it). The
- * window is opened for the selected accounts, ProfileNames being their keys joined by commas. Six
- * lists stand in a 3 x 2 grid, each with the buttons of its handlers under it; the handlers that
- * belong to no list are in the menu.
+ * MainForm's wrappers do not have. The window is opened for the selected accounts, Accounts being
+ * their keys joined by commas. Six lists stand in a 3 x 2 grid, each with the buttons of its
+ * handlers under it; the handlers that belong to no list are in the menu.
  */
 using System;
 using System.ComponentModel;
@@ -16,15 +15,15 @@ namespace App.Data
 {
     public partial class AttackTaskForm : Form
     {
-        private string ProfileNames;
-        internal ListView IndexList, ExtraList, GridList, FooterBox, TargetListView, attackListView;
+        private string Accounts;
+        internal ListView OfficerList1, OfficerList2, OfficerList3, FooterBox, TargetListView, attackListView;
         // The designer's component container; this layout makes no components, so it stays null.
-        private IContainer cachedHandle;
+        private IContainer components;
 
-        public AttackTaskForm(string profileNames)
+        public AttackTaskForm(string accounts)
         {
             InitializeGlobalState();
-            ProfileNames = profileNames;
+            Accounts = accounts;
             TableLayoutPanel grid = new TableLayoutPanel();
             grid.ColumnCount = 3;
             grid.RowCount = 2;
@@ -36,22 +35,22 @@ namespace App.Data
             grid.RowStyles.Add(new RowStyle(SizeType.Percent, 50));
             SetControlDock(grid, DockStyle.Fill);
             string[] officer = { "", "Officer", "Level", "State" };
-            IndexList = AddList(grid, "Officers 1", officer, "Add officer", new EventHandler(RefreshTaskList), "Clear", new EventHandler(ClearSummaryView));
-            ExtraList = AddList(grid, "Officers 2", officer, "Add officer", new EventHandler(RefreshOfficerList), "Clear", new EventHandler(ClearReportView));
-            GridList = AddList(grid, "Officers 3", officer, "Add officer", new EventHandler(RefreshAttackInfo), "Clear", new EventHandler(LoadTroopItems));
-            // Nothing in the tree fills these two, so they have no columns.
-            FooterBox = AddList(grid, "Details", new string[0], "Clear", new EventHandler(UpdateDetailView));
-            TargetListView = AddList(grid, "Targets", new string[0], "Clear", new EventHandler(ParseTaskItems));
+            OfficerList1 = AddList(grid, "Officers 1", officer, "Add officer", new EventHandler(AddToOfficerList1), "Clear", new EventHandler(ClearOfficerList1));
+            OfficerList2 = AddList(grid, "Officers 2", officer, "Add officer", new EventHandler(AddToOfficerList2), "Clear", new EventHandler(ClearOfficerList2));
+            OfficerList3 = AddList(grid, "Officers 3", officer, "Add officer", new EventHandler(AddToOfficerList3), "Clear", new EventHandler(ClearOfficerList3));
+            // Nothing adds rows to these two, so they have no columns.
+            FooterBox = AddList(grid, "Details", new string[0], "Clear", new EventHandler(ClearFooterBox));
+            TargetListView = AddList(grid, "Targets", new string[0], "Clear", new EventHandler(ClearTargetList));
             attackListView = AddList(grid, "Attack tasks", new string[] { "Officer", "Level", "Target", "Troops", "Hours", "Flag" }, "Show", new EventHandler(ShowAttackTasks), "Reset", new EventHandler(ResetAttackList));
             MenuStrip menu = new MenuStrip();
-            menu.Items.Add("Pick officer", null, LoadTaskDetails);
-            menu.Items.Add("Export record", null, ExportRecord);
+            menu.Items.Add("Pick officer", null, OpenOfficerPicker);
+            menu.Items.Add("Export record", null, OpenRecordWindow);
             menu.Items.Add("Open window", null, OpenMainWindow);
             AddChildControl(GetChildControls(this), grid);
             AddChildControl(GetChildControls(this), menu);
             SetFormMainMenuStrip(this, menu);
             SetFormClientSize(this, new Size(1100, 560));
-            Text = profileNames;
+            Text = accounts;
         }
 
         // A group box holding the list (details view) and, under it, one button per caption and handler pair.
@@ -93,14 +92,14 @@ namespace App.Data
 
         /// <summary>
         /// Shows the officer picker modally and returns the id of the officer picked; when none was
-        /// picked the picker's bsm is set and the value means nothing.
+        /// picked the picker's NonePicked is set and the value means nothing.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetTrackerValue(object loader)
+        internal static int PickOfficerId(object picker)
         {
-            ShowFormDialog(loader);
-            DisposeComponent(loader);
-            return ((ProfileLoader)loader).OfficerId;
+            ShowFormDialog(picker);
+            DisposeComponent(picker);
+            return ((ProfileLoader)picker).OfficerId;
         }
 
 
@@ -108,7 +107,7 @@ namespace App.Data
         /// The officer of the context with the id, or null.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetItemViaProvider(object context, int id)
+        internal static object FindOfficer(object context, int id)
         {
             foreach (Pages.ItemRecord item in ((RequestContext)context).Items)
             {
