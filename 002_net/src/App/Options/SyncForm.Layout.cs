@@ -1,9 +1,9 @@
 /*
- * The part of SyncForm the first two files call but do not hold: the fields, the constructor and
- * layout (an account combo, a target, a range, a check box, a run-alone control and four status
- * texts per side, and the start control), the handlers that mark a side ready and run one side
- * alone, the step names RunSyncSteps calls joined to the two written steps, the helpers no MainForm
- * wrapper provides, and the remote helpers, each forwarding to one AmfRemotingClient call.
+ * SyncForm's fields, constructor and layout (an account combo, a target, a range, a check box, a
+ * run-alone control and four status texts per side, and the start control), the handlers that
+ * mark a side ready and run one side alone, the step names RunSyncSteps calls joined to
+ * SyncPrimary and SyncSecondary, the helpers no MainForm wrapper provides, and the remote helpers,
+ * each forwarding to one AmfRemotingClient call.
  */
 using System;
 using System.ComponentModel;
