@@ -43,9 +43,9 @@ public class SyncFormTests : IDisposable
     {
         form = new SyncForm();
         form.Show();
-        Find<ComboBox>("firstSourceKey").SelectedItem = primary;
-        Find<ComboBox>("firstSourceValue").SelectedItem = secondary;
-        foreach (string name in new[] { "leftTitleLabel", "leftPathLabel", "customerField", "maxLevelSource" })
+        Find<ComboBox>("primaryAccountCombo").SelectedItem = primary;
+        Find<ComboBox>("secondaryAccountCombo").SelectedItem = secondary;
+        foreach (string name in new[] { "primaryTarget", "secondaryTarget", "primaryRangeEnd", "secondaryRangeEnd" })
             Find<NumericUpDown>(name).Value = 100;
     }
 
@@ -62,13 +62,13 @@ public class SyncFormTests : IDisposable
         Login("sfP", 11, 100);
         Login("sfS", 22, 99);
         Open("sfP", "sfS");
-        Button start = Find<Button>("lastSelection");
+        Button start = Find<Button>("startButton");
         start.PerformClick();
         Assert.False(start.Enabled);
         Pump(() => start.Enabled, 20000);
         Assert.True(start.Enabled);
-        Assert.Equal(T(81060) + 11 + T(81074), Find<Label>("menuHost").Text);
-        Assert.Equal(T(81562), Find<Label>("lastRowIndex").Text);
+        Assert.Equal(T(81060) + 11 + T(81074), Find<Label>("primaryStatus").Text);
+        Assert.Equal(T(81562), Find<Label>("secondaryStatus").Text);
         string sent = string.Join("\n", TestServer.Calls());
         // [user id, tag, key, record id, distribution] for the main entry (key dsu) and the batch (its id).
         Assert.Contains("h1-sfP h2 [11, #80862, 0, 110, 34#8079833#8080433#80810]", sent);
@@ -90,13 +90,13 @@ public class SyncFormTests : IDisposable
                 if (open != form && open.Modal) { dialogs++; open.Close(); }
         };
         closer.Start();
-        Button start = Find<Button>("lastSelection");
+        Button start = Find<Button>("startButton");
         start.PerformClick();
         closer.Stop();
         Pump(() => false, 1500);
         Assert.Equal(1, dialogs);
         Assert.True(start.Enabled);
-        Assert.Equal(T(80568), Find<Label>("menuHost").Text);
+        Assert.Equal(T(80568), Find<Label>("primaryStatus").Text);
         Assert.Empty(TestServer.Calls());
     }
 

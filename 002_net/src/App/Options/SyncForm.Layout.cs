@@ -18,11 +18,11 @@ namespace App.Options
 {
     public partial class SyncForm : Form
     {
-        private Button lastSelection, leftPreviewLink, fontHolder;
-        private ComboBox firstSourceKey, firstSourceValue;
-        private NumericUpDown leftTitleLabel, lowerBoundSource, customerField, leftPathLabel, leftTotalLabel, maxLevelSource;
+        private Button startButton, primaryRunButton, secondaryRunButton;
+        private ComboBox primaryAccountCombo, secondaryAccountCombo;
+        private NumericUpDown primaryTarget, primaryRangeStart, primaryRangeEnd, secondaryTarget, secondaryRangeStart, secondaryRangeEnd;
         private CheckBox applyFlagPrimary, applyFlagSecondary;
-        private Label menuHost, primaryLoginLabel, copyStatusLabel, closeButton, lastRowIndex, doneLabel, pageIndex, cursorHolder;
+        private Label primaryStatus, primaryStatus2, primaryStatus3, primaryStatus4, secondaryStatus, secondaryStatus2, secondaryStatus3, secondaryStatus4;
         // Each side is ready to run once its account is chosen: isExporting the primary, isBusy the secondary.
         private bool isExporting, isBusy;
         // The chosen account keys; empty until chosen, so a side run alone finds no other context rather than a null key.
@@ -39,16 +39,16 @@ namespace App.Options
             SetStartPosition(this, FormStartPosition.CenterParent);
             SetControlName2(this, nameof(SyncForm));
             Text = "Sync";
-            AddSide(10, "Primary", "firstSourceKey leftTitleLabel lowerBoundSource customerField applyFlagPrimary leftPreviewLink menuHost primaryLoginLabel copyStatusLabel closeButton",
-                out firstSourceKey, out leftTitleLabel, out lowerBoundSource, out customerField, out applyFlagPrimary, out leftPreviewLink, out menuHost, out primaryLoginLabel, out copyStatusLabel, out closeButton);
-            AddSide(290, "Secondary", "firstSourceValue leftPathLabel leftTotalLabel maxLevelSource applyFlagSecondary fontHolder lastRowIndex doneLabel pageIndex cursorHolder",
-                out firstSourceValue, out leftPathLabel, out leftTotalLabel, out maxLevelSource, out applyFlagSecondary, out fontHolder, out lastRowIndex, out doneLabel, out pageIndex, out cursorHolder);
-            lastSelection = Put(this, new Button(), nameof(lastSelection), 10, 265, 100, "Start");
-            AddControlClickHandler(lastSelection, new EventHandler(OnStartClick));
-            firstSourceKey.SelectedIndexChanged += (sender, e) => { isExporting = true; primarySession = GetSelectedComboItem(firstSourceKey).ToString(); };
-            firstSourceValue.SelectedIndexChanged += (sender, e) => { isBusy = true; secondarySession = GetSelectedComboItem(firstSourceValue).ToString(); };
-            AddControlClickHandler(leftPreviewLink, new EventHandler((sender, e) => RunAlone(leftPreviewLink, SyncPrimary)));
-            AddControlClickHandler(fontHolder, new EventHandler((sender, e) => RunAlone(fontHolder, SyncSecondary)));
+            AddSide(10, "Primary", "primaryAccountCombo primaryTarget primaryRangeStart primaryRangeEnd applyFlagPrimary primaryRunButton primaryStatus primaryStatus2 primaryStatus3 primaryStatus4",
+                out primaryAccountCombo, out primaryTarget, out primaryRangeStart, out primaryRangeEnd, out applyFlagPrimary, out primaryRunButton, out primaryStatus, out primaryStatus2, out primaryStatus3, out primaryStatus4);
+            AddSide(290, "Secondary", "secondaryAccountCombo secondaryTarget secondaryRangeStart secondaryRangeEnd applyFlagSecondary secondaryRunButton secondaryStatus secondaryStatus2 secondaryStatus3 secondaryStatus4",
+                out secondaryAccountCombo, out secondaryTarget, out secondaryRangeStart, out secondaryRangeEnd, out applyFlagSecondary, out secondaryRunButton, out secondaryStatus, out secondaryStatus2, out secondaryStatus3, out secondaryStatus4);
+            startButton = Put(this, new Button(), nameof(startButton), 10, 265, 100, "Start");
+            AddControlClickHandler(startButton, new EventHandler(OnStartClick));
+            primaryAccountCombo.SelectedIndexChanged += (sender, e) => { isExporting = true; primarySession = GetSelectedComboItem(primaryAccountCombo).ToString(); };
+            secondaryAccountCombo.SelectedIndexChanged += (sender, e) => { isBusy = true; secondarySession = GetSelectedComboItem(secondaryAccountCombo).ToString(); };
+            AddControlClickHandler(primaryRunButton, new EventHandler((sender, e) => RunAlone(primaryRunButton, SyncPrimary)));
+            AddControlClickHandler(secondaryRunButton, new EventHandler((sender, e) => RunAlone(secondaryRunButton, SyncSecondary)));
             ResumeControlLayout(this, false);
             PerformControlLayout(this);
         }

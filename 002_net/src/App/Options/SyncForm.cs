@@ -18,8 +18,8 @@ namespace App.Options
     public partial class SyncForm : Form
     {
         /// <summary>
-        /// Runs on the UI thread. On success it leaves lastSelection disabled, and only the finally
-        /// block of RunSyncSteps enables it again.
+        /// Runs on the UI thread. On success it leaves startButton disabled; the steps or the
+        /// finally block of RunSyncSteps enable it again.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)] private void OnStartClick(object sender, EventArgs e) {
             try
@@ -33,13 +33,13 @@ namespace App.Options
                 }
                 // Disables the start control first, then resets the status texts of both account
                 // panels before any work begins.
-                SetControlEnabled(lastSelection, false); SetControlText(menuHost, Resources.StringTable.GetString(80568)); SetControlText(primaryLoginLabel, Resources.StringTable.GetString(80578)); SetControlText(copyStatusLabel, Resources.StringTable.GetString(80588));
-                SetControlText(closeButton, Resources.StringTable.GetString(80598)); SetControlText(lastRowIndex, Resources.StringTable.GetString(80608)); SetControlText(doneLabel, Resources.StringTable.GetString(80618)); SetControlText(pageIndex, Resources.StringTable.GetString(80628)); SetControlText(cursorHolder, Resources.StringTable.GetString(80638));
+                SetControlEnabled(startButton, false); SetControlText(primaryStatus, Resources.StringTable.GetString(80568)); SetControlText(primaryStatus2, Resources.StringTable.GetString(80578)); SetControlText(primaryStatus3, Resources.StringTable.GetString(80588));
+                SetControlText(primaryStatus4, Resources.StringTable.GetString(80598)); SetControlText(secondaryStatus, Resources.StringTable.GetString(80608)); SetControlText(secondaryStatus2, Resources.StringTable.GetString(80618)); SetControlText(secondaryStatus3, Resources.StringTable.GetString(80628)); SetControlText(secondaryStatus4, Resources.StringTable.GetString(80638));
                 // The selected combo items become the session keys that every later step uses for
                 // lookups. If a combo has no selection, the ToString call throws and lands in the
                 // catch below.
-                primarySession = GetSelectedComboItem(firstSourceKey).ToString();
-                secondarySession = GetSelectedComboItem(firstSourceValue).ToString();
+                primarySession = GetSelectedComboItem(primaryAccountCombo).ToString();
+                secondarySession = GetSelectedComboItem(secondaryAccountCombo).ToString();
 
                 // The two accounts must differ. Choosing the same key twice shows a message,
                 // enables the start control again and returns before any thread is created.
@@ -48,7 +48,7 @@ namespace App.Options
                     ShowMessage(Resources.StringTable.GetString(80648));
                     try
                     {
-                        SetControlEnabled((Control) lastSelection, true);
+                        SetControlEnabled((Control) startButton, true);
                     }
                     catch
                     {}
@@ -58,7 +58,7 @@ namespace App.Options
             catch
             {
                 ShowMessage(Resources.StringTable.GetString(80674));
-                SetControlEnabled(lastSelection, true);
+                SetControlEnabled(startButton, true);
                 return;
             }
             // The work runs on its own thread, so the long sleeps in the sync steps do not block
@@ -67,7 +67,7 @@ namespace App.Options
         }
         /// <summary>
         /// Calls each step in a fixed order. Each step gets a boxed false, so a step that fails
-        /// inside its work path enables lastSelection, rethrows into its own outer catch and
+        /// inside its work path enables startButton, rethrows into its own outer catch and
         /// returns false, which ends the chain here.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)] private void RunSyncSteps()
@@ -124,7 +124,7 @@ namespace App.Options
                 // always enabled again when the thread ends.
                 try
                 {
-                    SetControlEnabled((Control) lastSelection, true);
+                    SetControlEnabled((Control) startButton, true);
                 }
                 catch
                 {}
@@ -132,19 +132,19 @@ namespace App.Options
         }
         /// <summary>
         /// Syncs the primary session. It returns true only when the main entry and every entry in
-        /// context.PendingBatches sum to the target read from leftTitleLabel. Progress and errors are written
-        /// to menuHost.
+        /// context.PendingBatches sum to the target read from primaryTarget. Progress and errors are written
+        /// to primaryStatus.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)] private bool SyncPrimary(object state)
         {
             // The state must be a boxed bool, or this cast throws outside every try block. When
-            // true, leftPreviewLink is enabled on each exit; when false, errors are rethrown after
-            // lastSelection is enabled.
+            // true, primaryRunButton is enabled on each exit; when false, errors are rethrown after
+            // startButton is enabled.
             bool interactive = (bool) state;
 
             try
             {
-                SetControlText((Control) menuHost, Resources.StringTable.GetString(80712)); Core.RequestContext context = (Core.RequestContext) GetStoredContext(primarySession);
+                SetControlText((Control) primaryStatus, Resources.StringTable.GetString(80712)); Core.RequestContext context = (Core.RequestContext) GetStoredContext(primarySession);
                 Core.RequestContext otherContext = (Core.RequestContext) GetStoredContext(secondarySession); Progress.ConnectionInfo connection =
                     (Progress.ConnectionInfo) GetHashtableValue(Core.ServiceKeys.LocatorKey, primarySession);
 
@@ -153,7 +153,7 @@ namespace App.Options
                     connection.flx = false;
                 // The target total each formation must reach. It is also split three ways for the
                 // requests below.
-                int targetTotal = DecimalToInt(GetNumericUpDownValue(leftTitleLabel));
+                int targetTotal = DecimalToInt(GetNumericUpDownValue(primaryTarget));
                 string otherName = "";
 
                 try
@@ -196,13 +196,13 @@ namespace App.Options
                 do
                 {
                     SleepThread(1000);
-                    SetControlText((Control) menuHost, (string) ConcatThree(Resources.StringTable.GetString(80728), (object) (waitSeconds - elapsed), Resources.StringTable.GetString(80742)));
+                    SetControlText((Control) primaryStatus, (string) ConcatThree(Resources.StringTable.GetString(80728), (object) (waitSeconds - elapsed), Resources.StringTable.GetString(80742)));
                     elapsed++;
                 } while (elapsed <= waitSeconds);
                 // The two numeric fields give the range passed to QueryRangeAv for every record
                 // lookup in this step.
-                int rangeStart = DecimalToInt(GetNumericUpDownValue(lowerBoundSource));
-                int rangeEnd = DecimalToInt(GetNumericUpDownValue(customerField));
+                int rangeStart = DecimalToInt(GetNumericUpDownValue(primaryRangeStart));
+                int rangeEnd = DecimalToInt(GetNumericUpDownValue(primaryRangeEnd));
                 Pages.ItemRecord record = null;
 
                 try
@@ -210,7 +210,7 @@ namespace App.Options
                     // This inner try turns any failure from here on into a status message, instead
                     // of letting it fall to the outer catch directly.
                     record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd);
-                    SetControlText((Control) menuHost, Resources.StringTable.GetString(80748));
+                    SetControlText((Control) primaryStatus, Resources.StringTable.GetString(80748));
 
                     // A null record is turned into an exception so it takes the same error path as
                     // a failed call.
@@ -221,7 +221,7 @@ namespace App.Options
                     // here, so they end the step.
                     if (IsCheckBoxChecked(applyFlagPrimary))
                         LoadBlock(primarySession, context.UserId, record.Id);
-                    SetControlText((Control) menuHost, Resources.StringTable.GetString(80780));
+                    SetControlText((Control) primaryStatus, Resources.StringTable.GetString(80780));
                     // Splits the target into three parts, with the remainder added to the first.
                     // For example, 100 gives 34, 33 and 33; 2 gives 2, 0 and 0. The parts always
                     // add back to the target.
@@ -261,7 +261,7 @@ namespace App.Options
                                 AreStringsEqual(tagResult[Resources.StringTable.GetString(80884)].ToString(), Resources.StringTable.GetString(80900));
                         }
                     }
-                    SetControlText((Control) menuHost, Resources.StringTable.GetString(80906));
+                    SetControlText((Control) primaryStatus, Resources.StringTable.GetString(80906));
                     int index;
                     Core.Batch current;
 
@@ -303,10 +303,10 @@ namespace App.Options
                         }
                         // Progress runs from 30 to 100 in integer steps. With 3 batches, index 0
                         // gives 30 + 70/3 = 53, and index 2 gives 30 + 210/3 = 100.
-                        SetControlText((Control) menuHost, (string) ConcatThree(Resources.StringTable.GetString(81032), (object) (30 + 70 * (index + 1) / GetArrayListCount(context.PendingBatches)),
+                        SetControlText((Control) primaryStatus, (string) ConcatThree(Resources.StringTable.GetString(81032), (object) (30 + 70 * (index + 1) / GetArrayListCount(context.PendingBatches)),
                             Resources.StringTable.GetString(81044)));
                     }
-                    SetControlText((Control) menuHost, Resources.StringTable.GetString(81050));
+                    SetControlText((Control) primaryStatus, Resources.StringTable.GetString(81050));
                     context = (Core.RequestContext) GetStoredContext(primarySession);
                     // The check sums four fields, Attack, Defense, Agility and Health, on a freshly looked-up
                     // context. If context.CurrentItem is null here, the access throws and the catch below
@@ -334,31 +334,31 @@ namespace App.Options
                     // RunSyncSteps moves on to the next step.
                     if (allMatch)
                     {
-                        SetControlText((Control) menuHost, (string) ConcatThree(Resources.StringTable.GetString(81060), (object) context.UserId, Resources.StringTable.GetString(81074)));
+                        SetControlText((Control) primaryStatus, (string) ConcatThree(Resources.StringTable.GetString(81060), (object) context.UserId, Resources.StringTable.GetString(81074)));
                         if (interactive)
-                            SetControlEnabled((Control) leftPreviewLink, true);
+                            SetControlEnabled((Control) primaryRunButton, true);
                         return true;
                     }
-                    SetControlText((Control) menuHost, Resources.StringTable.GetString(81080));
+                    SetControlText((Control) primaryStatus, Resources.StringTable.GetString(81080));
 
                     if (interactive)
-                        SetControlEnabled((Control) leftPreviewLink, true);
+                        SetControlEnabled((Control) primaryRunButton, true);
                     return false;
                 }
                 catch (Exception ex)
                 {
                     // The joined message and stack trace are built but not kept. Only the message
-                    // is shown in menuHost.
+                    // is shown in primaryStatus.
                     ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
-                    SetControlText((Control) menuHost, (string) ConcatThreeStrings(Resources.StringTable.GetString(81100), GetExceptionMessage(ex), Resources.StringTable.GetString(81110)));
+                    SetControlText((Control) primaryStatus, (string) ConcatThreeStrings(Resources.StringTable.GetString(81100), GetExceptionMessage(ex), Resources.StringTable.GetString(81110)));
 
                     if (interactive)
-                        SetControlEnabled((Control) leftPreviewLink, true);
+                        SetControlEnabled((Control) primaryRunButton, true);
                     else
                     {
-                        SetControlEnabled((Control) lastSelection, true);
+                        SetControlEnabled((Control) startButton, true);
                         // In non-interactive mode the exception is rethrown into the outer catch.
-                        // That catch enables leftPreviewLink, sets a final status and lets the
+                        // That catch enables primaryRunButton, sets a final status and lets the
                         // method return false.
                         throw ex;
                     }
@@ -368,14 +368,14 @@ namespace App.Options
             {
                 // Also catches errors from the wait phase and the session lookups above, such as a
                 // missing context or connection, so this step never throws to its caller.
-                SetControlEnabled((Control) leftPreviewLink, true); SetControlText((Control) menuHost, Resources.StringTable.GetString(81116));
+                SetControlEnabled((Control) primaryRunButton, true); SetControlText((Control) primaryStatus, Resources.StringTable.GetString(81116));
             }
             return false;
         }
         /// <summary>
-        /// Mirrors SyncPrimary for the secondary session. Status goes to lastRowIndex, and on exit
-        /// fontHolder is enabled instead of leftPreviewLink. The target comes from leftPathLabel
-        /// and the range from leftTotalLabel and maxLevelSource.
+        /// Mirrors SyncPrimary for the secondary session. Status goes to secondaryStatus, and on exit
+        /// secondaryRunButton is enabled instead of primaryRunButton. The target comes from secondaryTarget
+        /// and the range from secondaryRangeStart and secondaryRangeEnd.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)] private bool SyncSecondary(object state)
         {
@@ -383,7 +383,7 @@ namespace App.Options
 
             try
             {
-                SetControlText((Control) lastRowIndex, Resources.StringTable.GetString(81140));
+                SetControlText((Control) secondaryStatus, Resources.StringTable.GetString(81140));
                 Core.RequestContext context = (Core.RequestContext) GetStoredContext(secondarySession);
                 Core.RequestContext otherContext = (Core.RequestContext) GetStoredContext(primarySession);
                 Progress.ConnectionInfo connection =
@@ -394,7 +394,7 @@ namespace App.Options
                 // The target total for the secondary account. It is split and checked exactly as
                 // in SyncPrimary: 100 gives 34, 33 and 33, and every formation must then sum to
                 // 100.
-                int targetTotal = DecimalToInt(GetNumericUpDownValue(leftPathLabel));
+                int targetTotal = DecimalToInt(GetNumericUpDownValue(secondaryTarget));
                 string otherName = "";
 
                 try
@@ -429,18 +429,18 @@ namespace App.Options
                 do
                 {
                     SleepThread(1000);
-                    SetControlText((Control) lastRowIndex, (string) ConcatThree(Resources.StringTable.GetString(81156), (object) (waitSeconds - elapsed), Resources.StringTable.GetString(81170)));
+                    SetControlText((Control) secondaryStatus, (string) ConcatThree(Resources.StringTable.GetString(81156), (object) (waitSeconds - elapsed), Resources.StringTable.GetString(81170)));
                     elapsed++;
                 } while (elapsed <= waitSeconds);
                 // These two values bound the QueryRangeAv lookups for this session, before the
                 // first request and again for each batch.
-                int rangeStart = DecimalToInt(GetNumericUpDownValue(leftTotalLabel));
-                int rangeEnd = DecimalToInt(GetNumericUpDownValue(maxLevelSource));
+                int rangeStart = DecimalToInt(GetNumericUpDownValue(secondaryRangeStart));
+                int rangeEnd = DecimalToInt(GetNumericUpDownValue(secondaryRangeEnd));
                 Pages.ItemRecord record = null;
 
                 try
                 {
-                    record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd); SetControlText((Control) lastRowIndex, Resources.StringTable.GetString(81176));
+                    record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd); SetControlText((Control) secondaryStatus, Resources.StringTable.GetString(81176));
 
                     if (record == null)
                         throw new Exception(Resources.StringTable.GetString(81194));
@@ -449,7 +449,7 @@ namespace App.Options
                     // from it goes to the inner catch.
                     if (IsCheckBoxChecked(applyFlagSecondary))
                         LoadBlock(secondarySession, context.UserId, record.Id);
-                    SetControlText((Control) lastRowIndex, Resources.StringTable.GetString(81208));
+                    SetControlText((Control) secondaryStatus, Resources.StringTable.GetString(81208));
                     int share = targetTotal / 3; int remainder = targetTotal % 3;
 
                     string distribution = (string) ConcatObjectArray(new object[] {share + remainder, Resources.StringTable.GetString(81226), share, Resources.StringTable.GetString(81232), share, Resources.StringTable.GetString(81238)});
@@ -486,7 +486,7 @@ namespace App.Options
                                 AreStringsEqual(tagResult[Resources.StringTable.GetString(81366)].ToString(), Resources.StringTable.GetString(81382));
                         }
                     }
-                    SetControlText((Control) lastRowIndex, Resources.StringTable.GetString(81388));
+                    SetControlText((Control) secondaryStatus, Resources.StringTable.GetString(81388));
                     int index;
                     Core.Batch current;
 
@@ -523,10 +523,10 @@ namespace App.Options
                         }
                         // Uses the same integer formula as SyncPrimary. For example, with 2
                         // batches the values are 30 + 70/2 = 65 and then 100.
-                        SetControlText((Control) lastRowIndex, (string) ConcatThree(Resources.StringTable.GetString(81514),
+                        SetControlText((Control) secondaryStatus, (string) ConcatThree(Resources.StringTable.GetString(81514),
                             (object) (30 + 70 * (index + 1) / GetArrayListCount(context.PendingBatches)), Resources.StringTable.GetString(81526)));
                     }
-                    SetControlText((Control) lastRowIndex, Resources.StringTable.GetString(81532)); context = (Core.RequestContext) GetStoredContext(secondarySession);
+                    SetControlText((Control) secondaryStatus, Resources.StringTable.GetString(81532)); context = (Core.RequestContext) GetStoredContext(secondarySession);
                     // Re-reads the secondary context before checking. The main entry and every
                     // batch must each have Attack, Defense, Agility and Health summing to the target.
                     int total = ((Pages.ItemRecord) context.CurrentItem).Attack + ((Pages.ItemRecord) context.CurrentItem).Defense + ((Pages.ItemRecord) context.CurrentItem).Agility + ((Pages.ItemRecord) context.CurrentItem).Health;
@@ -552,39 +552,39 @@ namespace App.Options
                     // shown and the step returns false, which stops RunSyncSteps.
                     if (allMatch)
                     {
-                        SetControlText((Control) lastRowIndex, (string) ConcatThree(Resources.StringTable.GetString(81542), (object) context.UserId, Resources.StringTable.GetString(81556)));
+                        SetControlText((Control) secondaryStatus, (string) ConcatThree(Resources.StringTable.GetString(81542), (object) context.UserId, Resources.StringTable.GetString(81556)));
                         if (interactive)
-                            SetControlEnabled((Control) fontHolder, true);
+                            SetControlEnabled((Control) secondaryRunButton, true);
                         return true;
                     }
-                    SetControlText((Control) lastRowIndex, Resources.StringTable.GetString(81562));
+                    SetControlText((Control) secondaryStatus, Resources.StringTable.GetString(81562));
 
                     if (interactive)
-                        SetControlEnabled((Control) fontHolder, true);
+                        SetControlEnabled((Control) secondaryRunButton, true);
                     return false;
                 }
                 catch (Exception ex)
                 {
                     ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
-                    SetControlText((Control) lastRowIndex, (string) ConcatThreeStrings(Resources.StringTable.GetString(81582), GetExceptionMessage(ex), Resources.StringTable.GetString(81592)));
+                    SetControlText((Control) secondaryStatus, (string) ConcatThreeStrings(Resources.StringTable.GetString(81582), GetExceptionMessage(ex), Resources.StringTable.GetString(81592)));
 
                     if (interactive)
-                        SetControlEnabled((Control) fontHolder, true);
+                        SetControlEnabled((Control) secondaryRunButton, true);
                     else
                     {
                         // In non-interactive mode the start control is enabled before rethrowing.
                         // The rethrown exception goes to the outer catch, which sets the final
                         // status and returns false.
-                        SetControlEnabled((Control) lastSelection, true);
+                        SetControlEnabled((Control) startButton, true);
                         throw ex;
                     }
                 }
             }
             catch
             {
-                // Enables fontHolder and sets a final status for any uncaught error. Execution
+                // Enables secondaryRunButton and sets a final status for any uncaught error. Execution
                 // then falls through to return false.
-                SetControlEnabled((Control) fontHolder, true); SetControlText((Control) lastRowIndex, Resources.StringTable.GetString(81598));
+                SetControlEnabled((Control) secondaryRunButton, true); SetControlText((Control) secondaryStatus, Resources.StringTable.GetString(81598));
             }
             return false;
         }
