@@ -23,8 +23,8 @@ namespace App.Options
         private NumericUpDown primaryTarget, primaryRangeStart, primaryRangeEnd, secondaryTarget, secondaryRangeStart, secondaryRangeEnd;
         private CheckBox applyFlagPrimary, applyFlagSecondary;
         private Label primaryStatus, primaryStatus2, primaryStatus3, primaryStatus4, secondaryStatus, secondaryStatus2, secondaryStatus3, secondaryStatus4;
-        // Each side is ready to run once its account is chosen: isExporting the primary, isBusy the secondary.
-        private bool isExporting, isBusy;
+        // Each side is ready to run once its account is chosen.
+        private bool primaryReady, secondaryReady;
         // The chosen account keys; empty until chosen, so a side run alone finds no other context rather than a null key.
         private string primarySession = "", secondarySession = "";
 
@@ -45,8 +45,8 @@ namespace App.Options
                 out secondaryAccountCombo, out secondaryTarget, out secondaryRangeStart, out secondaryRangeEnd, out applyFlagSecondary, out secondaryRunButton, out secondaryStatus, out secondaryStatus2, out secondaryStatus3, out secondaryStatus4);
             startButton = Put(this, new Button(), nameof(startButton), 10, 265, 100, "Start");
             AddControlClickHandler(startButton, new EventHandler(OnStartClick));
-            primaryAccountCombo.SelectedIndexChanged += (sender, e) => { isExporting = true; primarySession = GetSelectedComboItem(primaryAccountCombo).ToString(); };
-            secondaryAccountCombo.SelectedIndexChanged += (sender, e) => { isBusy = true; secondarySession = GetSelectedComboItem(secondaryAccountCombo).ToString(); };
+            primaryAccountCombo.SelectedIndexChanged += (sender, e) => { primaryReady = true; primarySession = GetSelectedComboItem(primaryAccountCombo).ToString(); };
+            secondaryAccountCombo.SelectedIndexChanged += (sender, e) => { secondaryReady = true; secondarySession = GetSelectedComboItem(secondaryAccountCombo).ToString(); };
             AddControlClickHandler(primaryRunButton, new EventHandler((sender, e) => RunAlone(primaryRunButton, SyncPrimary)));
             AddControlClickHandler(secondaryRunButton, new EventHandler((sender, e) => RunAlone(secondaryRunButton, SyncSecondary)));
             ResumeControlLayout(this, false);

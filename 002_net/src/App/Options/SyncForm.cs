@@ -24,9 +24,9 @@ namespace App.Options
         [MethodImpl(MethodImplOptions.NoInlining)] private void OnStartClick(object sender, EventArgs e) {
             try
             {
-                // The run goes ahead only when both isExporting and isBusy are true. If either is
+                // The run goes ahead only when both primaryReady and secondaryReady are true. If either is
                 // false, a message is shown and nothing is disabled.
-                if (!isExporting || !isBusy)
+                if (!primaryReady || !secondaryReady)
                 {
                     ShowMessage(Resources.StringTable.GetString(80542));
                     return;
