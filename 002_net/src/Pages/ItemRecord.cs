@@ -8,7 +8,7 @@ namespace Pages
 	public class ItemRecord
 	{
 		public int Serial, Attack, Defense, Agility, Health, Level, Id, TypeId, Cost, Skill, Rank, CreatedTime, Star, Rarity, Grade, Limit;
-		public int Slot1Id, Slot2Id, Slot3Id, Slot4Id, Slot1Level, Slot2Level, Slot3Level, Slot4Level, fss, ftn, fto;
+		public int Slot1Id, Slot2Id, Slot3Id, Slot4Id, Slot1Level, Slot2Level, Slot3Level, Slot4Level, fss, ftn, RemainingSeconds;
 		public double Experience, Power, Bonus;
 		public string Name;
 		public bool IsMaxed, IsLocked, ftp, ftq;

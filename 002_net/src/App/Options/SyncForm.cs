@@ -162,15 +162,15 @@ namespace App.Options
                 }
                 catch
                 {}
-                // Wait time is the largest value of fto minus the seconds passed since
+                // Wait time is the largest value of RemainingSeconds minus the seconds passed since
                 // context.LoginTime, across context.CurrentItem and each batch's Item. Negative remainders are
-                // ignored. For example, fto 100 with 40 seconds passed gives 60.
+                // ignored. For example, RemainingSeconds 100 with 40 seconds passed gives 60.
                 int waitSeconds = 0;
 
                 if (context.CurrentItem != null)
-                    if (((Pages.ItemRecord) context.CurrentItem).fto - (GetCurrentTime() - context.LoginTime) >= 0)
-                        if (waitSeconds < ((Pages.ItemRecord) context.CurrentItem).fto - (GetCurrentTime() - context.LoginTime))
-                            waitSeconds = ((Pages.ItemRecord) context.CurrentItem).fto - (GetCurrentTime() - context.LoginTime);
+                    if (((Pages.ItemRecord) context.CurrentItem).RemainingSeconds - (GetCurrentTime() - context.LoginTime) >= 0)
+                        if (waitSeconds < ((Pages.ItemRecord) context.CurrentItem).RemainingSeconds - (GetCurrentTime() - context.LoginTime))
+                            waitSeconds = ((Pages.ItemRecord) context.CurrentItem).RemainingSeconds - (GetCurrentTime() - context.LoginTime);
                 int i;
                 Core.Batch batch;
 
@@ -180,9 +180,9 @@ namespace App.Options
                 {
                     batch = (Core.Batch) GetListItemAt(context.PendingBatches, i);
                     if (batch.Item != null)
-                        if (((Pages.ItemRecord) batch.Item).fto - (GetCurrentTime() - context.LoginTime) >= 0)
-                            if (waitSeconds < ((Pages.ItemRecord) batch.Item).fto - (GetCurrentTime() - context.LoginTime))
-                                waitSeconds = ((Pages.ItemRecord) batch.Item).fto - (GetCurrentTime() - context.LoginTime);
+                        if (((Pages.ItemRecord) batch.Item).RemainingSeconds - (GetCurrentTime() - context.LoginTime) >= 0)
+                            if (waitSeconds < ((Pages.ItemRecord) batch.Item).RemainingSeconds - (GetCurrentTime() - context.LoginTime))
+                                waitSeconds = ((Pages.ItemRecord) batch.Item).RemainingSeconds - (GetCurrentTime() - context.LoginTime);
                 }
                 int elapsed = 0;
 
@@ -406,20 +406,20 @@ namespace App.Options
                 int waitSeconds = 0;
 
                 if (context.CurrentItem != null)
-                    if (((Pages.ItemRecord) context.CurrentItem).fto - (GetCurrentTime() - context.LoginTime) >= 0)
-                        if (waitSeconds < ((Pages.ItemRecord) context.CurrentItem).fto - (GetCurrentTime() - context.LoginTime))
-                            waitSeconds = ((Pages.ItemRecord) context.CurrentItem).fto - (GetCurrentTime() - context.LoginTime);
+                    if (((Pages.ItemRecord) context.CurrentItem).RemainingSeconds - (GetCurrentTime() - context.LoginTime) >= 0)
+                        if (waitSeconds < ((Pages.ItemRecord) context.CurrentItem).RemainingSeconds - (GetCurrentTime() - context.LoginTime))
+                            waitSeconds = ((Pages.ItemRecord) context.CurrentItem).RemainingSeconds - (GetCurrentTime() - context.LoginTime);
                 int i;
                 Core.Batch batch;
 
                 for (i = 0; i < GetArrayListCount(context.PendingBatches); i++)
                 {
                     batch = (Core.Batch) GetListItemAt(context.PendingBatches, i); if (batch.Item != null)
-                        if (((Pages.ItemRecord) batch.Item).fto - (GetCurrentTime() - context.LoginTime) >= 0)
-                            if (waitSeconds < ((Pages.ItemRecord) batch.Item).fto - (GetCurrentTime() - context.LoginTime))
+                        if (((Pages.ItemRecord) batch.Item).RemainingSeconds - (GetCurrentTime() - context.LoginTime) >= 0)
+                            if (waitSeconds < ((Pages.ItemRecord) batch.Item).RemainingSeconds - (GetCurrentTime() - context.LoginTime))
                                 waitSeconds =
                                     ((Pages.ItemRecord) batch.Item).
-                                        fto - (GetCurrentTime() - context.LoginTime);
+                                        RemainingSeconds - (GetCurrentTime() - context.LoginTime);
                 }
                 int elapsed = 0;
 

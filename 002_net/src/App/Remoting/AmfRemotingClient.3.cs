@@ -222,7 +222,7 @@ namespace App.Remoting
                             item.Name = itemData[StringTable.GetString(147732)].ToString();
                             item.Level = ParseInt(itemData[StringTable.GetString(147744)].ToString());
                             item.ftn = ParseInt(itemData[StringTable.GetString(147758)].ToString());
-                            item.fto = ParseInt(itemData[StringTable.GetString(147774)].ToString());
+                            item.RemainingSeconds = ParseInt(itemData[StringTable.GetString(147774)].ToString());
                             mapping.bzd = item;
                             if (entry.ContainsKey(StringTable.GetString(147806)))
                             {
@@ -260,11 +260,11 @@ namespace App.Remoting
                         // data can still become valid here. A missing key stops the block at that
                         // point and leaves the later fields at their defaults.
                         mapping.Column = ParseInt(entry[StringTable.GetString(147942)].ToString());
-                        // Column overrides the fto value read from the item data. When bzd is null,
+                        // Column overrides the RemainingSeconds value read from the item data. When bzd is null,
                         // the assignment throws and the empty catch ignores it.
                         try
                         {
-                            ((ItemRecord)mapping.bzd).fto = mapping.Column;
+                            ((ItemRecord)mapping.bzd).RemainingSeconds = mapping.Column;
                         }
                         catch
                         {
