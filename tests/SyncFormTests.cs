@@ -70,7 +70,7 @@ public class SyncFormTests : IDisposable
         Assert.Equal(T(81060) + 11 + T(81074), Find<Label>("primaryStatus").Text);
         Assert.Equal(T(81562), Find<Label>("secondaryStatus").Text);
         string sent = string.Join("\n", TestServer.Calls());
-        // [user id, tag, key, record id, distribution] for the main entry (key dsu) and the batch (its id).
+        // [user id, tag, key, record id, distribution] for the main entry (key MainEntryId) and the batch (its id).
         Assert.Contains("h1-sfP h2 [11, #80862, 0, 110, 34#8079833#8080433#80810]", sent);
         Assert.Contains("h1-sfP h2 [11, #80988, 7, 110, 34#8092433#8093033#80936]", sent);
         Assert.Contains("h1-sfS h2 [22, #81344, 0, 220, 34#8122633#8123233#81238]", sent);

@@ -19,7 +19,7 @@ namespace Config
 		public static Hashtable SessionId = new Hashtable();
 		// Account key -> token taken from the last reply that carried one.
 		public static Hashtable ResponseTokens = new Hashtable();
-		public static int dsu;
+		public static int MainEntryId;
 
 		/// <summary>
 		/// Nothing in the project says what this does: its only caller is MainForm's RunDuhAction,

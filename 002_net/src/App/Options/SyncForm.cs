@@ -243,12 +243,12 @@ namespace App.Options
                     {}
                     ASObject result, tagResult;
                     // Without context.CurrentItem the main entry is sent through ReadRecord with
-                    // Config.ConfigKeys.dsu. Otherwise ReadRecordWithTag is used with the same key
+                    // Config.ConfigKeys.MainEntryId. Otherwise ReadRecordWithTag is used with the same key
                     // and the same distribution.
                     if (context.CurrentItem == null)
                     {
                         {
-                            result = (ASObject) ReadRecord(primarySession, context.UserId, Config.ConfigKeys.dsu, record.Id, Resources.StringTable.GetString(80818), distribution);
+                            result = (ASObject) ReadRecord(primarySession, context.UserId, Config.ConfigKeys.MainEntryId, record.Id, Resources.StringTable.GetString(80818), distribution);
                             if (result.ContainsKey(Resources.StringTable.GetString(80824)))
                                 AreStringsEqual(result[Resources.StringTable.GetString(80840)].ToString(), Resources.StringTable.GetString(80856));
                         }
@@ -256,7 +256,7 @@ namespace App.Options
                     else
                     {
                         {
-                            tagResult = (ASObject) ReadRecordWithTag(primarySession, context.UserId, record.Id, Resources.StringTable.GetString(80862), Config.ConfigKeys.dsu, distribution);
+                            tagResult = (ASObject) ReadRecordWithTag(primarySession, context.UserId, record.Id, Resources.StringTable.GetString(80862), Config.ConfigKeys.MainEntryId, distribution);
                             if (tagResult.ContainsKey(Resources.StringTable.GetString(80868)))
                                 AreStringsEqual(tagResult[Resources.StringTable.GetString(80884)].ToString(), Resources.StringTable.GetString(80900));
                         }
@@ -288,7 +288,7 @@ namespace App.Options
 
                         // Chooses the call by the batch's own Item, just as the main entry chose by
                         // context.CurrentItem. The batch is sent under its Id value instead of
-                        // Config.ConfigKeys.dsu.
+                        // Config.ConfigKeys.MainEntryId.
                         if (current.Item == null)
                         {
                             batchResult = (ASObject) ReadRecord(primarySession, context.UserId, current.Id, record.Id, Resources.StringTable.GetString(80944), distribution);
@@ -469,7 +469,7 @@ namespace App.Options
                         do
                         {
                             {
-                                result = (ASObject) ReadRecord(secondarySession, context.UserId, Config.ConfigKeys.dsu, record.Id, Resources.StringTable.GetString(81246), distribution);
+                                result = (ASObject) ReadRecord(secondarySession, context.UserId, Config.ConfigKeys.MainEntryId, record.Id, Resources.StringTable.GetString(81246), distribution);
                                 if (result.ContainsKey(Resources.StringTable.GetString(81252)))
                                     AreStringsEqual(result[Resources.StringTable.GetString(81268)].ToString(), Resources.StringTable.GetString(81284));
                             }
@@ -481,7 +481,7 @@ namespace App.Options
                         {
                             tagResult =
                                 (ASObject)
-                                    ReadRecordWithTag(secondarySession, context.UserId, record.Id, Resources.StringTable.GetString(81344), Config.ConfigKeys.dsu, distribution);
+                                    ReadRecordWithTag(secondarySession, context.UserId, record.Id, Resources.StringTable.GetString(81344), Config.ConfigKeys.MainEntryId, distribution);
                             if (tagResult.ContainsKey(Resources.StringTable.GetString(81350)))
                                 AreStringsEqual(tagResult[Resources.StringTable.GetString(81366)].ToString(), Resources.StringTable.GetString(81382));
                         }

@@ -227,8 +227,8 @@ namespace App.Remoting
                 AddToArrayList(args, text ?? "");
                 AddToArrayList(args, ConcatObjects(id));
                 // mode is used twice: here it chooses one of two fixed strings, with a value equal
-                // to dsu taking the first, and it is also sent again as the last raw argument.
-                AddToArrayList(args, mode == Config.ConfigKeys.dsu ? Resources.StringTable.GetString(151778) : Resources.StringTable.GetString(151772));
+                // to MainEntryId taking the first, and it is also sent again as the last raw argument.
+                AddToArrayList(args, mode == Config.ConfigKeys.MainEntryId ? Resources.StringTable.GetString(151778) : Resources.StringTable.GetString(151772));
                 // The literal 2 is sent as its own argument between the selected string and mode.
                 AddToArrayList(args, 2);
                 AddToArrayList(args, mode);
