@@ -22,7 +22,7 @@ namespace App.Options
         /// Same shape as SetEnabled and SetVisible on the control holders: takes a bool and returns
         /// nothing.
         /// </summary>
-        private delegate void ControlState(bool visile);
+        private delegate void ControlState(bool value);
 
         /// <summary>
         /// Same shape as the SetText methods of ControlContext, ItemContext and SubItemContext.
@@ -41,7 +41,7 @@ namespace App.Options
         private sealed class ControlContext
         {
             /// <summary>
-            /// The constructor shown does not assign this field. SetText casts it to Control and
+            /// The constructor does not assign this field. SetText casts it to Control and
             /// then sets Text, so a null here throws NullReferenceException.
             /// </summary>
             public Control control;
@@ -58,12 +58,12 @@ namespace App.Options
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public void SetText(
-                    string s
+                    string text
                     )
             {
                 // Goes through the static helper with object-typed arguments, so the string is
                 // cast back to string inside it.
-                SetControlText(control, s);
+                SetControlText(control, text);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -186,12 +186,12 @@ namespace App.Options
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public void SetEnabled(
-                    bool s
+                    bool enabled
                     )
             {
                 // Passes the argument straight to the static setter, so true enables the control
                 // and false disables it.
-                SetControlEnabled(control, s);
+                SetControlEnabled(control, enabled);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -247,12 +247,12 @@ namespace App.Options
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public void SetVisible(
-                    bool s
+                    bool visible
                     )
             {
                 // Forwards the argument unchanged: SetVisible(false) hides the control,
                 // SetVisible(true) shows it.
-                SetControlVisible(control, s);
+                SetControlVisible(control, visible);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -311,10 +311,10 @@ namespace App.Options
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public void SetText(
-                    string s
+                    string text
                     )
             {
-                SetToolItemText(control, s);
+                SetToolItemText(control, text);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -359,7 +359,7 @@ namespace App.Options
         {
             public System.Windows.Forms.ToolStripItem control;
 
-            public bool visile;
+            public bool visible;
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public ItemVisibility(
@@ -371,10 +371,10 @@ namespace App.Options
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public void SetVisible(
-                    bool v
+                    bool value
                     )
             {
-                SetToolItemVisible(control, visile);
+                SetToolItemVisible(control, visible);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -434,12 +434,12 @@ namespace App.Options
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public void SetText(
-                    string v
+                    string text
                     )
             {
                 // Goes through the static helper, which casts the object target back to
                 // ListViewSubItem.
-                SetSubItemText(control, v);
+                SetSubItemText(control, text);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -601,7 +601,7 @@ namespace App.Options
         /// shows.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static void SetControlName2(
+        internal static void SetControlName(
                 object target,
                 object value
                 )

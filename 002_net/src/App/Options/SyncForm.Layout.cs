@@ -37,7 +37,7 @@ namespace App.Options
             SetFormBorderStyle(this, FormBorderStyle.FixedDialog);
             SetMaximizeBox(this, false);
             SetStartPosition(this, FormStartPosition.CenterParent);
-            SetControlName2(this, nameof(SyncForm));
+            SetControlName(this, nameof(SyncForm));
             Text = "Sync";
             AddSide(10, "Primary", "primaryAccountCombo primaryTarget primaryRangeStart primaryRangeEnd applyFlagPrimary primaryRunButton primaryStatus primaryStatus2 primaryStatus3 primaryStatus4",
                 out primaryAccountCombo, out primaryTarget, out primaryRangeStart, out primaryRangeEnd, out applyFlagPrimary, out primaryRunButton, out primaryStatus, out primaryStatus2, out primaryStatus3, out primaryStatus4);
@@ -144,7 +144,7 @@ namespace App.Options
         /// the range, or null when none does.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object QueryRangeAv(object context, object connection, int rangeStart, int rangeEnd)
+        internal static object FindRecordInRange(object context, object connection, int rangeStart, int rangeEnd)
         {
             foreach (Pages.ItemRecord item in ((Core.RequestContext) context).Items)
                 if (item.Level >= rangeStart && item.Level <= rangeEnd)

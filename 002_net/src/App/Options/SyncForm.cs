@@ -199,7 +199,7 @@ namespace App.Options
                     SetControlText((Control) primaryStatus, (string) ConcatThree(Resources.StringTable.GetString(80728), (object) (waitSeconds - elapsed), Resources.StringTable.GetString(80742)));
                     elapsed++;
                 } while (elapsed <= waitSeconds);
-                // The two numeric fields give the range passed to QueryRangeAv for every record
+                // The two numeric fields give the range passed to FindRecordInRange for every record
                 // lookup in this step.
                 int rangeStart = DecimalToInt(GetNumericUpDownValue(primaryRangeStart));
                 int rangeEnd = DecimalToInt(GetNumericUpDownValue(primaryRangeEnd));
@@ -209,7 +209,7 @@ namespace App.Options
                 {
                     // This inner try turns any failure from here on into a status message, instead
                     // of letting it fall to the outer catch directly.
-                    record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd);
+                    record = (Pages.ItemRecord) FindRecordInRange(context, connection, rangeStart, rangeEnd);
                     SetControlText((Control) primaryStatus, Resources.StringTable.GetString(80748));
 
                     // A null record is turned into an exception so it takes the same error path as
@@ -273,7 +273,7 @@ namespace App.Options
                         // reused. The loop bound is also re-read from the refreshed context.PendingBatches on
                         // every pass.
                         context = (Core.RequestContext) GetStoredContext(primarySession);
-                        record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd);
+                        record = (Pages.ItemRecord) FindRecordInRange(context, connection, rangeStart, rangeEnd);
 
                         if (IsCheckBoxChecked(applyFlagPrimary))
                             LoadBlock(primarySession, context.UserId, record.Id);
@@ -432,7 +432,7 @@ namespace App.Options
                     SetControlText((Control) secondaryStatus, (string) ConcatThree(Resources.StringTable.GetString(81156), (object) (waitSeconds - elapsed), Resources.StringTable.GetString(81170)));
                     elapsed++;
                 } while (elapsed <= waitSeconds);
-                // These two values bound the QueryRangeAv lookups for this session, before the
+                // These two values bound the FindRecordInRange lookups for this session, before the
                 // first request and again for each batch.
                 int rangeStart = DecimalToInt(GetNumericUpDownValue(secondaryRangeStart));
                 int rangeEnd = DecimalToInt(GetNumericUpDownValue(secondaryRangeEnd));
@@ -440,7 +440,7 @@ namespace App.Options
 
                 try
                 {
-                    record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd); SetControlText((Control) secondaryStatus, Resources.StringTable.GetString(81176));
+                    record = (Pages.ItemRecord) FindRecordInRange(context, connection, rangeStart, rangeEnd); SetControlText((Control) secondaryStatus, Resources.StringTable.GetString(81176));
 
                     if (record == null)
                         throw new Exception(Resources.StringTable.GetString(81194));
@@ -496,7 +496,7 @@ namespace App.Options
                     for (index = 0; index < GetArrayListCount(context.PendingBatches); index++)
                     {
                         current = (Core.Batch) GetListItemAt(context.PendingBatches, index);
-                        context = (Core.RequestContext) GetStoredContext(secondarySession); record = (Pages.ItemRecord) QueryRangeAv(context, connection, rangeStart, rangeEnd);
+                        context = (Core.RequestContext) GetStoredContext(secondarySession); record = (Pages.ItemRecord) FindRecordInRange(context, connection, rangeStart, rangeEnd);
 
                         if (IsCheckBoxChecked(applyFlagSecondary))
                             LoadBlock(secondarySession, context.UserId, record.Id);
