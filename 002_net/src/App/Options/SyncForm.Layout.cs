@@ -100,16 +100,16 @@ namespace App.Options
         private void RunAlone(Control control, Func<object, bool> step)
         {
             SetControlEnabled(control, false);
-            StartThread(new Thread(() => step((object) true)));
+            StartThread(new Thread(() => step(true)));
         }
 
         // The other steps RunSyncSteps names run the written step of the session their name gives.
         private bool SyncPrimary2(object state) { return SyncPrimary(state); }
         private bool RunPrimary(object state) { return SyncPrimary(state); }
-        private bool RunFirstSync() { return SyncPrimary((object) false); }
+        private bool RunFirstSync() { return SyncPrimary(false); }
         private bool SyncSecondary2(object state) { return SyncSecondary(state); }
         private bool RunSecondary(object state) { return SyncSecondary(state); }
-        private bool RunSecondSync() { return SyncSecondary((object) false); }
+        private bool RunSecondSync() { return SyncSecondary(false); }
         // These two name both sessions: both run, and they succeed only if both do.
         private bool RunSync(object state) { return SyncPrimary(state) & SyncSecondary(state); }
         private bool SyncCopy(object state) { return SyncPrimary(state) & SyncSecondary(state); }

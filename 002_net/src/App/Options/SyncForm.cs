@@ -77,35 +77,35 @@ namespace App.Options
                 bool ok;
                 // A false result from any step ends the method at once. The later steps and the
                 // two final calls run only if every earlier step returned true.
-                ok = SyncPrimary((object) false);
+                ok = SyncPrimary(false);
 
                 if (!ok)
                     return;
-                ok = SyncSecondary((object) false);
+                ok = SyncSecondary(false);
 
                 if (!ok)
                     return;
-                ok = RunSync((object) false);
+                ok = RunSync(false);
 
                 if (!ok)
                     return;
-                ok = SyncPrimary2((object) false);
+                ok = SyncPrimary2(false);
 
                 if (!ok)
                     return;
-                ok = SyncCopy((object) false);
+                ok = SyncCopy(false);
 
                 if (!ok)
                     return;
-                ok = SyncSecondary2((object) false);
+                ok = SyncSecondary2(false);
 
                 if (!ok)
                     return;
-                ok = RunPrimary((object) false);
+                ok = RunPrimary(false);
 
                 if (!ok)
                     return;
-                ok = RunSecondary((object) false);
+                ok = RunSecondary(false);
 
                 if (!ok)
                     return;
@@ -196,7 +196,7 @@ namespace App.Options
                 do
                 {
                     SleepThread(1000);
-                    SetControlText((Control) primaryStatus, (string) ConcatThree(Resources.StringTable.GetString(80728), (object) (waitSeconds - elapsed), Resources.StringTable.GetString(80742)));
+                    SetControlText((Control) primaryStatus, (string) ConcatThree(Resources.StringTable.GetString(80728), waitSeconds - elapsed, Resources.StringTable.GetString(80742)));
                     elapsed++;
                 } while (elapsed <= waitSeconds);
                 // The two numeric fields give the range passed to FindRecordInRange for every record
@@ -303,7 +303,7 @@ namespace App.Options
                         }
                         // Progress runs from 30 to 100 in integer steps. With 3 batches, index 0
                         // gives 30 + 70/3 = 53, and index 2 gives 30 + 210/3 = 100.
-                        SetControlText((Control) primaryStatus, (string) ConcatThree(Resources.StringTable.GetString(81032), (object) (30 + 70 * (index + 1) / GetArrayListCount(context.PendingBatches)),
+                        SetControlText((Control) primaryStatus, (string) ConcatThree(Resources.StringTable.GetString(81032), 30 + 70 * (index + 1) / GetArrayListCount(context.PendingBatches),
                             Resources.StringTable.GetString(81044)));
                     }
                     SetControlText((Control) primaryStatus, Resources.StringTable.GetString(81050));
@@ -334,7 +334,7 @@ namespace App.Options
                     // RunSyncSteps moves on to the next step.
                     if (allMatch)
                     {
-                        SetControlText((Control) primaryStatus, (string) ConcatThree(Resources.StringTable.GetString(81060), (object) context.UserId, Resources.StringTable.GetString(81074)));
+                        SetControlText((Control) primaryStatus, (string) ConcatThree(Resources.StringTable.GetString(81060), context.UserId, Resources.StringTable.GetString(81074)));
                         if (interactive)
                             SetControlEnabled((Control) primaryRunButton, true);
                         return true;
@@ -429,7 +429,7 @@ namespace App.Options
                 do
                 {
                     SleepThread(1000);
-                    SetControlText((Control) secondaryStatus, (string) ConcatThree(Resources.StringTable.GetString(81156), (object) (waitSeconds - elapsed), Resources.StringTable.GetString(81170)));
+                    SetControlText((Control) secondaryStatus, (string) ConcatThree(Resources.StringTable.GetString(81156), waitSeconds - elapsed, Resources.StringTable.GetString(81170)));
                     elapsed++;
                 } while (elapsed <= waitSeconds);
                 // These two values bound the FindRecordInRange lookups for this session, before the
@@ -524,7 +524,7 @@ namespace App.Options
                         // Uses the same integer formula as SyncPrimary. For example, with 2
                         // batches the values are 30 + 70/2 = 65 and then 100.
                         SetControlText((Control) secondaryStatus, (string) ConcatThree(Resources.StringTable.GetString(81514),
-                            (object) (30 + 70 * (index + 1) / GetArrayListCount(context.PendingBatches)), Resources.StringTable.GetString(81526)));
+                            30 + 70 * (index + 1) / GetArrayListCount(context.PendingBatches), Resources.StringTable.GetString(81526)));
                     }
                     SetControlText((Control) secondaryStatus, Resources.StringTable.GetString(81532)); context = (Core.RequestContext) GetStoredContext(secondarySession);
                     // Re-reads the secondary context before checking. The main entry and every
@@ -552,7 +552,7 @@ namespace App.Options
                     // shown and the step returns false, which stops RunSyncSteps.
                     if (allMatch)
                     {
-                        SetControlText((Control) secondaryStatus, (string) ConcatThree(Resources.StringTable.GetString(81542), (object) context.UserId, Resources.StringTable.GetString(81556)));
+                        SetControlText((Control) secondaryStatus, (string) ConcatThree(Resources.StringTable.GetString(81542), context.UserId, Resources.StringTable.GetString(81556)));
                         if (interactive)
                             SetControlEnabled((Control) secondaryRunButton, true);
                         return true;
