@@ -103,7 +103,7 @@ namespace App.Options
             StartThread(new Thread(() => step(true)));
         }
 
-        // The other steps RunSyncSteps names run the written step of the session their name gives.
+        // The other steps RunSyncSteps names run SyncPrimary or SyncSecondary, for the session their name gives.
         private bool SyncPrimary2(object state) { return SyncPrimary(state); }
         private bool RunPrimary(object state) { return SyncPrimary(state); }
         private bool RunFirstSync() { return SyncPrimary(false); }
@@ -114,8 +114,8 @@ namespace App.Options
         private bool RunSync(object state) { return SyncPrimary(state) & SyncSecondary(state); }
         private bool SyncCopy(object state) { return SyncPrimary(state) & SyncSecondary(state); }
 
-        // The holders' constructors hand each new instance to these. A holder needs nothing more to be
-        // used: its target field is public and set by whoever uses it, and nothing implies more work.
+        // The holders' constructors hand each new instance to these, which do nothing with it: a
+        // holder's target field is public and set by whoever uses it.
         private static void dgr(object holder) { }
         private static void dgx(object holder) { }
         private static void dhd(object holder) { }
