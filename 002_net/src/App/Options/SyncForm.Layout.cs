@@ -1,9 +1,9 @@
 /*
- * The part of SyncForm the first two files call but do not hold: the fields, the constructor and
- * layout (an account combo, a target, a range, a check box, a run-alone control and four status
- * texts per side, and the start control), the handlers that mark a side ready and run one side
- * alone, the step names RunSyncSteps calls joined to the two written steps, the helpers no MainForm
- * wrapper provides, and the remote helpers, each forwarding to one AmfRemotingClient call.
+ * SyncForm's fields, constructor and layout (an account combo, a target, a range, a check box, a
+ * run-alone control and four status texts per side, and the start control), the handlers that
+ * mark a side ready and run one side alone, the step names RunSyncSteps calls joined to
+ * SyncPrimary and SyncSecondary, the helpers no MainForm wrapper provides, and the remote helpers,
+ * each forwarding to one AmfRemotingClient call.
  */
 using System;
 using System.ComponentModel;
@@ -18,13 +18,13 @@ namespace App.Options
 {
     public partial class SyncForm : Form
     {
-        private Button lastSelection, leftPreviewLink, fontHolder;
-        private ComboBox firstSourceKey, firstSourceValue;
-        private NumericUpDown leftTitleLabel, lowerBoundSource, customerField, leftPathLabel, leftTotalLabel, maxLevelSource;
+        private Button startButton, primaryRunButton, secondaryRunButton;
+        private ComboBox primaryAccountCombo, secondaryAccountCombo;
+        private NumericUpDown primaryTarget, primaryRangeStart, primaryRangeEnd, secondaryTarget, secondaryRangeStart, secondaryRangeEnd;
         private CheckBox applyFlagPrimary, applyFlagSecondary;
-        private Label menuHost, primaryLoginLabel, copyStatusLabel, closeButton, lastRowIndex, doneLabel, pageIndex, cursorHolder;
-        // Each side is ready to run once its account is chosen: isExporting the primary, isBusy the secondary.
-        private bool isExporting, isBusy;
+        private Label primaryStatus, primaryStatus2, primaryStatus3, primaryStatus4, secondaryStatus, secondaryStatus2, secondaryStatus3, secondaryStatus4;
+        // Each side is ready to run once its account is chosen.
+        private bool primaryReady, secondaryReady;
         // The chosen account keys; empty until chosen, so a side run alone finds no other context rather than a null key.
         private string primarySession = "", secondarySession = "";
 
@@ -37,18 +37,18 @@ namespace App.Options
             SetFormBorderStyle(this, FormBorderStyle.FixedDialog);
             SetMaximizeBox(this, false);
             SetStartPosition(this, FormStartPosition.CenterParent);
-            SetControlName2(this, nameof(SyncForm));
+            SetControlName(this, nameof(SyncForm));
             Text = "Sync";
-            AddSide(10, "Primary", "firstSourceKey leftTitleLabel lowerBoundSource customerField applyFlagPrimary leftPreviewLink menuHost primaryLoginLabel copyStatusLabel closeButton",
-                out firstSourceKey, out leftTitleLabel, out lowerBoundSource, out customerField, out applyFlagPrimary, out leftPreviewLink, out menuHost, out primaryLoginLabel, out copyStatusLabel, out closeButton);
-            AddSide(290, "Secondary", "firstSourceValue leftPathLabel leftTotalLabel maxLevelSource applyFlagSecondary fontHolder lastRowIndex doneLabel pageIndex cursorHolder",
-                out firstSourceValue, out leftPathLabel, out leftTotalLabel, out maxLevelSource, out applyFlagSecondary, out fontHolder, out lastRowIndex, out doneLabel, out pageIndex, out cursorHolder);
-            lastSelection = Put(this, new Button(), nameof(lastSelection), 10, 265, 100, "Start");
-            AddControlClickHandler(lastSelection, new EventHandler(OnStartClick));
-            firstSourceKey.SelectedIndexChanged += (sender, e) => { isExporting = true; primarySession = GetSelectedComboItem(firstSourceKey).ToString(); };
-            firstSourceValue.SelectedIndexChanged += (sender, e) => { isBusy = true; secondarySession = GetSelectedComboItem(firstSourceValue).ToString(); };
-            AddControlClickHandler(leftPreviewLink, new EventHandler((sender, e) => RunAlone(leftPreviewLink, SyncPrimary)));
-            AddControlClickHandler(fontHolder, new EventHandler((sender, e) => RunAlone(fontHolder, SyncSecondary)));
+            AddSide(10, "Primary", "primaryAccountCombo primaryTarget primaryRangeStart primaryRangeEnd applyFlagPrimary primaryRunButton primaryStatus primaryStatus2 primaryStatus3 primaryStatus4",
+                out primaryAccountCombo, out primaryTarget, out primaryRangeStart, out primaryRangeEnd, out applyFlagPrimary, out primaryRunButton, out primaryStatus, out primaryStatus2, out primaryStatus3, out primaryStatus4);
+            AddSide(290, "Secondary", "secondaryAccountCombo secondaryTarget secondaryRangeStart secondaryRangeEnd applyFlagSecondary secondaryRunButton secondaryStatus secondaryStatus2 secondaryStatus3 secondaryStatus4",
+                out secondaryAccountCombo, out secondaryTarget, out secondaryRangeStart, out secondaryRangeEnd, out applyFlagSecondary, out secondaryRunButton, out secondaryStatus, out secondaryStatus2, out secondaryStatus3, out secondaryStatus4);
+            startButton = Put(this, new Button(), nameof(startButton), 10, 265, 100, "Start");
+            AddControlClickHandler(startButton, new EventHandler(OnStartClick));
+            primaryAccountCombo.SelectedIndexChanged += (sender, e) => { primaryReady = true; primarySession = GetSelectedComboItem(primaryAccountCombo).ToString(); };
+            secondaryAccountCombo.SelectedIndexChanged += (sender, e) => { secondaryReady = true; secondarySession = GetSelectedComboItem(secondaryAccountCombo).ToString(); };
+            AddControlClickHandler(primaryRunButton, new EventHandler((sender, e) => RunAlone(primaryRunButton, SyncPrimary)));
+            AddControlClickHandler(secondaryRunButton, new EventHandler((sender, e) => RunAlone(secondaryRunButton, SyncSecondary)));
             ResumeControlLayout(this, false);
             PerformControlLayout(this);
         }
@@ -100,22 +100,22 @@ namespace App.Options
         private void RunAlone(Control control, Func<object, bool> step)
         {
             SetControlEnabled(control, false);
-            StartThread(new Thread(() => step((object) true)));
+            StartThread(new Thread(() => step(true)));
         }
 
-        // The other steps RunSyncSteps names run the written step of the session their name gives.
+        // The other steps RunSyncSteps names run SyncPrimary or SyncSecondary, for the session their name gives.
         private bool SyncPrimary2(object state) { return SyncPrimary(state); }
         private bool RunPrimary(object state) { return SyncPrimary(state); }
-        private bool RunFirstSync() { return SyncPrimary((object) false); }
+        private bool RunFirstSync() { return SyncPrimary(false); }
         private bool SyncSecondary2(object state) { return SyncSecondary(state); }
         private bool RunSecondary(object state) { return SyncSecondary(state); }
-        private bool RunSecondSync() { return SyncSecondary((object) false); }
+        private bool RunSecondSync() { return SyncSecondary(false); }
         // These two name both sessions: both run, and they succeed only if both do.
         private bool RunSync(object state) { return SyncPrimary(state) & SyncSecondary(state); }
         private bool SyncCopy(object state) { return SyncPrimary(state) & SyncSecondary(state); }
 
-        // The holders' constructors hand each new instance to these. A holder needs nothing more to be
-        // used: its target field is public and set by whoever uses it, and nothing implies more work.
+        // The holders' constructors hand each new instance to these, which do nothing with it: a
+        // holder's target field is public and set by whoever uses it.
         private static void dgr(object holder) { }
         private static void dgx(object holder) { }
         private static void dhd(object holder) { }
@@ -144,7 +144,7 @@ namespace App.Options
         /// the range, or null when none does.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object QueryRangeAv(object context, object connection, int rangeStart, int rangeEnd)
+        internal static object FindRecordInRange(object context, object connection, int rangeStart, int rangeEnd)
         {
             foreach (Pages.ItemRecord item in ((Core.RequestContext) context).Items)
                 if (item.Level >= rangeStart && item.Level <= rangeEnd)
