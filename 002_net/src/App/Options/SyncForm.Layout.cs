@@ -162,7 +162,7 @@ namespace App.Options
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object LoadBlockWithSize(object session, int userId, int recordId, int size)
         {
-            return AmfRemotingClient.SendAmfRequestWithCount2(session, userId, recordId, size);
+            return AmfRemotingClient.SendAmfRequestWithCount(session, userId, recordId, size);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ReadRecord(object session, int userId, int key, int recordId, object text, object distribution)

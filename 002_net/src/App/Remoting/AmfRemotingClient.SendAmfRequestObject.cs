@@ -103,7 +103,7 @@ namespace App.Remoting
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static ASObject SendAmfRequestWithCount2(object account, int userId, int recordId, int param3)
+        public static ASObject SendAmfRequestWithCount(object account, int userId, int recordId, int param3)
         {
             string url;
             MemoryStream stream;
