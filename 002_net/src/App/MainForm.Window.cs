@@ -4,7 +4,8 @@
  * the login windows, the sync window, the attack-task window for the selected accounts and the
  * browser for the selected account. As the login windows' ILoginListener it reads a newly
  * registered account's state from the game server and lists it, or shows why the read failed and
- * drops the account again. Some of its steps go through the wrappers of MainForm.cs and MainForm.2.cs.
+ * drops the account again. Some of its steps go through the wrappers of MainForm.cs and
+ * MainForm.Wrappers.cs.
  */
 using System;
 using System.Collections;

@@ -1,7 +1,6 @@
 /*
- * The part of BrowserForm missing from the first commit: InitializeForm, which the constructor
- * calls between Bootstrapper.EnsureStarted() and InitializeComponent, as the other constructors of the
- * "EnsureStarted, then X(this)" family do (InitializeOutput, Initialize, dgr...).
+ * BrowserForm's component container: InitializeForm, which the constructor calls between
+ * Bootstrapper.EnsureStarted() and InitializeComponent.
  */
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

@@ -1,7 +1,7 @@
 /*
  * Wrappers that the remoting client and the windows call unqualified, in the style of the other
- * parts: object parameters cast at the call. Where a wrapper of the same job already exists under
- * another name, the new name forwards to it.
+ * parts: object parameters cast at the call. Besides parsing, table and stream calls they store an
+ * account's context and last reply, and post a remoting request to the game server.
  */
 using System;
 using System.Collections;
