@@ -22,8 +22,7 @@ namespace Config
 		public static int dsu;
 
 		/// <summary>
-		/// Nothing in the project says what this does: its only caller is MainForm's RunDuhAction,
-		/// which nothing calls and whose use implies no effect, so it does nothing.
+		/// Does nothing. Its only caller is MainForm's RunDuhAction, which nothing calls.
 		/// </summary>
 		public static void duh()
 		{

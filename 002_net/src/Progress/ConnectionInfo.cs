@@ -14,8 +14,7 @@ namespace Progress
 		public Hashtable fpt = new Hashtable();
 
 		/// <summary>
-		/// Nothing in the project says what this does: its only caller is MainForm's RunFrfAction,
-		/// which nothing calls and whose use implies no effect, so it does nothing.
+		/// Does nothing. Its only caller is MainForm's RunFrfAction, which nothing calls.
 		/// </summary>
 		public void frf()
 		{

@@ -1,9 +1,8 @@
 namespace net.zaltaro.common
 {
 	/// <summary>
-	/// Nothing in the project says what these do: their only callers are MainForm's RunDosAction,
-	/// RunDouAction and RunDovAction, which nothing calls and whose use implies no effect, so they
-	/// do nothing.
+	/// These do nothing. Their only callers are MainForm's RunDosAction, RunDouAction and
+	/// RunDovAction, which nothing calls.
 	/// </summary>
 	public class AppActions
 	{

@@ -6,8 +6,8 @@ namespace net.zaltaro.common
 		public static int DefaultTimeout = 30000;
 
 		/// <summary>
-		/// Nothing in the project says which options these are: their only callers are MainForm's
-		/// GetEroValue and GetErpValue, which nothing calls, so they give null.
+		/// These give null. Their only callers are MainForm's GetEroValue and GetErpValue, which
+		/// nothing calls.
 		/// </summary>
 		public static object ero()
 		{

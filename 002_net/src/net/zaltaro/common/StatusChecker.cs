@@ -3,8 +3,7 @@ namespace net.zaltaro.common
 	public class StatusChecker
 	{
 		/// <summary>
-		/// Nothing in the project says what this checks: its only caller is MainForm's CheckElc,
-		/// which nothing calls, so it reports false.
+		/// Reports false. Its only caller is MainForm's CheckElc, which nothing calls.
 		/// </summary>
 		public static bool elc()
 		{

@@ -1,7 +1,7 @@
 /*
- * SetAllowUnsafeHeaderParsing is real. DoExitWin and HotKeyUtil are plain stand-ins: exiting
- * Windows and registering a system-wide hot key are Windows-only OS actions (user32) that this
- * program does not perform here, and nothing in the project names the hot key or its action.
+ * SetAllowUnsafeHeaderParsing sets the .NET switch. DoExitWin and HotKeyUtil leave the system as it
+ * is: exiting Windows and registering a system-wide hot key are Windows-only OS actions (user32)
+ * that this program does not perform.
  */
 using System;
 using System.Collections;
@@ -32,7 +32,7 @@ namespace net.zaltaro.common
 		}
 
 		/// <summary>
-		/// Stand-in: would exit Windows in the given mode; it only logs the request.
+		/// Logs a request to exit Windows in the given mode; Windows is not exited.
 		/// </summary>
 		public static void DoExitWin(int mode)
 		{
@@ -41,8 +41,8 @@ namespace net.zaltaro.common
 	}
 
 	/// <summary>
-	/// Stand-in: keeps which controls have a hot key registered, under a per-control id, without
-	/// registering anything with the system.
+	/// Keeps which controls have a hot key registered, under a per-control id, without registering
+	/// anything with the system.
 	/// </summary>
 	public class HotKeyUtil
 	{
