@@ -37,7 +37,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetToolItemVisible(object item, bool visible)
         {
-            (((ToolStripItem)item).Visible) = visible;
+            ((ToolStripItem)item).Visible = visible;
         }
         /// <summary>
         /// With false, Windows Forms no longer checks whether a control is accessed from a thread
@@ -47,7 +47,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetIllegalCrossThreadCheck(bool check)
         {
-            (Control.CheckForIllegalCrossThreadCalls) = check;
+            Control.CheckForIllegalCrossThreadCalls = check;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void RunDuhAction()
@@ -57,7 +57,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool AllowUnsafeHeaderParsing()
         {
-            return (SystemUtil.SetAllowUnsafeHeaderParsing());
+            return SystemUtil.SetAllowUnsafeHeaderParsing();
         }
         /// <summary>
         /// Section and key are cast to string before the lookup. The result comes back as object,
@@ -66,7 +66,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ReadIniValue(object section, object key)
         {
-            return (IniProperties.getValue((string)section, (string)key));
+            return IniProperties.getValue((string)section, (string)key);
         }
         /// <summary>
         /// Uses int.Parse with the current culture. "42" gives 42, and " 7 " gives 7 because
@@ -76,7 +76,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int ParseInt(object text)
         {
-            return (int.Parse((string)text));
+            return int.Parse((string)text);
         }
         /// <summary>
         /// Every int fits exactly in a decimal, so this conversion never loses precision or throws.
@@ -85,7 +85,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static decimal IntToDecimal(int value)
         {
-            return ((decimal)value);
+            return (decimal)value;
         }
         /// <summary>
         /// The sorter must compare ListViewItem objects. SortListView later orders the rows with
@@ -107,7 +107,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object RegisterControlHotKey(object control)
         {
-            return (HotKeyUtil.registerHotKey((Control)control));
+            return HotKeyUtil.registerHotKey((Control)control);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void LogItem(object item)
@@ -121,12 +121,12 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int GetControlWidth(object control)
         {
-            return (((Control)control).Width);
+            return ((Control)control).Width;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int GetControlHeight(object control)
         {
-            return (((Control)control).Height);
+            return ((Control)control).Height;
         }
         /// <summary>
         /// Thread.Start throws ThreadStateException if the thread was already started, so each
@@ -144,7 +144,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool FileOrDirectoryExists(object info)
         {
-            return (((FileSystemInfo)info).Exists);
+            return ((FileSystemInfo)info).Exists;
         }
         /// <summary>
         /// For a FileInfo, a missing file is not an error. For a DirectoryInfo, this non-recursive
@@ -177,7 +177,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ReplaceText(object text, object oldValue, object newValue)
         {
-            return (((string)text).Replace((string)oldValue, (string)newValue));
+            return ((string)text).Replace((string)oldValue, (string)newValue);
         }
         /// <summary>
         /// Same as InvokeWithArgs2, but for a delegate with no parameters. The calling thread waits
@@ -186,12 +186,12 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object InvokeDelegate2(object control, object method)
         {
-            return (((Control)control).Invoke((Delegate)method));
+            return ((Control)control).Invoke((Delegate)method);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int GetStringLength(object text)
         {
-            return (((string)text).Length);
+            return ((string)text).Length;
         }
         /// <summary>
         /// TextLength counts the box's characters without building the Text string. Passing it to
@@ -200,7 +200,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int GetTextLength(object textBox)
         {
-            return (((TextBoxBase)textBox).TextLength);
+            return ((TextBoxBase)textBox).TextLength;
         }
         /// <summary>
         /// A negative start throws ArgumentOutOfRangeException.
@@ -222,7 +222,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object FormatSeconds(int seconds, bool flag)
         {
-            return (DateUtil.formatSeconds(seconds, flag));
+            return DateUtil.formatSeconds(seconds, flag);
         }
         /// <summary>
         /// Indexes a ToolStrip's items by position. An index outside 0 to Count-1 throws
@@ -231,7 +231,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetToolStripItemAt(object items, int index)
         {
-            return (((ToolStripItemCollection)items)[index]);
+            return ((ToolStripItemCollection)items)[index];
         }
         /// <summary>
         /// Null parts count as empty strings, so ("a", null, "c") gives "ac". A non-string argument
@@ -240,12 +240,12 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ConcatThreeStrings(object first, object second, object third)
         {
-            return ((string)first + (string)second + (string)third);
+            return (string)first + (string)second + (string)third;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static System.DateTime GetCurrentDateTime()
         {
-            return (((System.DateTime.Now)));
+            return System.DateTime.Now;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ExitWindows(int mode)
@@ -259,7 +259,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetListItemAt(object list, int index)
         {
-            return (((ArrayList)list)[index]);
+            return ((ArrayList)list)[index];
         }
         /// <summary>
         /// Name is null until it is assigned, and a thread's name can be set only once.
@@ -296,12 +296,12 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int GetArrayListCount(object list)
         {
-            return (((ArrayList)list).Count);
+            return ((ArrayList)list).Count;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetEroValue()
         {
-            return (HttpOptions.ero());
+            return HttpOptions.ero();
         }
         /// <summary>
         /// Keys is a live view of the table, not a copy, so it reflects later additions and
@@ -348,12 +348,12 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ConcatObjects(object value)
         {
-            return (string.Concat(value));
+            return string.Concat(value);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool CheckElc()
         {
-            return (StatusChecker.elc());
+            return StatusChecker.elc();
         }
         /// <summary>
         /// The timeout is in milliseconds and must not be negative. A null or empty text throws
@@ -372,12 +372,12 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetSelectedItems(object listView)
         {
-            return (((ListView)listView).SelectedItems);
+            return ((ListView)listView).SelectedItems;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int GetSelectedItemCount(object items)
         {
-            return (((ListView.SelectedListViewItemCollection)items).Count);
+            return ((ListView.SelectedListViewItemCollection)items).Count;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetItemSelected(object item, bool selected)
@@ -400,7 +400,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static System.Windows.Forms.DialogResult ShowMessageWithOwner(object owner, object text, object caption, MessageBoxButtons buttons)
         {
-            return (MessageBox.Show((IWin32Window)owner, (string)text, (string)caption, buttons));
+            return MessageBox.Show((IWin32Window)owner, (string)text, (string)caption, buttons);
         }
         /// <summary>
         /// Column is the zero-based index of the clicked header. With the accessors below, a click
@@ -411,17 +411,17 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int GetClickedColumn(object args)
         {
-            return (((ColumnClickEventArgs)args).Column);
+            return ((ColumnClickEventArgs)args).Column;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int GetSortColumn(object sorter)
         {
-            return (((ListColumnSorter)sorter).SortColumn);
+            return ((ListColumnSorter)sorter).SortColumn;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static System.Windows.Forms.SortOrder GetSortOrder(object sorter)
         {
-            return (((ListColumnSorter)sorter).Order);
+            return ((ListColumnSorter)sorter).Order;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetSortOrder(object sorter, System.Windows.Forms.SortOrder order)
@@ -474,7 +474,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetSelectedItemAt(object items, int index)
         {
-            return (((ListView.SelectedListViewItemCollection)items)[index]);
+            return ((ListView.SelectedListViewItemCollection)items)[index];
         }
         /// <summary>
         /// Compares string contents ordinally, not references. Null differs from the empty string,
@@ -483,7 +483,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool IsStringNotEqual(object first, object second)
         {
-            return ((string)first != (string)second);
+            return (string)first != (string)second;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ClearTextBox(object textBox)
@@ -493,7 +493,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetStoredContext(object value)
         {
-            return (Core.ServiceKeys.GetContext(value));
+            return Core.ServiceKeys.GetContext(value);
         }
         /// <summary>
         /// Null elements add nothing, so {"a", null, 3} gives "a3". A null array throws
@@ -502,7 +502,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ConcatObjectArray(object values)
         {
-            return (string.Concat((object[])values));
+            return string.Concat((object[])values);
         }
         /// <summary>
         /// Searches linearly and removes only the first element that Equals the item. An item that
@@ -534,7 +534,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static decimal GetNumericUpDownValue(object numericUpDown)
         {
-            return (((NumericUpDown)numericUpDown).Value);
+            return ((NumericUpDown)numericUpDown).Value;
         }
         /// <summary>
         /// The cast drops the fraction toward zero: 3.7 gives 3 and -3.7 gives -3. Values outside
@@ -543,7 +543,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int DecimalToInt(decimal value)
         {
-            return ((int)value);
+            return (int)value;
         }
         /// <summary>
         /// All three arguments are cast to string, so a number must be turned into text before it
@@ -561,12 +561,12 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void CloseForm(object form)
         {
-            (((Form)form)).Close();
+            ((Form)form).Close();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetCurrentProcessObject()
         {
-            return (Process.GetCurrentProcess());
+            return Process.GetCurrentProcess();
         }
         /// <summary>
         /// Close frees only this Process object's handle and resources. It does not end the process
@@ -612,7 +612,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool StringEndsWith(object text, object suffix)
         {
-            return (((string)text).EndsWith((string)suffix));
+            return ((string)text).EndsWith((string)suffix);
         }
         /// <summary>
         /// Start is zero-based: ("abcdef", 2, 3) gives "cde". If start plus length runs past the
@@ -621,7 +621,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetSubstring(object text, int start, int length)
         {
-            return (((string)text).Substring(start, length));
+            return ((string)text).Substring(start, length);
         }
         /// <summary>
         /// Blocks until the dialog closes and returns its DialogResult. A form shown this way is
@@ -638,7 +638,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object TrimString(object text)
         {
-            return (((string)text).Trim());
+            return ((string)text).Trim();
         }
         /// <summary>
         /// Suspend halts the thread wherever it is until ResumeThread is called. It throws
@@ -656,7 +656,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static System.Threading.ThreadState GetThreadState(object thread)
         {
-            return (((Thread)thread).ThreadState);
+            return ((Thread)thread).ThreadState;
         }
         /// <summary>
         /// Resume throws ThreadStateException unless the thread is suspended.
@@ -673,7 +673,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object AddListViewItem(object items, object text)
         {
-            return (((ListView.ListViewItemCollection)items).Add((string)text));
+            return ((ListView.ListViewItemCollection)items).Add((string)text);
         }
         /// <summary>
         /// SubItems already holds the item's own text at index 0. The first subitem added therefore
@@ -682,7 +682,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object AddSubItem(object subItems, object text)
         {
-            return (((ListViewItem.ListViewSubItemCollection)subItems).Add((string)text));
+            return ((ListViewItem.ListViewSubItemCollection)subItems).Add((string)text);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetSubItemTag(object subItem, object tag)
@@ -692,7 +692,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static System.Windows.Forms.DialogResult ShowMessageWithIcon(object owner, object text, object caption, MessageBoxButtons buttons, MessageBoxIcon icon)
         {
-            return (MessageBox.Show((IWin32Window)owner, (string)text, (string)caption, buttons, icon));
+            return MessageBox.Show((IWin32Window)owner, (string)text, (string)caption, buttons, icon);
         }
         /// <summary>
         /// Linear search using Equals. It also returns true for a null item if the list holds a
@@ -701,7 +701,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool ArrayListContains(object list, object item)
         {
-            return (((ArrayList)list).Contains(item));
+            return ((ArrayList)list).Contains(item);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetItemBackColor(object item, System.Drawing.Color color)
@@ -711,22 +711,22 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static System.Drawing.Color GetCyanColor()
         {
-            return (((Color.Cyan)));
+            return Color.Cyan;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetStoredContextAt(object value, int index)
         {
-            return (Core.ServiceKeys.GetContextAt(value, index));
+            return Core.ServiceKeys.GetContextAt(value, index);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static System.Windows.Forms.DialogResult ShowMessage(object text)
         {
-            return (MessageBox.Show((string)text));
+            return MessageBox.Show((string)text);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static System.Windows.Forms.DialogResult ShowMessageWithOwnerText(object owner, object text)
         {
-            return (MessageBox.Show((IWin32Window)owner, (string)text));
+            return MessageBox.Show((IWin32Window)owner, (string)text);
         }
         /// <summary>
         /// Visible reads false whenever a parent is hidden, even if this control's own Visible was
@@ -767,7 +767,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static System.Drawing.Color GetBlueColor()
         {
-            return ((((Color.Blue))));
+            return Color.Blue;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetToolItemForeColor(object item, System.Drawing.Color color)
@@ -782,7 +782,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object StartProcess(object fileName)
         {
-            return (Process.Start((string)fileName));
+            return Process.Start((string)fileName);
         }
         /// <summary>
         /// Clipboard calls need the calling thread to run in single-threaded apartment mode.
@@ -838,12 +838,12 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int GetControlWidthValue(object control)
         {
-            return (((Control)control).Width);
+            return ((Control)control).Width;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int GetControlHeightValue(object control)
         {
-            return (((Control)control).Height);
+            return ((Control)control).Height;
         }
         /// <summary>
         /// Makes the same assignment as SetControlHeight.
@@ -865,7 +865,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetErpValue()
         {
-            return (HttpOptions.erp());
+            return HttpOptions.erp();
         }
         /// <summary>
         /// Navigate starts loading and returns at once. Navigating fires first and can cancel the
@@ -888,7 +888,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetLinkText(object args)
         {
-            return (((LinkClickedEventArgs)args).LinkText);
+            return ((LinkClickedEventArgs)args).LinkText;
         }
         /// <summary>
         /// Handlers added with += accumulate, so adding the same handler twice makes it run twice
@@ -911,7 +911,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetNavigatingUrl(object args)
         {
-            return (((WebBrowserNavigatingEventArgs)args).Url);
+            return ((WebBrowserNavigatingEventArgs)args).Url;
         }
         /// <summary>
         /// Culture-sensitive search that returns the zero-based start, -1 when the value is absent
@@ -920,7 +920,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int IndexOfString(object text, object value)
         {
-            return (((string)text).IndexOf((string)value));
+            return ((string)text).IndexOf((string)value);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ReleaseComponent(object component)
@@ -951,7 +951,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetDomDocument(object document)
         {
-            return (((System.Windows.Forms.HtmlDocument)document).DomDocument);
+            return ((System.Windows.Forms.HtmlDocument)document).DomDocument;
         }
         /// <summary>
         /// parentWindow is the page's script window, the object in which ExecuteScript runs code.
@@ -959,7 +959,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetHtmlParentWindow(object document)
         {
-            return (((mshtml.IHTMLDocument2)document).parentWindow);
+            return ((mshtml.IHTMLDocument2)document).parentWindow;
         }
         /// <summary>
         /// execScript runs the code in the page's global scope using the named script language,
@@ -968,7 +968,7 @@ namespace App
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ExecuteScript(object window, object code, object language)
         {
-            return (((mshtml.IHTMLWindow2)window).execScript((string)code, (string)language));
+            return ((mshtml.IHTMLWindow2)window).execScript((string)code, (string)language);
         }
 	}
 }
