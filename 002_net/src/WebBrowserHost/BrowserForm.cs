@@ -121,7 +121,7 @@ namespace WebBrowserHost
         /// </summary>
         private void loadHtml(object sender, EventArgs e)
         {
-            ArrayList services = (ArrayList)ServiceKeys.AccountKeys;
+            ArrayList services = ServiceKeys.AccountKeys;
             for (int i = 0; i < services.Count; i++)
             {
                 try
@@ -158,7 +158,7 @@ namespace WebBrowserHost
                 this.Text = server + StringTable.GetString(78048);
                 // A server missing from Cookies yields null here; the resulting exception is caught at
                 // the end, so nothing navigates.
-                Hashtable cookies = (Hashtable)((Hashtable)ServiceKeys.Cookies)[server];
+                Hashtable cookies = (Hashtable)ServiceKeys.Cookies[server];
                 if (!cookies.Contains(StringTable.GetString(78062)))
                 {
                     // Adds a default entry to the shared table itself, so it stays for later calls
@@ -173,9 +173,7 @@ namespace WebBrowserHost
                     // Adds 1800 to DateUtil.getCurTime; clearCookies subtracts the same amount to
                     // expire the cookies. Each name/value pair is written for six URLs with this
                     // one expiry.
-                    int expires = DateUtil.getCurTime() + 1800;
-                    DateTime expiresTime = DateUtil.toDateTime(expires);
-                    string expiresText = expiresTime.ToString(StringTable.GetString(78124));
+                    string expiresText = DateUtil.toDateTime(DateUtil.getCurTime() + 1800).ToString(StringTable.GetString(78124));
                     InternetSetCookie(StringTable.GetString(78130), name, value + StringTable.GetString(78160) + expiresText + StringTable.GetString(78184));
                     InternetSetCookie(StringTable.GetString(78190), name, value + StringTable.GetString(78238) + expiresText + StringTable.GetString(78262));
                     InternetSetCookie(StringTable.GetString(78268), name, value + StringTable.GetString(78334) + expiresText + StringTable.GetString(78358));
@@ -189,28 +187,28 @@ namespace WebBrowserHost
                 RequestContext context = (RequestContext)ServiceKeys.GetContext(server);
                 // Servers listed in ConfigKeys.DefaultCode take the ezb/ezd pair, all others
                 // eza/ezc.
-                if (!((ArrayList)ConfigKeys.DefaultCode).Contains(server))
+                if (!ConfigKeys.DefaultCode.Contains(server))
                 {
-                    firstValue = (string)context.eza;
-                    secondValue = (string)context.ezc;
+                    firstValue = context.eza;
+                    secondValue = context.ezc;
                 }
                 else
                 {
-                    firstValue = (string)context.ezb;
-                    secondValue = (string)context.ezd;
+                    firstValue = context.ezb;
+                    secondValue = context.ezd;
                 }
-                ConnectionInfo connection = (ConnectionInfo)((Hashtable)ServiceKeys.LocatorKey)[server];
+                ConnectionInfo connection = (ConnectionInfo)ServiceKeys.LocatorKey[server];
                 string[] parts = new string[6];
                 parts[0] = StringTable.GetString(78610);
                 parts[1] = firstValue;
                 parts[2] = StringTable.GetString(78700);
                 parts[3] = secondValue;
                 parts[4] = StringTable.GetString(78722);
-                parts[5] = (string)context.eze;
+                parts[5] = context.eze;
                 string url = string.Concat(parts);
                 // For DefaultCode servers the URL built above is replaced entirely, using ezf
                 // instead of eze.
-                if (((ArrayList)ConfigKeys.DefaultCode).Contains(server))
+                if (ConfigKeys.DefaultCode.Contains(server))
                 {
                     string[] defaultParts = new string[6];
                     defaultParts[0] = StringTable.GetString(78762);
@@ -218,7 +216,7 @@ namespace WebBrowserHost
                     defaultParts[2] = StringTable.GetString(78864);
                     defaultParts[3] = secondValue;
                     defaultParts[4] = StringTable.GetString(78886);
-                    defaultParts[5] = (string)context.ezf;
+                    defaultParts[5] = context.ezf;
                     url = string.Concat(defaultParts);
                 }
                 // Starting navigation here leads to DocumentCompleted, which runs loadedHtml.
@@ -237,9 +235,8 @@ namespace WebBrowserHost
         private void loadedHtml(object sender, WebBrowserDocumentCompletedEventArgs e)
         {
             mshtml.IHTMLDocument2 document = (mshtml.IHTMLDocument2)this.webBrowser.Document.DomDocument;
-            mshtml.IHTMLWindow2 window = (mshtml.IHTMLWindow2)document.parentWindow;
-            string script = StringTable.GetString(78922);
-            window.execScript(script, StringTable.GetString(79216));
+            mshtml.IHTMLWindow2 window = document.parentWindow;
+            window.execScript(StringTable.GetString(78922), StringTable.GetString(79216));
         }
 
         /// <summary>
@@ -251,15 +248,13 @@ namespace WebBrowserHost
         {
             try
             {
-                Hashtable cookies = (Hashtable)((Hashtable)ServiceKeys.Cookies)[this._server];
+                Hashtable cookies = (Hashtable)ServiceKeys.Cookies[this._server];
                 IEnumerator enumerator = cookies.Keys.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
                     string name = (string)enumerator.Current;
                     string value = (string)cookies[name];
-                    int expires = DateUtil.getCurTime() - 1800;
-                    DateTime expiresTime = DateUtil.toDateTime(expires);
-                    string expiresText = expiresTime.ToString(StringTable.GetString(79240));
+                    string expiresText = DateUtil.toDateTime(DateUtil.getCurTime() - 1800).ToString(StringTable.GetString(79240));
                     InternetSetCookie(StringTable.GetString(79246), name, value + StringTable.GetString(79276) + expiresText + StringTable.GetString(79300));
                     InternetSetCookie(StringTable.GetString(79306), name, value + StringTable.GetString(79354) + expiresText + StringTable.GetString(79378));
                     InternetSetCookie(StringTable.GetString(79384), name, value + StringTable.GetString(79450) + expiresText + StringTable.GetString(79474));
@@ -314,8 +309,7 @@ namespace WebBrowserHost
             else
             {
                 // Labels without the first marker are cut just before the 79846 separator.
-                int end = text.IndexOf(StringTable.GetString(79846));
-                text = text.Substring(0, end);
+                text = text.Substring(0, text.IndexOf(StringTable.GetString(79846)));
             }
             // setWebBrowser reads only its argument, so _server can be updated afterwards. It must
             // be updated so closing expires the newly chosen server's cookies.
