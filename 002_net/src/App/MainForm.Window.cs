@@ -92,7 +92,7 @@ namespace App
         private void ShowMultiLogin(object sender, EventArgs e)
         {
             MultiLoginForm form = new MultiLoginForm();
-            RegisterLoginListener2(form, this);
+            RegisterMultiLoginListener(form, this);
             ShowOwnedForm(form, this);
         }
 

@@ -220,9 +220,9 @@ namespace App
             ((TextBoxBase)textBox).AppendText((string)text);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FormatSeconds(int seconds, bool flag)
+        internal static object FormatSeconds(int seconds, bool showHours)
         {
-            return DateUtil.formatSeconds(seconds, flag);
+            return DateUtil.formatSeconds(seconds, showHours);
         }
         /// <summary>
         /// Indexes a ToolStrip's items by position. An index outside 0 to Count-1 throws
@@ -491,9 +491,9 @@ namespace App
             ((TextBoxBase)textBox).Clear();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetStoredContext(object value)
+        internal static object GetStoredContext(object key)
         {
-            return Core.ServiceKeys.GetContext(value);
+            return Core.ServiceKeys.GetContext(key);
         }
         /// <summary>
         /// Null elements add nothing, so {"a", null, 3} gives "a3". A null array throws
@@ -714,9 +714,9 @@ namespace App
             return Color.Cyan;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetStoredContextAt(object value, int index)
+        internal static object GetStoredContextAt(object key, int index)
         {
-            return Core.ServiceKeys.GetContextAt(value, index);
+            return Core.ServiceKeys.GetContextAt(key, index);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static System.Windows.Forms.DialogResult ShowMessage(object text)
@@ -803,12 +803,12 @@ namespace App
             Clipboard.SetText((string)text);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void RegisterLogin(object first, object second)
+        internal static void RegisterLogin(object key, object sessionId)
         {
-            net.zaltaro.common.ui.MultiLoginForm.register((string)first, (string)second);
+            net.zaltaro.common.ui.MultiLoginForm.register((string)key, (string)sessionId);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void RegisterLoginListener2(object loginForm, object listener)
+        internal static void RegisterMultiLoginListener(object loginForm, object listener)
         {
             ((net.zaltaro.common.ui.MultiLoginForm)loginForm).registerListener((net.zaltaro.common.ui.ILoginListener)listener);
         }

@@ -753,11 +753,11 @@ namespace App
         }
 
 
-        internal static void RegisterCredentials(object first, object second)
+        internal static void RegisterCredentials(object key, object sessionId)
         {
             // Both arguments go to the static LoginForm.register in the given order; null passes
             // through the string casts.
-            LoginForm.register((string)first, (string)second);
+            LoginForm.register((string)key, (string)sessionId);
         }
 
 

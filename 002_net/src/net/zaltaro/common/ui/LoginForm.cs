@@ -39,9 +39,9 @@ namespace net.zaltaro.common.ui
 			ClientSize = new Size(340, 135);
 		}
 
-		public void registerListener(ILoginListener l)
+		public void registerListener(ILoginListener listener)
 		{
-			listener = l;
+			this.listener = listener;
 		}
 
 		/// <summary>

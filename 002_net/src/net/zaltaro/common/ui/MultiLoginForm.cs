@@ -36,9 +36,9 @@ namespace net.zaltaro.common.ui
 			ClientSize = new Size(420, 230);
 		}
 
-		public void registerListener(ILoginListener l)
+		public void registerListener(ILoginListener listener)
 		{
-			listener = l;
+			this.listener = listener;
 		}
 
 		/// <summary>
