@@ -24,12 +24,12 @@ public class AttackTaskFormTests
         ctx.Items.Add(new ItemRecord { Id = 12, Name = "b", Level = 4, ftq = true });
         ctx.Items.Add(new ItemRecord { Id = 13, Name = "c", Level = 5 });
         App.MainForm.StoreValue(key, ctx);
-        return (ConnectionInfo)(ServiceKeys.LocatorKey[key] = new ConnectionInfo());
+        return (ConnectionInfo)(ServiceKeys.Connections[key] = new ConnectionInfo());
     }
 
     static void Logout(params string[] keys)
     {
-        foreach (var key in keys) { ServiceKeys.LocatorKey.Remove(key); ServiceKeys.Contexts.Remove(key); }
+        foreach (var key in keys) { ServiceKeys.Connections.Remove(key); ServiceKeys.Contexts.Remove(key); }
     }
 
     static AttackTaskForm Open(string keys)

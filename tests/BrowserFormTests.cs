@@ -18,7 +18,7 @@ public class BrowserFormTests
             ServiceKeys.AccountKeys.Add(key);
             App.MainForm.StoreValue(key, new RequestContext { Name = "name-" + key });
             ServiceKeys.Cookies[key] = new Hashtable();
-            ServiceKeys.LocatorKey[key] = new Progress.ConnectionInfo();
+            ServiceKeys.Connections[key] = new Progress.ConnectionInfo();
         }
         try
         {
@@ -37,7 +37,7 @@ public class BrowserFormTests
             {
                 ServiceKeys.AccountKeys.Remove(key);
                 ServiceKeys.Cookies.Remove(key);
-                ServiceKeys.LocatorKey.Remove(key);
+                ServiceKeys.Connections.Remove(key);
                 ServiceKeys.Contexts.Remove(key);
             }
         }

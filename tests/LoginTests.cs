@@ -48,7 +48,7 @@ public class LoginTests : IDisposable
         Assert.Equal(new[] { 141038, 141144, 141246 }, new[] { ((Core.ActionSlot)context.ThirdSlot).Current, ((Core.ActionCost)context.FirstCost).Current, ((Core.ActionCost)context.SecondCost).Current });
         Assert.Equal("key-1", context.SessionKey);
         Assert.Contains("login-test-1", ServiceKeys.AccountKeys.Cast<object>());
-        Assert.IsType<Progress.ConnectionInfo>(ServiceKeys.LocatorKey["login-test-1"]);
+        Assert.IsType<Progress.ConnectionInfo>(ServiceKeys.Connections["login-test-1"]);
     }
 
     [Fact]
@@ -75,6 +75,6 @@ public class LoginTests : IDisposable
         Assert.Equal(Resources.StringTable.GetString(135870), listener.Error);
         Assert.DoesNotContain("login-test-2", ServiceKeys.AccountKeys.Cast<object>());
         Assert.False(Config.ConfigKeys.SessionId.ContainsKey("login-test-2") || ServiceKeys.Contexts.ContainsKey("login-test-2")
-            || ServiceKeys.LocatorKey.ContainsKey("login-test-2") || ServiceKeys.Cookies.ContainsKey("login-test-2") || ServiceKeys.Replies.ContainsKey("login-test-2"));
+            || ServiceKeys.Connections.ContainsKey("login-test-2") || ServiceKeys.Cookies.ContainsKey("login-test-2") || ServiceKeys.Replies.ContainsKey("login-test-2"));
     }
 }

@@ -116,7 +116,7 @@ public class RemotingTests : IDisposable
     {
         TestServer.Reply(158806, "{\"#158916\": 7, \"#158962\": {\"#158984\": 3, \"#159004\": 10}}", "sid-" + Key);
         AmfRemotingClient.SendAmfRequest(Key, 9);
-        var connection = (Progress.ConnectionInfo)ServiceKeys.LocatorKey[Key];
+        var connection = (Progress.ConnectionInfo)ServiceKeys.Connections[Key];
         Assert.Equal(7, ((Core.RequestContext)ServiceKeys.GetContext(Key)).Status);
         Assert.Equal(new[] { 3, 10 }, new[] { connection.Current, connection.Total });
         Assert.Single(TestServer.Calls());

@@ -32,7 +32,7 @@ public class SyncFormTests : IDisposable
         context.Items.Add(new ItemRecord { Id = userId * 10, Level = 5 });
         context.PendingBatches.Add(new Core.Batch { Id = 7, Item = entry() });
         App.MainForm.StoreValue(key, context);
-        ServiceKeys.LocatorKey[key] = new Progress.ConnectionInfo();
+        ServiceKeys.Connections[key] = new Progress.ConnectionInfo();
         ServiceKeys.AccountKeys.Add(key);
         keys = keys.Concat(new[] { key }).ToArray();
     }

@@ -60,7 +60,7 @@ static class TestServer
         var context = new Core.RequestContext { SessionKey = "sk-" + key };
         Config.ConfigKeys.SessionId[key] = "sid-" + key;
         App.MainForm.StoreValue(key, context);
-        Core.ServiceKeys.LocatorKey[key] = new Progress.ConnectionInfo();
+        Core.ServiceKeys.Connections[key] = new Progress.ConnectionInfo();
         return context;
     }
 
@@ -71,7 +71,7 @@ static class TestServer
         Config.ConfigKeys.ResponseTokens.Remove(key);
         Core.ServiceKeys.Contexts.Remove(key);
         Core.ServiceKeys.Replies.Remove(key);
-        Core.ServiceKeys.LocatorKey.Remove(key);
+        Core.ServiceKeys.Connections.Remove(key);
         Core.ServiceKeys.AccountKeys.Remove(key);
         Core.ServiceKeys.Cookies.Remove(key);
         Calls();

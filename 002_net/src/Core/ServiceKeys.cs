@@ -8,7 +8,7 @@ namespace Core
 	public class ServiceKeys
 	{
 		// Account key -> its ConnectionInfo.
-		public static Hashtable LocatorKey = new Hashtable();
+		public static Hashtable Connections = new Hashtable();
 		public static Hashtable MemberLists = new Hashtable();
 		public static Hashtable UserIds = new Hashtable();
 		// The logged-in account keys, and per key its table of browser cookies (name -> value).

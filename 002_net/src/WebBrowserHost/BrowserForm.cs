@@ -197,7 +197,7 @@ namespace WebBrowserHost
                     firstValue = context.ezb;
                     secondValue = context.ezd;
                 }
-                ConnectionInfo connection = (ConnectionInfo)ServiceKeys.LocatorKey[server];
+                ConnectionInfo connection = (ConnectionInfo)ServiceKeys.Connections[server];
                 string[] parts = new string[6];
                 parts[0] = StringTable.GetString(78610);
                 parts[1] = firstValue;

@@ -23,7 +23,7 @@ namespace App.Data
                     return;
                 }
 
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, ProfileNames);
                 ProfileLoader i = new ProfileLoader((string)ProfileNames, false);
                 int key = GetTrackerValue(i);
                 if (i.bsm)
@@ -72,7 +72,7 @@ namespace App.Data
                     return;
                 }
 
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, ProfileNames);
                 ProfileLoader i = new ProfileLoader((string)ProfileNames, false);
                 int key = GetTrackerValue(i);
                 if (i.bsm)
@@ -113,7 +113,7 @@ namespace App.Data
         {
             foreach (string key in (string[])SplitString(ProfileNames, new char[] { ',' }))
             {
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, key);
                 ClearTable(fe.fpt);
             }
             ClearListViewItems(GetListViewItems(FooterBox));
@@ -124,7 +124,7 @@ namespace App.Data
         {
             foreach (string key in (string[])SplitString(ProfileNames, new char[] { ',' }))
             {
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, key);
                 ClearList(fe.fpw);
             }
             ClearListViewItems(GetListViewItems(IndexList));
@@ -135,7 +135,7 @@ namespace App.Data
         {
             foreach (string key in (string[])SplitString(ProfileNames, new char[] { ',' }))
             {
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, key);
                 ClearList(fe.fpy);
             }
             ClearListViewItems(GetListViewItems(ExtraList));
@@ -154,7 +154,7 @@ namespace App.Data
                     return;
                 }
 
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, ProfileNames);
                 ProfileLoader im = new ProfileLoader((string)ProfileNames, false);
                 GetTrackerValue(im);
             }
@@ -168,7 +168,7 @@ namespace App.Data
         {
             try
             {
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, ProfileNames);
                 RequestContext i = (RequestContext)GetStoredContext(ProfileNames);
                 ArrayList al = (ArrayList)fe.fkh;
                 ClearListViewItems(GetListViewItems(attackListView));
@@ -202,7 +202,7 @@ namespace App.Data
         {
             try
             {
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, ProfileNames);
                 GetStoredContext(ProfileNames);
                 ClearList(fe.fkh);
                 ClearListViewItems(GetListViewItems(attackListView));
@@ -240,7 +240,7 @@ namespace App.Data
                     return;
                 }
 
-                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, ProfileNames);
+                ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, ProfileNames);
                 ProfileLoader i = new ProfileLoader((string)ProfileNames, false);
                 int key = GetTrackerValue(i);
                 if (i.bsm)
@@ -285,7 +285,7 @@ namespace App.Data
                 string[] csi = (string[])SplitString(ProfileNames, lin_douhao);
                 for (int bpl = 0; bpl < csi.Length; bpl++)
                 {
-                    ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, csi[bpl]);
+                    ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, csi[bpl]);
                     if (fe == null)
                     {
                         ShowMessage(StringTable.GetString(61650));
@@ -309,7 +309,7 @@ namespace App.Data
                 string[] aik = (string[])SplitString(ProfileNames, csv);
                 for (int aat = 0; aat < aik.Length; aat++)
                 {
-                    ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, aik[aat]);
+                    ConnectionInfo fe = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, aik[aat]);
                     if (fe == null)
                     {
                         ShowMessage(StringTable.GetString(61666));

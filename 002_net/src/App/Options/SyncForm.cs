@@ -146,7 +146,7 @@ namespace App.Options
             {
                 SetControlText((Control) menuHost, Resources.StringTable.GetString(80712)); Core.RequestContext context = (Core.RequestContext) GetStoredContext(primarySession);
                 Core.RequestContext otherContext = (Core.RequestContext) GetStoredContext(secondarySession); Progress.ConnectionInfo connection =
-                    (Progress.ConnectionInfo) GetHashtableValue(Core.ServiceKeys.LocatorKey, primarySession);
+                    (Progress.ConnectionInfo) GetHashtableValue(Core.ServiceKeys.Connections, primarySession);
 
                 // Clears connection.flx before any request is made on this connection.
                 if (connection.flx)
@@ -387,7 +387,7 @@ namespace App.Options
                 Core.RequestContext context = (Core.RequestContext) GetStoredContext(secondarySession);
                 Core.RequestContext otherContext = (Core.RequestContext) GetStoredContext(primarySession);
                 Progress.ConnectionInfo connection =
-                    (Progress.ConnectionInfo) GetHashtableValue(Core.ServiceKeys.LocatorKey, secondarySession);
+                    (Progress.ConnectionInfo) GetHashtableValue(Core.ServiceKeys.Connections, secondarySession);
 
                 if (connection.flx)
                     connection.flx = false;

@@ -183,7 +183,7 @@ namespace App.Remoting
           // The reply variable is replaced here by a nested object, so the two counters below are
           // read from that inner object, not from the top level.
           fk = (ASObject) fk[StringTable.GetString(158962)];
-          ConnectionInfo fe = (ConnectionInfo) GetHashtableValue(ServiceKeys.LocatorKey, context);
+          ConnectionInfo fe = (ConnectionInfo) GetHashtableValue(ServiceKeys.Connections, context);
           // If either counter fails to parse, Status has already been written while the counters
           // are left as they were, and the loop sends the whole request again.
           fe.Current = ParseInt(fk[StringTable.GetString(158984)].ToString());

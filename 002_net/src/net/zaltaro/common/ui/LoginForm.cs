@@ -47,13 +47,13 @@ namespace net.zaltaro.common.ui
 		/// <summary>
 		/// Records the account key with its first session value (the value of the first remoting
 		/// header, ConfigKeys.SessionId) and adds the account to the tables the other windows
-		/// read: a new ConnectionInfo in ServiceKeys.LocatorKey, the key in AccountKeys, an empty cookie
+		/// read: a new ConnectionInfo in ServiceKeys.Connections, the key in AccountKeys, an empty cookie
 		/// table in Cookies.
 		/// </summary>
 		public static void register(string key, string sessionId)
 		{
 			ConfigKeys.SessionId[key] = sessionId;
-			ServiceKeys.LocatorKey[key] = new Progress.ConnectionInfo();
+			ServiceKeys.Connections[key] = new Progress.ConnectionInfo();
 			ServiceKeys.Cookies[key] = new Hashtable();
 			if (!ArrayListContains(ServiceKeys.AccountKeys, key))
 			{
@@ -66,7 +66,7 @@ namespace net.zaltaro.common.ui
 		/// </summary>
 		public static void unregister(string key)
 		{
-			foreach (Hashtable table in new Hashtable[] { ConfigKeys.SessionId, ConfigKeys.ResponseTokens, ServiceKeys.LocatorKey, ServiceKeys.MemberLists, ServiceKeys.UserIds, ServiceKeys.Cookies, ServiceKeys.Contexts, ServiceKeys.Replies })
+			foreach (Hashtable table in new Hashtable[] { ConfigKeys.SessionId, ConfigKeys.ResponseTokens, ServiceKeys.Connections, ServiceKeys.MemberLists, ServiceKeys.UserIds, ServiceKeys.Cookies, ServiceKeys.Contexts, ServiceKeys.Replies })
 			{
 				table.Remove(key);
 			}
