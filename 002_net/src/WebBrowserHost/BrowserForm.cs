@@ -121,14 +121,14 @@ namespace WebBrowserHost
         /// </summary>
         private void loadHtml(object sender, EventArgs e)
         {
-            ArrayList services = ServiceKeys.AccountKeys;
-            for (int i = 0; i < services.Count; i++)
+            ArrayList servers = ServiceKeys.AccountKeys;
+            for (int i = 0; i < servers.Count; i++)
             {
                 try
                 {
-                    string text = services[i].ToString();
-                    RequestContext context = (RequestContext)ServiceKeys.GetContext(text);
-                    this.comboBoxService.Items.Add(text + StringTable.GetString(78024) + context.DisplayName() + StringTable.GetString(78030));
+                    string server = servers[i].ToString();
+                    RequestContext context = (RequestContext)ServiceKeys.GetContext(server);
+                    this.comboBoxService.Items.Add(server + StringTable.GetString(78024) + context.DisplayName() + StringTable.GetString(78030));
                 }
                 catch
                 {
