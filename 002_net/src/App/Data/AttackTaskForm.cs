@@ -22,7 +22,7 @@ namespace App.Data
                     return;
                 }
 
-                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
+                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, Accounts);
                 ProfileLoader picker = new ProfileLoader(Accounts, false);
                 int officerId = PickOfficerId(picker);
                 if (picker.NonePicked)
@@ -70,7 +70,7 @@ namespace App.Data
                     return;
                 }
 
-                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
+                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, Accounts);
                 ProfileLoader picker = new ProfileLoader(Accounts, false);
                 int officerId = PickOfficerId(picker);
                 if (picker.NonePicked)
@@ -111,7 +111,7 @@ namespace App.Data
         {
             foreach (string key in (string[])SplitString(Accounts, new char[] { ',' }))
             {
-                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
+                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, key);
                 ClearTable(info.fpt);
             }
             ClearListViewItems(GetListViewItems(FooterBox));
@@ -122,7 +122,7 @@ namespace App.Data
         {
             foreach (string key in (string[])SplitString(Accounts, new char[] { ',' }))
             {
-                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
+                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, key);
                 ClearList(info.OfficerIds1);
             }
             ClearListViewItems(GetListViewItems(OfficerList1));
@@ -133,7 +133,7 @@ namespace App.Data
         {
             foreach (string key in (string[])SplitString(Accounts, new char[] { ',' }))
             {
-                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, key);
+                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, key);
                 ClearList(info.OfficerIds2);
             }
             ClearListViewItems(GetListViewItems(OfficerList2));
@@ -151,7 +151,7 @@ namespace App.Data
                     return;
                 }
 
-                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
+                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, Accounts);
                 ProfileLoader picker = new ProfileLoader(Accounts, false);
                 PickOfficerId(picker);
             }
@@ -165,7 +165,7 @@ namespace App.Data
         {
             try
             {
-                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
+                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, Accounts);
                 RequestContext context = (RequestContext)GetStoredContext(Accounts);
                 ArrayList tasks = info.AttackTasks;
                 ClearListViewItems(GetListViewItems(attackListView));
@@ -199,7 +199,7 @@ namespace App.Data
         {
             try
             {
-                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
+                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, Accounts);
                 GetStoredContext(Accounts);
                 ClearList(info.AttackTasks);
                 ClearListViewItems(GetListViewItems(attackListView));
@@ -236,7 +236,7 @@ namespace App.Data
                     return;
                 }
 
-                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, Accounts);
+                ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, Accounts);
                 ProfileLoader picker = new ProfileLoader(Accounts, false);
                 int officerId = PickOfficerId(picker);
                 if (picker.NonePicked)
@@ -280,7 +280,7 @@ namespace App.Data
                 string[] keys = (string[])SplitString(Accounts, new char[] { ',' });
                 for (int i = 0; i < keys.Length; i++)
                 {
-                    ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, keys[i]);
+                    ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, keys[i]);
                     if (info == null)
                     {
                         ShowMessage(StringTable.GetString(61650));
@@ -303,7 +303,7 @@ namespace App.Data
                 string[] keys = (string[])SplitString(Accounts, new char[] { ',' });
                 for (int i = 0; i < keys.Length; i++)
                 {
-                    ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.LocatorKey, keys[i]);
+                    ConnectionInfo info = (ConnectionInfo)GetHashtableValue(ServiceKeys.Connections, keys[i]);
                     if (info == null)
                     {
                         ShowMessage(StringTable.GetString(61666));

@@ -181,7 +181,7 @@ namespace App.Remoting
           // The reply variable is replaced here by a nested object, so the two counters below are
           // read from that inner object, not from the top level.
           response = (ASObject) response[StringTable.GetString(158962)];
-          ConnectionInfo connection = (ConnectionInfo) GetHashtableValue(ServiceKeys.LocatorKey, account);
+          ConnectionInfo connection = (ConnectionInfo) GetHashtableValue(ServiceKeys.Connections, account);
           // If either counter fails to parse, Status has already been written while the counters
           // are left as they were, and the loop sends the whole request again.
           connection.Current = ParseInt(response[StringTable.GetString(158984)].ToString());
