@@ -23,7 +23,7 @@ public class AttackTaskFormTests
         ctx.Items.Add(new ItemRecord { Id = 11, Name = "a", Level = 3, IsBound = true });
         ctx.Items.Add(new ItemRecord { Id = 12, Name = "b", Level = 4, ftq = true });
         ctx.Items.Add(new ItemRecord { Id = 13, Name = "c", Level = 5 });
-        App.MainForm.StoreValue(key, ctx);
+        App.MainForm.StoreContext(key, ctx);
         return (ConnectionInfo)(ServiceKeys.Connections[key] = new ConnectionInfo());
     }
 

@@ -16,7 +16,7 @@ public class BrowserFormTests
         foreach (string key in keys)
         {
             ServiceKeys.AccountKeys.Add(key);
-            App.MainForm.StoreValue(key, new RequestContext { Name = "name-" + key });
+            App.MainForm.StoreContext(key, new RequestContext { Name = "name-" + key });
             ServiceKeys.Cookies[key] = new Hashtable();
             ServiceKeys.Connections[key] = new Progress.ConnectionInfo();
         }

@@ -31,7 +31,7 @@ public class SyncFormTests : IDisposable
         var context = new RequestContext { SessionKey = "h2", UserId = userId, CurrentItem = entry() };
         context.Items.Add(new ItemRecord { Id = userId * 10, Level = 5 });
         context.PendingBatches.Add(new Core.Batch { Id = 7, Item = entry() });
-        App.MainForm.StoreValue(key, context);
+        App.MainForm.StoreContext(key, context);
         ServiceKeys.Connections[key] = new Progress.ConnectionInfo();
         ServiceKeys.AccountKeys.Add(key);
         keys = keys.Concat(new[] { key }).ToArray();

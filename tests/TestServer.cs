@@ -59,7 +59,7 @@ static class TestServer
     {
         var context = new Core.RequestContext { SessionKey = "sk-" + key };
         Config.ConfigKeys.SessionId[key] = "sid-" + key;
-        App.MainForm.StoreValue(key, context);
+        App.MainForm.StoreContext(key, context);
         Core.ServiceKeys.Connections[key] = new Progress.ConnectionInfo();
         return context;
     }

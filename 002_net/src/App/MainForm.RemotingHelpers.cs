@@ -109,7 +109,7 @@ namespace App
         /// Stores the context as the account's own (index 0), replacing the one stored before.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void StoreValue(object key, object context)
+        internal static void StoreContext(object key, object context)
         {
             ArrayList list = (ArrayList)GetHashtableValue(Core.ServiceKeys.Contexts, key);
             if (list == null)
@@ -183,7 +183,7 @@ namespace App
             {
                 response.GetResponseStream().CopyTo(reply);
                 HTTPResult result = new HTTPResult();
-                result.b = reply.ToArray();
+                result.Body = reply.ToArray();
                 return result;
             }
         }

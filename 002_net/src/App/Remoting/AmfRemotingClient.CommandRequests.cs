@@ -109,8 +109,8 @@ namespace App.Remoting
                 CloseWriter(serializer);
                 CloseStream(stream);
 
-                // result.b is wrapped in a new stream and read as one AMF message.
-                stream = new MemoryStream(result.b);
+                // result.Body is wrapped in a new stream and read as one AMF message.
+                stream = new MemoryStream(result.Body);
                 AMFDeserializer deserializer = new AMFDeserializer(stream);
                 AMFMessage reply = deserializer.ReadAMFMessage();
                 // Only the first reply body is used; a reply with no bodies throws on this index
@@ -199,7 +199,7 @@ namespace App.Remoting
                 CloseWriter(serializer);
                 CloseStream(stream);
 
-                stream = new MemoryStream(result.b);
+                stream = new MemoryStream(result.Body);
                 AMFDeserializer deserializer = new AMFDeserializer(stream);
                 AMFMessage reply = deserializer.ReadAMFMessage();
                 AMFBody replyBody = reply.Bodies[0];
@@ -286,7 +286,7 @@ namespace App.Remoting
                 CloseWriter(serializer);
                 CloseStream(stream);
 
-                stream = new MemoryStream(result.b);
+                stream = new MemoryStream(result.Body);
                 AMFDeserializer deserializer = new AMFDeserializer(stream);
                 AMFMessage reply = deserializer.ReadAMFMessage();
                 // An empty Bodies list or a non-ASObject content throws here or on the cast below,
@@ -375,7 +375,7 @@ namespace App.Remoting
                 CloseWriter(serializer);
                 CloseStream(stream);
 
-                stream = new MemoryStream(result.b);
+                stream = new MemoryStream(result.Body);
                 AMFDeserializer deserializer = new AMFDeserializer(stream);
                 AMFMessage reply = deserializer.ReadAMFMessage();
                 AMFBody replyBody = reply.Bodies[0];

@@ -52,7 +52,7 @@ namespace App.Remoting
 			FlushWriter(serializer);
 			HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
 			CloseWriter(serializer);
-			ApplyItem(account, new AMFDeserializer(new MemoryStream(result.b)).ReadAMFMessage().Bodies[0].Content);
+			ApplyItem(account, new AMFDeserializer(new MemoryStream(result.Body)).ReadAMFMessage().Bodies[0].Content);
 		}
 	}
 }

@@ -110,9 +110,9 @@ namespace App.Remoting
                 result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
-                // The reply bytes in result.b are wrapped in a new stream for the deserializer; a null
+                // The reply bytes in result.Body are wrapped in a new stream for the deserializer; a null
                 // result throws here and the call returns null.
-                stream = new MemoryStream(result.b);
+                stream = new MemoryStream(result.Body);
                 deserializer = new AMFDeserializer(stream);
                 responseMessage = deserializer.ReadAMFMessage();
                 // Only the first reply body is used; a reply with no bodies, or one whose content
@@ -198,7 +198,7 @@ namespace App.Remoting
                 result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
-                stream = new MemoryStream(result.b);
+                stream = new MemoryStream(result.Body);
                 deserializer = new AMFDeserializer(stream);
                 responseMessage = deserializer.ReadAMFMessage();
                 responseBody = responseMessage.Bodies[0];
@@ -279,7 +279,7 @@ namespace App.Remoting
                 result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
-                stream = new MemoryStream(result.b);
+                stream = new MemoryStream(result.Body);
                 deserializer = new AMFDeserializer(stream);
                 responseMessage = deserializer.ReadAMFMessage();
                 responseBody = responseMessage.Bodies[0];

@@ -93,7 +93,7 @@ namespace App.Remoting
 
         // The reply bytes are read as one whole message and only the first body is used. An empty
         // body list throws, which leads to the catch and a null return.
-        stream = new MemoryStream(httpResult.b);
+        stream = new MemoryStream(httpResult.Body);
         AMFDeserializer deserializer = new AMFDeserializer(stream);
         AMFMessage responseMessage = deserializer.ReadAMFMessage();
         AMFBody responseBody = responseMessage.Bodies[0];
@@ -168,7 +168,7 @@ namespace App.Remoting
           CloseWriter(serializer);
           CloseStream(stream);
 
-          stream = new MemoryStream(httpResult.b);
+          stream = new MemoryStream(httpResult.Body);
           AMFDeserializer deserializer = new AMFDeserializer(stream);
           AMFMessage responseMessage = deserializer.ReadAMFMessage();
           AMFBody responseBody = responseMessage.Bodies[0];
@@ -244,7 +244,7 @@ namespace App.Remoting
         CloseWriter(serializer);
         CloseStream(stream);
 
-        stream = new MemoryStream(httpResult.b);
+        stream = new MemoryStream(httpResult.Body);
         AMFDeserializer deserializer = new AMFDeserializer(stream);
         AMFMessage responseMessage = deserializer.ReadAMFMessage();
         AMFBody responseBody = responseMessage.Bodies[0];

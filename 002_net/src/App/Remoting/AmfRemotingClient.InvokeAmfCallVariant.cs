@@ -139,9 +139,9 @@ namespace App.Remoting
                 CloseWriter(serializer);
                 CloseStream(ms);
 
-                // The reply bytes in result.b are wrapped in a fresh stream for the deserializer;
+                // The reply bytes in result.Body are wrapped in a fresh stream for the deserializer;
                 // a null result or null byte array throws here and yields null.
-                ms = new MemoryStream(result.b);
+                ms = new MemoryStream(result.Body);
                 deserializer = new AMFDeserializer(ms);
 
                 //Read message from stream
@@ -254,7 +254,7 @@ namespace App.Remoting
                 CloseWriter(serializer);
                 CloseStream(ms);
 
-                ms = new MemoryStream(result.b);
+                ms = new MemoryStream(result.Body);
                 deserializer = new AMFDeserializer(ms);
 
                 //Read message from stream
@@ -357,7 +357,7 @@ namespace App.Remoting
                 CloseWriter(serializer);
                 CloseStream(ms);
 
-                ms = new MemoryStream(result.b);
+                ms = new MemoryStream(result.Body);
                 deserializer = new AMFDeserializer(ms);
 
                 //Read message from stream
@@ -459,7 +459,7 @@ namespace App.Remoting
                 CloseWriter(serializer);
                 CloseStream(ms);
 
-                ms = new MemoryStream(result.b);
+                ms = new MemoryStream(result.Body);
                 deserializer = new AMFDeserializer(ms);
 
                 //Read message from stream

@@ -120,13 +120,13 @@ namespace App.Remoting
                 serializer.WriteMessage(message);
                 FlushWriter(serializer);
                 // The request bytes are posted to the endpoint with the header table chosen above;
-                // result.b holds the raw reply body that is decoded next.
+                // result.Body holds the raw reply body that is decoded next.
                 result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
 
                 // A new stream wraps the reply bytes; the request stream was closed just before.
-                stream = new MemoryStream(result.b);
+                stream = new MemoryStream(result.Body);
                 deserializer = new AMFDeserializer(stream);
                 responseMessage = deserializer.ReadAMFMessage();
                 // Only the first reply body is used; an empty body list, or content that is not an
@@ -242,7 +242,7 @@ namespace App.Remoting
                 CloseWriter(serializer);
                 CloseStream(stream);
 
-                stream = new MemoryStream(result.b);
+                stream = new MemoryStream(result.Body);
                 deserializer = new AMFDeserializer(stream);
                 responseMessage = deserializer.ReadAMFMessage();
                 responseBody = responseMessage.Bodies[0];
@@ -351,7 +351,7 @@ namespace App.Remoting
                 CloseWriter(serializer);
                 CloseStream(stream);
 
-                stream = new MemoryStream(result.b);
+                stream = new MemoryStream(result.Body);
                 deserializer = new AMFDeserializer(stream);
                 responseMessage = deserializer.ReadAMFMessage();
                 responseBody = responseMessage.Bodies[0];

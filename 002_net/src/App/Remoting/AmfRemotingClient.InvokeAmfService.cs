@@ -87,7 +87,7 @@ namespace App.Remoting
 
 				// The stream variable is reused for the reply bytes. If the post produced no byte
 				// array, this line or the read below throws.
-				ms = new MemoryStream(result.b);
+				ms = new MemoryStream(result.Body);
 				AMFDeserializer deserializer = new AMFDeserializer(ms);
 				AMFMessage receivedMessage = deserializer.ReadAMFMessage();
 				// Only the first body is read. An empty body list, or content that is not an
@@ -158,7 +158,7 @@ namespace App.Remoting
 				CloseWriter(serializer);
 				CloseStream(ms);
 
-				ms = new MemoryStream(result.b);
+				ms = new MemoryStream(result.Body);
 				AMFDeserializer deserializer = new AMFDeserializer(ms);
 				AMFMessage receivedMessage = deserializer.ReadAMFMessage();
 				// As in the other methods, only the first body counts, and any decoding failure
@@ -224,7 +224,7 @@ namespace App.Remoting
 				CloseWriter(serializer);
 				CloseStream(ms);
 
-				ms = new MemoryStream(result.b);
+				ms = new MemoryStream(result.Body);
 				AMFDeserializer deserializer = new AMFDeserializer(ms);
 				AMFMessage receivedMessage = deserializer.ReadAMFMessage();
 				AMFBody receivedBody = receivedMessage.Bodies[0];
@@ -288,7 +288,7 @@ namespace App.Remoting
 				CloseWriter(serializer);
 				CloseStream(ms);
 
-				ms = new MemoryStream(result.b);
+				ms = new MemoryStream(result.Body);
 				AMFDeserializer deserializer = new AMFDeserializer(ms);
 				AMFMessage receivedMessage = deserializer.ReadAMFMessage();
 				AMFBody receivedBody = receivedMessage.Bodies[0];

@@ -86,7 +86,7 @@ namespace App.Remoting
                 // they are never closed here.
                 CloseWriter(serializer);
                 CloseStream(stream);
-                MemoryStream responseStream = new MemoryStream(result.b);
+                MemoryStream responseStream = new MemoryStream(result.Body);
 
                 AMFDeserializer deserializer = new AMFDeserializer(responseStream);
                 AMFMessage responseMessage = deserializer.ReadAMFMessage();
@@ -168,7 +168,7 @@ namespace App.Remoting
                 HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
-                MemoryStream responseStream = new MemoryStream(result.b);
+                MemoryStream responseStream = new MemoryStream(result.Body);
 
                 AMFDeserializer deserializer = new AMFDeserializer(responseStream);
                 AMFMessage responseMessage = deserializer.ReadAMFMessage();
@@ -236,7 +236,7 @@ namespace App.Remoting
                 HTTPResult result = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(serializer);
                 CloseStream(stream);
-                MemoryStream responseStream = new MemoryStream(result.b);
+                MemoryStream responseStream = new MemoryStream(result.Body);
 
                 AMFDeserializer deserializer = new AMFDeserializer(responseStream);
                 AMFMessage responseMessage = deserializer.ReadAMFMessage();

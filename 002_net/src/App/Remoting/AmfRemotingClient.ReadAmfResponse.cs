@@ -112,9 +112,9 @@ namespace App.Remoting
             CloseWriter(serializer);
             CloseStream(stream);
 
-            // The reply bytes in httpResult.b are read back as an AMF message. Only its first body
+            // The reply bytes in httpResult.Body are read back as an AMF message. Only its first body
             // is used, so a reply with no bodies throws at the next lines.
-            stream = new MemoryStream(httpResult.b);
+            stream = new MemoryStream(httpResult.Body);
             AMFDeserializer deserializer = new AMFDeserializer(stream);
             AMFMessage responseMessage = deserializer.ReadAMFMessage();
             AMFBody responseBody = responseMessage.Bodies[0];

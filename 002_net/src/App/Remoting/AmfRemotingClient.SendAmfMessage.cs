@@ -117,9 +117,9 @@ namespace App.Remoting
                 httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(url, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(amfserializer);
                 CloseStream(memoryStream);
-                // The reply bytes in httpresult.b are wrapped in a new stream for FluorineFx to
+                // The reply bytes in httpresult.Body are wrapped in a new stream for FluorineFx to
                 // read, since the request stream was closed above.
-                memoryStream = new System.IO.MemoryStream(httpresult.b);
+                memoryStream = new System.IO.MemoryStream(httpresult.Body);
                 amfdeserializer = new AMFDeserializer(memoryStream);
                 responseMessage = amfdeserializer.ReadAMFMessage();
                 // Only the first body is read. A reply with no bodies throws and gives null, and
@@ -233,7 +233,7 @@ namespace App.Remoting
                 CloseStream(memoryStream);
                 // The reply is decoded from memory, so a truncated or non-AMF reply makes
                 // ReadAMFMessage throw, and the method returns null.
-                memoryStream = new System.IO.MemoryStream(httpresult.b);
+                memoryStream = new System.IO.MemoryStream(httpresult.Body);
                 amfdeserializer = new AMFDeserializer(memoryStream);
                 responseMessage = amfdeserializer.ReadAMFMessage();
                 responseBody = responseMessage.Bodies[0];
@@ -334,9 +334,9 @@ namespace App.Remoting
                 httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(url, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(amfserializer);
                 CloseStream(memoryStream);
-                // httpresult.b holds the raw reply bytes. A null here throws inside the try and
+                // httpresult.Body holds the raw reply bytes. A null here throws inside the try and
                 // yields null.
-                memoryStream = new System.IO.MemoryStream(httpresult.b);
+                memoryStream = new System.IO.MemoryStream(httpresult.Body);
                 amfdeserializer = new AMFDeserializer(memoryStream);
                 responseMessage = amfdeserializer.ReadAMFMessage();
                 // Only the first reply body matters to this method. Bodies beyond it are
@@ -437,7 +437,7 @@ namespace App.Remoting
                 httpresult = (net.zaltaro.common.HTTPResult)PostAmfRequest(url, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, headers);
                 CloseWriter(amfserializer);
                 CloseStream(memoryStream);
-                memoryStream = new System.IO.MemoryStream(httpresult.b);
+                memoryStream = new System.IO.MemoryStream(httpresult.Body);
                 amfdeserializer = new AMFDeserializer(memoryStream);
                 responseMessage = amfdeserializer.ReadAMFMessage();
                 // As in the other methods, a reply without bodies throws here and the method

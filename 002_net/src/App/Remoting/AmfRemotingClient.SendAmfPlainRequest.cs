@@ -84,7 +84,7 @@ namespace App.Remoting
                 CloseStream(memoryStream);
                 // The reply bytes get a fresh stream, and only the first body is read; a reply
                 // with no bodies, or a first body that is not an ASObject, throws into the catch.
-                memoryStream = new MemoryStream(httpResult.b);
+                memoryStream = new MemoryStream(httpResult.Body);
                 AMFDeserializer deserializer = new AMFDeserializer(memoryStream);
                 AMFMessage responseMessage = deserializer.ReadAMFMessage();
                 AMFBody responseBody = responseMessage.Bodies[0];
@@ -156,7 +156,7 @@ namespace App.Remoting
 				HTTPResult httpResult = (HTTPResult)PostAmfRequest(url, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, headers);
 				CloseWriter(serializer);
 				CloseStream(memoryStream);
-				memoryStream = new MemoryStream(httpResult.b);
+				memoryStream = new MemoryStream(httpResult.Body);
 				AMFDeserializer deserializer = new AMFDeserializer(memoryStream);
 				AMFMessage responseMessage = deserializer.ReadAMFMessage();
 				AMFBody responseBody = responseMessage.Bodies[0];
@@ -223,7 +223,7 @@ namespace App.Remoting
 				HTTPResult httpResult = (HTTPResult)PostAmfRequest(url, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, headers);
 				CloseWriter(serializer);
 				CloseStream(memoryStream);
-				memoryStream = new MemoryStream(httpResult.b);
+				memoryStream = new MemoryStream(httpResult.Body);
 				AMFDeserializer deserializer = new AMFDeserializer(memoryStream);
 				AMFMessage responseMessage = deserializer.ReadAMFMessage();
 				AMFBody responseBody = responseMessage.Bodies[0];
@@ -303,7 +303,7 @@ namespace App.Remoting
 				HTTPResult httpResult = (HTTPResult)PostAmfRequest(url, ToByteArray(memoryStream), false, true, HttpOptions.DefaultTimeout, null, headers);
 				CloseWriter(serializer);
 				CloseStream(memoryStream);
-				memoryStream = new MemoryStream(httpResult.b);
+				memoryStream = new MemoryStream(httpResult.Body);
 				AMFDeserializer deserializer = new AMFDeserializer(memoryStream);
 				AMFMessage responseMessage = deserializer.ReadAMFMessage();
 				AMFBody responseBody = responseMessage.Bodies[0];

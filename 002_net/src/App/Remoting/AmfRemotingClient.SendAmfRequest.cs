@@ -91,7 +91,7 @@ namespace App.Remoting
 				CloseStream(stream);
 				// The reply bytes are read back as an AMF message. If there are no bodies or the
 				// first body is not an ASObject, an exception is thrown and the result is null.
-				stream = new MemoryStream(httpResult.b);
+				stream = new MemoryStream(httpResult.Body);
 				FluorineFx.IO.AMFDeserializer deserializer = new FluorineFx.IO.AMFDeserializer(stream);
 				FluorineFx.IO.AMFMessage responseMessage = deserializer.ReadAMFMessage();
 				FluorineFx.IO.AMFBody responseBody = responseMessage.Bodies[0];
@@ -180,7 +180,7 @@ namespace App.Remoting
 				HTTPResult httpResult = (HTTPResult)PostAmfRequest(url, ToByteArray(stream), false, true, HttpOptions.DefaultTimeout, null, requestHeaders);
 				CloseWriter(serializer);
 				CloseStream(stream);
-				stream = new MemoryStream(httpResult.b);
+				stream = new MemoryStream(httpResult.Body);
 				FluorineFx.IO.AMFDeserializer deserializer = new FluorineFx.IO.AMFDeserializer(stream);
 				FluorineFx.IO.AMFMessage responseMessage = deserializer.ReadAMFMessage();
 				body = responseMessage.Bodies[0];
@@ -257,7 +257,7 @@ namespace App.Remoting
 				CloseWriter(serializer);
 				CloseStream(stream);
 				// Only the first body of the reply is read; any further bodies are ignored.
-				stream = new MemoryStream(httpResult.b);
+				stream = new MemoryStream(httpResult.Body);
 				FluorineFx.IO.AMFDeserializer deserializer = new FluorineFx.IO.AMFDeserializer(stream);
 				FluorineFx.IO.AMFMessage responseMessage = deserializer.ReadAMFMessage();
 				body = responseMessage.Bodies[0];

@@ -87,7 +87,7 @@ namespace App.Remoting
                 CloseWriter(serializer);
                 CloseStream(stream);
 
-                stream = new MemoryStream(result.b);
+                stream = new MemoryStream(result.Body);
                 deserializer = new AMFDeserializer(stream);
                 responseMessage = deserializer.ReadAMFMessage();
                 responseBody = responseMessage.Bodies[0];
@@ -171,7 +171,7 @@ namespace App.Remoting
                 CloseWriter(serializer);
                 CloseStream(stream);
 
-                stream = new MemoryStream(result.b);
+                stream = new MemoryStream(result.Body);
                 deserializer = new AMFDeserializer(stream);
                 responseMessage = deserializer.ReadAMFMessage();
                 responseBody = responseMessage.Bodies[0];
@@ -258,7 +258,7 @@ namespace App.Remoting
                 CloseWriter(serializer);
                 CloseStream(stream);
 
-                stream = new MemoryStream(result.b);
+                stream = new MemoryStream(result.Body);
                 deserializer = new AMFDeserializer(stream);
                 responseMessage = deserializer.ReadAMFMessage();
                 responseBody = responseMessage.Bodies[0];
@@ -346,7 +346,7 @@ namespace App.Remoting
                 CloseWriter(serializer);
                 CloseStream(stream);
 
-                stream = new MemoryStream(result.b);
+                stream = new MemoryStream(result.Body);
                 deserializer = new AMFDeserializer(stream);
                 responseMessage = deserializer.ReadAMFMessage();
                 responseBody = responseMessage.Bodies[0];

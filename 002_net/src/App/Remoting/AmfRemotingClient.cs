@@ -5,7 +5,7 @@
  * while each optional section sits in its own try, so a malformed section is skipped and later
  * sections still run. Lists on the context are cleared before being refilled, so each call
  * replaces rather than appends, except for the shared member list, which only grows. The finished
- * context reaches StoreValue only when every required read succeeds.
+ * context reaches StoreContext only when every required read succeeds.
  */
 using System;
 using System.Collections;
@@ -22,7 +22,7 @@ namespace App.Remoting
 		/// Dictionary&lt;string, object&gt; and target a Core.RequestContext, otherwise the casts
 		/// throw InvalidCastException out of the method. Failures in the presence check, the
 		/// top-level lookups, the fixed profile and stats fields, the mapping array read and the
-		/// final status read are not caught here, so the caller sees them and StoreValue is never
+		/// final status read are not caught here, so the caller sees them and StoreContext is never
 		/// reached. Every other section fails locally.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -840,7 +840,7 @@ namespace App.Remoting
 			{
 				ConcatStrings(GetExceptionMessage(ex), GetExceptionStackTrace(ex));
 			}
-			// Status is required, and its failure escapes before the tables below and StoreValue
+			// Status is required, and its failure escapes before the tables below and StoreContext
 			// are updated.
 			context.Status = ParseInt(data[Resources.StringTable.GetString(141434)].ToString());
 			// The user id is recorded only the first time key is seen, so a later reply with a
@@ -858,9 +858,9 @@ namespace App.Remoting
 			{
 				context.IsDefault = false;
 			}
-			// StoreValue runs last, so only a reply that passed every required read is stored for
+			// StoreContext runs last, so only a reply that passed every required read is stored for
 			// key.
-			StoreValue(key, context);
+			StoreContext(key, context);
 		}
 	}
 }

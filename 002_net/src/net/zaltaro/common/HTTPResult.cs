@@ -3,6 +3,6 @@ namespace net.zaltaro.common
 	public class HTTPResult
 	{
 		// The reply body.
-		public byte[] b;
+		public byte[] Body;
 	}
 }

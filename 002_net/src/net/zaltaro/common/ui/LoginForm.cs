@@ -82,7 +82,7 @@ namespace net.zaltaro.common.ui
 			register(key, sessionId);
 			Core.RequestContext context = new Core.RequestContext();
 			context.SessionKey = sessionKey;
-			StoreValue(key, context);
+			StoreContext(key, context);
 			listener.loggedIn(key);
 		}
 	}
