@@ -1,7 +1,7 @@
 /*
- * SetAllowUnsafeHeaderParsing sets the .NET switch. DoExitWin and HotKeyUtil leave the system as it
- * is: exiting Windows and registering a system-wide hot key are Windows-only OS actions (user32)
- * that this program does not perform.
+ * SetAllowUnsafeHeaderParsing sets the .NET switch. DoExitWin and HotKeyUtil are plain stand-ins
+ * that leave the system as it is: exiting Windows and registering a system-wide hot key are
+ * Windows-only OS actions (user32) that this program does not perform.
  */
 using System;
 using System.Collections;
